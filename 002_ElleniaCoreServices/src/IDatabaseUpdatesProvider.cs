@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Ellenia.Common.Platform.Logging;
+
+namespace Ellenia.Core.Services
+{
+    public interface IDatabaseUpdatesProvider
+    {
+        /// <summary>
+        /// Takes the names of applied updates and the views version.
+        /// </summary>
+        IList<UpdateInfo> GetUpdates(string[] appliedUpdates, string viewsVersion);
+        string GetLastVersion();
+    }
+}

@@ -1,0 +1,27 @@
+using Ellenia.Core.Gui.SignaturePad;
+
+namespace Ellenia.Pawnshop.Gui.View.Contracts
+{
+    /// <summary>
+    /// Interaction logic for PurchaseAddAlienationView.xaml
+    /// </summary>
+    public partial class PurchaseAddAlienationView : ISignatureHostContiner
+    {
+        public PurchaseAddAlienationView()
+        {
+            InitializeComponent();
+            // Owned by the main window, so it stays above it and closes with it;
+            // Application.Current must exist before construction.
+            this.Owner = System.Windows.Application.Current.MainWindow;
+        }
+
+        /// <summary>
+        /// Explicit implementation exposes the named signature control only through the container
+        /// interface.
+        /// </summary>
+        WacomSignatureHost ISignatureHostContiner.SignatureHost
+        {
+            get { return this.SignatureHost; }
+        }
+    }
+}

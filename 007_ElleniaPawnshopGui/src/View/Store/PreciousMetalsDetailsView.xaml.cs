@@ -1,0 +1,15 @@
+using System.Windows;
+
+namespace Ellenia.Pawnshop.Gui.View.Store
+{
+    public partial class PreciousMetalsDetailsView
+    {
+        public PreciousMetalsDetailsView()
+        {
+            this.InitializeComponent();
+            // Owner keeps this window above the main window; the main window must already be
+            // shown.
+            this.Owner = Application.Current.MainWindow;
+        }
+    }
+}

@@ -1,0 +1,134 @@
+using Ellenia.Core.Services;
+using Ellenia.Core.Services.Model;
+using Ellenia.Core.Services.Model.Config;
+using Ellenia.Core.Services.Model.Extensions;
+using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Config;
+using NHibernate;
+using NHibernate.Criterion;
+using System;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Xml;
+
+namespace Ellenia.Pawnshop.Services
+{
+    public class MaintenanceService : CoreMaintenanceService, IMaintenanceService
+    {
+        private const int ActualizeInterestRateSetting = 210;
+        private const int InterestRateSetting = 5;
+        private const int SmsActiveSetting = 410;
+
+        public override IDatabaseUpdatesProvider GetDatabaseUpdatesProvider()
+        {
+            return new DatabaseUpdateProvider(Assembly.GetExecutingAssembly());
+        }
+
+        public override string JoinPermissions()
+        {
+            return Permissions.JoinPermissions();
+        }
+
+        /// <summary>
+        /// The base start runs first; a failure in rate loading or SMS setup is passed to TryRun
+        /// and does not undo it.
+        /// </summary>
+        public override bool Start(Version version)
+        {
+            base.Start(version);
+            return TryRun(() =>
+            {
+                StartLoadInterestRate();
+                StartSmsSchedule();
+                return true;
+            });
+        }
+        private void StartLoadInterestRate()
+        {
+            Setting setting = GetSetting(ActualizeInterestRateSetting, 0);
+            if (setting == null || !setting.BoolValue) return;
+            // The download runs on the thread pool so start-up does not wait on the network; any
+            // error is swallowed and the stored rate is kept.
+            ThreadPool.QueueUserWorkItem(x =>
+            {
+                try
+                {
+                    decimal? value = LoadInterestRate();
+                    if (value.HasValue)
+                    {
+                        Setting s = GetSetting(InterestRateSetting, 0);
+                        // The setting is written only when the rate changed, avoiding needless
+                        // updates.
+                        if (value.Value != s.DecimalValue)
+                        {
+                            s.DecimalValue = value.Value;
+                            UpdateSetting(s, 0, null);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                
+                }
+            }, this);
+        }
+
+        private decimal? LoadInterestRate()
+        {
+            try
+            {
+                using (WebClient webClient = new WebClient())
+                {
+                    // This sets TLS 1.2 for the whole process, not just this client, and must
+                    // happen before the request.
+                    ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+                    string data = webClient.DownloadString("https://www.nbp.pl/xml/stopy_procentowe.xml");
+
+                    XmlDocument doc = new XmlDocument();
+                    // No resolver, so the downloaded XML cannot pull in external entities.
+                    doc.XmlResolver = null;
+                    doc.LoadXml(data);
+
+                    XmlNodeList nodes = doc.SelectNodes("/stopy_procentowe/tabela/pozycja");
+                    foreach (XmlElement node in nodes)
+                    {
+                        // Only the first "ref" entry is checked; if it is not in force yet the
+                        // loop stops and null is returned.
+                        if (node.Attributes["id"].Value == "ref")
+                        {
+                            // Date and number are parsed with the current culture.
+                            DateTime obowiazuje = DateTime.Parse(node.Attributes["obowiazuje_od"].Value);
+                            if (obowiazuje <= DateTime.Now)
+                            {
+                                return decimal.Parse(node.Attributes["oprocentowanie"].Value);
+                            }
+                            break;
+                        }
+                    }
+                }
+                return null;
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                throw new Exception("Błąd podczas próby połaczenia z serwerem", ex);
+            }
+        }
+
+        private void StartSmsSchedule()
+        {
+            Setting setting = GetSetting(SmsActiveSetting, 0);
+            if (setting?.BoolValue ?? false)
+            {
+                SmsScheduler.Start();
+            }
+        }
+
+        public override void StartingActions(int idCompany)
+        {
+            base.StartingActions(idCompany);
+            new ScheduleService().GenerateAutoTasks(idCompany);
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+
+namespace Ellenia.Pawnshop.Services.Model.Customers
+{
+    [Serializable]
+    public class EmployerView
+    {
+        private string _employerName;
+
+        private string _employerAddress;
+
+        public string EmployerName
+        {
+            get
+            {
+                return _employerName;
+            }
+        }
+
+        public string EmployerAddress
+        {
+            get
+            {
+                return _employerAddress;
+            }
+        }
+
+        /// <summary>
+        /// Equality compares name and address, but GetHashCode stays per-instance, so equal objects
+        /// can hash differently and hashed collections will not treat them as duplicates.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            var e = obj as EmployerView;
+            return e != null && e.EmployerName == EmployerName && e.EmployerAddress == EmployerAddress;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+    }
+}

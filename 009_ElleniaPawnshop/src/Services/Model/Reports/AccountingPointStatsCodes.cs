@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using Ellenia.Core.Service.Model.Reports;
+using Ellenia.Pawnshop.Services.Model.Events;
+
+namespace Ellenia.Pawnshop.Services.Model.Reports
+{
+    /// <summary>
+    /// Statistics for a branch. It passes the same "sta" prefix to the base class as the state
+    /// codes.
+    /// </summary>
+    public class AccountingPointStatsCodes : Codes<AccountingPointStatView>
+    {
+        public AccountingPointStatsCodes()
+            : base("sta")
+        {
+        }
+
+        /// <summary>
+        /// Key letter case differs from the state codes ("Id", "Symbol", "Adres"). Templates must
+        /// use these exact spellings.
+        /// </summary>
+        protected override IDictionary<string, object> GetCodes(AccountingPointStatView item)
+        {
+            return new Dictionary<string, object>()
+            {
+                {"Id", item.PointId},
+                {"Symbol", item.PointSymbol},
+                {"Adres", item.PointAddress},
+                {"um_ile", item.ContractCount},
+                {"um_wart", item.ContractValue},
+                {"um_pro_ile", item.ProlongedCount},
+                {"um_pro_wart", item.ProlongedValue},
+                {"um_pro_opl", item.ProlongedProfit},
+                {"um_pro_zwrot", item.ProlongedReturns},
+                {"um_ods_ile", item.CanceledCount},
+                {"um_ods_wart", item.CanceledValue},
+                {"um_ods_opl", item.CanceledProfit},
+                {"mag_zloto", item.StoreGoldPurchaseValue},
+                {"mag_zloto_zysk", item.StoreGoldProfitValue},
+                {"mag_srebro", item.StoreSilverPurchaseValue},
+                {"mag_srebro_zysk", item.StoreSilverProfitValue},
+                {"mag_towary", item.StoreOthersPurchaseValue},
+                {"mag_towary_zysk", item.StoreOthersProfitValue},
+                {"razem_zysk", item.TotalProfit},
+            };
+        }
+    }
+}

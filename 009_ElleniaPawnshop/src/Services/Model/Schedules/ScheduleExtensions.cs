@@ -1,0 +1,9 @@
+namespace Ellenia.Pawnshop.Services.Model.Schedules
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    class ScheduleExtensions
+    {
+    }
+}

@@ -1,0 +1,24 @@
+/// <summary>
+/// Represents the Settings class
+/// </summary>
+
+using System.Runtime.CompilerServices;
+namespace RalleLio.WPF.Controls.Properties {
+    #pragma warning disable 1591
+    /// <summary>
+    /// Represents the Settings class
+    /// </summary>
+
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0")]
+    internal sealed class Settings : global::System.Configuration.ApplicationSettingsBase {
+
+        private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
+
+        public static Settings Default {
+            get {
+                return defaultInstance;
+            }
+        }
+    }
+}
