@@ -2,6 +2,7 @@ using System;
 using Ellenia.Core.Services.Model.Criteria;
 using NHibernate.Criterion;
 using SimpleExpression = Ellenia.Core.Services.Model.Criteria.SimpleExpression;
+using Subqueries = NHibernate.Criterion.Subqueries;
 
 namespace Ellenia.Core.Services
 {

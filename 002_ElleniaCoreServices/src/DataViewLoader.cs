@@ -111,7 +111,7 @@ namespace Ellenia.Core.Services
                         criteria.SetMaxResults(end - start);
                     }
 
-                    BuildFilterCriteria(CrtieriaType.Data, _filterCriteria, criteria);
+                    BuildFilterCriteria(CrtieriaType.FilterWhere, _filterCriteria, criteria);
 
                     if (_sortOrder != null)
                     {
@@ -140,7 +140,7 @@ namespace Ellenia.Core.Services
                 // The count uses the same filters, but not the sort or paging, so it equals the
                 // total across all pages.
                 criteria.SetProjection(new NHibernate.Criterion.IProjection[] { NHibernate.Criterion.Projections.RowCount() });
-                criteria = BuildFilterCriteria(CrtieriaType.CountOnly, _filterCriteria, criteria);
+                criteria = BuildFilterCriteria(CrtieriaType.FilterCount, _filterCriteria, criteria);
 
                 return Convert.ToInt32(criteria.UniqueResult());
             }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Ellenia.Common.Platform.Logging;
 
 namespace Ellenia.Core.Services
 {

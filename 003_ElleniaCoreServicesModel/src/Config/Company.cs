@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Ellenia.Core.Services.Model.Config;
 using Ellenia.Core.Services.Model.Customers;
-using Ellenia.Core.Services.Model.Permissions.Implementations;
 using Ellenia.Core.Services.Model.Security;
 
 namespace Ellenia.Core.Services.Model.Config

@@ -1,5 +1,4 @@
 using System;
-using Ellenia.Core.Services.Model.Helpers;
 
 namespace Ellenia.Core.Services.Model.Config
 {
