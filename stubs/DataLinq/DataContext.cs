@@ -21,9 +21,17 @@ namespace System.Data.Linq
 
         public DataContext(string connectionString)
         {
+            _builder = ToNpgsql(connectionString);
+        }
+
+        /// <summary>
+        /// The PostgreSQL form of a connection string in SQL Server's form.
+        /// </summary>
+        public static NpgsqlConnectionStringBuilder ToNpgsql(string connectionString)
+        {
             var sql = new SqlConnectionStringBuilder(connectionString);
             var server = sql.DataSource.Split(',');
-            _builder = new NpgsqlConnectionStringBuilder
+            var builder = new NpgsqlConnectionStringBuilder
             {
                 Host = server[0],
                 Database = string.Equals(sql.InitialCatalog, "master", StringComparison.OrdinalIgnoreCase) ? "postgres" : sql.InitialCatalog,
@@ -33,7 +41,8 @@ namespace System.Data.Linq
                 Pooling = false
             };
             if (server.Length > 1)
-                _builder.Port = int.Parse(server[1]);
+                builder.Port = int.Parse(server[1]);
+            return builder;
         }
 
         public int CommandTimeout { get; set; } = 30;
