@@ -10,7 +10,6 @@ using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using RalleLio.WPF.Utilities;
 using System.Collections.Specialized;
 
 namespace RalleLio.WPF.Controls

@@ -5,7 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
-using RalleLio.WPF.Utilities;
 
 namespace RalleLio.WPF.Controls
 {

@@ -169,7 +169,7 @@ namespace RalleLio.WPF.Controls
 
                 // With Blink style the icon blinks for BlinkPhase ticks and then stays visible.
                 // With BlinkPhase 6 it settles on the 7th tick.
-                if (this.ticks > this.ProviderUIElement.BlinkPhase && ProviderUIElement.Provider.BlinkStyle == ErrorProviderBlinkStyle.Blink)
+                if (this.ticks > this.ProviderUIElement.BlinkPhase && ProviderUIElement.Provider.BlinkStyle == ErrorProviderBlinkStyle.BlinkIfDifferentError)
                 {
                     StopBlinking();
                     popup.Child.Opacity = 1;

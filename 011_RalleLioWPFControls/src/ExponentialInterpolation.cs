@@ -5,9 +5,9 @@ namespace RalleLio.WPF.Controls
     public class ExponentialInterpolation : EasedInterpolation
     {
         /// <summary>
-        /// The defaults are Power 2 and EdgeBehaviorEnum.Resume.
+        /// The defaults are Power 2 and EdgeBehaviorEnum.EaseIn.
         /// </summary>
-        public ExponentialInterpolation() : this(2, EdgeBehaviorEnum.Resume) { }
+        public ExponentialInterpolation() : this(2, EdgeBehaviorEnum.EaseIn) { }
 
         public ExponentialInterpolation(double power, EdgeBehaviorEnum edgeBehavior) : base(edgeBehavior)
         {

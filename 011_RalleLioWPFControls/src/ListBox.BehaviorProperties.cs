@@ -137,7 +137,7 @@ namespace RalleLio.WPF.Controls
         }
 
         /// <summary>
-        /// Each supported mode swaps in the matching predicate, including Custom; any other value
+        /// Each supported mode swaps in the matching predicate; any other value
         /// is reverted to the old mode.
         /// </summary>
         private static void OnFilterModePropertyChanged(DependencyObject d,
@@ -152,7 +152,6 @@ namespace RalleLio.WPF.Controls
                 case EditFilterMode.EndsWithCaseSensitive:
                 case EditFilterMode.StartsWith:
                 case EditFilterMode.StartsWithCaseSensitive:
-                case EditFilterMode.Custom:
                 case EditFilterMode.Equals:
                 case EditFilterMode.EqualsCaseSensitive:
                     {

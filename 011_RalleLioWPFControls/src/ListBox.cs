@@ -38,7 +38,7 @@ namespace RalleLio.WPF.Controls
 
         public static readonly DependencyProperty ScrollAnimationModeProperty =
              DependencyProperty.Register("ScrollAnimationMode", typeof(ScrollAnimationModes), typeof(ListBox),
-                                         new PropertyMetadata(ScrollAnimationModes.IfPosibble, OnIsScrollAnimationModeChanged));
+                                         new PropertyMetadata(ScrollAnimationModes.DEFAULT, OnIsScrollAnimationModeChanged));
 
         public static readonly DependencyProperty SearchTextProperty =
                      DependencyProperty.Register("SearchText", typeof(string), typeof(ListBox),
@@ -517,7 +517,7 @@ namespace RalleLio.WPF.Controls
             // Animation is turned off while the keyboard moves the selection, so each step scrolls
             // at once. The previous mode is restored afterwards.
             ScrollAnimationModes mode = this.ScrollAnimationMode;
-            this.ScrollAnimationMode = ScrollAnimationModes.None;
+            this.ScrollAnimationMode = ScrollAnimationModes.NO_ANIMATION;
             switch (e.Key)
             {
                 case Key.Up:

@@ -7,7 +7,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using RalleLio.Utilities;
 using System.Windows.Markup;
-using RalleLio.WPF.ThemesEditor;
 
 namespace RalleLio.WPF.Controls
 {
