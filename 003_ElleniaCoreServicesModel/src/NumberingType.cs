@@ -7,5 +7,9 @@ namespace Ellenia.Core.Services.Model
         Monthly = 1,
 
         Unspecified = 2,
+        /// <summary>Typed in by the user; no next number is proposed.</summary>
+        Manually = 3,
+        Manual = Manually,
+        Line = Manually,
     }
 }

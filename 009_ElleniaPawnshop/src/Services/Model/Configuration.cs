@@ -20,7 +20,9 @@ namespace Ellenia.Pawnshop.Services.Model
         /// <summary>
         /// The operation is blocked.
         /// </summary>
-        Blocade = 2
+        Blocade = 2,
+
+        NoWarning = Disabled
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ namespace Ellenia.Pawnshop.Services.Model
 
         public string PaymentFormDesc 
         {
-            get { return PaymentForm.GetPaymentFormDesc(); }
+            get { return Store.PaymentForm.GetPaymentFormDesc(PaymentForm); }
         }
 
         public bool SplitPayment { get; set; }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ellenia.Pawnshop.Services.Model.Contracts;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model
 {
@@ -195,10 +196,11 @@ namespace Ellenia.Pawnshop.Services.Model
             // Only the origin rate is set here, while VAT is worked out with InitialFeeVatRate, a
             // separate member of PaymentAmounts.
             payment.InitialFeeOriginVatRate = _settings.VatInitialFee;
-            payment.InitialFeeVat += CalculateVat(settled, payment.InitialFeeVatRate);
-            // The net is the running total settled minus all VAT so far. Both fields accumulate
-            // across passes, so this keeps net plus VAT equal to the gross settled.
-            payment.InitialFeeNet += settled - payment.InitialFeeVat;
+            var vat = CalculateVat(settled, payment.InitialFeeVatRate);
+            // Net and VAT both grow by this step's share only, so across passes net plus VAT stays
+            // equal to the gross settled.
+            payment.InitialFeeVat += vat;
+            payment.InitialFeeNet += settled - vat;
             amount -= settled;
             return amount;
         }
@@ -207,8 +209,9 @@ namespace Ellenia.Pawnshop.Services.Model
         {
             var settled = GetAmount(amount, state.Interest.ToPay - payment.Interest);
             payment.InterestOriginVatRate = _settings.VatInterest;
-            payment.InterestVat += CalculateVat(settled, payment.InterestVatRate);
-            payment.InterestNet += settled - payment.InterestVat;
+            var vat = CalculateVat(settled, payment.InterestVatRate);
+            payment.InterestVat += vat;
+            payment.InterestNet += settled - vat;
             amount -= settled;
             return amount;
         }
@@ -217,8 +220,9 @@ namespace Ellenia.Pawnshop.Services.Model
         {
             var settled = GetAmount(amount, state.Charges.ToPay - payment.Charges);
             payment.ChargesOriginVatRate = _settings.VatCharges;
-            payment.ChargesVat += CalculateVat(settled, payment.ChargesVatRate);
-            payment.ChargesNet += settled - payment.ChargesVat;
+            var vat = CalculateVat(settled, payment.ChargesVatRate);
+            payment.ChargesVat += vat;
+            payment.ChargesNet += settled - vat;
             amount -= settled;
             return amount;
         }
@@ -227,8 +231,9 @@ namespace Ellenia.Pawnshop.Services.Model
         {
             var settled = GetAmount(amount, state.FixedCosts.ToPay - payment.FixedCosts);
             payment.FixedCostsOriginVatRate = _settings.VatFixedCosts;
-            payment.FixedCostsVat += CalculateVat(settled, payment.FixedCostsVatRate);
-            payment.FixedCostsNet += settled - payment.FixedCostsVat;
+            var vat = CalculateVat(settled, payment.FixedCostsVatRate);
+            payment.FixedCostsVat += vat;
+            payment.FixedCostsNet += settled - vat;
             amount -= settled;
             return amount;
         }
@@ -237,8 +242,9 @@ namespace Ellenia.Pawnshop.Services.Model
         {
             var settled = GetAmount(amount, state.LatePaymentFee.ToPay - payment.LatePaymentFee);
             payment.LatePaymentFeeOriginVatRate = _settings.VatLatePaymentFee;
-            payment.LatePaymentFeeVat += CalculateVat(settled, payment.LatePaymentFeeVatRate);
-            payment.LatePaymentFeeNet += settled - payment.LatePaymentFeeVat;
+            var vat = CalculateVat(settled, payment.LatePaymentFeeVatRate);
+            payment.LatePaymentFeeVat += vat;
+            payment.LatePaymentFeeNet += settled - vat;
             amount -= settled;
             return amount;
         }

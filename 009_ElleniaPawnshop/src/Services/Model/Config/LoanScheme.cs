@@ -3,7 +3,6 @@ namespace Ellenia.Pawnshop.Services.Model.Config
 	using Ellenia.Core.Services.Model;
 	using Ellenia.Core.Services.Model.Config;
 	using Ellenia.Pawnshop.Services.Model.Contracts;
-	using Ellenia.Pawnshop.Services.Model.Operations;
 	using System;
 	using System.Collections.Generic;
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
+using System.IO.Ports;
+using Ellenia.Core.Services.Model;
 
 namespace Ellenia.Pawnshop.Services.Model.Config
 {
@@ -69,7 +71,7 @@ namespace Ellenia.Pawnshop.Services.Model.Config
 	    /// </summary>
 	    public IDictionary<int, string> OverdueDays { get; set; }
 	    public RrsoMethod RRSOMethod { get; set; }
-	    public bool DefaultFilterUnclosed { get; set; }
+	    public DefaultFilterUnclosed DefaultFilterUnclosed { get; set; }
         
         public bool AutoBackups { get; set; }
         public bool GetUpdates { get; set; }
@@ -77,7 +79,7 @@ namespace Ellenia.Pawnshop.Services.Model.Config
         public bool ShowPrintDialog { get; set; }
         public bool QuestionBeforeExit { get; set; }
         public string LastLoggedUser { get; set; }
-        public bool RegistryShowDetails { get; set; }
+        public RegistryShowDetails RegistryShowDetails { get; set; }
         public string LastViewedChangelog { get; set; }
         public bool AutoInterestRate  { get; set; }
 
@@ -101,5 +103,132 @@ namespace Ellenia.Pawnshop.Services.Model.Config
         public ScheduleDays SchedulerPaymentDeadline { get; set; }
         public ScheduleDays SchedulerRedemptionDeadline { get; set; }
         public ScheduleDays SchedulerCustomerDayOfBirth { get; set; }
+
+        // Loans: settlement, costs caps, printouts.
+        public bool CapitalBeforeCharges { get; set; }
+        public bool AutoSettleOverpaid { get; set; }
+        public bool Due2PaidOnClosing { get; set; }
+        public decimal VatWithdrawal { get; set; }
+        public decimal VatLatePaymentFee { get; set; }
+        public bool ChargesSimulationBeforeDueDate { get; set; }
+        public int ChargesSimulationAfterDueDate { get; set; }
+        public bool SkipChargesSimulationAfterDueDate { get; set; }
+        public SalesWarning MaxNonInterestCostsWarning { get; set; }
+        public SalesWarning MaxInterestWarning { get; set; }
+        public SalesWarning MaxOverdueInterestWarning { get; set; }
+        public SalesWarning MaxOtherCostsWarning { get; set; }
+        public AmountType CalculateSurplusFromSaleNet { get; set; }
+        public bool IncludeLatePaymentFeeForSurplus { get; set; }
+        public bool NewLegalRegulations { get; set; }
+        public bool CanAddSecondCustomer { get; set; }
+        public bool ShowContractDetailsAfterInsert { get; set; }
+        public bool DefaultContractSorting { get; set; }
+        public string ComplaintProcedure { get; set; }
+        public string RefundTypeDescription { get; set; }
+        public string InitialFeeFiscalDesc { get; set; }
+        public string InterestFiscalDesc { get; set; }
+        public string ChargesFiscalDesc { get; set; }
+        public string FixedCostsFiscalDesc { get; set; }
+        public string LatePaymentFeeFiscalDesc { get; set; }
+        public string WithdrawalFiscalDesc { get; set; }
+
+        // Sales and store.
+        public int SalesMinProfitRatesForUsedThings { get; set; }
+        public int SalesMinProfitRatesForNewThings { get; set; }
+        public int SalesMaxDiscountRateForUsedThings { get; set; }
+        public int SalesMaxDiscountRateForNewThings { get; set; }
+        public SalesWarning SalesMaxDiscountWarning { get; set; }
+        public int SalesDiscountForLoyaltyCard { get; set; }
+        public bool SalesBlockWithoutPrice { get; set; }
+        public int SalesObsoleteMargin { get; set; }
+        public SalesWarning SalesInvalidDocTypeWarning { get; set; }
+        public SalesWarning PurchaseAbove1000Warning { get; set; }
+        public SalesWarning AuctionRequiredDataWarning { get; set; }
+        public SalesWarning NoPictureWarning { get; set; }
+        public InvoiceToReceiptNipWarning InvoiceToReceiptNipWarning { get; set; }
+        public bool ProposeInvoiceToReceipt { get; set; }
+        public GeneratePersonalReceipt GeneratePersonalReceipt { get; set; }
+        public OverrideSuggestedPrice OverrideSuggestedPriceBySale { get; set; }
+        public ThingValueType ThingValuesOnRegister { get; set; }
+        public bool MandatoryCategories { get; set; }
+        public bool MandatoryFiscalReceiptNo { get; set; }
+        public bool JpkSeparateEntryForInvoiceItem { get; set; }
+        public string PictureExportUrl { get; set; }
+        public bool DeletePictureAfterSale { get; set; }
+        public bool StoreShowDetails { get; set; }
+        public bool ShowRelatedForScanBarcode { get; set; }
+        public int GoldCategory { get; set; }
+        public int SilverCategory { get; set; }
+        public decimal VatRateForNewThings { get; set; }
+        public decimal VatRateForUsedThings { get; set; }
+        public decimal VatRateForScrapMetal { get; set; }
+
+        /// <summary>
+        /// VAT rate of a thing of the given type (Contracts.ThingType); used goods are the default.
+        /// </summary>
+        public decimal VatRateFor(int thingType)
+        {
+            return thingType == Contracts.ThingType.New ? VatRateForNewThings
+                : thingType == Contracts.ThingType.ScrapMetal ? VatRateForScrapMetal
+                : VatRateForUsedThings;
+        }
+
+        public ScheduleDays SchedulerPccDeadline { get; set; }
+        public ScheduleDays SchedulerSaleRefundDeadline { get; set; }
+        public ScheduleDays SchedulerAuctionDeadline { get; set; }
+
+        // Program and workstation.
+        public bool AutoPrinting { get; set; }
+        public bool RememberLastLoggedUser { get; set; }
+        public ForcePasswordChange ForcePasswordChange { get; set; }
+        public int AutoLoggoutTime { get; set; }
+        public int PersonalDataAuthorizationMethod { get; set; }
+        public string AddressPrefix { get; set; }
+        public bool HideSourceOfIncome { get; set; }
+        public string EditorProgram { get; set; }
+        public string EditorProgramArgs { get; set; }
+        public string EditorLabelPrinter1 { get; set; }
+        public string EditorLabelPrinter2 { get; set; }
+        public string EditorLabelPrinter3 { get; set; }
+        public string EditorLabelPrinter4 { get; set; }
+        public string EditorLabelPrinter5 { get; set; }
+        public CharacterCasing CharacterCasing { get; set; }
+        public CharacterCasing CharacterCasingForThings { get; set; }
+        public int ScannerDpi { get; set; }
+        public int ScannerQuality { get; set; }
+        public bool MinTabMode { get; set; }
+        public bool HeadersDuringExports { get; set; }
+
+        // Devices.
+        public FiscalPrinterCommType FiscalPrinterCommType { get; set; }
+        public string FiscalPrinterTcpHost { get; set; }
+        public int FiscalPrinterTcpPort { get; set; }
+        public int FiscalPrinterDataBits { get; set; }
+        public StopBits FiscalPrinterStopBits { get; set; }
+        public Parity FiscalPrinterParity { get; set; }
+        public Handshake FiscalPrinterHandshake { get; set; }
+        public FiscalPrinterDocType FiscalPrinterDocType { get; set; }
+        public FiscalPrinterOperationType FiscalPrinterOperationType { get; set; }
+        public bool FiscalPrinterLoginPrint { get; set; }
+        public bool FiscalPrinterNipForReceiver { get; set; }
+        public bool FiscalPrinterOpenDrawerAfterSale { get; set; }
+        public bool FiscalPrinterOpenDrawerAfterContract { get; set; }
+        public bool BarCodeForContracts { get; set; }
+        public bool BarCodeForThings { get; set; }
+        public int BarCodeCOM { get; set; }
+        public string BarCodeCOMName { get; set; }
+        public bool SignaturePad { get; set; }
+        public int SignaturePadType { get; set; }
+        public int SignaturePadPen { get; set; }
+        public bool WebCamera { get; set; }
+
+        // SMS.
+        public bool SmsEnabled { get; set; }
+        public int SmsGateway { get; set; }
+        public string SmsParameter1 { get; set; }
+        public string SmsParameter2 { get; set; }
+        public ScheduleDays SmsLoansDays { get; set; }
+        public ScheduleDays SmsPurchaseDays { get; set; }
+        public DateTime? SmsExecutionDate { get; set; }
     }
 }

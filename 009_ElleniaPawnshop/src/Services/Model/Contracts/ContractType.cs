@@ -52,6 +52,14 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         /// <summary>
         /// рассрочка
         /// </summary>
-        Installment = 4
+        Installment = 4,
+
+        PartialPaymentCredit = 5,
+
+        SimpleLoan = 6,
+
+        Individual = 7,
+
+        Auto = 8
     }
 }

@@ -3,7 +3,6 @@ using System.Linq;
 using System.ComponentModel;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Security;
-using Ellenia.Pawnshop.Services.Model.Security;
 
 namespace Ellenia.Pawnshop.Services.Model.Contracts
 {

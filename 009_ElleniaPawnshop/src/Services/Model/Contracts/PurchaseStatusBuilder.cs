@@ -23,9 +23,9 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
             // Counts whole and part days from the due date to today; a due date in the future
             // gives a negative value.
             var overdue = (DateTime.Today - dueDate).TotalDays;
-            // Only current (8) and overdue (2) contracts are graded by how many days they are
-            // overdue.
-            if (status == 8 || status == 2) // bieżąca lub zaległa                            
+            // Only current (CurrentStatus, 8 for a purchase) and overdue (2) contracts are graded
+            // by how many days they are overdue.
+            if (status == CurrentStatus || status == 2) // bieżąca lub zaległa                            
             {
                 if (overdue > 0)
                 {
@@ -48,15 +48,17 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
             }
             // A non-short-circuit &; both operands are plain bools, so the result is the same as
             // &&.
-            if ((status == 8) & prolong) // bieżąca uruchomiona odroczenie spłaty
+            if ((status == CurrentStatus) & prolong) // bieżąca uruchomiona odroczenie spłaty
             {
-                return new StatusInfo(8, Statuses[8] + "+");
+                return new StatusInfo(CurrentStatus, Statuses[CurrentStatus] + "+");
             }
             // pozostałe bez zmiany
             return Statuses.Select(x => new StatusInfo(x.Key, x.Value)).FirstOrDefault(x => x.Key == status);
         }
 
-        public IDictionary<int, String> Statuses
+        protected virtual int CurrentStatus => 8;
+
+        public virtual IDictionary<int, String> Statuses
         {
             get
             {
@@ -68,15 +70,20 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
                     { 8, "Bieżąca" },
                     { 2, "Zaległa" }
                 };
-                var i = 0;
-                foreach (var overdueDay in _overdueDays)
-                {
-                    statuses.Add(20 + i++, overdueDay.Value);
-                }
+                AddOverdueStatuses(statuses);
                 statuses.Add(7, "Odkupiona");
                 statuses.Add(6, "Rozwiązana");
                 statuses.Add(4, "Przejęta");
                 return statuses;
+            }
+        }
+
+        protected void AddOverdueStatuses(IDictionary<int, String> statuses)
+        {
+            var i = 0;
+            foreach (var overdueDay in _overdueDays)
+            {
+                statuses.Add(20 + i++, overdueDay.Value);
             }
         }
     }

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Ellenia.Core.Services.Events;
 
 namespace Ellenia.Pawnshop.Services.Model.Events
 {

@@ -1,8 +1,4 @@
 using System;
-using Ellenia.Core.Services.Data;
-using Ellenia.Pawnshop.Services.Model.Things;
-using Ellenia.Pawnshop.Services.Model.Common;
-using Ellenia.Core.Services.Events;
 using Ellenia.Core.Services;
 
 namespace Ellenia.Pawnshop.Services.Model.Events

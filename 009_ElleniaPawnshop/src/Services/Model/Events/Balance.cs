@@ -1,9 +1,5 @@
 using System;
-using Ellenia.Core.Services.Data;
-using Ellenia.Core.Services.Events;
-using Ellenia.Pawnshop.Services.Model.Common;
 using Ellenia.Core.Services;
-using Ellenia.Pawnshop.Services.Model.Offers;
 using Ellenia.Pawnshop.Services.Model.Config;
 
 namespace Ellenia.Pawnshop.Services.Model.Events

@@ -3,7 +3,6 @@ using System.Linq;
 
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Security;
-using Ellenia.Pawnshop.Services.Model.Auction;
 using Ellenia.Pawnshop.Services.Model.Store;
 
 namespace Ellenia.Pawnshop.Services.Model.Events

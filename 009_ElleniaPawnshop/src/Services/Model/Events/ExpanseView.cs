@@ -1,5 +1,4 @@
 using System;
-using Ellenia.Core.Services.Events;
 using Ellenia.Core.Services.Model;
 
 namespace Ellenia.Pawnshop.Services.Model.Events

@@ -1,7 +1,6 @@
 using System;
 using System.Security.Cryptography;
 using Ellenia.Pawnshop.Services.Model.Config;
-using Ellenia.Pawnshop.Services.Model.Document;
 using Ellenia.Pawnshop.Services.Model.Events;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;
@@ -148,7 +147,7 @@ namespace Ellenia.Pawnshop.Services.Model.Events
         public bool IsCorrection => IdParent != null;
 
         /// <summary>Opis formy płatności.</summary>
-        public string PaymentFormDesc => PaymentForm.GetPaymentFormDesc();
+        public string PaymentFormDesc => Store.PaymentForm.GetPaymentFormDesc(PaymentForm);
 
         /// <summary>Numer paragonu fiskalnego powiązanego z transakcją.</summary>
         public string FiscalReceiptNo { get; set; }

@@ -3,7 +3,6 @@ using System.Linq;
 using Ellenia.Core.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
-using Ellenia.Pawnshop.Services.Model.Printing;
 using Ellenia.Pawnshop.Services.Model.Store;
 using Ellenia.Core.Services.Model;
 
@@ -44,7 +43,7 @@ namespace Ellenia.Pawnshop.Services.Model.Events
         public int PaymentFormId { get; set; }
 
         /// <summary>Opis formy płatności.</summary>
-        public string PaymentFormDesc => PaymentForm.GetPaymentFormDesc();
+        public string PaymentFormDesc => Store.PaymentForm.GetPaymentFormDesc(PaymentForm);
 
         /// <summary>Data spłaty.</summary>
         /// <remarks>Pole bazy danych - Payments.PaymentDate</remarks>

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
-using Ellenia.Pawnshop.Services.Model.Extensions;
-using Ellenia.Pawnshop.Services.Model.Printing;
 using Ellenia.Pawnshop.Services.Model.Store;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Extensions;

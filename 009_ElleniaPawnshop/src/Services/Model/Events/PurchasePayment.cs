@@ -1,11 +1,7 @@
 using System;
 using Ellenia.Core.Services;
-using Ellenia.Core.Services.Data;
-using Ellenia.Core.Services.Events;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Events;
-using Ellenia.Pawnshop.Services.Model.Common;
-using Ellenia.Pawnshop.Services.Model.Offers;
 using Ellenia.Pawnshop.Services.Model.Store;
 
 namespace Ellenia.Pawnshop.Services.Model.Events

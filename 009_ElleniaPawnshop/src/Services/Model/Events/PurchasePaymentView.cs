@@ -1,8 +1,6 @@
 using System;
 using System.Security.Cryptography;
-using Ellenia.Pawnshop.Services.Model.Document;
 using Ellenia.Pawnshop.Services.Model.Events;
-using Ellenia.Pawnshop.Services.Model.Printing;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Security;
@@ -55,7 +53,7 @@ namespace Ellenia.Pawnshop.Services.Model.Events
         /// <summary>Opis formy płatności.</summary>
         /// <remarks>Pole widoku/> - PurchasePaymentView.PaymentFormDesc</remarks>
         /// <value>Wartość skalarna: <see cref="System.String" />.</value>
-        public string PaymentFormDesc => PaymentForm.GetPaymentFormDesc();
+        public string PaymentFormDesc => Store.PaymentForm.GetPaymentFormDesc(PaymentForm);
 
         /// <summary>Data dowodu księgowego spłaty.</summary>
         /// <remarks>Pole widoku - PurchasePaymentView.Date</remarks>

@@ -1,13 +1,6 @@
 using System;
-using Ellenia.Core.Services.Data;
-using Ellenia.Core.Services.Events;
 using Ellenia.Core.Services.Model;
-using Ellenia.Pawnshop.Services.Model.Common;
-using Ellenia.Pawnshop.Services.Model.Offers;
 using Ellenia.Core.Services;
-using Ellenia.Pawnshop.Services.Model.Sales;
-using Ellenia.Pawnshop.Services.Model.Services;
-using Ellenia.Pawnshop.Services.Calculations;
 using Ellenia.Pawnshop.Services.Model.Store;
 
 namespace Ellenia.Pawnshop.Services.Model.Events

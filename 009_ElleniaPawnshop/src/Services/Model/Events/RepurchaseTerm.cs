@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using Ellenia.Core.Services.Data;
-using Ellenia.Core.Services.Events;
-using Ellenia.Pawnshop.Services.Model.Offers;
 using Ellenia.Core.Services;
 using Ellenia.Pawnshop.Services.Model.Config;
 

@@ -1,8 +1,6 @@
 using System;
 using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
-using Ellenia.Pawnshop.Services.Model.Extensions;
-using Ellenia.Pawnshop.Services.Model.Printing;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using Ellenia.Pawnshop.Services.Model.Store;
 using Ellenia.Core.Services.Model.Extensions;

@@ -1,13 +1,9 @@
 using System.Security.Cryptography;
 using Ellenia.Pawnshop.Services.Model.Contracts;
-using Ellenia.Pawnshop.Services.Model.Extensions;
-using Ellenia.Pawnshop.Services.Model.Printing;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using Ellenia.Pawnshop.Services.Model.Store;
 using Ellenia.Core.Services.Model;
-using Ellenia.Core.Services.Model.Backup;
 using Ellenia.Core.Services.Model.Extensions;
-using Ellenia.Core.Services.Model.Query;
 using System.Data.SqlClient;
 
 namespace Ellenia.Pawnshop.Services.Model.Events

@@ -27,5 +27,11 @@ namespace Ellenia.Pawnshop.Services.Model.Events
         /// отсылка не удалась
         /// </summary>
         Failed,
+
+        Queued = Pending,
+        ToSend = Pending,
+        Sent = Sended,
+        Delivered = Sended,
+        TransmissionError = Failed,
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Ellenia.Pawnshop.Services.Model.Contracts;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Helpers
 {
@@ -9,9 +10,9 @@ namespace Ellenia.Pawnshop.Services.Model.Helpers
     /// </summary>
     public class PurchasePaymentCalculator
     {
-        private readonly Settings.Settings _settings;
+        private readonly Settings _settings;
 
-        public PurchasePaymentCalculator(Settings.Settings settings)
+        public PurchasePaymentCalculator(Settings settings)
         {
             _settings = settings;
         }

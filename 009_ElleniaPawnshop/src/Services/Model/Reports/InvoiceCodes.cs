@@ -7,6 +7,7 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
 	using Ellenia.Core.Service.Model.Reports;
 	using Ellenia.Pawnshop.Services.Model.Events;
 	using Ellenia.Pawnshop.Services.Model.Store;
+	using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 	/// <summary>
 	/// Pomocnik dla raportu edytora, <see cref="Invoice"/>

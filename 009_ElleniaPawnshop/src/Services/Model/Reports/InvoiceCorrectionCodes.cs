@@ -5,6 +5,7 @@ using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model.Customers;
 using Ellenia.Core.Services.Model.Extensions;
 using Ellenia.Pawnshop.Services.Model.Store;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Reports
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model.Extensions;
 using Ellenia.Pawnshop.Services.Model.Contracts;
-using Ellenia.Pawnshop.Services.Model.Extensions;
 using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Reports
@@ -228,7 +227,7 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
         private double CalculateRrso(LoanHistory item)
         {
             var amount = item.State.Total.Due;
-            if (_settings.RRSOMethod == RRSOMethod.WithoutCharges)
+            if (_settings.RRSOMethod == RrsoMethod.InitialFeeInterest)
                 amount -= item.State.Charges.Due;
 
             // When interest runs from the first day, the term is lengthened by one day so that day

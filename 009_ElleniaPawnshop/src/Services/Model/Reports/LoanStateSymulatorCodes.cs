@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Pawnshop.Services.Model.Contracts;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Reports 
 {    

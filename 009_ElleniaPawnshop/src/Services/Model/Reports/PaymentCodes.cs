@@ -5,6 +5,7 @@ using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Pawnshop.Services.Model.Events;
 using Ellenia.Pawnshop.Services.Model.Store;
 using Ellenia.Core.Services.Model.Extensions;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Reports 
 {    

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model.Config;
 using Ellenia.Core.Services.Model.Customers;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Reports 
 {    

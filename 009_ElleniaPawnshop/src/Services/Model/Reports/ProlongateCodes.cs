@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Pawnshop.Services.Model.Events;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Reports 
 {    

@@ -49,7 +49,7 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
                     { "kwota_sprz_vat", item.SaleAmountVat },
                     { "data_sprz", item.SaleDate },
                     { "prowizja_net", item.ProfitNet },
-                    { "prowizja_vat", item.ProfitNet },
+                    { "prowizja_vat", item.ProfitVat },
                     { "prowizja", item.Profit },
                     { "pcc_data", item.PccDate },
                     { "pcc", item.Pcc },

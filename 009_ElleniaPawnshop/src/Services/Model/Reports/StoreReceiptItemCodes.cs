@@ -4,6 +4,7 @@ using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Extensions;
 using Ellenia.Pawnshop.Services.Model.Contracts;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Reports
 {
@@ -13,13 +14,13 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
     /// </summary>
     public class StoreReceiptItemCodes : Codes<StoreReceiptItem>
     {
-        private readonly Settings.Settings _settings;
+        private readonly Settings _settings;
         private readonly IList<ThingCategory> _thingCategories;
         private readonly IList<ThingMark> _thingMarks;
         private readonly IList<ThingParameter> _thingParameters;
 
         public StoreReceiptItemCodes(
-            Settings.Settings settings,
+            Settings settings,
             IList<ThingCategory> thingCategories,
             IList<ThingMark> thingMarks,
             IList<ThingParameter> thingParameters)

@@ -5,6 +5,7 @@ using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Extensions;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Store;
+using Settings = Ellenia.Pawnshop.Services.Model.Config.Settings;
 
 namespace Ellenia.Pawnshop.Services.Model.Reports
 {
@@ -14,13 +15,13 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
     /// </summary>
     public class ThingCodes : Codes<Thing>
     {
-        private readonly Settings.Settings _settings;
+        private readonly Settings _settings;
         private readonly IList<ThingStore> _thingStores;
         private readonly IList<ThingMark> _thingMarks;
         private readonly IList<ThingParameter> _thingParameters;
 
         public ThingCodes(
-            Settings.Settings settings, 
+            Settings settings, 
             IList<ThingStore> thingStores, 
             IList<ThingMark> thingMarks, 
             IList<ThingParameter> thingParameters, IList<Auction> auctions)

@@ -1,0 +1,147 @@
+namespace Ellenia.Pawnshop.Services.Model.Contracts
+{
+    /// <summary>
+    /// Stored contract status codes. Loans and purchases share one column but use different codes
+    /// for "current" (1 and 8), which is why several names stand for the same code.
+    /// </summary>
+    public static class ContractStatus
+    {
+        public const int New = 0;
+        /// <summary>Loan in progress ("Bieżąca").</summary>
+        public const int Active = 1;
+        /// <summary>Overdue ("Zaległa"); a reminder has been or can be sent.</summary>
+        public const int Overdue = 2;
+        public const int Monit = Overdue;
+        /// <summary>Pledge or purchase taken over ("Przejęta").</summary>
+        public const int Saled = 4;
+        public const int Nullity = Saled;
+        public const int Atrophied = Saled;
+        /// <summary>Loan paid off ("Spłacona").</summary>
+        public const int Archived = 5;
+        /// <summary>Cancelled or dissolved ("Anulowana", "Rozwiązana").</summary>
+        public const int Canceled = 6;
+        public const int Reverse = Canceled;
+        /// <summary>Purchase bought back ("Odkupiona").</summary>
+        public const int Redeemed = 7;
+        /// <summary>Purchase in progress ("Bieżąca").</summary>
+        public const int Current = 8;
+        public const int Redeemable = Current;
+        /// <summary>Loan whose sale surplus is settled ("Rozliczona").</summary>
+        public const int Settled = 10;
+        /// <summary>Loan with a sold pledge, surplus not yet settled.</summary>
+        public const int Sold = 11;
+        public const int WaitForSale = Sold;
+    }
+
+    /// <summary>
+    /// Stored status codes of a thing.
+    /// </summary>
+    public static class ThingStatus
+    {
+        /// <summary>In the store (a purchased item, or a pledge taken into the store).</summary>
+        public const int Stored = 1;
+        public const int Pledged = 2;
+        /// <summary>Pledge of a loan taken over (forfeited).</summary>
+        public const int Alienated = 3;
+        /// <summary>Returned to the customer on payoff.</summary>
+        public const int Returned = 4;
+        public const int Reserved = 6;
+        public const int Sold = 7;
+    }
+
+    /// <summary>
+    /// Values of <see cref="Purchase.Type"/> (the same codes as Purchase.STANDARD ... RESERVATION).
+    /// Sale and Modification earn a daily profit, Withdraw works with an advance and withdrawal
+    /// charges (<see cref="PurchaseStateCalculator"/>).
+    /// </summary>
+    public static class PurchaseType
+    {
+        public const int Standard = Purchase.STANDARD;
+        public const int Repurchase = Purchase.REDEMPTION;
+        public const int Preliminary = Purchase.PRELIMINARY;
+        public const int Deferred = Purchase.RESERVATION;
+        public const int Reservation = Deferred;
+        public const int Sale = Repurchase;
+        public const int Modification = Deferred;
+        public const int Withdraw = Preliminary;
+    }
+
+    /// <summary>
+    /// The purchase types as the printouts name them (<see cref="PurchaseType"/>).
+    /// </summary>
+    public static class PurchaseKind
+    {
+        public const int PreciousGoods = PurchaseType.Standard;
+        public const int CreditPurchase = PurchaseType.Sale;
+        public const int UsedGoods = PurchaseType.Withdraw;
+        public const int CreditSale = PurchaseType.Modification;
+    }
+
+    /// <summary>
+    /// The purchase subtypes that earn a profit; the others settle an advance.
+    /// </summary>
+    public static class ContractSubType
+    {
+        public const int Sale = PurchaseType.Sale;
+        public const int PurchaseForSale = PurchaseType.Modification;
+    }
+
+    /// <summary>
+    /// Values of <see cref="Purchase.ChargeKind"/> for a withdrawal purchase: a charge for the
+    /// contract plus daily charges, or a fixed charge from the rate table.
+    /// </summary>
+    public static class WithdrawalChargeKind
+    {
+        public const int Regular = 0;
+        public const int Fix = 1;
+    }
+
+    public static class PurchaseProfitChargeKind
+    {
+        public const int Contract = WithdrawalChargeKind.Regular;
+    }
+
+    public static class InstallmentStatus
+    {
+        public const int Unpaid = 0;
+        public const int Overdue = 1;
+        public const int Paid = 2;
+    }
+
+    public static class TransactionStateKind
+    {
+        public const int Standard = PurchaseType.Standard;
+    }
+
+    /// <summary>
+    /// Units of <see cref="Thing.Unit"/>.
+    /// </summary>
+    public static class Unit
+    {
+        public const int Piece = 0;
+        public const int Gram = 1;
+    }
+
+    /// <summary>
+    /// Values of <see cref="Thing.Type"/>.
+    /// </summary>
+    public static class ThingType
+    {
+        public const int New = 1;
+        public const int Used = 2;
+        public const int ScrapMetal = 3;
+    }
+
+    /// <summary>
+    /// Values of Settings.DefaultSettlementOrder: the order in which a payment settles the costs.
+    /// </summary>
+    public static class SettlementOrder
+    {
+        public const int InitialFeeInterestCharges = 0;
+        public const int InitialFeeChargesInterest = 1;
+        public const int InterestInitialFeeCharges = 2;
+        public const int InterestChargesInitialFee = 3;
+        public const int ChargesInitialFeeInterest = 4;
+        public const int ChargesInterestInitialFee = 5;
+    }
+}

@@ -1,0 +1,24 @@
+using Ellenia.Core.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Contracts;
+using Ellenia.Pawnshop.Services.Model.Reports;
+using Xunit;
+
+namespace Ellenia.Pawnshop.Services.Model.Tests
+{
+    public class PurchaseViewCodesTests
+    {
+        [Fact]
+        public void GivesTheContractValuesUnderPrefixedKeys()
+        {
+            var contract = new PurchasePrintView { ContractNo = new Number("", 2024, 7), Amount = 500, ProfitNet = 10, ProfitVat = 2.3m };
+
+            var codes = new PurchaseViewCodes().GetItemCodes(contract);
+
+            Assert.Equal(contract.ContractNo, codes["um_nr_umowy"]);
+            Assert.Equal(500m, codes["um_kwota"]);
+            Assert.Equal(10m, codes["um_prowizja_net"]);
+            Assert.Equal(2.3m, codes["um_prowizja_vat"]);
+            Assert.Equal(12.3m, codes["um_prowizja"]);
+        }
+    }
+}
