@@ -8,7 +8,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
     using System.Collections.Generic;
     using System.Linq;
 
-    using DP = Ellenia.Pawnshop.Utils.FiscalPrinter.Model;
+    using DP = Ellenia.Core.Gui.FiscalPrinter;
 
     /// <summary>
     /// Reads the receipt header; Header stays null if the reply has no "tx" parameter.

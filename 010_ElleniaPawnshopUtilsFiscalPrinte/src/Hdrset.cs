@@ -4,7 +4,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
     using System.Collections.Generic;
     using System.Linq;
 
-    using DP = Ellenia.Pawnshop.Utils.FiscalPrinter.Model;
+    using DP = Ellenia.Core.Gui.FiscalPrinter;
 
     public class Hdrset : PosnetFrame
     {

@@ -4,12 +4,12 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
 
     public class Trline : PosnetFrame
     {
-        public Trline(Model.ReceiptItem item, int ptuIdx)
+        public Trline(Ellenia.Core.Gui.FiscalPrinter.ReceiptItem item, int ptuIdx)
             : base("trline", CreateParameters(item, ptuIdx))
         {
         }
 
-        private static Parameter[] CreateParameters(Model.ReceiptItem item, int ptuIdx)
+        private static Parameter[] CreateParameters(Ellenia.Core.Gui.FiscalPrinter.ReceiptItem item, int ptuIdx)
         {
             return new Parameter[] 
             { 

@@ -1,73 +1,45 @@
-namespace Ellenia.Pawnshop.Utils.FiscalPrinter
+namespace Ellenia.Core.Gui.FiscalPrinter
 {
     using System;
     using System.Collections.Generic;
-    using System.IO.Ports;
+    using System.Globalization;
     using System.Linq;
-    using Ellenia.Pawnshop.Utils.FiscalPrinter.Model;
+    using Ellenia.Core.Gui.FiscalPrinter.Helpers;
     using log4net;
 
     public class ThermalPrinter : IFiscalPrinter, IDisposable
     {
         #region Private fields
-        private readonly SerialPort _serialPort;
+        protected readonly IComm _comm;
         private readonly System.Text.Encoding _encoding;
-        private readonly string _technicalZero;
-        private ILog _logger = log4net.LogManager.GetLogger(typeof(ThermalPrinter));
+        protected readonly string _technicalZero;
+        protected readonly bool _nipForReceiver;
+        protected readonly bool _openDrawer;
+        protected ILog _logger = log4net.LogManager.GetLogger(typeof(ThermalPrinter));
         #endregion
 
         #region Public methods
 
-        public ThermalPrinter(string portName, int baudRate, string technicalZero)
+        public ThermalPrinter(IComm comm, string technicalZero, bool nipForReceiver, bool openDrawer)
         {
             _encoding = new MazoviaEncoding();
+            _comm = comm;
             _technicalZero = technicalZero;
-            _serialPort = new SerialPort();
-            _serialPort.PortName = portName;
-            _serialPort.BaudRate = baudRate;
-            _serialPort.ParityReplace = 63;
-            _serialPort.ReadTimeout = 5000;
-            _serialPort.WriteBufferSize = 4096;
-            _serialPort.WriteTimeout = 3000;
-            _serialPort.Handshake = Handshake.RequestToSend;
+            _nipForReceiver = nipForReceiver;
+            _openDrawer = openDrawer;
         }
 
         public void Dispose()
         {
-            if (_serialPort.IsOpen)
-            {
-                _serialPort.Close();
-            }
+            _comm.Dispose();
         }
 
-        private void Open()
-        {
-            // There are three attempts, counting down, so the last attempt has i == 0 and
-            // rethrows. The port is closed and the code waits 300 ms between attempts.
-            for (int i = 2; i >= 0; i--)
-            {
-                try
-                {
-                    _serialPort.Open();
-                    break;
-                }
-                catch (Exception ex)
-                {
-                    _logger.Error(string.Format("Error opening serial port (attempt: {0})", i), ex);
-                    Dispose();
-                    System.Threading.Thread.Sleep(300);
-                    if (i == 0)
-                        throw ex;
-                }
-            }
-        }
-
-        public string Initialize()
+        public virtual string Initialize()
         {
             try
             {
                 _logger.Info("Printer initialization");
-                Open();
+                _comm.Open();
                 // Error reporting mode 1 is set before the version query is sent.
                 ErrorMode(1);
                 return Version();
@@ -121,7 +93,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
             }
         }
 
-        public void LoginUser(string name, string pointNo)
+        public void LoginUser(string name, string pointNo, bool print)
         {
             try
             {
@@ -135,7 +107,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
             }
         }
 
-        public void LogoutUser(string name, string pointNo)
+        public void LogoutUser(string name, string pointNo, bool print)
         {
             try
             {
@@ -232,7 +204,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
             }
         }
  
-        private CashInfo GetCashInfo()
+        protected CashInfo GetCashInfo()
         {
             string result = null;
             try
@@ -311,13 +283,9 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
         private decimal? ParseDecimal(string data)
         {
             decimal tmp;
-            // The comma form is tried first so that a device value like "23.00" parses under a
-            // comma-decimal culture. The raw string is the fallback. Under a dot-decimal culture
-            // the first attempt can misread the value, because the comma is taken as a group
-            // separator.
-            if (decimal.TryParse(data.Replace('.', ','), out tmp))
-                return tmp;
-            if (decimal.TryParse(data, out tmp))
+            // The device writes "23.00"; read with a dot whatever the machine's culture, so the
+            // comma is not taken as a group separator.
+            if (decimal.TryParse(data.Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out tmp))
                 return tmp;
             return null;
         }
@@ -403,7 +371,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
             }
         }
 
-        public string Receipt(Receipt receipt)
+        public virtual ReceiptResult Receipt(Receipt receipt)
         {
             try
             {
@@ -498,7 +466,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
 
                 // drukowanie paragonu
                 var result = SendCommand("50#s", waitForResult: true);
-                return result;
+                return new ReceiptResult { ReceiptNo = result.Substring(1).Split('/').FirstOrDefault() };
             }
             catch (Exception ex)
             {
@@ -547,6 +515,39 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
             }
         }
 
+        public void OpenDrawer()
+        {
+            try
+            {
+                SendCommand("1$d");
+            }
+            catch (Exception ex)
+            {
+                _logger.Error("OpenDrawer method error", ex);
+                throw new Exception("Wystąpił błąd podczas otwierania szuflady", ex);
+            }
+        }
+
+        /// <summary>
+        /// The payment form for a receipt ending with "$y". This protocol's receipts name no form, so
+        /// each ends as a cash sale with "$e".
+        /// </summary>
+        protected bool PaymentForms(PaymentType paymentType, out string formName, out string formChar)
+        {
+            formName = null;
+            formChar = null;
+            return false;
+        }
+
+        /// <summary>
+        /// The three-character cashier code of the receipt ending ("???" when unknown): the point's
+        /// last digit and the user's first two characters.
+        /// </summary>
+        protected string LoginCode(int pos, string user)
+        {
+            return (pos % 10 + (user ?? string.Empty) + "??").Substring(0, 3);
+        }
+
         #endregion
 
         #region Communication
@@ -558,7 +559,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
         /// <param name="crc">Czy wygenerować CRC komendy</param>
         /// <param name="waitForResult">Czy czeka na wynik polecenia</param>
         /// <returns>W przypadku powodzenia zwraca treść odpowiedzi</returns>
-        private string SendCommand(string commandString, bool crc = true, bool waitForResult = false)
+        protected string SendCommand(string commandString, bool crc = true, bool waitForResult = false)
         {
             try
             {
@@ -574,7 +575,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
                 ret.Add(27);
                 ret.Add(92); // 27 92
                 var data = ret.ToArray();
-                _serialPort.Write(data, 0, data.Length);
+                _comm.Write(data);
             }
             catch (Exception ex)
             {
@@ -599,13 +600,12 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
                 do
                 {
                     System.Threading.Thread.Sleep(100);
-                    var buffer = new byte[_serialPort.BytesToRead];
+                    var buffer = _comm.Read();
                     if (buffer.Length > 0)
                     {
-                        var count = _serialPort.Read(buffer, 0, buffer.Length);
                         // Bytes are appended to the buffer, and the full buffer is parsed again
                         // each time.
-                        data += _encoding.GetString(buffer, 0, count);
+                        data += _encoding.GetString(buffer);
                         _logger.Warn(data);
                     }
                     if (Result.Parse(data, results, !waitForResult))
@@ -642,7 +642,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
         /// <summary>
         /// Kod kontrolny
         /// </summary>
-        private bool LastCommandSuccess()
+        protected bool LastCommandSuccess()
         {
             try
             {
@@ -671,10 +671,9 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
                 // ENQ (5) asks for the one-byte status. Bit 0 is the last transaction, bit 1 is
                 // transaction mode, bit 2 is the last command and bit 3 is fiscal mode. ReadByte
                 // waits at most ReadTimeout (5 s).
-                var data = new byte[] { 5 };
-                _serialPort.Write(data, 0, data.Length);
+                _comm.Write(new byte[] { 5 });
                 System.Threading.Thread.Sleep(100);
-                var res = _serialPort.ReadByte();
+                var res = _comm.ReadByte();
                 return new PrinterStatus
                 {
                     LastTransactionSuccess = ((res & 1) == 1),
@@ -693,7 +692,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
         /// <summary>
         /// Wersja oprogramowania
         /// </summary>
-        private string Version()
+        protected string Version()
         {
             try
             {
@@ -714,7 +713,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
         ///     0 – raportowanie błędów włączone
         ///     1 – raportowanie błędów wyłączone
         /// </param>
-        private void ErrorMode(int mode)
+        protected void ErrorMode(int mode)
         {
             try
             {

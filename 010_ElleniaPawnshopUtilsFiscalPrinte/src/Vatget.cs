@@ -2,7 +2,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
 {
     using System;
 
-    using DQ = Ellenia.Pawnshop.Utils.FiscalPrinter.Model;
+    using DQ = Ellenia.Core.Gui.FiscalPrinter;
 
     public class Vatget : PosnetFrame
     {

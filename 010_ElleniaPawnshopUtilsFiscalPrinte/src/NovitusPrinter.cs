@@ -19,7 +19,7 @@ namespace Ellenia.Core.Gui.FiscalPrinter
                 _logger.Info("Printer initialization");
                 _comm.Open();
                 // Serial connections get error mode 1 and all others mode 3.
-                ErrorMode(_comm.Type == CommType.Serial ? 1 : 3);
+                ErrorMode(_comm.Type == Helpers.Type.COM ? 1 : 3);
                 return Version();
             }
             catch (Exception ex)

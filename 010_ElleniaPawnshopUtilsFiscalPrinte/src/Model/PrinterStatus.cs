@@ -1,11 +1,11 @@
 using System;
 
-namespace Ellenia.Pawnshop.Utils.FiscalPrinter.Model
+namespace Ellenia.Core.Gui.FiscalPrinter
 {
     /// <summary>
     /// Represents a status info container for a fiscal printer. 
     /// </summary>
-    public class Status
+    public class PrinterStatus
     {
         /// <summary>
         /// A value indicating whether a printer is in the fiscalize mode

@@ -1,3 +1,5 @@
+using Ellenia.Pawnshop.Utils.FiscalPrinter;
+
 namespace Ellenia.Core.Gui.FiscalPrinter
 {
     public class Opendrwr : PosnetFrame
