@@ -425,7 +425,11 @@ namespace Ellenia.Core.Services
             return HandleException(() =>
             {
                 if (duplicate)
+                {
                     Item.IdCompany = companyId;
+                    // A copy carries the original's template list; it gets a list of its own.
+                    Item.Templates = new List<Template>(Item.Templates);
+                }
 
                 using (var session = SessionFactory.OpenSession())
                 {
