@@ -36,7 +36,7 @@ namespace Ellenia.Pawnshop.Services
         /// (IdCompany 0) together with the rows of the given company. Passing null for ids loads
         /// every setting; an array limits the query to those setting ids.
         /// </summary>
-        public Settings GetSettings(int idCompany, int[] ids)
+        public Settings GetSettings(int idCompany, params int[] ids)
         {
             return HandleException(
             () =>
@@ -483,9 +483,9 @@ namespace Ellenia.Pawnshop.Services
                                     break;
 
                                 case (int)SettingItem.CharacterCasingForThings:
-                                    // Only a stored 1 means Upper. Every other value, including
-                                    // other CharacterCasing values, falls back to Normal.
-                                    st.CharacterCasingForThings = setting.IntValue == 1 ? CharacterCasing.Upper : CharacterCasing.Normal;
+                                    // Only a stored 1 means AllUpper. Every other value, including
+                                    // other CharacterCasing values, falls back to None.
+                                    st.CharacterCasingForThings = setting.IntValue == 1 ? CharacterCasing.AllUpper : CharacterCasing.None;
                                     break;
                                 
                                 #endregion
@@ -1142,8 +1142,9 @@ namespace Ellenia.Pawnshop.Services
         }
 
         /// <summary>
-        /// An auction counts as in use when a Thing's Auctions text matches ";id;". That is, the
-        /// auction ids are kept in one ';'-delimited string, for example ";3;" for auction 3.
+        /// An auction counts as in use when a thing's auction slot (ThingAuction) holds ";id;" in
+        /// its Auctions text. That is, the auction ids are kept in one ';'-delimited string, for
+        /// example ";3;;7;" for auctions 3 and 7.
         /// </summary>
         public bool CanDeleteAuction(int idAuction)
         {
@@ -1153,8 +1154,8 @@ namespace Ellenia.Pawnshop.Services
                     {
                         using (var session = SessionFactory.OpenSession())
                         {
-                            var cri = session.CreateCriteria(typeof(Thing));
-                            cri.Add(Restrictions.Like("Auctions", string.Format(";{0};", idAuction)));
+                            var cri = session.CreateCriteria(typeof(ThingAuction));
+                            cri.Add(Restrictions.Like("Auctions", string.Format("%;{0};%", idAuction)));
                             cri.SetProjection(Projections.RowCount());
 
                             var cnt = cri.UniqueResult<int>();
@@ -1375,21 +1376,21 @@ namespace Ellenia.Pawnshop.Services
 
                 switch (operation)
                 {
-                    case (int)EventOperation.Cancellation:
+                    case EventScheme.CANCELLATION:
                         // For a cancellation, PawnsAvailable has to match whether the loan is an
                         // Installment. Installment loans get only schemes with PawnsAvailable, and
                         // every other type gets only schemes without it.
                         return schemes.Where(x => x.IsCancellation && x.PawnsAvailable == (type == LoanType.Installment)).ToList();
 
-                    case (int)EventOperation.Agreement:
+                    case EventScheme.AGREEMENT:
                         // Newest scheme first, ordered by descending Id.
                         return schemes.Where(x => x.IsAgreement).OrderByDescending(x => x.Id).ToList();
 
-                    case (int)EventOperation.Prolongate:
+                    case EventScheme.PROLONGATE:
                         // Only non-agreement schemes that allow prolongation, newest first.
                         return schemes.Where(x => x.IsAgreement == false && x.ProlongateAvailable).OrderByDescending(x => x.Id).ToList();
 
-                    case (int)EventOperation.Payment:
+                    case EventScheme.PAYMENT:
                         // Payment schemes exclude agreements and cancellations before the per-type
                         // filter below.
                         var newschemes = schemes.Where(
@@ -1421,11 +1422,11 @@ namespace Ellenia.Pawnshop.Services
 
                         return newschemes.ToList();
 
-                    case (int)EventOperation.Alienation:
+                    case EventScheme.ALIENATION:
                         return schemes.Where(x => x.IsAlienation).ToList();
                         
 
-                    case (int)EventOperation.SurplusRefund:
+                    case EventScheme.SURPLUS_REFUND:
                         return schemes.Where(x => x.IsSurplusRefund).ToList();
                         
 
@@ -1453,11 +1454,11 @@ namespace Ellenia.Pawnshop.Services
 
                 switch (operation)
                 {
-                    case (int)EventOperation.Cancellation:
+                    case PurchaseEventScheme.CANCELLATION:
                         return schemes.Where(x => x.IsCancellation && x.IsPreliminary == isPreliminary).ToList();
 
-                    // Operations 1, 4 and 2 are matched as raw numbers, not through
-                    // EventOperation.
+                    // Operations 1, 4 and 2 are PurchaseEventScheme's PROLONGATE, PAYMENT and
+                    // ALIENATION bits, written as raw numbers.
                     case 1:
                         // Prolongation needs both the preliminary flag and the reservation flag to
                         // match the purchase type.
@@ -1494,31 +1495,14 @@ namespace Ellenia.Pawnshop.Services
             }
 
             /// <summary>
-            /// SubType is a bit set. Each loan type maps to one bit: 1, 2, 4 or 8. A scheme matches
-            /// when its SubType contains that bit, so a SubType of 6 serves both Installment (2)
-            /// and PartialPaymentCredit (4).
+            /// SubType is a bit set. type is the bit of the loan type, as ChargesScheme.GetSubType
+            /// gives it: 1, 2, 4 or 8. A scheme matches when its SubType contains that bit, so a
+            /// SubType of 6 serves both Guarantors (2) and BillOfExchange (4).
             /// </summary>
-            public IList<ChargesScheme> GetChargesSchemes(int idCompany, int loanType, bool withCharges)
+            public IList<ChargesScheme> GetChargesSchemes(int idCompany, int type, bool withCharges)
             {
                 var schemes = GetSchemes<ChargesScheme>(idCompany);
-                // An unknown loanType leaves type at 0. Since (x & 0) == 0 always holds, every
-                // scheme then matches.
-                int type = 0;
-                switch (loanType)
-                {
-                    case (int)Installment.PawnShopTicket:
-                        type = 1;
-                        break;
-                    case (int)Installment.Installment:
-                        type = 2;
-                        break;
-                    case (int)Installment.PartialPaymentCredit:
-                        type = 4;
-                        break;
-                    case (int)Installment.SimpleLoan:
-                        type = 8;
-                        break;
-                }
+                // A type of 0 matches every scheme, since (x & 0) == 0 always holds.
 
                 if (withCharges == false)
                 {

@@ -6,7 +6,6 @@ using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
-using Ellenia.Pawnshop.Services.Model.Extensions;
 using NHibernate;
 using NHibernate.Criterion;
 

@@ -6,15 +6,11 @@ using NHibernate;
 using NHibernate.Criterion;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;
-using Ellenia.Core.Services.Model.Config.Converters;
-using Ellenia.Core.Services.Model.Doc.Converters;
 using Ellenia.Pawnshop.Services.Model.Config;
 using Contracts = Ellenia.Pawnshop.Services.Model.Contracts;
 using Events = Ellenia.Pawnshop.Services.Model.Events;
 using Ellenia.Core.Services.Model.Extensions;
 using System.Linq;
-using Scheduling = Ellenia.Pawnshop.Services.Model.Scheduling;
-using Ellenia.Core.Services.Model.Doc;
 using log4net;
 
 namespace Ellenia.Pawnshop.Services
@@ -261,8 +257,8 @@ namespace Ellenia.Pawnshop.Services
                            c.Add(Restrictions.Ge("SaleDate", thing.Contract.Date));
                            c.Add(Restrictions.Gt("Id", thing.Contract.Id));
                            c.SetProjection(Projections.Id());
+                           c.SetMaxResults(1);
 
-                           // More than one match makes UniqueResult throw rather than return true.
                            return c.UniqueResult<int?>() != null;
                        }
                    }, "Błąd podczas pobierania danych sprzedaży"

@@ -15,7 +15,6 @@ using Ellenia.Core.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
-using Ellenia.Core.Services.Model.SmsService;
 using Ellenia.Core.Services.Model.Extensions;
 
 #endregion
@@ -391,7 +390,7 @@ namespace Ellenia.Pawnshop.Services {
 
 				try {
 					if (contact.SmsInfo != null) {
-                        var result = GetSmsSender(sendingProfile_.Normal).Send(contract.Customer.Phone, contact.RegDescription);
+                        var result = GetSmsSender(contact.IdCompany).Send(contract.Customer.Phone, contact.RegDescription);
                         contact.SmsInfo.Id = result.Id;
                         if (result.Success) {
                             contact.SmsInfo.Status = SmsStatus.Delivered;

@@ -11,6 +11,7 @@ using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;
 using NHibernate.Criterion;
 using NHibernate.Transform;
+using ICriterion = Ellenia.Core.Services.Model.Criteria.ICriterion;
 
 namespace Ellenia.Pawnshop.Services {
     public partial class EventsService : BaseManager, IEventsService, IDataLoaderService {

@@ -8,11 +8,9 @@ using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
-using Ellenia.Pawnshop.Services.Model.Metadata;
 using NHibernate;
 using NHibernate.Criterion;
 using NHibernate.Transform;
-using Ellenia.Core.Services.Model.Configuration;
 using System.Threading.Tasks;
 using log4net;
 using System.Collections.Concurrent;
@@ -42,7 +40,7 @@ namespace Ellenia.Pawnshop.Services
                         Date = first.InDate,
                         Customer = first.Customer,
                         Address = first.Address,
-                        Amount = y.Sum(t=> Math.Round(t.AlienationTotalValue, 2, MidpointRounding.AwayFromZero)),
+                        Amount = y.Sum(t=> Math.Round(t.AlienationTotalValue.GetValueOrDefault(), 2, MidpointRounding.AwayFromZero)),
                         Things = string.Join(Environment.NewLine, y.Select(t => string.Format("{0} {1} o łącznej wartości {2:N2} zł", t.Description, t.QuantityDescription, t.AlienationTotalValue)))
                     };
                 }).ToList();
@@ -80,7 +78,7 @@ namespace Ellenia.Pawnshop.Services
                         Customer = first.Customer,
                         Address = first.Address,
                         Amount = y.Sum(t=> Math.Round(t.EstimatedTotalValue, 2, MidpointRounding.AwayFromZero)),
-                        AlienationAmount = y.Sum(t=> Math.Round(t.AlienationTotalValue, 2, MidpointRounding.AwayFromZero)),
+                        AlienationAmount = y.Sum(t=> Math.Round(t.AlienationTotalValue.GetValueOrDefault(), 2, MidpointRounding.AwayFromZero)),
                         Things = string.Join(Environment.NewLine, y.Select(t => string.Format("{0} {1} o łącznej wartości {2:N2} zł", t.Description, t.QuantityDescription, t.EstimatedTotalValue))),
                         AlienationThings = string.Join(Environment.NewLine, y.Select(t => string.Format("{0} {1} o łącznej wartości {2:N2} zł", t.Description, t.QuantityDescription, t.AlienationTotalValue)))
                     };
@@ -240,14 +238,15 @@ namespace Ellenia.Pawnshop.Services
                             info.OverdueContractCount += count;
                         }
 
-                        if ((type == (int)ContractType.Loan) && (status == (int)LoanStatus.Current))
+                        if ((type == (int)ContractType.Loan) && (status == (int)ContractStatus.Active))
                         {
                             info.CurrentContractCount += count;
                         }
                         else if ((type == (int)ContractType.Purchase))
                         {
-                            //tu zmiana polegajaca na dodaniu do typu Skup status: Wykup zwlekajacy
-                            if (status == (int)PurchaseStatus.Current || (status == (int)ContractStatus.Current && subType == (int)PurchaseSubType.Refinance))
+                            // A purchase whose redemption is deferred keeps the status Current, so it
+                            // counts here as well.
+                            if (status == (int)ContractStatus.Current)
                             {
                                 info.CurrentContractCount += count;
                             }
@@ -353,7 +352,7 @@ namespace Ellenia.Pawnshop.Services
         private ISmsSender GetSmsSender(int idCompany)
         {
             var configService = new ConfigurationService();
-            var settings = configService.GetSettings(idCompany, (int)KeyDescriptor.SmsGateway, (int)KeyDescriptor.SmsParameter1, (int)KeyDescriptor.SmsParameter2);
+            var settings = configService.GetSettings(idCompany, (int)Model.Config.SettingItem.SmsGateway, (int)Model.Config.SettingItem.SmsParameter1, (int)Model.Config.SettingItem.SmsParameter2);
 
             // Both login parameters must be set before a sender is built; the gateway setting
             // itself is not checked.

@@ -8,7 +8,6 @@ using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
 using NHibernate;
 using NHibernate.Criterion;
-using Ellenia.Pawnshop.Services.Model.Extensions;
 using Ellenia.Core.Services.Model.Extensions;
 
 namespace Ellenia.Pawnshop.Services
@@ -19,7 +18,7 @@ namespace Ellenia.Pawnshop.Services
         /// Deletes one operation and rolls the contract back to the state it had before it; a
         /// linked payment is deleted with it and both removals are logged in one transaction.
         /// </summary>
-        public void DeleteEvent(int idEvent, string userSymbol)
+        public void DeleteContractEvent(int idEvent, string userSymbol)
         {
             HandleException(() =>
             {

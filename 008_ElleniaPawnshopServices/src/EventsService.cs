@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Ellenia.Core.Services;
-using Ellenia.Core.Services.Exceptions;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Events;

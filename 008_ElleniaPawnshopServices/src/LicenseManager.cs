@@ -116,9 +116,9 @@ namespace Ellenia.Pawnshop.Services
             {
                 serializer.Serialize(ms, license);
 
-                var array = ms.GetBuffer();
+                var array = ms.ToArray();
 
-                using (var fs = new FileStream(Folders.UserDataPath + _dataFile, FileMode.Open, FileAccess.Write, FileShare.None))
+                using (var fs = new FileStream(Folders.UserDataPath + _dataFile, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     var key = GetSecurityKey();
                     var tdes = new DESCryptoServiceProvider { Key = key, IV = key };

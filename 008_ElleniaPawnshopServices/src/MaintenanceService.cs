@@ -3,10 +3,14 @@ using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;
 using Ellenia.Core.Services.Model.Extensions;
 using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Config;
 using Ellenia.Pawnshop.Services.Model.Config;
+using Ellenia.Pawnshop.Utils;
 using NHibernate;
 using NHibernate.Criterion;
 using System;
+using System.Globalization;
+using System.IO;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -23,11 +27,6 @@ namespace Ellenia.Pawnshop.Services
         public override IDatabaseUpdatesProvider GetDatabaseUpdatesProvider()
         {
             return new DatabaseUpdateProvider(Assembly.GetExecutingAssembly());
-        }
-
-        public override string JoinPermissions()
-        {
-            return Permissions.JoinPermissions();
         }
 
         /// <summary>
@@ -97,11 +96,11 @@ namespace Ellenia.Pawnshop.Services
                         // loop stops and null is returned.
                         if (node.Attributes["id"].Value == "ref")
                         {
-                            // Date and number are parsed with the current culture.
-                            DateTime obowiazuje = DateTime.Parse(node.Attributes["obowiazuje_od"].Value);
+                            // The date comes in ISO form and the rate with a decimal comma.
+                            DateTime obowiazuje = DateTime.Parse(node.Attributes["obowiazuje_od"].Value, CultureInfo.InvariantCulture);
                             if (obowiazuje <= DateTime.Now)
                             {
-                                return decimal.Parse(node.Attributes["oprocentowanie"].Value);
+                                return decimal.Parse(node.Attributes["oprocentowanie"].Value, CultureInfo.GetCultureInfo("pl-PL"));
                             }
                             break;
                         }
@@ -123,6 +122,40 @@ namespace Ellenia.Pawnshop.Services
             {
                 SmsScheduler.Start();
             }
+        }
+
+        /// <summary>
+        /// An update in the local updates folder wins; otherwise the update server is asked, and
+        /// the installer it gives is kept in the local folder, from which GetUpdate reads it.
+        /// </summary>
+        public override Core.Services.Model.Update CheckUpdates(Version current, Core.Services.Model.License license)
+        {
+            return HandleException(() =>
+            {
+                var manager = new UpdateManager();
+                var update = manager.CheckLocalUpdates(current);
+                if (update == null)
+                {
+                    update = manager.CheckRemoteUpdates(current, new Model.Config.License
+                    {
+                        Name = license.Name,
+                        Address = license.Address,
+                        Nip = license.Nip,
+                        LicenseNo = license.LicenseNo,
+                        UpdatesTo = license.UpdatesTo,
+                        DatabaseCreated = license.DatabaseCreated
+                    }, false);
+                    if (update != null)
+                        manager.SaveLocal(update);
+                }
+                return update == null ? null : new Core.Services.Model.Update { Version = update.Version, FileName = update.FileName };
+            }, "Błąd podczas sprawdzania aktualizacji programu!");
+        }
+
+        public override byte[] GetUpdate(Core.Services.Model.Update update)
+        {
+            return HandleException(() => File.ReadAllBytes(Path.Combine(Folders.UpdatesPath + update.Version, update.FileName)),
+                "Błąd podczas pobierania aktualizacji programu!");
         }
 
         public override void StartingActions(int idCompany)

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using Ellenia.Core.Services;
-using Ellenia.Core.Services.Collections;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Pawnshop.Services.Model;
 using NHibernate;

@@ -4,7 +4,6 @@ using System.Linq;
 using Ellenia.Core.Services;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Customers;
-using Ellenia.Pawnshop.Services.Handlers;
 using Ellenia.Pawnshop.Services.Helpers;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Contracts;

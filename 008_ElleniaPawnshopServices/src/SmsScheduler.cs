@@ -72,11 +72,15 @@ namespace Ellenia.Pawnshop.Services
         {
             TimeSpan interval = initial ? TimeSpan.FromMinutes(1) : TimeSpan.FromHours(1);
             // Runs are kept between 07:00 and 21:00; a next run past 21:00 is moved to 07:00
-            // tomorrow. At 20:30 an hour's wait would end at 21:30, so the wait becomes 10.5
-            // hours.
+            // tomorrow, one before 07:00 to 07:00 today. At 20:30 an hour's wait would end at
+            // 21:30, so the wait becomes 10.5 hours.
             if (DateTime.Now.Add(interval) > DateTime.Today.AddHours(21))
             {
                 interval = DateTime.Today.AddDays(1).AddHours(7) - DateTime.Now;
+            }
+            else if (DateTime.Now.Add(interval) < DateTime.Today.AddHours(7))
+            {
+                interval = DateTime.Today.AddHours(7) - DateTime.Now;
             }
 
             return interval.TotalMilliseconds;

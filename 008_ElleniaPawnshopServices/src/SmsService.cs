@@ -29,16 +29,16 @@ namespace Ellenia.Pawnshop.Services
                         Settings settings = configurationService.GetSettings
                             (
                                 idCompany,
-                                (int)DictionaryEnum.SmsLoansDays,
-                                (int)DictionaryEnum.SmsPurchaseDays,
-                                (int)DictionaryEnum.SmsExecutionDate
+                                (int)SettingItem.SmsLoansDays,
+                                (int)SettingItem.SmsPurchaseDays,
+                                (int)SettingItem.SmsExecutionDate
                             );
 
                         using (var session = SessionFactory.OpenSession())
                         {
-                            // With no stored run date the window starts today, so a first run
-                            // covers only contracts falling due from today's offset onward.
-                            DateTime lastDate = settings.SmsExecutionDate ?? DateTime.Today;
+                            // The window starts the day after the stored run date, so no day is
+                            // covered twice; with no stored run date it starts today.
+                            DateTime lastDate = settings.SmsExecutionDate?.AddDays(1) ?? DateTime.Today;
                             // The two generators are lazy; their queries and history lookups run
                             // here, inside this session, before the transaction opens.
                             List<Contact> contacts = GetLoanContacts(session, settings, idCompany, lastDate).Concat(GetPurchaseContacts(session, settings, idCompany, lastDate)).ToList();
@@ -53,10 +53,10 @@ namespace Ellenia.Pawnshop.Services
 
                                 // The setting key is composite (Id plus IdCompany); a company
                                 // without its own row gets one copied from the IdCompany 0 row.
-                                Setting logSetting = session.Get<Setting>(new Setting() { Id = (int)DictionaryEnum.SmsExecutionDate, IdCompany = idCompany });
+                                Setting logSetting = session.Get<Setting>(new Setting() { Id = (int)SettingItem.SmsExecutionDate, IdCompany = idCompany });
                                 if (logSetting == null)
                                 {
-                                    logSetting = session.Get<Setting>(new Setting() { Id = (int)DictionaryEnum.SmsExecutionDate, IdCompany = 0}).DeepCopy();
+                                    logSetting = session.Get<Setting>(new Setting() { Id = (int)SettingItem.SmsExecutionDate, IdCompany = 0}).DeepCopy();
                                     logSetting.IdCompany = idCompany;
                                 }
 
@@ -131,7 +131,7 @@ namespace Ellenia.Pawnshop.Services
             using (var session = SessionFactory.OpenSession())
             {
                 ICriteria ic = session.CreateCriteria<Setting>();
-                ic.Add(Restrictions.In("Id", new int[] { (int)DictionaryEnum.SmsLoansDays, (int)DictionaryEnum.SmsPurchaseDays }));
+                ic.Add(Restrictions.In("Id", new int[] { (int)SettingItem.SmsLoansDays, (int)SettingItem.SmsPurchaseDays }));
                 // Value is compared as text, so only the exact string "0" counts as disabled for
                 // either schedule.
                 ic.Add(Restrictions.Not(Restrictions.Eq("Value", "0")));
@@ -145,13 +145,13 @@ namespace Ellenia.Pawnshop.Services
         {
             if (settings.SmsLoansDays != ScheduleDays.None)
             {
-                // The window runs from the last run date to today, both shifted by the same
-                // schedule, so days missed between runs are still covered.
+                // The window runs from the first day not yet covered to today, both shifted by
+                // the same schedule, so days missed between runs are still covered.
                 DateTime dateFrom = lastDate.GetDate(settings.SmsLoansDays);
                 DateTime dateTo = DateTime.Today.GetDate(settings.SmsLoansDays);
 
                 ICriteria ic = session.CreateCriteria<LoanView>();
-                ic.Add(Restrictions.Lt("Status", (int)LoanStatus.Redeemed));
+                ic.Add(Restrictions.Lt("Status", (int)ContractStatus.Redeemed));
                 ic.Add(Restrictions.Le("TermDate", dateTo));
                 ic.Add(Restrictions.Ge("TermDate", dateFrom));
                 ic.Add(Restrictions.Eq("IdCompany", idCompany));
@@ -212,17 +212,16 @@ namespace Ellenia.Pawnshop.Services
 
                 ICriteria ic = session.CreateCriteria<PurchaseView>();
                 // Contracts already closed out are skipped; any other status is in scope.
-                ic.Add(Restrictions.Not(Restrictions.In("Status", new int[] { (int)PurchaseStatus.Redeemed, (int)PurchaseStatus.Sold, (int)PurchaseStatus.Claimed, (int)PurchaseStatus.Depreciated })));
+                ic.Add(Restrictions.Not(Restrictions.In("Status", new int[] { (int)ContractStatus.Redeemed, (int)ContractStatus.Saled, (int)ContractStatus.Reverse, (int)ContractStatus.Atrophied })));
                 ic.Add(Restrictions.Le("RedemptionDate", dateTo));
                 ic.Add(Restrictions.Ge("RedemptionDate", dateFrom));
                 ic.Add(Restrictions.Eq("IdCompany", idCompany));
                 IList<PurchaseView> purchases = ic.List<PurchaseView>();
 
-                // SingleOrDefault throws if more than one matching purchase scheme exists, unlike
-                // the loan path, which takes the first.
+                // The first matching scheme is taken, as on the loan path.
                 var schema = session.QueryOver<ContactScheme>()
                     .Where(x => x.SubType == (int)ContactSubType.Purchase && x.ContactType == (int)ContactType.Sms && x.Auto == true)
-                    .SingleOrDefault();
+                    .Take(1).SingleOrDefault();
                 if (string.IsNullOrEmpty(schema?.DefaultNote))
                 {
                     Logger.Warn("Wprowadź domyślną treść wiadomości SMS dla umów kupna-sprzedaży");
@@ -270,9 +269,9 @@ namespace Ellenia.Pawnshop.Services
             Settings settings = configurationService.GetSettings
                 (
                     idCompany,
-                    (int)DictionaryEnum.SmsGateway,
-                    (int)DictionaryEnum.SmsParameter1,
-                    (int)DictionaryEnum.SmsParameter2
+                    (int)SettingItem.SmsGateway,
+                    (int)SettingItem.SmsParameter1,
+                    (int)SettingItem.SmsParameter2
                 );
 
             // Both login parameters must be present; the gateway value itself is not checked here.

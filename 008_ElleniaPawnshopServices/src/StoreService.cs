@@ -268,7 +268,7 @@ namespace Ellenia.Pawnshop.Services
                             }
                             old.IdPicture = null;
                         }
-                        else                                    // nowe zdjecie/zmiana zdjecia
+                        else if (item.Picture.Body != null)     // nowe zdjecie/zmiana zdjecia
                         {
                             // A non-null Picture with a body is saved or updated and linked. A
                             // null Picture counts as removal, the same as a Picture with a null
@@ -719,9 +719,7 @@ namespace Ellenia.Pawnshop.Services
                                                 }
                                             }
 
-                                            // The check uses the sale thing's picture but removes
-                                            // the contract thing's picture id.
-                                            if (deletePictureAfterSale && x.FromSale.IdPicture != null)
+                                            if (deletePictureAfterSale && x.FromContract.IdPicture != null)
                                             {
                                                 pictureToRemoveIds.Add(x.FromContract.IdPicture.Value);
                                                 x.FromContract.IdPicture = null;
@@ -874,9 +872,7 @@ namespace Ellenia.Pawnshop.Services
 
                         foreach (var sale in record.Sales)
                         {
-                            // Every iteration reads the contract of the first sale line, not of
-                            // the current sale.
-                            var contract = session.Get<Contract>(record.Sales.First().IdContract);
+                            var contract = session.Get<Contract>(sale.IdContract);
                             if (contract is Purchase && (contract as Purchase).Type.IsOneOf(2, 4))
                             {
                                 // Purchase types 2 and 4 toggle between 1 and 7. A standalone
@@ -1153,7 +1149,7 @@ namespace Ellenia.Pawnshop.Services
 
         /// <summary>
         /// Sums value and quantity per unit. With more than one unit, quantity is nulled because it
-        /// cannot be added, and value is summed across all units. With no rows, First throws.
+        /// cannot be added, and value is summed across all units. With no rows, the summary is empty.
         /// </summary>
         public StoreView GetStoreSummary(IList<ICriterion> filter)
         {
@@ -1170,7 +1166,7 @@ namespace Ellenia.Pawnshop.Services
                 criteria.SetResultTransformer(Transformers.AliasToBean(typeof(StoreView)));
 
                 var totals = criteria.List<StoreView>();
-                var summary = totals.First();
+                var summary = totals.FirstOrDefault() ?? new StoreView();
                 summary.Description = "Ł Ą C Z N I E:";
                 if (totals.Count > 1)
                 {

@@ -99,7 +99,7 @@ namespace Ellenia.Pawnshop.Services.Config
 
             Directory.CreateDirectory(file);
 
-            using (var fs = new FileStream(file + @"\" + update.FileName, FileMode.Create, FileAccess.ReadWrite))
+            using (var fs = new FileStream(Path.Combine(file, update.FileName), FileMode.Create, FileAccess.ReadWrite))
             {                
                 using(var bw = new BinaryWriter(fs))
                 {

@@ -10,58 +10,53 @@ namespace Ellenia.Pawnshop.Services.Helpers
 	public static class DateTimeExtensions
 	{
 		/// <summary>
-		/// Zero yields DateTime.MinValue rather than an offset; values not listed return the date
-		/// unchanged.
+		/// Shifts the date by the reminder offset: N days before gives N days later, N days after
+		/// gives N days earlier. Today and values not listed return the date unchanged.
 		/// </summary>
 		public static DateTime GetDate(this DateTime date, ScheduleDays days)
 		{
 			switch (days)
 			{
-				case ScheduleDays.Zero:
-					date = DateTime.MinValue;
-					break;
-				case ScheduleDays.First:
+				case ScheduleDays.OneDayBefore:
 					date = date.AddDays(1);
 					break;
-				case ScheduleDays.Second:
+				case ScheduleDays.TwoDaysBefore:
 					date = date.AddDays(2);
 					break;
-				case ScheduleDays.Third:
+				case ScheduleDays.ThreeDaysBefore:
 					date = date.AddDays(3);
 					break;
-				case ScheduleDays.Fourth:
+				case ScheduleDays.FourDaysBefore:
 					date = date.AddDays(4);
 					break;
-				case ScheduleDays.Fifth:
+				case ScheduleDays.FiveDaysBefore:
 					date = date.AddDays(5);
 					break;
-				case ScheduleDays.Sixth:
+				case ScheduleDays.SixDaysBefore:
 					date = date.AddDays(6);
 					break;
-				case ScheduleDays.Seventh:
+				case ScheduleDays.SevenDaysBefore:
 					date = date.AddDays(7);
 					break;
-				// Fourteenth through Eighth count backwards: Fourteenth is one day earlier, Eighth
-				// seven days earlier.
-				case ScheduleDays.Fourteenth:
+				case ScheduleDays.OneDayAfter:
 					date = date.AddDays(-1);
 					break;
-				case ScheduleDays.Thirteenth:
+				case ScheduleDays.TwoDaysAfter:
 					date = date.AddDays(-2);
 					break;
-				case ScheduleDays.Twelfth:
+				case ScheduleDays.ThreeDaysAfter:
 					date = date.AddDays(-3);
 					break;
-				case ScheduleDays.Eleventh:
+				case ScheduleDays.FourDaysAfter:
 					date = date.AddDays(-4);
 					break;
-				case ScheduleDays.Tenth:
+				case ScheduleDays.FiveDaysAfter:
 					date = date.AddDays(-5);
 					break;
-				case ScheduleDays.Ninth:
+				case ScheduleDays.SixDaysAfter:
 					date = date.AddDays(-6);
 					break;
-				case ScheduleDays.Eighth:
+				case ScheduleDays.SevenDaysAfter:
 					date = date.AddDays(-7);
 					break;
 			}

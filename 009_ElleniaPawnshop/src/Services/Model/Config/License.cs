@@ -1,4 +1,5 @@
 using System;
+using Ellenia.Core.Services.Model;
 
 namespace Ellenia.Pawnshop.Services.Model.Config
 {

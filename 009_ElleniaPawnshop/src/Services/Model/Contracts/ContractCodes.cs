@@ -45,6 +45,8 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public const int Alienated = 3;
         /// <summary>Returned to the customer on payoff.</summary>
         public const int Returned = 4;
+        /// <summary>New item taken into the store by an intake document.</summary>
+        public const int New = 5;
         public const int Reserved = 6;
         public const int Sold = 7;
     }
@@ -64,6 +66,8 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public const int Sale = Repurchase;
         public const int Modification = Deferred;
         public const int Withdraw = Preliminary;
+        public const int Reliquidation = Standard;
+        public const int Resale = Reservation;
     }
 
     /// <summary>

@@ -85,6 +85,9 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public bool Block { get; set; }
         public bool ExcludeFromDiscount { get; set; }
 
+        /// <summary>Stock left, read from the store views by the store service; not stored.</summary>
+        public decimal? CurrentQuantity { get; set; }
+
         public decimal? EstimatedTotalValue => Quantity * EstimatedValue;
         public decimal? AlienationTotalValue => Quantity * AlienationValue;
         public decimal? NetValueTotal => Quantity * NetValue;
