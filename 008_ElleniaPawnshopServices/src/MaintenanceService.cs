@@ -29,6 +29,11 @@ namespace Ellenia.Pawnshop.Services
             return new DatabaseUpdateProvider(Assembly.GetExecutingAssembly());
         }
 
+        public override string JoinPermissions()
+        {
+            return Permissions.JoinPermissions();
+        }
+
         /// <summary>
         /// The base start runs first; a failure in rate loading or SMS setup is passed to TryRun
         /// and does not undo it.
