@@ -434,7 +434,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
                     .Generate(checkedTemplates, documents));
             }
 
-            _storeService.SaveInvoice(correction, documents, OtherData.Schedule);
+            _storeService.SaveInvoice(correction, documents, OtherData.Schedule, false, false);
             MainWindowModel.Current.RefreshBalance();
 
             return base.OnSaving();

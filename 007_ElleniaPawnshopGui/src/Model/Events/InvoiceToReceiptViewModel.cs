@@ -268,7 +268,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 						.Generate(checkedTemplates, docs);
 				});
 
-			_storeService.SaveInvoice(Invoice, docs, OtherData.Schedule);
+			_storeService.SaveInvoice(Invoice, docs, OtherData.Schedule, false, true);
 
 			MainWindowModel.Current.RefreshBalance();
 
