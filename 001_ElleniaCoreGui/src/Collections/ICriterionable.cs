@@ -1,4 +1,3 @@
-using Ellenia.Core.Gui.Binding;
 using Ellenia.Core.Services;
 using Ellenia.Core.Services.Model.Criteria;
 using System.Collections;

@@ -3,17 +3,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
-using Ellenia.Common.Model.Export;
 using Ellenia.Core.Gui.Collections;
 using Ellenia.Core.Gui.Helpers;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.Model.Customers;
-using Ellenia.Core.Service.Model.Messages.Sms;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Core.Services.Model.Customers;
-using Ellenia.Core.Services.Model.ExtendedProperties;
 using Ellenia.Core.Services.Model.Security;
 using Microsoft.Win32;
 using Ellenia.Core.Gui.Reports;
@@ -81,7 +78,7 @@ namespace Ellenia.Core.Gui.Model
                                                                   "121", "delete.png")                                                                 
                                                   .AddNewGroup(Resources.CMD_CUSTOMERS_PRINT,
                                                                   Resources.CMD_CUSTOMERS_PRINT_TOOLTIP,
-                                                                  "130", "print.png",
+                                                                  "130", "print.png", new[] {
                                                                   new ModuleCommand(new DelegateCommand(OnPrint, ContainsItems),
                                                                   Resources.CMD_CUSTOMERS_PRINT_ITEMS, "130", "print.png"),
                                                                   new ModuleCommand(new DelegateCommand(OnPrintItem, IsSelectedItem),
@@ -89,16 +86,16 @@ namespace Ellenia.Core.Gui.Model
                                                                   new ModuleCommand(new DelegateCommand(OnPrintSms, IsSelectedItem),
                                                                   Resources.CMD_CUSTOMERS_PRINT_SMS, "130", "print.png"),
                                                                   new ModuleCommand(new DelegateCommand(OnPrintLabel, IsSelectedItem),
-                                                                  Resources.CMD_CUSTOMERS_PRINT_LABEL, "130", "print.png"))
+                                                                  Resources.CMD_CUSTOMERS_PRINT_LABEL, "130", "print.png") })
                                                   .AddNewGroup(Resources.CMD_CUSTOMERS_EXPORT,
                                                                   Resources.CMD_CUSTOMERS_EXPORT_TOOLTIP,
-                                                                  "140", "export.png",
+                                                                  "140", "export.png", new[] {
                                                                   new ModuleCommand(new DelegateCommand(OnExport, ContainsItems),
                                                                   Resources.CMD_CUSTOMERS_EXPORT_CSV, "140", "export.png"),
                                                                   new ModuleCommand(new DelegateCommand(OnExportXml, ContainsItems),
                                                                   Resources.CMD_CUSTOMERS_EXPORT_XML, "140", "export.png"),
                                                                   new ModuleCommand(new DelegateCommand(OnExportItemXml, IsSelectedItem),
-                                                                  Resources.CMD_CUSTOMERS_EXPORT_ITEM_XML, "140", "export.png")) 
+                                                                  Resources.CMD_CUSTOMERS_EXPORT_ITEM_XML, "140", "export.png") }) 
                                                   .AddNewCommand(new DelegateCommand(OnImportXml),
                                                                   Resources.CMD_CUSTOMERS_IMPORT_XML,
                                                                   Resources.CMD_CUSTOMERS_IMPORT_XML_TOOLTIP,

@@ -131,7 +131,7 @@ namespace Ellenia.Core.Gui.Model
 
             // The property is toggled first, so the value saved for the current company is the new
             // one.
-            var settingMinTabMode = _configurationService.GetSetting((int)CoreSetting.MinTabMode, PrincipalHelper.Identity.Company.Id);
+            var settingMinTabMode = _configurationService.GetSetting(CoreSettings.CoreIdentifiers.MinTabMode, PrincipalHelper.Identity.Company.Id);
             settingMinTabMode.BoolValue = MinTabMode;
             _configurationService.UpdateSetting(settingMinTabMode, PrincipalHelper.Identity.Company.Id, null);
         }

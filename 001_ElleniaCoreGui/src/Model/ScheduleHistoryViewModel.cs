@@ -44,8 +44,8 @@ namespace Ellenia.Core.Gui.Model
                 new DelegateCommand(OnShowDetails, CanShowDetails),
                 Resources.CMD_SCHEDULE_SHOW_DETAILS,
                 Resources.CMD_SCHEDULE_SHOW_DETAILS_TOOLTIP,
-                icon: "show.png",
-                defaultKey: Key.F4)
+                image: "show.png",
+                key: Key.F4)
             .AddNewCommand(
                 new DelegateCommand(OnPrintSchedule, ContainsItems),
                 Resources.CMD_SCHEDULE_PRINT,

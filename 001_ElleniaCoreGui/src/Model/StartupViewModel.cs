@@ -17,6 +17,8 @@ namespace Ellenia.Core.Gui.Model
     using Ellenia.Core.Services.Model;
     using Ellenia.Core.Services.Model.Config;
     using Ellenia.Core.Services.Model.Criteria;
+    using License = Ellenia.Core.Services.Model.License;
+    using MessageBox = Ellenia.Core.Gui.Model.Base.MessageBox;
 
     /// <summary>
     /// View model for the login screen. It raises UserLogged only after authentication, the
@@ -319,7 +321,7 @@ namespace Ellenia.Core.Gui.Model
 
             // Settings are read for the company actually chosen, not for the startup company.
             CoreSettings settings = this.GetSettings((int)company.Id);
-            if (securityContext.PasswordChanged.HasValue && settings.ForcePasswordChange != ForcePasswordChange.Never)
+            if (securityContext.PasswordChanged.HasValue && settings.ForcePasswordChange != ForcePasswordChange.None)
             {
                 // ForcePasswordChange is a number of months. With 3, a password changed on the
                 // 10th expires three months later on the 10th, and a change is demanded only once

@@ -1,6 +1,4 @@
 using Ellenia.Core.Gui.Model.Base;
-using Ellenia.Core.Gui.Model.View.Control;
-using Ellenia.Core.Gui.View.Control;
 using Ellenia.Core.Gui.View.Main;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;

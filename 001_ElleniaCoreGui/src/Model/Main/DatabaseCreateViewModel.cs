@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
+using MessageBox = Ellenia.Core.Gui.Model.Base.MessageBox;
 
 namespace Ellenia.Core.Gui.Model.Main
 {

@@ -2,6 +2,7 @@ using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.View.Main;
 using System.Diagnostics;
 using System.Windows;
+using MessageBox = Ellenia.Core.Gui.Model.Base.MessageBox;
 using System.Threading.Tasks;
 using System;
 using System.Linq;

@@ -1,0 +1,22 @@
+using System.Windows.Input;
+
+namespace Ellenia.Core.Gui.View.Base
+{
+    /// <summary>
+    /// Parameter of a list's Sort command: the column (or comma-separated columns) and direction.
+    /// </summary>
+    public class ListSortDescription
+    {
+        public string Property { get; set; }
+        public bool Asc { get; set; }
+    }
+
+    /// <summary>
+    /// Parameter of a list's PreviewKey command: the key pressed and its modifiers.
+    /// </summary>
+    public class PreviewKeyDescription
+    {
+        public Key Key { get; set; }
+        public ModifierKeys ModifierKeys { get; set; }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Ellenia.Core.Gui.View.Config
+{
+    public partial class CompanyUpdateView : Window
+    {
+        public CompanyUpdateView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Ellenia.Core.Gui.View.Customers
+{
+    public partial class AuthorizePersonalDataView : Window
+    {
+        public AuthorizePersonalDataView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Ellenia.Core.Gui.View
+{
+    public partial class DocumentsListView : Window
+    {
+        public DocumentsListView()
+        {
+            InitializeComponent();
+        }
+    }
+}

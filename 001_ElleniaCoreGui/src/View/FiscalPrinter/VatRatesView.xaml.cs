@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Ellenia.Core.Gui.View.FiscalPrinter
+{
+    public partial class VatRatesView : Window
+    {
+        public VatRatesView()
+        {
+            InitializeComponent();
+        }
+    }
+}
