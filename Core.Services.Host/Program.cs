@@ -62,7 +62,7 @@ namespace Core.Services.Host
                 maintenance.StartingActions(company.Id);
 
             // The services live as long as the server: their leases never run out.
-            LifetimeServices.LeaseTime = TimeSpan.Zero;
+            LifetimeServices.LeaseTime = TimeSpan.FromDays(36500);
             var port = int.Parse(ConfigurationManager.AppSettings["server_port"]);
             var formatter = new BinaryServerFormatterSinkProvider { TypeFilterLevel = TypeFilterLevel.Full };
             ChannelServices.RegisterChannel(new TcpChannel(new Hashtable { { "port", port } }, new BinaryClientFormatterSinkProvider(), formatter), false);

@@ -87,7 +87,7 @@ namespace Ellenia.Pawnshop.Services
                     // This sets TLS 1.2 for the whole process, not just this client, and must
                     // happen before the request.
                     ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                    string data = webClient.DownloadString("https://www.nbp.pl/xml/stopy_procentowe.xml");
+                    string data = webClient.DownloadString(AppSetting.Get("nbp_url", "https://www.nbp.pl/xml/stopy_procentowe.xml"));
 
                     XmlDocument doc = new XmlDocument();
                     // No resolver, so the downloaded XML cannot pull in external entities.

@@ -61,7 +61,8 @@ namespace SMSApi.Api
 
         public StatusResponse Execute()
         {
-            var url = (ConfigurationManager.AppSettings["smsapi_url"] ?? "https://api.smsapi.pl").TrimEnd('/');
+            var url = ConfigurationManager.AppSettings["smsapi_url"];
+            url = (string.IsNullOrEmpty(url) ? "https://api.smsapi.pl" : url).TrimEnd('/');
             var query = string.Format("username={0}&password={1}&format=json&{2}",
                 Uri.EscapeDataString(_client.Username ?? ""), Uri.EscapeDataString(_client.PasswordHash ?? ""), Query);
             using (var web = new WebClient())

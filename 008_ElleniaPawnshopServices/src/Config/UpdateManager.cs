@@ -10,9 +10,10 @@ namespace Ellenia.Pawnshop.Services.Config
 {
     public class UpdateManager
     {
-        private string _url = "ftp://ftp.updates.example";
-        private string _userName = "updates_user";
-        private string _password = "<ftp-password>";
+        // The update server and its login: settings updates_url, updates_user, updates_password.
+        private string _url = AppSetting.Get("updates_url", "ftp://ftp.updates.example");
+        private string _userName = AppSetting.Get("updates_user", "updates_user");
+        private string _password = AppSetting.Get("updates_password", "<ftp-password>");
 
 
         public Update CheckLocalUpdates(Version current)

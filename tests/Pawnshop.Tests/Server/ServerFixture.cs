@@ -24,23 +24,29 @@ namespace Pawnshop.Tests.Server
 
         public string Folder { get; } = Path.Combine(Path.GetTempPath(), "host" + Guid.NewGuid().ToString("N"));
         public string Database { get; } = "pawnshop_test_" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        public int Port { get; }
+        public int Port { get; } = FreePort();
+
+        /// <summary>Ports on this machine the outside servers point at: the SMSApi service and the
+        /// NBP page (WebStandIn), the update server (stubs/UpdatesFtp, login updates/updates).
+        /// The tests that need a stand-in start it there.</summary>
+        public int WebPort { get; } = FreePort();
+        public int FtpPort { get; } = FreePort();
 
         public ServerFixture()
         {
             Directory.CreateDirectory(Folder);
             foreach (var file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
                 File.Copy(file, Path.Combine(Folder, Path.GetFileName(file)));
-            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
-            listener.Start();
-            Port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-
             var settingsFile = Path.Combine(Folder, "settings.config");
             var settings = XElement.Load(settingsFile);
             var dataSource = settings.Element("data_source");
             dataSource.Value = System.Text.RegularExpressions.Regex.Replace(dataSource.Value, "Initial Catalog=[^;]*", "Initial Catalog=" + Database);
             settings.Element("server_port").Value = Port.ToString();
+            settings.SetElementValue("smsapi_url", "http://127.0.0.1:" + WebPort);
+            settings.SetElementValue("nbp_url", "http://127.0.0.1:" + WebPort + "/xml/stopy_procentowe.xml");
+            settings.SetElementValue("updates_url", "ftp://127.0.0.1:" + FtpPort);
+            settings.SetElementValue("updates_user", "updates");
+            settings.SetElementValue("updates_password", "updates");
             settings.Save(settingsFile);
 
             lock (typeof(ServerFixture))
@@ -59,6 +65,15 @@ namespace Pawnshop.Tests.Server
                 Assert.False(_process.HasExited, "The server stopped; see " + Folder);
                 Thread.Sleep(500);
             }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
 
         private bool Listening()
