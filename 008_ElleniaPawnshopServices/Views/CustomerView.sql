@@ -1,6 +1,6 @@
 -- Customers for the lists: the address as Address.ToString() gives it ("City, Street Number"),
 -- the mailing address (Address2), and the entry dates of the personal-data register.
--- HasLoans is false until the contracts' views replace this one.
+-- HasLoans marks a customer with a loan contract.
 CREATE OR REPLACE VIEW CustomerView AS
 SELECT c.IDCustomer AS Id,
        c.Type,
@@ -21,7 +21,7 @@ SELECT c.IDCustomer AS Id,
        c.BankAccount,
        c.EmployerName,
        c.EmployerAddress,
-       false AS HasLoans,
+       EXISTS (SELECT 1 FROM Contracts k WHERE k.IdCustomer = c.IDCustomer AND k.ContractType = 1) AS HasLoans,
        c.EmployerAdditionalInfo,
        c.DurationOfContract,
        c.FormOfEmployment,

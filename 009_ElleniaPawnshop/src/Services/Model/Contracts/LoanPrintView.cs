@@ -40,6 +40,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public bool Prolonged { get; set; }
         public bool Sold { get; set; }
         public int Mark { get; set; }
+        public int Count { get; set; }
 
         public DateTime? Date { get; set; }
         public DateTime? DueDate { get; set; }

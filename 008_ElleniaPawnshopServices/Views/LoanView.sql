@@ -1,0 +1,30 @@
+-- The loan register. Costs are the costs agreed with the loan (initial fee, interest, charges);
+-- TermDate is the repayment term (the due date unless a term of its own was set); OverdueDays
+-- counts the days past the due date of a current or overdue loan; Prolonged marks a loan with a
+-- prolongation.
+CREATE OR REPLACE VIEW LoanView AS
+SELECT e.IDEvent AS Id,
+       e.IdCompany,
+       c.IdCustomer,
+       c.ContractNo,
+       cu.Name,
+       cu.Pesel,
+       cu.DocNumber,
+       c.Plenipotentiary,
+       e.Description,
+       e.Date,
+       l.DueDate,
+       coalesce(l.TermDate, l.DueDate) AS TermDate,
+       l.RefundDate,
+       l.Amount,
+       l.InitialFee + l.Interest + l.Charges AS Costs,
+       l.Type,
+       c.Status,
+       CASE WHEN c.Status IN (1, 2) AND l.DueDate < current_date THEN current_date - CAST(l.DueDate AS date) ELSE 0 END AS OverdueDays,
+       EXISTS (SELECT 1 FROM Events x JOIN Prolongates pr ON pr.IDEvent = x.IDEvent WHERE x.IdContract = e.IDEvent) AS Prolonged,
+       c.Sold,
+       c.Mark
+FROM Loans l
+JOIN Contracts c ON c.IDEvent = l.IDEvent
+JOIN Events e ON e.IDEvent = l.IDEvent
+LEFT JOIN Customers cu ON cu.IDCustomer = c.IdCustomer
