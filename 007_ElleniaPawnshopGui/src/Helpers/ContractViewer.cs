@@ -5,7 +5,6 @@ using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Gui.Model;
-using Ellenia.Pawnshop.Gui.Model.Helper;
 using Ellenia.Pawnshop.Gui.Properties;
 using Ellenia.Pawnshop.Services.Model;
 
@@ -33,9 +32,11 @@ namespace Ellenia.Pawnshop.Gui.Helpers
             {
                 // In the inventory screen with BarCodeForThings on, scans are left for item lookup
                 // and never open a contract.
+#if G25_G39
                 if (MainWindowModel.Current.Modules.CurrentModule.CurrentOption.Model is InventoryViewModel &&
                         Model.Global.Settings.BarCodeForThings)
                     return;
+#endif
 
                 // Scans are ignored while any second window, such as a dialog, is open, and when
                 // the data is blank.
@@ -87,19 +88,23 @@ namespace Ellenia.Pawnshop.Gui.Helpers
 
         public void ShowLoanContract(int idContract)
         {
+#if G8_G24
             var module = MainWindowModel.Current.Modules.ShowModule<LoanDetailsViewModel>(x => x.FilterById(idContract));
 
             // A null module is reported as missing permission.
             if (module == null)
                 MessageBox.ShowMessage(Resources.MENU_NO_PERMISSION, true);
+#endif
         }
 
         public void ShowPurchaseContract(int idContract)
         {
+#if G8_G24
             var module = MainWindowModel.Current.Modules.ShowModule<PurchaseDetailsViewModel>(x => x.FilterById(idContract));
 
             if (module == null)
                 MessageBox.ShowMessage(Resources.MENU_NO_PERMISSION, true);
+#endif
 
         }
 

@@ -357,7 +357,7 @@ namespace Ellenia.Pawnshop.Gui.Model
             // second copies the licence's demo flag into IsDemo, which re-checks the restore
             // commands.
             new LicenseViewModel(
-                l => l.VerifyVersion(System.Reflection.Assembly.GetEntryAssembly().GetName().Version),
+                l => new Services.Model.Config.License { UpdatesTo = l.UpdatesTo }.VerifyVersion(System.Reflection.Assembly.GetEntryAssembly().GetName().Version),
                 l => IsDemo = l.IsDemo).Show();
         }
 

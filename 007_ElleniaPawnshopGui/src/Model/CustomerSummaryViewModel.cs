@@ -2,7 +2,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 {
 	using System.Collections.Generic;
 
-	using Ellenia.Pawnshop.Gui.Model.Base;
+	using Ellenia.Core.Gui.Model.Base;
 	using Ellenia.Pawnshop.Gui.Collections;
 	using Ellenia.Pawnshop.Services.Model;
 	using Ellenia.Pawnshop.Utils;

@@ -5,7 +5,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 	using System.Linq;
 	using System.Windows.Input;
 
-	using Ellenia.Pawnshop.Gui.Model.Base;
+	using Ellenia.Core.Gui.Model.Base;
 	using Ellenia.Pawnshop.Gui.Collections;
 	using Ellenia.Pawnshop.Gui.Properties;
 	using Ellenia.Pawnshop.Gui.Reports;

@@ -10,7 +10,6 @@ using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Core.Services.Model.Security;
 using Ellenia.Pawnshop.Gui.Helpers;
-using Ellenia.Pawnshop.Gui.Model.Base;
 using Ellenia.Pawnshop.Gui.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Config;

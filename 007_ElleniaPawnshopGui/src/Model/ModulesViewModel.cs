@@ -81,7 +81,9 @@ namespace Ellenia.Pawnshop.Gui.Model
             new Module("Konfiguracja", "Ustawienia konfiguracyjne programu - dane firmy, oprocentowania, opłaty itp.", "images/config.png",
                 new List<Option>
                 {
+#if G40_G57
                     new Option("Dane firmy", "Edycja danych firmy, definiowanie użytkowników i uprawnień", null, new PawnshopViewModel())
+#endif
                 })
         };
 
@@ -104,6 +106,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         {
             var modules = new List<Module>();
 
+#if G8_G24
             modules.Add(new Module(Properties.Resources.MODULE_CONTRACT_DETAILS, Properties.Resources.MODULE_CONTRACT_DETAILS_TOOLTIP, "images/loan.png",
                 new List<Option>
                 {
@@ -116,6 +119,8 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new Option(Properties.Resources.MODULE_CONTRACT_LOANS, Properties.Resources.MODULE_CONTRACT_LOANS_TOOLTIP, "0", new LoansViewModel()),
                     new Option(Properties.Resources.MODULE_CONTRACT_PURCHASES, Properties.Resources.MODULE_CONTRACT_PURCHASES_TOOLTIP, "70", new PurchasesViewModel())
                 }));
+#endif
+#if G25_G39
             modules.Add(new Module(Properties.Resources.MODULE_CUSTOMERS, Properties.Resources.MODULE_CUSTOMERS_TOOLTIP, "images/customers.png",
                 new List<Option>
                 {
@@ -130,6 +135,8 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new Option(Properties.Resources.MODULE_STORE_ALENATION, Properties.Resources.MODULE_STORE_ALENATION_TOOLTIP, "260", new StoreAlienationsViewModel()),
                     new Option(Properties.Resources.MODULE_STORE_INVENTORY, Properties.Resources.MODULE_STORE_INVENTORY_TOOLTIP, "270", new StoreInventoryViewModel())
                 }));
+#endif
+#if G40_G57
             modules.Add(new Module(Properties.Resources.MODULE_ACCOUNTING, Properties.Resources.MODULE_ACCOUNTING_TOOLTIP, "images/cash.png",
                 new List<Option>
                 {
@@ -154,9 +161,11 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new Option(Properties.Resources.MODULE_SCHEDULE_PLANNING, Properties.Resources.MODULE_SCHEDULE_PLANNING_TOOLTIP, "400", new ScheduleViewModel()),
                     new Option(Properties.Resources.MODULE_SCHEDULE_HISTORY, Properties.Resources.MODULE_SCHEDULE_HISTORY_TOOLTIP, "400", new ScheduleHistoryViewModel())
                 }) { Info = ScheduleTaskCounter() });
+#endif
             // This unnamed module is a spacer that separates configuration from the other
             // sections; having no options, it always passes the permission filter.
             modules.Add(new Module(null, null, "images/config.png", null));
+#if G40_G57
             modules.Add(new Module(Properties.Resources.MODULE_CONFIGURATION, Properties.Resources.MODULE_CONFIGURATION_TOOLTIP, "images/config.png",
                 new List<Option>
                 {
@@ -164,6 +173,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new Option(Properties.Resources.MODULE_CONFIGURATION_SCHEMES, Properties.Resources.MODULE_CONFIGURATION_SCHEMES_TOOLTIP, "529", new SchemesViewModel()),
                     new Option(Properties.Resources.MODULE_CONFIGURATION_OTHERS, Properties.Resources.MODULE_CONFIGURATION_OTHERS_TOOLTIP, "539", new SettingsViewModel())
                 }));
+#endif
 
             // A module whose options were all filtered out is removed here. Spacers always remain,
             // so the list is never empty and First below always finds an item.

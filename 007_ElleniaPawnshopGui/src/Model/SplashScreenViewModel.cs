@@ -6,10 +6,10 @@ using log4net;                              // ILog
 using System.Threading;                     // Thread
 using System.Threading.Tasks;
 
-using Ellenia.Pawnshop.Gui.Model.Base;        // ViewModel
+using Ellenia.Core.Gui.Model.Base;            // ViewModel
 using Ellenia.Pawnshop.Gui.View;              // SplashScreenView
-using Ellenia.Pawnshop.Services.Model.Config; // LicenceException
-using MessageBox = Ellenia.Pawnshop.Gui.Model.Base.MessageBox;
+using Ellenia.Core.Services.Model;            // LicenceException
+using MessageBox = Ellenia.Core.Gui.Model.Base.MessageBox;
 
 
 namespace Ellenia.Pawnshop.Gui.Model

@@ -196,7 +196,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 return;
             }
 
-            var context = _configurationService.Authenticate(User, Password, Global.PawnshopId);
+            var context = _maintenanceService.Authenticate(User, Password, Global.PawnshopId);
             if (!context.IsAuthenticated)
             {
                 PasswordError = true;
@@ -219,9 +219,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 return;
             }
 
-            PrincipalHelper.SetPrincipal(new PawnshopPrincipal(
-                new PawnshopIdentity(context.Symbol, context.Name, pawnshopId, Global.Pawnshop.Symbol, context.IsInternal),
-                context.Permissions));
+            PrincipalHelper.SetPrincipal(new CompanyPrincipal(new CompanyIdentity(context, Global.Pawnshop), context.Permissions));
             Password = string.Empty;
             UserError = false;
             UserToolTip = null;
@@ -256,7 +254,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         public System.Windows.Input.ICommand LicenceCommand { get; set; }
         private void OnLicence()
         {
-            LicenseViewModel model = new LicenseViewModel(CheckLicence);
+            var model = new Core.Gui.Model.LicenseViewModel(null, l => { App.License = l; CheckLicence(); });
             model.Show();
         }
 
@@ -268,7 +266,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 System.Diagnostics.Process.Start(AppDomain.CurrentDomain.BaseDirectory + "Help\\historia zmian.pdf");
                 Setting setting = _configurationService.GetSetting(209, Global.PawnshopId);
                 setting.Value = Version;
-                _configurationService.UpdateSetting(setting);
+                _configurationService.UpdateSetting(setting, Global.PawnshopId, null);
                 ChangelogVisible = false;
             }
             catch (Exception ex)
@@ -300,7 +298,7 @@ namespace Ellenia.Pawnshop.Gui.Model
             LoginEnabled = true;
             LicenceVisible = false;
 
-            License license = Gui.App.License;
+            var license = Gui.App.License;
 
             var leftDays = license.LeftDays(DateTime.Today);
             if (license.IsDemo)

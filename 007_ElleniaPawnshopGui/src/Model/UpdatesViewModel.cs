@@ -83,7 +83,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                         SaveVisible = true;
                         try
                         {
-                            App.License.VerifyVersion(_update.Version);
+                            new Services.Model.Config.License { UpdatesTo = App.License.UpdatesTo }.VerifyVersion(_update.Version);
                             Info = string.Format("Dostępna jest nowa wersja programu: {0}", _update.Version.ToString(4));
                             SaveText = "Aktualizuj program";
                         }

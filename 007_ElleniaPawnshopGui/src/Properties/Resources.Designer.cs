@@ -214,9 +214,39 @@ namespace Ellenia.Pawnshop.Gui.Properties {
             }
         }
         
+        public static string APP_BARCODE_READER_CONNECT_ERROR {
+            get {
+                return ResourceManager.GetString("APP_BARCODE_READER_CONNECT_ERROR", resourceCulture);
+            }
+        }
+        
+        public static string APP_BARCODE_READER_CONNECT_ERROR_TOOLTIP {
+            get {
+                return ResourceManager.GetString("APP_BARCODE_READER_CONNECT_ERROR_TOOLTIP", resourceCulture);
+            }
+        }
+        
         public static string APP_CAPSLOCK {
             get {
                 return ResourceManager.GetString("APP_CAPSLOCK", resourceCulture);
+            }
+        }
+        
+        public static string APP_DEMO {
+            get {
+                return ResourceManager.GetString("APP_DEMO", resourceCulture);
+            }
+        }
+        
+        public static string APP_DEMO_ENDED {
+            get {
+                return ResourceManager.GetString("APP_DEMO_ENDED", resourceCulture);
+            }
+        }
+        
+        public static string APP_DEMO_ENDING {
+            get {
+                return ResourceManager.GetString("APP_DEMO_ENDING", resourceCulture);
             }
         }
         
@@ -226,15 +256,57 @@ namespace Ellenia.Pawnshop.Gui.Properties {
             }
         }
         
+        public static string APP_FISCAL_PRINTER_CONNECT_ERROR {
+            get {
+                return ResourceManager.GetString("APP_FISCAL_PRINTER_CONNECT_ERROR", resourceCulture);
+            }
+        }
+        
+        public static string APP_FISCAL_PRINTER_CONNECT_ERROR_TOOLTIP {
+            get {
+                return ResourceManager.GetString("APP_FISCAL_PRINTER_CONNECT_ERROR_TOOLTIP", resourceCulture);
+            }
+        }
+        
         public static string APP_LOGIN {
             get {
                 return ResourceManager.GetString("APP_LOGIN", resourceCulture);
             }
         }
         
+        public static string APP_LOGIN_EMPTY_PWD {
+            get {
+                return ResourceManager.GetString("APP_LOGIN_EMPTY_PWD", resourceCulture);
+            }
+        }
+        
+        public static string APP_LOGIN_EMPTY_SYMBOL {
+            get {
+                return ResourceManager.GetString("APP_LOGIN_EMPTY_SYMBOL", resourceCulture);
+            }
+        }
+        
+        public static string APP_LOGIN_INVALID_SYMBOL_OR_PWD {
+            get {
+                return ResourceManager.GetString("APP_LOGIN_INVALID_SYMBOL_OR_PWD", resourceCulture);
+            }
+        }
+        
+        public static string APP_ORDER_PROGRAM {
+            get {
+                return ResourceManager.GetString("APP_ORDER_PROGRAM", resourceCulture);
+            }
+        }
+        
         public static string APP_ORDER_TOOLTIP {
             get {
                 return ResourceManager.GetString("APP_ORDER_TOOLTIP", resourceCulture);
+            }
+        }
+        
+        public static string APP_ORDER_UPDATES {
+            get {
+                return ResourceManager.GetString("APP_ORDER_UPDATES", resourceCulture);
             }
         }
         
@@ -307,6 +379,18 @@ namespace Ellenia.Pawnshop.Gui.Properties {
         public static string APP_START {
             get {
                 return ResourceManager.GetString("APP_START", resourceCulture);
+            }
+        }
+        
+        public static string APP_UPDATES_ENDED {
+            get {
+                return ResourceManager.GetString("APP_UPDATES_ENDED", resourceCulture);
+            }
+        }
+        
+        public static string APP_UPDATES_ENDING {
+            get {
+                return ResourceManager.GetString("APP_UPDATES_ENDING", resourceCulture);
             }
         }
         
@@ -1102,9 +1186,45 @@ namespace Ellenia.Pawnshop.Gui.Properties {
             }
         }
         
+        public static string CMD_CUSTOMERS_EXPORT_CSV {
+            get {
+                return ResourceManager.GetString("CMD_CUSTOMERS_EXPORT_CSV", resourceCulture);
+            }
+        }
+        
+        public static string CMD_CUSTOMERS_EXPORT_CSV_TOOLTIP {
+            get {
+                return ResourceManager.GetString("CMD_CUSTOMERS_EXPORT_CSV_TOOLTIP", resourceCulture);
+            }
+        }
+        
         public static string CMD_CUSTOMERS_EXPORT_TOOLTIP {
             get {
                 return ResourceManager.GetString("CMD_CUSTOMERS_EXPORT_TOOLTIP", resourceCulture);
+            }
+        }
+        
+        public static string CMD_CUSTOMERS_EXPORT_XML {
+            get {
+                return ResourceManager.GetString("CMD_CUSTOMERS_EXPORT_XML", resourceCulture);
+            }
+        }
+        
+        public static string CMD_CUSTOMERS_EXPORT_XML_TOOLTIP {
+            get {
+                return ResourceManager.GetString("CMD_CUSTOMERS_EXPORT_XML_TOOLTIP", resourceCulture);
+            }
+        }
+        
+        public static string CMD_CUSTOMERS_IMPORT_XML {
+            get {
+                return ResourceManager.GetString("CMD_CUSTOMERS_IMPORT_XML", resourceCulture);
+            }
+        }
+        
+        public static string CMD_CUSTOMERS_IMPORT_XML_TOOLTIP {
+            get {
+                return ResourceManager.GetString("CMD_CUSTOMERS_IMPORT_XML_TOOLTIP", resourceCulture);
             }
         }
         
@@ -2140,6 +2260,12 @@ namespace Ellenia.Pawnshop.Gui.Properties {
             }
         }
         
+        public static string CONFIG_PREMISSION_PROFILE_EXISTS {
+            get {
+                return ResourceManager.GetString("CONFIG_PREMISSION_PROFILE_EXISTS", resourceCulture);
+            }
+        }
+        
         public static string CONTRACT_ADDRESS {
             get {
                 return ResourceManager.GetString("CONTRACT_ADDRESS", resourceCulture);
@@ -2641,6 +2767,12 @@ namespace Ellenia.Pawnshop.Gui.Properties {
         public static string CUSTOMER {
             get {
                 return ResourceManager.GetString("CUSTOMER", resourceCulture);
+            }
+        }
+        
+        public static string CUSTOMERS_NO_ACCESS_TO_PERSONAL_DATA {
+            get {
+                return ResourceManager.GetString("CUSTOMERS_NO_ACCESS_TO_PERSONAL_DATA", resourceCulture);
             }
         }
         
@@ -3199,6 +3331,18 @@ namespace Ellenia.Pawnshop.Gui.Properties {
         public static string DOCUMENT_OPEN_ERROR {
             get {
                 return ResourceManager.GetString("DOCUMENT_OPEN_ERROR", resourceCulture);
+            }
+        }
+        
+        public static string ERROR_PROFILE_NAME_EMPTY {
+            get {
+                return ResourceManager.GetString("ERROR_PROFILE_NAME_EMPTY", resourceCulture);
+            }
+        }
+        
+        public static string ERROR_SCHEME_NAME_EMPTY {
+            get {
+                return ResourceManager.GetString("ERROR_SCHEME_NAME_EMPTY", resourceCulture);
             }
         }
         
@@ -4399,6 +4543,12 @@ namespace Ellenia.Pawnshop.Gui.Properties {
         public static string REPORT_TYPE {
             get {
                 return ResourceManager.GetString("REPORT_TYPE", resourceCulture);
+            }
+        }
+        
+        public static string RIBBONCOMMANDS_MODULEGROUPNAME_CONFIG {
+            get {
+                return ResourceManager.GetString("RIBBONCOMMANDS_MODULEGROUPNAME_CONFIG", resourceCulture);
             }
         }
         

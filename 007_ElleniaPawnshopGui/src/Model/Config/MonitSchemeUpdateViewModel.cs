@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using Ellenia.Pawnshop.Gui.Model.Base;
+using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Pawnshop.Gui.View.Base;
 using Ellenia.Pawnshop.Gui.View.Config;
 using Ellenia.Pawnshop.Services.Model;

@@ -6,7 +6,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 	using System.Linq.Expressions;
 	using System.Threading;
 
-	using Ellenia.Pawnshop.Gui.Model.Base;
+	using Ellenia.Core.Gui.Model.Base;
 	using Ellenia.Pawnshop.Gui.View.Contracts;
 	using Ellenia.Pawnshop.Services.Model;
 	using Ellenia.Pawnshop.Services.Model.Config;

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Ellenia.Pawnshop.Gui.Model.Base;
+using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Pawnshop.Gui.Reports;
 using Ellenia.Pawnshop.Gui.View.Contracts;
 using Ellenia.Pawnshop.Services.Contracts;

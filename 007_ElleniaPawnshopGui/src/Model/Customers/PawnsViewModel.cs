@@ -1,4 +1,4 @@
-using Ellenia.Pawnshop.Gui.Model.Base;
+using Ellenia.Core.Gui.Model.Base;
 
 namespace Ellenia.Pawnshop.Gui.Model.Customers
 {

@@ -3,7 +3,7 @@ namespace Ellenia.Pawnshop.Gui.Model.FiscalPrinter
 	using System;
 	using System.Collections.Generic;
 
-	using Ellenia.Pawnshop.Gui.Model.Base;
+	using Ellenia.Core.Gui.Model.Base;
 	using Ellenia.Pawnshop.Gui.View.FiscalPrinter;
 	using Ellenia.Pawnshop.Utils.FiscalPrinter.Model;
 

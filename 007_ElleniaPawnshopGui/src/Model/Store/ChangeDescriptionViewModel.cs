@@ -1,4 +1,4 @@
-using Ellenia.Pawnshop.Gui.Model.Base;
+using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Pawnshop.Gui.View.Store;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Contracts;

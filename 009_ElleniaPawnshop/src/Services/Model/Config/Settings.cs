@@ -10,7 +10,7 @@ namespace Ellenia.Pawnshop.Services.Model.Config
     /// Typed snapshot of the Setting rows; it is Serializable so DeepCopy can clone it.
     /// </summary>
     [Serializable]
-    public class Settings
+    public class Settings : CoreSettings
     {
         public decimal IncreasingPawnsValue { get; set; }
         public int RoundingMethod { get; set; }
@@ -73,17 +73,9 @@ namespace Ellenia.Pawnshop.Services.Model.Config
 	    public RrsoMethod RRSOMethod { get; set; }
 	    public DefaultFilterUnclosed DefaultFilterUnclosed { get; set; }
         
-        public bool AutoBackups { get; set; }
-        public bool GetUpdates { get; set; }
-        public string ColorScheme { get; set; }
         public bool ShowPrintDialog { get; set; }
-        public bool QuestionBeforeExit { get; set; }
-        public string LastLoggedUser { get; set; }
-        public RegistryShowDetails RegistryShowDetails { get; set; }
-        public string LastViewedChangelog { get; set; }
         public bool AutoInterestRate  { get; set; }
 
-        public string[] CustomizedDescriptions { get; set; }        
         public bool VerifyOverdueInterest { get; set; }
 
         public int SalesMinProfitRates { get; set; }
@@ -91,13 +83,7 @@ namespace Ellenia.Pawnshop.Services.Model.Config
 
         public bool InventoryNetAmountForNewThings { get; set; }
 
-        public bool FiscalPrinter { get; set; }
-        public int FiscalPrinterCOM { get; set; }
-        public string FiscalPrinterCOMName { get; set; }
-        public int FiscalPrinterBaudRate { get; set; }
         public int FiscalPrinterBaudRateValue { get; set; }
-        public FiscalPrinterProtocol FiscalPrinterProtocol { get; set; }
-        public string FiscalPrinterTechnicalZeroSymbol { get; set; }
         public bool FiscalPrinterPrintForInvoice { get; set; }
 
         public ScheduleDays SchedulerPaymentDeadline { get; set; }
@@ -178,55 +164,16 @@ namespace Ellenia.Pawnshop.Services.Model.Config
         public ScheduleDays SchedulerAuctionDeadline { get; set; }
 
         // Program and workstation.
-        public bool AutoPrinting { get; set; }
-        public bool RememberLastLoggedUser { get; set; }
-        public ForcePasswordChange ForcePasswordChange { get; set; }
-        public int AutoLoggoutTime { get; set; }
-        public int PersonalDataAuthorizationMethod { get; set; }
-        public string AddressPrefix { get; set; }
         public bool HideSourceOfIncome { get; set; }
-        public string EditorProgram { get; set; }
-        public string EditorProgramArgs { get; set; }
-        public string EditorLabelPrinter1 { get; set; }
-        public string EditorLabelPrinter2 { get; set; }
-        public string EditorLabelPrinter3 { get; set; }
-        public string EditorLabelPrinter4 { get; set; }
-        public string EditorLabelPrinter5 { get; set; }
-        public CharacterCasing CharacterCasing { get; set; }
         public CharacterCasing CharacterCasingForThings { get; set; }
-        public int ScannerDpi { get; set; }
-        public int ScannerQuality { get; set; }
-        public bool MinTabMode { get; set; }
-        public bool HeadersDuringExports { get; set; }
 
         // Devices.
-        public FiscalPrinterCommType FiscalPrinterCommType { get; set; }
-        public string FiscalPrinterTcpHost { get; set; }
-        public int FiscalPrinterTcpPort { get; set; }
-        public int FiscalPrinterDataBits { get; set; }
-        public StopBits FiscalPrinterStopBits { get; set; }
-        public Parity FiscalPrinterParity { get; set; }
-        public Handshake FiscalPrinterHandshake { get; set; }
         public FiscalPrinterDocType FiscalPrinterDocType { get; set; }
         public FiscalPrinterOperationType FiscalPrinterOperationType { get; set; }
-        public bool FiscalPrinterLoginPrint { get; set; }
-        public bool FiscalPrinterNipForReceiver { get; set; }
-        public bool FiscalPrinterOpenDrawerAfterSale { get; set; }
-        public bool FiscalPrinterOpenDrawerAfterContract { get; set; }
         public bool BarCodeForContracts { get; set; }
         public bool BarCodeForThings { get; set; }
-        public int BarCodeCOM { get; set; }
-        public string BarCodeCOMName { get; set; }
-        public bool SignaturePad { get; set; }
-        public int SignaturePadType { get; set; }
-        public int SignaturePadPen { get; set; }
-        public bool WebCamera { get; set; }
 
         // SMS.
-        public bool SmsEnabled { get; set; }
-        public int SmsGateway { get; set; }
-        public string SmsParameter1 { get; set; }
-        public string SmsParameter2 { get; set; }
         public ScheduleDays SmsLoansDays { get; set; }
         public ScheduleDays SmsPurchaseDays { get; set; }
         public DateTime? SmsExecutionDate { get; set; }

@@ -1,0 +1,63 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows;
+using Ellenia.Core.Gui;
+using Ellenia.Core.Gui.Helpers;
+using Ellenia.Core.Services.Model;
+using Ellenia.Pawnshop.Gui.Helpers;
+using Ellenia.Pawnshop.Gui.Model;
+using Ellenia.Pawnshop.Services.Model;
+
+namespace Ellenia.Pawnshop.Gui
+{
+    /// <summary>
+    /// The client's start: the service proxies of the server named in settings.config, then the
+    /// splash screen's steps (licence, updates, settings, backup, starting actions), then the main
+    /// window (SplashScreenViewModel opens it).
+    /// </summary>
+    public partial class App : Application
+    {
+        /// <summary>The licence read from the licence file (the core's License.Current).</summary>
+        public static Core.Services.Model.License License
+        {
+            get { return Core.Services.Model.License.Current; }
+            set { Core.Services.Model.License.Current = value; }
+        }
+
+        /// <summary>The update found at the start (the core's Update.Current), or null.</summary>
+        public static Core.Services.Model.Update Update
+        {
+            get { return Core.Services.Model.Update.Current; }
+            set { Core.Services.Model.Update.Current = value; }
+        }
+
+        protected override void OnStartup(StartupEventArgs e)
+        {
+            base.OnStartup(e);
+
+            var version = Assembly.GetEntryAssembly().GetName().Version;
+            ServiceLocator.Start(ServiceProxies.Build(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.config")));
+            var maintenance = ServiceLocator.GetService<IMaintenanceService>();
+
+            new SplashScreenViewModel(Gui.Properties.Resources.APP_SPLASH_START)
+                .AddStep(() =>
+                {
+                    License = new LicenseManager().CheckLicense(null);
+                    new Services.Model.Config.License { UpdatesTo = License.UpdatesTo }.VerifyVersion(version);
+                }, Gui.Properties.Resources.APP_SPLASH_LICENSE)
+                .AddStep(() => Update = maintenance.StartupCheckUpdates(version, License), Gui.Properties.Resources.APP_SPLASH_UPDATES)
+                .AddStep(() =>
+                {
+                    Global.Reset();
+                    _ = Global.Settings;
+                }, Gui.Properties.Resources.APP_SPLASH_CONFIGURATION)
+                .AddStep(() => maintenance.BackupData(false, Folders.BackupsPath, Folders.DefaultBackupsPath), Gui.Properties.Resources.APP_SPLASH_BACKUP)
+                .AddStep(() => maintenance.StartingActions(Global.PawnshopId), Gui.Properties.Resources.APP_SPLASH_RUNNING)
+                // The repair starts the server's service through 006 (Pawnshop.Diagnostic), named by this instance.
+                .Start(Gui.Properties.Resources.APP_SPLASH_ENDING, null,
+                    ex => Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pawnshop.Diagnostic.exe"), Folders.Instance));
+        }
+    }
+}
