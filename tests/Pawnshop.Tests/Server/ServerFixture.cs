@@ -32,7 +32,13 @@ namespace Pawnshop.Tests.Server
         public int WebPort { get; } = FreePort();
         public int FtpPort { get; } = FreePort();
 
-        public ServerFixture()
+        public ServerFixture() : this(null)
+        {
+        }
+
+        /// <summary>Starts the server with TZ set to the zone given (of /usr/share/zoneinfo), so
+        /// that its clock reads that zone's time.</summary>
+        protected ServerFixture(string timeZone)
         {
             Directory.CreateDirectory(Folder);
             foreach (var file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
@@ -59,7 +65,10 @@ namespace Pawnshop.Tests.Server
                 }
             }
 
-            _process = Process.Start(new ProcessStartInfo("mono", "Core.Services.Host.exe") { WorkingDirectory = Folder, UseShellExecute = false });
+            var start = new ProcessStartInfo("mono", "Core.Services.Host.exe") { WorkingDirectory = Folder, UseShellExecute = false };
+            if (timeZone != null)
+                start.EnvironmentVariables["TZ"] = timeZone;
+            _process = Process.Start(start);
             for (var i = 0; i < 240 && !Listening(); i++)
             {
                 Assert.False(_process.HasExited, "The server stopped; see " + Folder);
