@@ -32,11 +32,9 @@ namespace Ellenia.Pawnshop.Gui.Helpers
             {
                 // In the inventory screen with BarCodeForThings on, scans are left for item lookup
                 // and never open a contract.
-#if G25_G39
-                if (MainWindowModel.Current.Modules.CurrentModule.CurrentOption.Model is InventoryViewModel &&
+                if (MainWindowModel.Current.Modules.CurrentModule.CurrentOption.Model is StoreInventoryViewModel &&
                         Model.Global.Settings.BarCodeForThings)
                     return;
-#endif
 
                 // Scans are ignored while any second window, such as a dialog, is open, and when
                 // the data is blank.
@@ -88,23 +86,19 @@ namespace Ellenia.Pawnshop.Gui.Helpers
 
         public void ShowLoanContract(int idContract)
         {
-#if G8_G24
             var module = MainWindowModel.Current.Modules.ShowModule<LoanDetailsViewModel>(x => x.FilterById(idContract));
 
             // A null module is reported as missing permission.
             if (module == null)
                 MessageBox.ShowMessage(Resources.MENU_NO_PERMISSION, true);
-#endif
         }
 
         public void ShowPurchaseContract(int idContract)
         {
-#if G8_G24
             var module = MainWindowModel.Current.Modules.ShowModule<PurchaseDetailsViewModel>(x => x.FilterById(idContract));
 
             if (module == null)
                 MessageBox.ShowMessage(Resources.MENU_NO_PERMISSION, true);
-#endif
 
         }
 

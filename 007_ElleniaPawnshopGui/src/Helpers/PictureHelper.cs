@@ -49,7 +49,7 @@ namespace Ellenia.Pawnshop.Gui.Helpers
             // Height keeps the aspect ratio with integer division, e.g. 1600x1200 becomes 400x300.
             // Images 400 pixels wide or narrower keep their size.
             var resizedImage = bitmap.PixelWidth > maxWidth ?
-                ((ImageSource)bitmap).CreateResizedImage(maxWidth, maxWidth * bitmap.PixelHeight / bitmap.PixelWidth, 1) :
+                CreateResizedImage(bitmap, maxWidth, maxWidth * bitmap.PixelHeight / bitmap.PixelWidth, 1) :
                 (BitmapSource)bitmap;
 
             using (var stream = new MemoryStream())
@@ -65,6 +65,25 @@ namespace Ellenia.Pawnshop.Gui.Helpers
 
                 return stream.ToArray();
             }
+        }
+
+        /// <summary>
+        /// The picture drawn at width × height pixels, inset by margin on every side.
+        /// </summary>
+        private static BitmapSource CreateResizedImage(ImageSource source, int width, int height, int margin)
+        {
+            var rect = new Rect(margin, margin, width - margin * 2, height - margin * 2);
+            var group = new System.Windows.Media.DrawingGroup();
+            System.Windows.Media.RenderOptions.SetBitmapScalingMode(group, System.Windows.Media.BitmapScalingMode.HighQuality);
+            group.Children.Add(new System.Windows.Media.ImageDrawing(source, rect));
+
+            var visual = new System.Windows.Media.DrawingVisual();
+            using (var context = visual.RenderOpen())
+                context.DrawDrawing(group);
+
+            var resized = new RenderTargetBitmap(width, height, 96, 96, System.Windows.Media.PixelFormats.Default);
+            resized.Render(visual);
+            return resized;
         }
     }
 }

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Ellenia.Core.Gui.Forms;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Services.Model.Criteria;
-using Ellenia.Core.Service.Model.Exceptions;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using Ellenia.Pawnshop.Gui.Properties;

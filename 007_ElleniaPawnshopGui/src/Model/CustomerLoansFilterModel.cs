@@ -12,7 +12,7 @@ namespace Ellenia.Pawnshop.Gui.Model
     /// Loan-contract filters for the customer details screen. BuildCriterions turns the selected
     /// values into query criteria and appends a matching text to CriterionDescription.
     /// </summary>
-    public class CustomerLoansFilterModel : CustomerDetailsFilterModel
+    public class CustomerLoansFilterModel : Core.Gui.Model.CustomerDetailsFilterModel
     {
         #region Prywatne właściwości
 

@@ -16,7 +16,6 @@ using System.Linq;
 using System.Windows;
 using Ellenia.Core.Gui.Model;
 using System.Windows.Controls;
-using Ellenia.Core.Gui.Filters;
 using Ellenia.Core.Gui.Extensions;
 using Ellenia.Pawnshop.Gui.Properties;
 

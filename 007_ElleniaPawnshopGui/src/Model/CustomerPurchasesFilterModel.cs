@@ -12,7 +12,7 @@ namespace Ellenia.Pawnshop.Gui.Model
     /// Purchase-contract filters. These follow the loan filters, but the date properties differ and
     /// the status handling is of its own kind.
     /// </summary>
-    public class CustomerPurchasesFilterModel : CustomerDetailsFilterModel
+    public class CustomerPurchasesFilterModel : Core.Gui.Model.CustomerDetailsFilterModel
     {
         #region Prywatne właściwości
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Ellenia.Core.Gui.Collections;
 using Ellenia.Core.Gui.Model;
 using Ellenia.Core.Gui.Model.Base;
-using Ellenia.Core.Gui.MVP;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Pawnshop.Gui.Helpers;
@@ -17,7 +16,7 @@ namespace Ellenia.Pawnshop.Gui.Model
     /// <summary>
     /// Вкладка продаж клиента
     /// </summary>
-    public class CustomerSalesViewModel : FilteredListViewModel<CustomerDetailsFilterModel, InvoiceView>, ICustomerDetailsViewModel
+    public class CustomerSalesViewModel : FilteredListViewModel<Core.Gui.Model.CustomerDetailsFilterModel, InvoiceView>, ICustomerDetailsViewModel
     {
         readonly IEventsService _eventService;
         readonly CustomersViewModel _parent;

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Ellenia.Core.Gui.Collections;
-using Ellenia.Core.Gui.Dialogs;
 using Ellenia.Core.Gui.Model.Base;
-using Ellenia.Core.Gui.Options;
 using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Gui.Helpers;
@@ -33,6 +31,8 @@ namespace Ellenia.Pawnshop.Gui.Model
         protected override IList<ModuleCommand> BuildCommands(IModuleCommandBuilder mcBuilder)
         {
             return mcBuilder
+                .AddNewCommand(new DelegateCommand(() => OnCashUpdate(new CashUpdateViewModel(new Supplement()))), Resources.CMD_EVENTS_ADD_CASH, Resources.CMD_EVENTS_ADD_CASH_TOOLTIP, null, "add.png")
+                .AddNewCommand(new DelegateCommand(() => OnCashUpdate(new CashUpdateViewModel(new Expense()))), Resources.CMD_EVENTS_REMOVE_CASH, Resources.CMD_EVENTS_REMOVE_CASH_TOOLTIP, null, "delete.png")
                 .AddNewCommand(new DelegateCommand(OnEditBalance), Resources.CMD_EVENTS_EDIT_BALANCE, Resources.CMD_EVENTS_EDIT_BALANCE_TOOLTIP, "volt", "cash_balance.png")
                 .AddNewCommand(new DelegateCommand(OnShowContractDetails, CanShowContractDetails), Resources.CMD_EVENTS_SHOW, Resources.CMD_EVENTS_SHOW_TOOLTIP, null, "show.png", Key.Return)
                 .AddNewCommand(new DelegateCommand(OnDelete, OnCanDelete), Resources.CMD_EVENTS_DELETE, Resources.CMD_EVENTS_DELETE_TOOLTIP, "volt", "delete.png")
@@ -119,6 +119,16 @@ namespace Ellenia.Pawnshop.Gui.Model
             }
         }
 
+        /// <summary>A supplement (cash in) or an expense (cash out) of the point's cash.</summary>
+        private void OnCashUpdate(CashUpdateViewModel model)
+        {
+            if (model.Show())
+            {
+                RefreshItems();
+                MainWindowModel.Current.RefreshBalance();
+            }
+        }
+
         public bool OnCanDelete()
         {
             // Rows with Id 0 can be neither deleted nor opened.
@@ -200,7 +210,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 var date = (ReportType == 0 ? Filter.Date : Filter.FromDate) ?? Filter.Date;
                 firstItem = new EventView()
                 {
-                    NextBalance = _contractService.GetBalance(date, Global.Pawnshop.Id)
+                    NextBalance = _contractService.GetBalance(date ?? DateTime.Today, Global.Pawnshop.Id)
                 };
             }
 
@@ -237,7 +247,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         public void OnShowDocument()
         {
             // The document is always opened with the Loan contract type.
-            new ContractViewer().ShowDocument(SelectedItem.Id, (int)ContractType.Loan);
+            new ContractViewer().ShowDocument(SelectedItem.Id, (int)Services.Model.Contracts.ContractType.Loan);
         }
     }
 }

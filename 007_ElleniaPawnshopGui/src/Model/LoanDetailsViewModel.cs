@@ -170,11 +170,12 @@ namespace Ellenia.Pawnshop.Gui.Model
 			{
 				if (LoanHistory != null)
 				{
+					// LoanScheme.ChargesTypes: 0 percentage, 1 amount, 2 automatic (a rate).
 					switch (LoanHistory.Loan.ChargesType)
 					{
-						case ChargesType.Percentage: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N4}%)";
-						case ChargesType.Amount: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N2}zł)";
-						case ChargesType.PercentagePerMonth: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N4}%)";
+						case 0: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N4}%)";
+						case 1: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N2}zł)";
+						case 2: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N4}%)";
 					}
 				}
 
@@ -305,9 +306,9 @@ namespace Ellenia.Pawnshop.Gui.Model
 			{
 				return new List<ContextMenuButonItem>
 				{
-					new ContextMenuButonItem("Etykieta zbiorcza dla wszystkich towarów", () => OnPrintLabel(PrintContractLabel.SummaryLabel)),
-					new ContextMenuButonItem("Etykieta osobna dla każdego towaru (etykieta umowy)", () => OnPrintLabel(PrintContractLabel.SeparateLabelsLoan)),
-					new ContextMenuButonItem("Etykieta osobna dla każdego towaru (etykieta towaru)", () => OnPrintLabel(PrintContractLabel.SeparateLabelsThing))
+					new ContextMenuButonItem("Etykieta zbiorcza dla wszystkich towarów", () => OnPrintLabel(PrintContractLabel.PrintContractSummary)),
+					new ContextMenuButonItem("Etykieta osobna dla każdego towaru (etykieta umowy)", () => OnPrintLabel(PrintContractLabel.PrintContractSeparate)),
+					new ContextMenuButonItem("Etykieta osobna dla każdego towaru (etykieta towaru)", () => OnPrintLabel(PrintContractLabel.PrintThingSeparate))
 				};
 			}
 		}
@@ -345,7 +346,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			// Shows the override cursor for the service calls. The using block restores it even if
 			// a call throws.
-			using (new OverrideCursor())
+			using (new OverrideCursor(Cursors.Wait))
 			{
 				// A lookup needs a non-empty prefix and a number that passes Number.IsValidNumber.
 				// Otherwise ContractId becomes null and the screen is cleared by RefreshData.
@@ -562,7 +563,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			// runs before the status 4, 10 and 11 check.
 			if (LoanHistory.Loan.Status == 5 || LoanHistory.State.Total.ToPay <= 0)
 			{
-				if (operation == 1 && LoanHistory.Loan.Type != Pawnshop.Services.Model.Contracts.LoanType.Buy)
+				if (operation == 1 && LoanHistory.Loan.Type != Pawnshop.Services.Model.Contracts.LoanType.Auto)
 				{
 					if (!MessageBox.ShowQuestion("Umowa została spłacona. Czy chcesz mimo to dokonać korekty wpłat klienta?"))
 					{
@@ -611,7 +612,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
 			// A charge needs at least one charges scheme for the loan's subtype in the current
 			// company.
-			if (!_configurationService.GetChargesSchemes(Global.IdCompany, ChargesScheme.GetSubType(LoanHistory.Loan.Type)).Any())
+			if (!_configurationService.GetChargesSchemes(Global.IdCompany, ChargesScheme.GetSubType(LoanHistory.Loan.Type), false).Any())
 			{
 				MessageBox.ShowMessage("Nie można dodać opłaty. Brak zdefiniowanych schematów opłat w konfiguracji programu.", true);
 				return;
@@ -700,7 +701,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 
 			// A refund needs a nonzero total of sold goods.
-			if (LoanHistory.State.Sale.Total(AmountType.NotFixed) == 0)
+			if (LoanHistory.State.Sale.Total(AmountType.Gross) == 0)
 			{
 				MessageBox.ShowMessage("Żaden przedmiot umowy nie został sprzedany. Operacja rozliczenia sprzedaży jest niedostępna!", false);
 				return;
@@ -734,7 +735,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 
 			// Confiscation needs at least one of the loan's things to still be in store.
-			if (LoanHistory.Loan.Things.All(x => x.Status != ThingStatus.Store))
+			if (LoanHistory.Loan.Things.All(x => x.Status != ThingStatus.Stored))
 			{
 				MessageBox.ShowMessage("Na magazynie nie ma dostępnego towaru z tej umowy!", false);
 				return;
@@ -1026,7 +1027,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				}
 
 				var viewer = new ContractViewer();
-				viewer.ShowDocument(item.Id, LoanReportType.Event);
+				viewer.ShowDocument(item.Id, 1);
 			}
 		}
 
@@ -1058,7 +1059,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			try
 			{
-				if (label == PrintContractLabel.SummaryLabel)
+				if (label == PrintContractLabel.PrintContractSummary)
 				{
 					ReportViewer.DoPrintout(viewer => viewer
 						.AddPlainCodes(new LoanCodes(Global.Settings).GetItemCodes(LoanHistory))
@@ -1066,7 +1067,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 						.Generate("Umowy - etykieta pożyczki"),
 						Global.Settings.EditorLabelPrinter1);
 				}
-				else if (label == PrintContractLabel.SeparateLabelsLoan || label == PrintContractLabel.SeparateLabelsThing)
+				else if (label == PrintContractLabel.PrintContractSeparate || label == PrintContractLabel.PrintThingSeparate)
 				{
 					var standartThingStore = Global.ThingStores.FirstOrDefault(x => x.IsStandard);
 					var template = "Umowy - etykieta pożyczki";
@@ -1076,7 +1077,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 						// In per-item mode, each thing's category in the standard store sets the
 						// template and printer. Otherwise the loan template and
 						// EditorLabelPrinter1 are used for every thing.
-						if (label == PrintContractLabel.SeparateLabelsThing)
+						if (label == PrintContractLabel.PrintThingSeparate)
 						{
 							var category = standartThingStore.Categories.FirstOrDefault(x => x.Id == thing.Category);
 							category.GetEditorLabelPrinter(out labelPrinter, out template);
@@ -1085,7 +1086,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 						// Items counted in pieces get one label per piece, other units get a
 						// single label. Quantity 3 in pieces prints 3 labels; 12.5 in another unit
 						// prints 1.
-						var copies = thing.Unit == ThingUnit.Item ? thing.Quantity : 1;
+						var copies = thing.Unit == Unit.Piece ? thing.Quantity : 1;
 
 						for (int i = 0; i < copies; i++)
 						{

@@ -4,9 +4,6 @@ using Ellenia.Core.Gui.Model.Base;
 
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
-using Ellenia.Pawnshop.Business.Model;
-using Ellenia.Pawnshop.Gui.Command.Interfaces;
-using Ellenia.Pawnshop.Gui.Events;
 using System.Windows.Input;
 using Ellenia.Pawnshop.Gui.Reports;
 using Ellenia.Pawnshop.Gui.Properties;

@@ -16,7 +16,6 @@ using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
 using Ellenia.Pawnshop.Services.Model.Reports;
-using Ellenia.Pawnshop.Services.Model.Search;
 using Ellenia.Pawnshop.Gui.Model.Store;
 using System.Windows.Input;
 using Ellenia.Pawnshop.Gui.Properties;
@@ -78,35 +77,35 @@ namespace Ellenia.Pawnshop.Gui.Model
 			// confiscation only for PLEDGE.
 			return mcBuilder
 				.AddNewCommand(new DelegateCommand(() => OnAddNewContract()), Resources.CMD_CONTRACTS_ADD, Resources.CMD_CONTRACTS_ADD_TOOLTIP, "10", "add.png", Key.Insert)
-				.AddNewGroup(Resources.CMD_CONTRACTS_DUPLICATE, Resources.CMD_CONTRACTS_DUPLICATE_TOOLTIP, "13", "duplicate.png",
+				.AddNewGroup(Resources.CMD_CONTRACTS_DUPLICATE, Resources.CMD_CONTRACTS_DUPLICATE_TOOLTIP, "13", "duplicate.png", new[] {
 					new ModuleCommand(new DelegateCommand(() => OnAddNewContract(duplicate: true), IsContract), Resources.CMD_CONTRACTS_DUPLICATE_1, "13", "duplicate.png"),
-					new ModuleCommand(new DelegateCommand(() => OnAddNewContract(duplicate: false), IsContract), Resources.CMD_CONTRACTS_DUPLICATE_2, "13", "duplicate.png"))
+					new ModuleCommand(new DelegateCommand(() => OnAddNewContract(duplicate: false), IsContract), Resources.CMD_CONTRACTS_DUPLICATE_2, "13", "duplicate.png") })
 				.AddNewCommand(new DelegateCommand(() => OnShowContractDetails(SelectedItem.Id), IsContract), Resources.CMD_CONTRACTS_SHOW, Resources.CMD_CONTRACTS_SHOW_TOOLTIP, null, "show.png", Key.Return)
-				.AddNewGroup(Resources.CMD_CONTRACTS_ACTIONS, Resources.CMD_CONTRACTS_ACTIONS_TOOLTIP, null, "actions.png",
+				.AddNewGroup(Resources.CMD_CONTRACTS_ACTIONS, Resources.CMD_CONTRACTS_ACTIONS_TOOLTIP, null, "actions.png", new[] {
 					new ModuleCommand(new DelegateCommand(() => OnAddPayment(1), IsContract), Resources.CMD_CONTRACT_PAY, "30", "pay.png", Key.F1),
-					new ModuleCommand(new DelegateCommand(() => OnAddPayment(2), IsContract), Resources.CMD_CONTRACT_PROLONGATE, "30", "prolongate.png", Key.F2, () => SelectedItem?.Type != ContractType.AF),
+					new ModuleCommand(new DelegateCommand(() => OnAddPayment(2), IsContract), Resources.CMD_CONTRACT_PROLONGATE, "30", "prolongate.png", Key.F2, () => SelectedItem?.Type != (int)LoanType.Auto),
 					new ModuleCommand(new DelegateCommand(OnCharge, IsContract), Resources.CMD_CONTRACT_ADD_FIXED_COST, "62", "monit.png"),
-					new ModuleCommand(new DelegateCommand(() => OnAddPayment(8), IsContract), Resources.CMD_CONTRACT_AGREEMENT, "30", "prolongate.png", Key.None, () => SelectedItem?.Type == ContractType.DIG),
-					new ModuleCommand(new DelegateCommand(OnAlienation, IsContract), Resources.CMD_CONTRACT_ALIENATION, "50", "pawns.png", Key.F3, () => SelectedItem?.Type == ContractType.PLEDGE),
-					new ModuleCommand(new DelegateCommand(OnAddRefund, IsContract), Resources.CMD_CONTRACT_SALE_REFUND, "54", "refund.png", Key.None, () => SelectedItem?.Type == ContractType.PLEDGE),
-					new ModuleCommand(new DelegateCommand(OnConfiscation, IsContract), Resources.CMD_CONTRACT_CONFISCATION, "53", "store_out.png", Key.None, () => SelectedItem?.Type == ContractType.PLEDGE),
+					new ModuleCommand(new DelegateCommand(() => OnAddPayment(8), IsContract), Resources.CMD_CONTRACT_AGREEMENT, "30", "prolongate.png", Key.None, () => SelectedItem?.Type == (int)LoanType.Installment),
+					new ModuleCommand(new DelegateCommand(OnAlienation, IsContract), Resources.CMD_CONTRACT_ALIENATION, "50", "pawns.png", Key.F3, () => SelectedItem?.Type == (int)LoanType.Pawns),
+					new ModuleCommand(new DelegateCommand(OnAddRefund, IsContract), Resources.CMD_CONTRACT_SALE_REFUND, "54", "refund.png", Key.None, () => SelectedItem?.Type == (int)LoanType.Pawns),
+					new ModuleCommand(new DelegateCommand(OnConfiscation, IsContract), Resources.CMD_CONTRACT_CONFISCATION, "53", "store_out.png", Key.None, () => SelectedItem?.Type == (int)LoanType.Pawns),
 					new ModuleCommand(new DelegateCommand(OnContactNote, IsContract), Resources.CMD_CONTRACT_CONTACT_NOTE, "55", "note.png"),
 					new ModuleCommand(new DelegateCommand(() => OnAddPayment(16), IsContract), Resources.CMD_CONTRACT_CANCEL, "22", "cancel.png", Key.F4),
 				    new ModuleCommand(new DelegateCommand(OnPrintDetails, IsContract), Resources.CMD_CONTRACT_PRINT_DETAILS, "67", "print.png")
-				)
-				.AddNewGroup(Resources.CMD_CONTRACTS_MARK, Resources.CMD_CONTRACTS_MARK_TOOLTIP, null, "mark.png",
+				 })
+				.AddNewGroup(Resources.CMD_CONTRACTS_MARK, Resources.CMD_CONTRACTS_MARK_TOOLTIP, null, "mark.png", new[] {
 					new ModuleCommand(new DelegateCommand(() => OnMarkContract(1), IsContract), Resources.CMD_CONTRACTS_MARK, null, "mark.png", Key.Space),
 					new ModuleCommand(new DelegateCommand(() => OnMarkContract(2), IsContract), Resources.CMD_CONTRACTS_MARK, null, "mark3.png", Key.Space) { ModifierKeys = ModifierKeys.Control },
-					new ModuleCommand(new DelegateCommand(() => OnMarkContract(3), IsContract), Resources.CMD_CONTRACTS_MARK, null, "mark2.png", Key.Space) { ModifierKeys = ModifierKeys.Shift })
+					new ModuleCommand(new DelegateCommand(() => OnMarkContract(3), IsContract), Resources.CMD_CONTRACTS_MARK, null, "mark2.png", Key.Space) { ModifierKeys = ModifierKeys.Shift } })
 				.AddNewCommand(new DelegateCommand(OnAddSchedule, IsContract), Resources.CMD_CONTRACTS_SCHEDULE, Resources.CMD_CONTRACTS_SCHEDULE_TOOLTIP, "410", "schedule_add.png")
 				.AddNewCommand(new DelegateCommand(OnDeleteContract, IsContract), Resources.CMD_CONTRACTS_DEL, Resources.CMD_CONTRACTS_DEL_TOOLTIP, "20;25", "delete.png", Key.Delete)
 				.AddNewCommand(new DelegateCommand(OnPrintDocument, IsContract), Resources.CMD_CONTRACTS_PRINT3, Resources.CMD_CONTRACTS_PRINT3_TOOLTIP, "64", "print.png")
-				.AddNewGroup(Resources.CMD_CONTRACTS_PRINT, Resources.CMD_CONTRACTS_PRINT_TOOLTIP, "64", "print.png",
+				.AddNewGroup(Resources.CMD_CONTRACTS_PRINT, Resources.CMD_CONTRACTS_PRINT_TOOLTIP, "64", "print.png", new[] {
 					new ModuleCommand(new DelegateCommand(() => OnPrintRegistry(1), ContainsItems), Resources.CMD_CONTRACTS_PRINT1, "64", "print.png", Key.F5),
-					new ModuleCommand(new DelegateCommand(() => OnPrintRegistry(2), ContainsItems), Resources.CMD_CONTRACTS_PRINT2, "64", "print.png", Key.F6))
-				.AddNewGroup(Resources.CMD_CONTRACTS_EXPORT, Resources.CMD_CONTRACTS_EXPORT_TOOLTIP, "66", "export.png",
+					new ModuleCommand(new DelegateCommand(() => OnPrintRegistry(2), ContainsItems), Resources.CMD_CONTRACTS_PRINT2, "64", "print.png", Key.F6) })
+				.AddNewGroup(Resources.CMD_CONTRACTS_EXPORT, Resources.CMD_CONTRACTS_EXPORT_TOOLTIP, "66", "export.png", new[] {
 					new ModuleCommand(new DelegateCommand(OnExportRegistry, ContainsItems), Resources.CMD_CONTRACTS_EXPORT_CSV, "66", "export.png", Key.F7),
-					new ModuleCommand(new DelegateCommand(OnExportXml, ContainsItems), Resources.CMD_CONTRACTS_EXPORT_XML, "66", "export.png", Key.F8))
+					new ModuleCommand(new DelegateCommand(OnExportXml, ContainsItems), Resources.CMD_CONTRACTS_EXPORT_XML, "66", "export.png", Key.F8) })
 				.ToList();
 		}
 
@@ -218,14 +217,14 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (SelectedItem.Status == ContractStatus.Redeemed)
+			if (SelectedItem.Status == ContractStatus.Archived)
 			{
 				MessageBox.ShowMessage("Umowa została spłacona. Operacja dodawania opłat jest niedostępna!", false);
 				return;
 			}
 
-			if (SelectedItem.Status == ContractStatus.Alienated || SelectedItem.Status == ContractStatus.Confiscated ||
-			    SelectedItem.Status == ContractStatus.Loss)
+			if (SelectedItem.Status == ContractStatus.Saled || SelectedItem.Status == ContractStatus.Sold ||
+			    SelectedItem.Status == ContractStatus.Saled)
 			{
 				MessageBox.ShowMessage("Umowa została przewłaszczona. Operacja dodawania opłat jest niedostępna!", false);
 				return;
@@ -253,14 +252,14 @@ namespace Ellenia.Pawnshop.Gui.Model
 
 			// Statuses showing the goods were already taken are checked before Redeemed, so these
 			// contracts get the "already taken" message.
-			if (SelectedItem.Status == ContractStatus.Alienated || SelectedItem.Status == ContractStatus.Confiscated ||
-			    SelectedItem.Status == ContractStatus.Loss)
+			if (SelectedItem.Status == ContractStatus.Saled || SelectedItem.Status == ContractStatus.Sold ||
+			    SelectedItem.Status == ContractStatus.Saled)
 			{
 				MessageBox.ShowMessage("Towary umowy zostały już przejęte. Operacja powtórnego przejęcia towarów jest niedostępna!", false);
 				return;
 			}
 
-			if (SelectedItem.Status == ContractStatus.Redeemed)
+			if (SelectedItem.Status == ContractStatus.Archived)
 			{
 				MessageBox.ShowMessage("Umowa została spłacona. Operacja spłaty lub przedłużenia terminu splaty pożyczki jest niedostępna!", false);
 				return;
@@ -316,7 +315,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
 			var history = _contractService.GetLoanHistory(SelectedItem.Id);
 			// Settling a sale requires at least one sold item with a nonzero sale value.
-			if(history.State.Sale.Total(AmountType.SaleValue) == 0)
+			if(history.State.Sale.Total(AmountType.Gross) == 0)
 			{
 				MessageBox.ShowMessage("Żaden przedmiot umowy nie został sprzedany. Operacja rozliczenia sprzedaży jest niedostępna!", false);
 				return;
@@ -334,13 +333,13 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (SelectedItem.Status != ContractStatus.Alienated)
+			if (SelectedItem.Status != ContractStatus.Saled)
 			{
 				MessageBox.ShowMessage("Towar umowy nie został już przejęty. Operacja konfiskaty towaru jest niedostępna!", false);
 				return;
 			}
 
-			if (SelectedItem.Status == ContractStatus.Redeemed)
+			if (SelectedItem.Status == ContractStatus.Archived)
 			{
 				MessageBox.ShowMessage("Umowa została spłacona. Operacja konfiskaty towaru jest niedostępna!", false);
 				return;
@@ -356,7 +355,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (new RemoveThingViewModel(OperationType.Confiscation).Show(history))
+			// The store issue dialog; store 1 holds the goods (as the loan details screen opens it).
+			if (new RemoveThingViewModel(1).Show(history))
 				RefreshItems();
 		}
 
@@ -370,9 +370,9 @@ namespace Ellenia.Pawnshop.Gui.Model
 
 			// A redeemed contract accepts only a payment (operation 1), and only as a confirmed
 			// correction. AF contracts, extensions, agreements and cancellations are refused.
-			if (SelectedItem.Status == ContractStatus.Redeemed)
+			if (SelectedItem.Status == ContractStatus.Archived)
 			{
-				if (operation != 1 || SelectedItem?.Type == ContractType.AF)
+				if (operation != 1 || SelectedItem?.Type == (int)LoanType.Auto)
 				{
 					MessageBox.ShowMessage("Umowa została spłacona. Operacja spłaty lub przedłużenia terminu spłaty pożyczki jest niedostępna!", false);
 					return false;
@@ -382,8 +382,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 					return false;
 			}
 
-			if (SelectedItem.Status == ContractStatus.Alienated || SelectedItem.Status == ContractStatus.Confiscated ||
-			    SelectedItem.Status == ContractStatus.Loss)
+			if (SelectedItem.Status == ContractStatus.Saled || SelectedItem.Status == ContractStatus.Sold ||
+			    SelectedItem.Status == ContractStatus.Saled)
 			{
 				MessageBox.ShowMessage("Towar umowy został przejęty. Operacja spłaty lub przedłużenia terminu spłaty pożyczki jest niedostępna!", false);
 				return false;
@@ -468,7 +468,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			// The mark is toggled on the row first and then saved. Op 1, 2 and 3 come from Space,
 			// Ctrl+Space and Shift+Space.
-			this.SelectedItem.InvertMark(op);
+			this.SelectedItem.InvertMark();
 			_contractService.MarkContract(this.SelectedItem.Id, this.SelectedItem.Mark);
 		}
 
@@ -567,7 +567,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		internal void FilterByDueDate(string filter)
 		{
 			OnResetFilter();
-			Filter.PeriodType = (int) PeriodType.DueDate;
+			Filter.PeriodType = 1;
 			// The range is a single day. DateTime.Parse uses the current culture and throws
 			// FormatException on text it cannot read.
 			Filter.ToDate = Filter.FromDate = DateTime.Parse(filter);
@@ -577,7 +577,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		internal void FilterByRefundDate(string filter)
 		{
 			OnResetFilter();
-			Filter.PeriodType = (int)PeriodType.FromRefundDate;
+			Filter.PeriodType = 4;
 			// The range is a single day on the refund date. A date in an unparsable format throws
 			// here.
 			Filter.ToDate = Filter.FromDate = DateTime.Parse(filter);

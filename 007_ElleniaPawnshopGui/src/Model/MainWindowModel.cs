@@ -51,6 +51,13 @@ namespace Ellenia.Pawnshop.Gui.Model
                 new Core.Gui.Model.Main.FiscalPrinterViewModel(Global.IdCompany).Show();
                 Global.Reset();
             });
+            // Help: the help pages beside the program (Help/index.html) and the notice of the new
+            // consumer-credit rules, which also opens after login while setting 500 is on.
+            HelpCommand = new DelegateCommand(() => new HtmlBrowserModel().Show(new Uri(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help", "index.html"))));
+            NewRegulationsCommand = new DelegateCommand(() => new Main.NewLegalRegulationViewModel().Show());
+            // Calculators (JOBS G18): RRSO of a loan, and the system calculator.
+            RrsoCalculatorCommand = new DelegateCommand(() => new RrsoCalculatorViewModel().Show());
+            WindowsCalculatorCommand = new DelegateCommand(() => System.Diagnostics.Process.Start("calc.exe"));
             LogoutCommand = new DelegateCommand(LogoutUser);
             CloseCommand = new DelegateCommand(() => Application.Current.MainWindow.Close());
         }
@@ -93,6 +100,10 @@ namespace Ellenia.Pawnshop.Gui.Model
         public DelegateCommand DatabaseRebuildIndexesCommand { get; private set; }
         public DelegateCommand BarcodeReaderCommand { get; private set; }
         public DelegateCommand FiscalPrinterCommand { get; private set; }
+        public DelegateCommand HelpCommand { get; private set; }
+        public DelegateCommand NewRegulationsCommand { get; private set; }
+        public DelegateCommand RrsoCalculatorCommand { get; private set; }
+        public DelegateCommand WindowsCalculatorCommand { get; private set; }
         public DelegateCommand LogoutCommand { get; private set; }
         public DelegateCommand CloseCommand { get; private set; }
 
@@ -124,6 +135,8 @@ namespace Ellenia.Pawnshop.Gui.Model
             ChangePointCommand.RaiseCanExecuteCommand();
             RefreshBalance();
             IdleMonitor.Instance.Start(Global.Settings.AutoLoggoutTime);
+            if (Global.Settings.NewLegalRegulations)
+                NewRegulationsCommand.Execute(null);
         }
 
         private void OnChangePoint()

@@ -81,9 +81,7 @@ namespace Ellenia.Pawnshop.Gui.Model
             new Module("Konfiguracja", "Ustawienia konfiguracyjne programu - dane firmy, oprocentowania, opłaty itp.", "images/config.png",
                 new List<Option>
                 {
-#if G40_G57
-                    new Option("Dane firmy", "Edycja danych firmy, definiowanie użytkowników i uprawnień", null, new PawnshopViewModel())
-#endif
+                    new Option("Dane firmy", "Edycja danych firmy, definiowanie użytkowników i uprawnień", null, NewCompanyViewModel())
                 })
         };
 
@@ -106,7 +104,6 @@ namespace Ellenia.Pawnshop.Gui.Model
         {
             var modules = new List<Module>();
 
-#if G8_G24
             modules.Add(new Module(Properties.Resources.MODULE_CONTRACT_DETAILS, Properties.Resources.MODULE_CONTRACT_DETAILS_TOOLTIP, "images/loan.png",
                 new List<Option>
                 {
@@ -119,13 +116,11 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new Option(Properties.Resources.MODULE_CONTRACT_LOANS, Properties.Resources.MODULE_CONTRACT_LOANS_TOOLTIP, "0", new LoansViewModel()),
                     new Option(Properties.Resources.MODULE_CONTRACT_PURCHASES, Properties.Resources.MODULE_CONTRACT_PURCHASES_TOOLTIP, "70", new PurchasesViewModel())
                 }));
-#endif
-#if G25_G39
             modules.Add(new Module(Properties.Resources.MODULE_CUSTOMERS, Properties.Resources.MODULE_CUSTOMERS_TOOLTIP, "images/customers.png",
                 new List<Option>
                 {
-                    new Option(Properties.Resources.MODULE_CUSTOMERS_REGISTRY, Properties.Resources.MODULE_CUSTOMERS_REGISTRY_TOOLTIP, "100", new CustomersViewModel(false)),
-                    new Option(Properties.Resources.MODULE_CUSTOMERS_LOANS, Properties.Resources.MODULE_CUSTOMERS_LOANS_TOOLTIP, "100", new CustomersViewModel(true))
+                    new Option(Properties.Resources.MODULE_CUSTOMERS_REGISTRY, Properties.Resources.MODULE_CUSTOMERS_REGISTRY_TOOLTIP, "100", new Customers.CustomersViewModel(false)),
+                    new Option(Properties.Resources.MODULE_CUSTOMERS_LOANS, Properties.Resources.MODULE_CUSTOMERS_LOANS_TOOLTIP, "100", new Customers.CustomersViewModel(true))
                 }));
             modules.Add(new Module(Properties.Resources.MODULE_STORE, Properties.Resources.MODULE_STORE_TOOLTIP, "images/store.png",
                 new List<Option>
@@ -133,10 +128,9 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new Option(Properties.Resources.MODULE_STORE_STATE, Properties.Resources.MODULE_STORE_STATE_TOOLTIP, "200", new StoreViewModel()),
                     new Option(Properties.Resources.MODULE_STORE_HISTORY, Properties.Resources.MODULE_STORE_HISTORY_TOOLTIP, "250", new StoreHistoryViewModel()),
                     new Option(Properties.Resources.MODULE_STORE_ALENATION, Properties.Resources.MODULE_STORE_ALENATION_TOOLTIP, "260", new StoreAlienationsViewModel()),
-                    new Option(Properties.Resources.MODULE_STORE_INVENTORY, Properties.Resources.MODULE_STORE_INVENTORY_TOOLTIP, "270", new StoreInventoryViewModel())
+                    new Option(Properties.Resources.MODULE_STORE_INVENTORY, Properties.Resources.MODULE_STORE_INVENTORY_TOOLTIP, "270", new StoreInventoryViewModel()),
+                    new Option(Properties.Resources.MODULE_STORE_PRECIOUS_METALS, Properties.Resources.MODULE_STORE_PRECIOUS_METALS_TOOLTIP, "200", new PreciousMetalsViewModel())
                 }));
-#endif
-#if G40_G57
             modules.Add(new Module(Properties.Resources.MODULE_ACCOUNTING, Properties.Resources.MODULE_ACCOUNTING_TOOLTIP, "images/cash.png",
                 new List<Option>
                 {
@@ -161,19 +155,16 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new Option(Properties.Resources.MODULE_SCHEDULE_PLANNING, Properties.Resources.MODULE_SCHEDULE_PLANNING_TOOLTIP, "400", new ScheduleViewModel()),
                     new Option(Properties.Resources.MODULE_SCHEDULE_HISTORY, Properties.Resources.MODULE_SCHEDULE_HISTORY_TOOLTIP, "400", new ScheduleHistoryViewModel())
                 }) { Info = ScheduleTaskCounter() });
-#endif
             // This unnamed module is a spacer that separates configuration from the other
             // sections; having no options, it always passes the permission filter.
             modules.Add(new Module(null, null, "images/config.png", null));
-#if G40_G57
             modules.Add(new Module(Properties.Resources.MODULE_CONFIGURATION, Properties.Resources.MODULE_CONFIGURATION_TOOLTIP, "images/config.png",
                 new List<Option>
                 {
-                    new Option(Properties.Resources.MODULE_CONFIGURATION_COMPANY, Properties.Resources.MODULE_CONFIGURATION_COMPANY_TOOLTIP, "500", new PawnshopViewModel()),
-                    new Option(Properties.Resources.MODULE_CONFIGURATION_SCHEMES, Properties.Resources.MODULE_CONFIGURATION_SCHEMES_TOOLTIP, "529", new SchemesViewModel()),
+                    new Option(Properties.Resources.MODULE_CONFIGURATION_COMPANY, Properties.Resources.MODULE_CONFIGURATION_COMPANY_TOOLTIP, "500", NewCompanyViewModel()),
+                    new Option(Properties.Resources.MODULE_CONFIGURATION_SCHEMES, Properties.Resources.MODULE_CONFIGURATION_SCHEMES_TOOLTIP, "529", new Core.Gui.Model.Config.SchemesViewModel(new Config.Schemes.SchemeModifyHelper())),
                     new Option(Properties.Resources.MODULE_CONFIGURATION_OTHERS, Properties.Resources.MODULE_CONFIGURATION_OTHERS_TOOLTIP, "539", new SettingsViewModel())
                 }));
-#endif
 
             // A module whose options were all filtered out is removed here. Spacers always remain,
             // so the list is never empty and First below always finds an item.
@@ -194,6 +185,15 @@ namespace Ellenia.Pawnshop.Gui.Model
             // Because a spacer always remains, the first item may be a spacer if every section
             // before it was filtered out.
             CurrentModule = Modules.First();
+        }
+
+        /// <summary>
+        /// The company screen of Core.Gui (users, points, permission profiles) with the pawnshop's
+        /// permission catalogue; a change of the logged user's own data logs them out.
+        /// </summary>
+        private static Core.Gui.Model.CompanyViewModel NewCompanyViewModel()
+        {
+            return new Core.Gui.Model.CompanyViewModel(Services.Model.Config.Permissions.All, () => MainWindowModel.Current.LogoutUser(), () => { }, () => Global.Settings);
         }
 
         private string ScheduleTaskCounter()

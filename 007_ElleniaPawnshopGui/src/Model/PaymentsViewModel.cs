@@ -10,14 +10,12 @@ using Ellenia.Core.Gui.Helpers;
 using Ellenia.Core.Gui.Model;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.Reports;
-using Ellenia.Core.Gui.UserInput;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Pawnshop.Gui.Helpers;
 using Ellenia.Pawnshop.Gui.Properties;
 using Ellenia.Pawnshop.Services.Model;
-using Ellenia.Pawnshop.Services.Model.Criteria;
 using Ellenia.Pawnshop.Services.Model.Events;
 using Ellenia.Pawnshop.Services.Model.Reports;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using Ellenia.Pawnshop.Services.Model;
-using Ellenia.Pawnshop.Helpers;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;

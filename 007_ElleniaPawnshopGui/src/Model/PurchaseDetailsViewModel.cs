@@ -8,7 +8,6 @@ using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;
-using Ellenia.Core.Services.Model.Errors;
 using Ellenia.Core.Services.Model.Extensions;
 using Ellenia.Core.Services.Model.Security;
 using Ellenia.Pawnshop.Gui.Model.Contracts;
@@ -38,7 +37,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
 		public PurchaseDetailsViewModel()
 		{
-			PurchaseType = ContractType.Registration;
+			PurchaseType = Purchase.STANDARD;
 			ShowContractStateCommand = new DelegateCommand(OnShowContractState, CanShowContractState);
 		}
 		public PurchaseHistory PurchaseHistory
@@ -63,7 +62,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		/// history is loaded. It is true for a preliminary contract that is running, overdue or
 		/// terminated.
 		/// </summary>
-		public bool Preliminary => PurchaseType == PurchaseTypes.Preliminary && (PurchaseHistory.Purchase.IsCurrentOrOverdue || PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated);
+		public bool Preliminary => PurchaseType == Purchase.PRELIMINARY && (PurchaseHistory.Purchase.IsCurrentOrOverdue || PurchaseHistory.Purchase.Status == ContractStatus.Canceled);
 		public string LeftDaysDesc
 		{
 			get
@@ -87,8 +86,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 		/// <summary>
 		/// Registration contracts have no term, so no day counts are shown for them.
 		/// </summary>
-		public string CurrentDays => PurchaseHistory == null || PurchaseHistory.Purchase.Type == PurchaseTypes.Registration ? null : $"{PurchaseHistory.Purchase.CurrentDays} dni";
-		public string LeftDays => PurchaseHistory == null || PurchaseHistory.Purchase.Type == PurchaseTypes.Registration ? null : $"{PurchaseHistory.Purchase.LeftDays} dni";
+		public string CurrentDays => PurchaseHistory == null || PurchaseHistory.Purchase.Type == Purchase.STANDARD ? null : $"{PurchaseHistory.Purchase.CurrentDays} dni";
+		public string LeftDays => PurchaseHistory == null || PurchaseHistory.Purchase.Type == Purchase.STANDARD ? null : $"{PurchaseHistory.Purchase.LeftDays} dni";
 		public int MaxDays => PurchaseHistory?.Purchase?.Days ?? 0;
 		public decimal? RedemptionCurrentProfit
 		{
@@ -107,7 +106,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		/// </summary>
 		public bool PrintPcc => PurchaseHistory != null && 
 								PurchaseHistory.Purchase.Amount > 1000 && 
-								(PurchaseHistory.Purchase.Type != PurchaseTypes.Preliminary || PurchaseHistory.Purchase.Status == PurchaseStatusType.Confiscated);
+								(PurchaseHistory.Purchase.Type != Purchase.PRELIMINARY || PurchaseHistory.Purchase.Status == ContractStatus.Saled);
 		public int OthersContractState
 		{
 			get => _othersContractState;
@@ -129,9 +128,9 @@ namespace Ellenia.Pawnshop.Gui.Model
 			// PurchaseType is set before PurchaseHistory. The command visibility predicates read
 			// PurchaseType, and it must already match the contract when the history change is
 			// observed. With no history it falls back to Registration.
-			PurchaseType = purchaseHistory?.Purchase.Type ?? ContractType.Registration;
+			PurchaseType = purchaseHistory?.Purchase.Type ?? Purchase.STANDARD;
 			PurchaseHistory = purchaseHistory;
-			ShowStatus = purchaseHistory != null && purchaseHistory.Purchase.Type != PurchaseTypes.Registration;
+			ShowStatus = purchaseHistory != null && purchaseHistory.Purchase.Type != Purchase.STANDARD;
 			OnPropertyChanged(() => StatusDesc);
 			OnPropertyChanged(() => LeftDaysDesc);
 			OnPropertyChanged(() => LeftDays);
@@ -179,13 +178,13 @@ namespace Ellenia.Pawnshop.Gui.Model
 					new ModuleCommand(new DelegateCommand(() => OnAddNewContract(true), CanDuplicate), Resources.CMD_CONTRACTS_DUPLICATE_1, "81", "duplicate.png"),
 					new ModuleCommand(new DelegateCommand(() => OnAddNewContract(false), CanDuplicate), Resources.CMD_CONTRACTS_DUPLICATE_2, "81", "duplicate.png")
 				}, new DelegateCommand(() => { }, CanDuplicate))
-				.AddNewCommand(new DelegateCommand(() => OnProlongateContract(false), CanProlongate), Resources.CMD_CONTRACTS_REDEMPTION_PROLONGATE, Resources.CMD_CONTRACTS_REDEMPTION_PROLONGATE_TOOLTIP, "83", "prolongate.png", Key.None, () => PurchaseType != ContractType.Registration)
-				.AddNewCommand(new DelegateCommand(() => OnProlongateContract(true), CanProlongate), Resources.CMD_CONTRACTS_SHIFT_DUEDATE, Resources.CMD_CONTRACTS_SHIFT_DUEDATE_TOOLTIP, "84", "shift_date.png", Key.None, () => PurchaseType == ContractType.Preliminary)
-				.AddNewCommand(new DelegateCommand(OnRedemptionContract, CanRedemption), Resources.CMD_CONTRACTS_REDEMPTION, Resources.CMD_CONTRACTS_REDEMPTION_TOOLTIP, "85", "sell.png", Key.None, () => PurchaseType == ContractType.Pawn)
-				.AddNewCommand(new DelegateCommand(OnRedemptionContract, CanRedemption), Resources.CMD_CONTRACTS_SALE, Resources.CMD_CONTRACTS_SALE_TOOLTIP, "85", "sell.png", Key.None, () => PurchaseType == ContractType.Term)
-				.AddNewCommand(new DelegateCommand(OnCancellation, CanCancellation), Resources.CMD_CONTRACT_RENOUNCEMENT, Resources.CMD_CONTRACT_RENOUNCEMENT_TOOLTIP, "87", "cancel.png", Key.None, () => PurchaseType == ContractType.Preliminary)
-				.AddNewCommand(new DelegateCommand(OnAlienation, CanAlienation), Resources.CMD_CONTRACT_TO_SALE, Resources.CMD_CONTRACT_TO_SALE_TOOLTIP, "91", "pawns.png", Key.None, () => PurchaseType.IsOneOf(ContractType.Pawn, ContractType.Term))
-				.AddNewCommand(new DelegateCommand(OnAlienation, CanAlienation), Resources.CMD_CONTRACT_CONCLUSION, Resources.CMD_CONTRACT_CONCLUSION_TOOLTIP, "91", "pawns.png", Key.None, () => PurchaseType == ContractType.Preliminary)
+				.AddNewCommand(new DelegateCommand(() => OnProlongateContract(false), CanProlongate), Resources.CMD_CONTRACTS_REDEMPTION_PROLONGATE, Resources.CMD_CONTRACTS_REDEMPTION_PROLONGATE_TOOLTIP, "83", "prolongate.png", Key.None, () => PurchaseType != Purchase.STANDARD)
+				.AddNewCommand(new DelegateCommand(() => OnProlongateContract(true), CanProlongate), Resources.CMD_CONTRACTS_SHIFT_DUEDATE, Resources.CMD_CONTRACTS_SHIFT_DUEDATE_TOOLTIP, "84", "shift_date.png", Key.None, () => PurchaseType == Purchase.PRELIMINARY)
+				.AddNewCommand(new DelegateCommand(OnRedemptionContract, CanRedemption), Resources.CMD_CONTRACTS_REDEMPTION, Resources.CMD_CONTRACTS_REDEMPTION_TOOLTIP, "85", "sell.png", Key.None, () => PurchaseType == Purchase.REDEMPTION)
+				.AddNewCommand(new DelegateCommand(OnRedemptionContract, CanRedemption), Resources.CMD_CONTRACTS_SALE, Resources.CMD_CONTRACTS_SALE_TOOLTIP, "85", "sell.png", Key.None, () => PurchaseType == Purchase.RESERVATION)
+				.AddNewCommand(new DelegateCommand(OnCancellation, CanCancellation), Resources.CMD_CONTRACT_RENOUNCEMENT, Resources.CMD_CONTRACT_RENOUNCEMENT_TOOLTIP, "87", "cancel.png", Key.None, () => PurchaseType == Purchase.PRELIMINARY)
+				.AddNewCommand(new DelegateCommand(OnAlienation, CanAlienation), Resources.CMD_CONTRACT_TO_SALE, Resources.CMD_CONTRACT_TO_SALE_TOOLTIP, "91", "pawns.png", Key.None, () => PurchaseType.IsOneOf(Purchase.REDEMPTION, Purchase.RESERVATION))
+				.AddNewCommand(new DelegateCommand(OnAlienation, CanAlienation), Resources.CMD_CONTRACT_CONCLUSION, Resources.CMD_CONTRACT_CONCLUSION_TOOLTIP, "91", "pawns.png", Key.None, () => PurchaseType == Purchase.PRELIMINARY)
 				.AddNewCommand(new DelegateCommand(OnConfiscation, CanConfiscation), Resources.CMD_CONTRACT_CONFISCATION, Resources.CMD_CONTRACT_CONFISCATION_TOOLTIP, "75", "store_out.png")
 				.AddNewCommand(new DelegateCommand(OnContactNote, ExistContract), Resources.CMD_CONTRACT_CONTACT_NOTE, Resources.CMD_CONTRACT_CONTACT_NOTE_TOOLTIP, "95", "note.png")
 				.AddNewCommand(new DelegateCommand(OnAddSchedule, ExistContract), Resources.CMD_CONTRACTS_SCHEDULE, Resources.CMD_CONTRACTS_SCHEDULE_TOOLTIP, "410", "schedule_add.png", Key.None, ExistContract)
@@ -226,7 +225,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		}
 		private bool CanRedemption()
 		{
-			return PurchaseHistory != null && PurchaseHistory.Purchase.Type.IsOneOf(PurchaseTypes.Pawn, PurchaseTypes.Term);
+			return PurchaseHistory != null && PurchaseHistory.Purchase.Type.IsOneOf(Purchase.REDEMPTION, Purchase.RESERVATION);
 		}
 		private void OnRedemptionContract()
 		{
@@ -241,11 +240,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 			var contract = _contractService.GetPurchase(PurchaseHistory.Purchase.Id);
 
 			string message = null;
-			if (contract.Status == PurchaseStatusType.Redeemed)
+			if (contract.Status == ContractStatus.Redeemed)
 			{
 				message = "Umowa została już odkupiona. Operacja powtórnego odkupienia towaru jest niedostępna!";
 			}
-			else if (contract.Status == PurchaseStatusType.Confiscated)
+			else if (contract.Status == ContractStatus.Saled)
 			{
 				message = "Towar został przejęty. Operacja odkupienia towaru jest niedostępna!";
 			}
@@ -256,12 +255,12 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (new AddInvoiceViewModel(InvoiceType.Redemption).Show(contract))
+			if (new AddInvoiceViewModel((int)InvoiceType.Redemption).Show(contract))
 				RefreshData();
 		}
 		private bool CanProlongate()
 		{
-			return PurchaseHistory != null && PurchaseHistory.Purchase.Type != PurchaseTypes.Registration;
+			return PurchaseHistory != null && PurchaseHistory.Purchase.Type != Purchase.STANDARD;
 		}
 		private void OnProlongateContract(bool shiftOnly)
 		{
@@ -276,15 +275,15 @@ namespace Ellenia.Pawnshop.Gui.Model
 			var operation = shiftOnly ? "przesnięcia terminu" : "przedłużenia umowy";
 
 			string message = null;
-			if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated)
+			if (PurchaseHistory.Purchase.Status == ContractStatus.Canceled)
 			{
 				message = $"Umowa została rozwiązana. Operacja {operation} jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Redeemed)
+			else if (PurchaseHistory.Purchase.Status == ContractStatus.Redeemed)
 			{
 				message = $"Umowa została odkupiona. Operacja {operation} jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Confiscated)
+			else if (PurchaseHistory.Purchase.Status == ContractStatus.Saled)
 			{
 				message = $"Towar został przejęty. Operacja {operation} jest niedostępna!";
 			}
@@ -295,12 +294,12 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 
 			var model = new PurchaseAddPaymentViewModel();
-			if (model.Show(PurchaseHistory, VoucherType.PurchasePayment, shiftOnly))
+			if (model.Show(PurchaseHistory, 1, shiftOnly))
 				RefreshData();
 		}
 		private bool CanCancellation()
 		{
-			return PurchaseHistory != null && PurchaseHistory.Purchase.Type == PurchaseTypes.Preliminary;
+			return PurchaseHistory != null && PurchaseHistory.Purchase.Type == Purchase.PRELIMINARY;
 		}
 		private void OnCancellation()
 		{
@@ -311,11 +310,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 
 			string message = null;
-			if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated)
+			if (PurchaseHistory.Purchase.Status == ContractStatus.Canceled)
 			{
 				message = "Umowa została już rozwiązana. Operacja ponownego rozwiązania umowy jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Confiscated)
+			else if (PurchaseHistory.Purchase.Status == ContractStatus.Saled)
 			{
 				message = "Towar został przejęty. Operacja rozwiązania umowy jest niedostępna!";
 			}
@@ -335,12 +334,12 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 
 			var model = new PurchaseAddPaymentViewModel();
-			if (model.Show(PurchaseHistory, VoucherType.PreliminaryTermination))
+			if (model.Show(PurchaseHistory, 16))
 				RefreshData();
 		}
 		private bool CanAlienation()
 		{
-			return PurchaseHistory != null && PurchaseHistory.Purchase.Type != PurchaseTypes.Registration;
+			return PurchaseHistory != null && PurchaseHistory.Purchase.Type != Purchase.STANDARD;
 		}
 		private void OnAlienation()
 		{
@@ -355,20 +354,20 @@ namespace Ellenia.Pawnshop.Gui.Model
 			var alienation = ContractHistory.Events.OfType<Alienation>().LastOrDefault();
 
 			string message = null;
-			if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated)
+			if (PurchaseHistory.Purchase.Status == ContractStatus.Canceled)
 			{
 				message = "Umowa została rozwiązana. Operacja przejęcia towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Redeemed)
+			else if (PurchaseHistory.Purchase.Status == ContractStatus.Redeemed)
 			{
 				message = "Umowa została odkupiona. Operacja przejęcia towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Confiscated && alienation != null)
+			else if (PurchaseHistory.Purchase.Status == ContractStatus.Saled && alienation != null)
 			{
 				message = "Towar został już przejęty. Operacja powtórnego przejęcia towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Type.IsOneOf(PurchaseTypes.Pawn, PurchaseTypes.Term) &&
-				   !PrincipalHelper.Principal.IsInRole(UserFunctionType.ConfiscateCurrentOverTime) && !PurchaseHistory.Purchase.IsOverDue())
+			else if (PurchaseHistory.Purchase.Type.IsOneOf(Purchase.REDEMPTION, Purchase.RESERVATION) &&
+				   !PrincipalHelper.Principal.IsInRole("88") && !PurchaseHistory.Purchase.IsOverDue())
 			{
 				message = "Umowa nie jest zaległa. Nie masz uprawnień do przejęcia towaru, dla umów bieżących!";
 			}
@@ -410,19 +409,19 @@ namespace Ellenia.Pawnshop.Gui.Model
 			var alienation = ContractHistory.Events.OfType<Alienation>().LastOrDefault();
 
 			string message = null;
-			if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated)
+			if (PurchaseHistory.Purchase.Status == ContractStatus.Canceled)
 			{
 				message = "Umowa została rozwiązana. Operacja konfiskaty towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Redeemed)
+			else if (PurchaseHistory.Purchase.Status == ContractStatus.Redeemed)
 			{
 				message = "Umowa została odkupiona. Operacja konfiskaty towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Type != PurchaseTypes.Registration && alienation == null)
+			else if (PurchaseHistory.Purchase.Type != Purchase.STANDARD && alienation == null)
 			{
 				message = "Umowa nie została przejęta. Operacja konfiskaty towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Things.All(x => !(new[] { ThingStatus.Valid, ThingStatus.OutOfStock }).Contains(x.Status)))
+			else if (PurchaseHistory.Purchase.Things.All(x => !(new[] { ThingStatus.Stored, ThingStatus.Alienated }).Contains(x.Status)))
 			{
 				message = "Na magazynie nie ma dostępnego towaru z tej umowy!";
 			}
@@ -432,7 +431,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			var model = new RemoveThingViewModel(RemoveBookItemType.Confiscation);
+			// The store issue dialog on the goods store (1).
+			var model = new RemoveThingViewModel(1);
 			if (model.Show(ContractHistory))
 				RefreshData();
 		}
@@ -477,7 +477,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				// A user holding only DelLastOperation may delete an event only when it is the
 				// last one of its type in the company. For an extension with a linked payment,
 				// both must be last, because the confirmation names both together.
-				if (PrincipalHelper.Principal.IsInRole(UserFunctionType.DelLastOperation) && !PrincipalHelper.Principal.IsInRole(UserFunctionType.DelAnyLastOperation))
+				if (PrincipalHelper.Principal.IsInRole("93") && !PrincipalHelper.Principal.IsInRole("86"))
 				{
 					if (!_contractService.IsLastEvent(contractEvent.Id, Global.IdCompany))
 					{
@@ -580,7 +580,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				}
 				// With DelLastContract but not DelArbitrary, only the latest purchase contract
 				// number of the company can be deleted.
-				if (PrincipalHelper.Principal.IsInRole(UserFunctionType.DelLastContract) && !PrincipalHelper.Principal.IsInRole(UserFunctionType.DelArbitrary) && !_contractService.IsLastPurchaseContract(ContractHistory.Contract.ContractNo, Global.IdCompany))
+				if (PrincipalHelper.Principal.IsInRole("92") && !PrincipalHelper.Principal.IsInRole("90") && !_contractService.IsLastPurchaseContract(ContractHistory.Contract.ContractNo, Global.IdCompany))
 				{
 					MessageBox.ShowMessage("Uwaga! Posiadasz uprawnienia pozwalające na usunięcie wyłącznie ostatniej umowy kupna-sprzedaży.", true);
 					return;
@@ -605,7 +605,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		public DelegateCommand ShowContractStateCommand { get; set; }
 		private bool CanShowContractState()
 		{
-			return ContractHistory != null && PurchaseHistory.Purchase.Type != PurchaseTypes.Registration;
+			return ContractHistory != null && PurchaseHistory.Purchase.Type != Purchase.STANDARD;
 		}
 		private void OnShowContractState()
 		{
@@ -684,8 +684,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 				var contractInfo = _contractService.GetContractInfo(Global.IdCompany, Customer.Id, PurchaseHistory.Purchase.Id);
 				// Overdue takes priority: any overdue contract makes the state Overdue, even when
 				// current contracts also exist.
-				OthersContractState = contractInfo.OverdueContractCount > 0 ? ContractState.Overdue :
-					contractInfo.CurrentContractCount > 0 ? ContractState.Current : ContractState.None;
+				OthersContractState = contractInfo.OverdueContractCount > 0 ? 3 :
+					contractInfo.CurrentContractCount > 0 ? 2 : 0;
 
 				if (contractInfo.OverdueContractCount > 0 && contractInfo.CurrentContractCount > 0)
 					OthersContractInfo = $"Klient posiada inne umowy zaległe: {contractInfo.OverdueContractCount} i bieżące: {contractInfo.CurrentContractCount}";
@@ -697,7 +697,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 			else
 			{
-				OthersContractState = ContractState.None;
+				OthersContractState = 0;
 				OthersContractInfo = null;
 			}
 		}

@@ -6,8 +6,8 @@ using System.Security.Permissions;
 using System.Security.Principal;
 using System.Windows.Input;
 using Ellenia.Core.Gui.Collections;
+using Ellenia.Core.Gui.Model;
 using Ellenia.Core.Gui.Model.Base;
-using Ellenia.Core.Gui.Model.Messaging.Events;
 using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
@@ -62,11 +62,11 @@ namespace Ellenia.Pawnshop.Gui.Model
             // for amounts strictly above 1000, so an amount of exactly 1000 hides it.
             return mcBuilder
                 .AddNewCommand(new DelegateCommand(() => this.OnAddNewContract()), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_ADD, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_ADD_TOOLTIP, "80", "add.png", Key.Insert)
-                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DUPLICATE, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DUPLICATE_TOOLTIP, "81", "duplicate.png",
-                    new ModuleCommand(new DelegateCommand(() => this.OnAddNewContract(true)), IsContract, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DUPLICATE_1, "81", "duplicate.png"),
-                    new ModuleCommand(new DelegateCommand(() => this.OnAddNewContract(false)), IsContract, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DUPLICATE_2, "81", "duplicate.png"))
+                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DUPLICATE, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DUPLICATE_TOOLTIP, "81", "duplicate.png", new[] {
+                    new ModuleCommand(new DelegateCommand(() => this.OnAddNewContract(true), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DUPLICATE_1, "81", "duplicate.png"),
+                    new ModuleCommand(new DelegateCommand(() => this.OnAddNewContract(false), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DUPLICATE_2, "81", "duplicate.png") })
                 .AddNewCommand(new DelegateCommand(() => this.OnShowContractDetails(this.SelectedItem.Id), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_SHOW, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_SHOW_TOOLTIP, null, "show.png", Key.Return)
-                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_ACTIONS, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_ACTIONS_TOOLTIP, null, "actions.png",
+                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_ACTIONS, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_ACTIONS_TOOLTIP, null, "actions.png", new[] {
                     new ModuleCommand(new DelegateCommand(() => OnProlongateContract(false), CanProlongate), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_REDEMPTION_PROLONGATE, "83", "prolongate.png", Key.F1, () => this.SelectedItem?.Type != 1),
                     new ModuleCommand(new DelegateCommand(() => OnProlongateContract(true), CanProlongate), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_SHIFT_DUEDATE, "84", "shift_date.png", Key.F2, () => this.SelectedItem?.Type == 3),
                     new ModuleCommand(new DelegateCommand(OnRedemptionContract, CanRedemption), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_REDEMPTION, "85", "sell.png", Key.F3, () => this.SelectedItem?.Type == 2),
@@ -76,20 +76,20 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new ModuleCommand(new DelegateCommand(OnConfiscation, CanConfiscation), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_CONFISCATION, "75", "store_out.png", Key.None, () => this.SelectedItem?.Type != 1),
                     new ModuleCommand(new DelegateCommand(OnContactNote, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_CONTACT_NOTE, "95", "note.png"),
                     new ModuleCommand(new DelegateCommand(OnPrintDetails, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_PRINT_DETAILS, "102", "print.png"),
-                    new ModuleCommand(new DelegateCommand(OnPrintPcc, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_PRINT_PCC, "103", "print.png", Key.None, () => this.SelectedItem?.Amount > 1000 && (this.SelectedItem?.Type != 3 || this.SelectedItem?.Status == 4)))
-                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK_TOOLTIP, null, "mark.png",
+                    new ModuleCommand(new DelegateCommand(OnPrintPcc, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_PRINT_PCC, "103", "print.png", Key.None, () => this.SelectedItem?.Amount > 1000 && (this.SelectedItem?.Type != 3 || this.SelectedItem?.Status == 4)) })
+                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK_TOOLTIP, null, "mark.png", new[] {
                     new ModuleCommand(new DelegateCommand(() => OnMarkContract(1), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, null, "mark.png", Key.Space),
                     new ModuleCommand(new DelegateCommand(() => OnMarkContract(2), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, null, "mark3.png", Key.Space) {ModifierKeys = ModifierKeys.Control},
-                    new ModuleCommand(new DelegateCommand(() => OnMarkContract(3), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, null, "mark2.png", Key.Space) {ModifierKeys = ModifierKeys.Shift})
+                    new ModuleCommand(new DelegateCommand(() => OnMarkContract(3), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, null, "mark2.png", Key.Space) {ModifierKeys = ModifierKeys.Shift} })
                 .AddNewCommand(new DelegateCommand(OnAddSchedule, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_SCHEDULE, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_SCHEDULE_TOOLTIP, "410", "schedule_add.png")
                 .AddNewCommand(new DelegateCommand(OnDeleteContract, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DEL, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_DEL_TOOLTIP, "90;92", "delete.png", Key.Delete)
                 .AddNewCommand(new DelegateCommand(OnPrintDocument, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT3, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT3_TOOLTIP, "94", "print.png")
-                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT_TOOLTIP, "94", "print.png",
+                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT_TOOLTIP, "94", "print.png", new[] {
                     new ModuleCommand(new DelegateCommand(() => OnPrintRegistry(1), ContainsItems), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT1, "94", "print.png", Key.F6),
-                    new ModuleCommand(new DelegateCommand(() => OnPrintRegistry(2), ContainsItems), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT2, "94", "print.png", Key.F7))
-                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_EXPORT, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_EXPORT_TOOLTIP, "96", "export.png",
+                    new ModuleCommand(new DelegateCommand(() => OnPrintRegistry(2), ContainsItems), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_PRINT2, "94", "print.png", Key.F7) })
+                .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_EXPORT, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_EXPORT_TOOLTIP, "96", "export.png", new[] {
                     new ModuleCommand(new DelegateCommand(OnExportRegistry, ContainsItems), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_EXPORT_CSV, "96", "export.png", Key.F8),
-                    new ModuleCommand(new DelegateCommand(OnExportXml, ContainsItems), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_EXPORT_XML, "96", "export.png", Key.F9))
+                    new ModuleCommand(new DelegateCommand(OnExportXml, ContainsItems), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_EXPORT_XML, "96", "export.png", Key.F9) })
                 .ToList();
         }
 
@@ -414,7 +414,8 @@ namespace Ellenia.Pawnshop.Gui.Model
                 return;
             }
 
-            var model = new RemoveThingViewModel((int)InvoiceType.RemovalThing);
+            // The store issue dialog on the goods store (1).
+            var model = new RemoveThingViewModel(1);
 
             if (model.Show(purchase))
                 RefreshItems();
@@ -553,7 +554,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 return;
             }
 
-            new ContractViewer().ShowDocument(this.SelectedItem.Id, (int)DocumentType.Contract);
+            new ContractViewer().ShowDocument(this.SelectedItem.Id, 1);
         }
 
         protected void OnPrintDetails()
@@ -607,7 +608,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         {
             OnResetFilter();
 
-            Filter.PeriodType = PeriodType.Current;
+            Filter.PeriodType = 1;
             // Resets every other criterion, then filters the current period to the single day
             // given. DateTime.Parse uses the current culture and throws on text it cannot read.
             Filter.ToDate = Filter.FromDate = DateTime.Parse(filter);

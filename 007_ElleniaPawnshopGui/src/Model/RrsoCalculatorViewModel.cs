@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Ellenia.Core.Gui.Model.Base;
-using Ellenia.Core.Gui.Options;
-using Ellenia.Core.Helpers;
 using Ellenia.Pawnshop.Gui.View;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Services.Model;

@@ -1,4 +1,3 @@
-using Ellenia.Core.Gui.Base;
 using Ellenia.Core.Gui.Model;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Services.Model.Criteria;

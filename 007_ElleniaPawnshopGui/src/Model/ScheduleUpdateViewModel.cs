@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Services.Model;
-using Ellenia.Pawnshop.Gui.View.Schedules;
 using Ellenia.Pawnshop.Services.Model;
 
 namespace Ellenia.Pawnshop.Gui.Model

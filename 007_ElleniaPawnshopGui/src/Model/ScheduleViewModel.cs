@@ -1,5 +1,4 @@
 using System;
-using Ellenia.Core.Gui.Base;
 using Ellenia.Core.Gui.Model;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.Reports;
@@ -31,7 +30,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                     switch (SelectedItem.ActionId.Value)
                     {
                         case 105:
-                            MainWindowModel.Current.Modules.ShowModule<CustomersViewModel>(x => x.FilterByPesel(SelectedItem.Filter));
+                            MainWindowModel.Current.Modules.ShowModule<Customers.CustomersViewModel>(x => x.FilterByPesel(SelectedItem.Filter));
                             break;
 
                         case 101:

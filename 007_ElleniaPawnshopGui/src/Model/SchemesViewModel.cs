@@ -9,8 +9,6 @@ using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Config;
-using Ellenia.Pawnshop.Services.Model.Document;
-using Ellenia.Pawnshop.Services.Model.Security;
 using Ellenia.Pawnshop.Gui.Properties;
 
 namespace Ellenia.Pawnshop.Gui.Model

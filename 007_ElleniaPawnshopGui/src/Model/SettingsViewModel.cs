@@ -24,7 +24,32 @@ namespace Ellenia.Pawnshop.Gui.Model
 
         protected override IList<ModuleCommand> BuildCommands(IModuleCommandBuilder mcBuilder)
         {
-            return mcBuilder.AddNewCommand(new DelegateCommand(OnEditSetting, OnCanEditSetting), Resources.CMD_SETTINGS_EDIT, Resources.CMD_SETTINGS_EDIT_TOOLTIP, "540", "edit.png", Key.Return).ToList();
+            // The dictionaries the other screens read through Global (things per store, auctions,
+            // correction reasons, payment forms, the gold and silver categories); each is saved by
+            // its dialog through IConfigurationService and Global drops its cached copy.
+            var dictionaries = new List<ModuleCommand>();
+            foreach (var store in Global.ThingStores)
+            {
+                var thingStore = store;
+                dictionaries.Add(new ModuleCommand(new DelegateCommand(() => OnDictionary(new Config.DefineThingSamplesViewModel(thingStore).Show())), "Wzorce towarów - " + thingStore.Description, "540", "edit.png"));
+                dictionaries.Add(new ModuleCommand(new DelegateCommand(() => OnDictionary(new Config.DefineThingMarksViewModel(thingStore).Show())), "Znaczniki towarów - " + thingStore.Description, "540", "edit.png"));
+                dictionaries.Add(new ModuleCommand(new DelegateCommand(() => OnDictionary(new Config.DefineThingParametersViewModel(thingStore).Show())), "Parametry towarów - " + thingStore.Description, "540", "edit.png"));
+            }
+            dictionaries.Add(new ModuleCommand(new DelegateCommand(() => OnDictionary(new Config.DefineAuctionsViewModel().Show())), "Aukcje", "540", "edit.png"));
+            dictionaries.Add(new ModuleCommand(new DelegateCommand(() => OnDictionary(new Config.DefineCorrectionReasonsViewModel().Show())), "Powody korekt", "540", "edit.png"));
+            dictionaries.Add(new ModuleCommand(new DelegateCommand(() => OnDictionary(new Config.DefinePaymentFormsViewModel().Show())), "Formy płatności", "540", "edit.png"));
+            dictionaries.Add(new ModuleCommand(new DelegateCommand(() => OnDictionary(new Events.SetCategoriesViewModel().Show())), Resources.CMD_EVENTS_SET_CATEGORIES, "540", "edit.png"));
+
+            return mcBuilder.AddNewCommand(new DelegateCommand(OnEditSetting, OnCanEditSetting), Resources.CMD_SETTINGS_EDIT, Resources.CMD_SETTINGS_EDIT_TOOLTIP, "540", "edit.png", Key.Return)
+                .AddNewGroup("Słowniki", "Słowniki programu: towary, aukcje, powody korekt, formy płatności", "540", "edit.png", dictionaries)
+                .ToList();
+        }
+
+        /// <summary>A saved dictionary is read again by every screen.</summary>
+        private void OnDictionary(bool saved)
+        {
+            if (saved)
+                Global.Reset();
         }
 
         protected override IList<Setting> BuildItems()

@@ -18,7 +18,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			ToDate = DateTime.Today;
 			Header1 = "Wartość pożyczek";
 			Header2 = "Łączna wartość spłat";
-			ContractType = ContractType.Pawn;
+			ContractType = ContractType.Loan;
 		}
 
 		/// <summary>
@@ -31,8 +31,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 			{
 				return new Dictionary<ContractType, string>
 				{
-					{ ContractType.Pawn, "Umowy pożyczek" },
-					{ ContractType.Buy, "Umowy kupna-sprzedaży" }
+					{ ContractType.Loan, "Umowy pożyczek" },
+					{ ContractType.Purchase, "Umowy kupna-sprzedaży" }
 				};
 			}
 		}
@@ -86,7 +86,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 
 			// The column headers only follow a contract type change once criteria are built again.
-			if (ContractType == ContractType.Pawn)
+			if (ContractType == ContractType.Loan)
 			{
 				Header1 = "Wartość pożyczek";
 				Header2 = "Łączna wartość spłat";
@@ -118,7 +118,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			// Clearing gives loans per month with no date bounds. The headers keep their values
 			// until the next BuildCriterions.
-			ContractType = ContractType.Pawn;
+			ContractType = ContractType.Loan;
 			ReportType = 0;
 			FromDate = null;
 			ToDate = null;

@@ -6,13 +6,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 	using System.Windows.Input;
 
 	using Ellenia.Core.Gui.Model.Base;
-	using Ellenia.Pawnshop.Gui.Collections;
 	using Ellenia.Pawnshop.Gui.Properties;
 	using Ellenia.Pawnshop.Gui.Reports;
 	using Ellenia.Pawnshop.Services.Model;
 	using Ellenia.Pawnshop.Services.Model.Contracts;
 
-	using Ellenia.Pawnshop.Services.Model.Criteria;
 	using Ellenia.Pawnshop.Utils;
 
 	/// <summary>

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using Ellenia.Core.Gui.Forms;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Services.Model.Criteria;
-using Ellenia.Core.Service.Model.Exceptions;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Reports;
@@ -47,7 +45,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
             // Only Pawn selects loans and repayments. Every other contract type selects purchases
             // and sales.
-            if (ContractType == ContractType.Pawn)
+            if (ContractType == ContractType.Loan)
             {
                 // ReportType 0 means per month. Any other value means per day.
                 Items = ReportType == 0 ? _statisticsService.GetLoansPaymentsPerMonth(filters) : _statisticsService.GetLoansPaymentsPerDay(filters);
@@ -120,7 +118,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 viewer =>
                  viewer.AddTableCodes(
                     new StatisticsCodes().GetTableCodes(Items, false), Filter.CriterionDescription)
-                   .Generate(ContractType == ContractType.Pawn ? "Statystyki - dynamika rynku pożyczek" : "Statystyki - dynamika rynku sprzedaży"));
+                   .Generate(ContractType == ContractType.Loan ? "Statystyki - dynamika rynku pożyczek" : "Statystyki - dynamika rynku sprzedaży"));
         }
 
         #endregion

@@ -77,20 +77,20 @@ namespace Ellenia.Pawnshop.Gui.Model
 
             ContractTypes = new Dictionary<ContractIdentifier, string>
                              {
-                                 {new ContractIdentifier(ContractKind.Unspecified, 0), ""}, 
+                                 {new ContractIdentifier(ContractKind.Unknown, 0), ""}, 
                                  {new ContractIdentifier(ContractKind.Loan, 0), "Umowa pożyczki"}, 
                                  {new ContractIdentifier(ContractKind.Loan, 1), "   Przewłaszczeniowa"}, 
                                  {new ContractIdentifier(ContractKind.Loan, 2), "   Poręczeniowa"}, 
                                  {new ContractIdentifier(ContractKind.Loan, 3), "   Wekslowa"}, 
                                  {new ContractIdentifier(ContractKind.Loan, 4), "   Ratalna"}, 
-                                 {new ContractIdentifier(ContractKind.ConditionalSale, 0), "Umowa kupna-sprzedaży"}, 
-                                 {new ContractIdentifier(ContractKind.ConditionalSale, 1), "   Standardowa"}, 
-                                 {new ContractIdentifier(ContractKind.ConditionalSale, 2), "   Z prawem odkupu"}, 
-                                 {new ContractIdentifier(ContractKind.ConditionalSale, 3), "   Przedwstępna"}, 
-                                 {new ContractIdentifier(ContractKind.ConditionalSale, 4), "   Z rezerwacją"}, 
-                                 {new ContractIdentifier(ContractKind.Receipt, 0), "Przyjęcie towaru"}, 
-                                 {new ContractIdentifier(ContractKind.Receipt, 1), "   Towary nowe"}, 
-                                 {new ContractIdentifier(ContractKind.Receipt, 2), "   Towary używane"}, 
+                                 {new ContractIdentifier(ContractKind.Purchase, 0), "Umowa kupna-sprzedaży"}, 
+                                 {new ContractIdentifier(ContractKind.Purchase, 1), "   Standardowa"}, 
+                                 {new ContractIdentifier(ContractKind.Purchase, 2), "   Z prawem odkupu"}, 
+                                 {new ContractIdentifier(ContractKind.Purchase, 3), "   Przedwstępna"}, 
+                                 {new ContractIdentifier(ContractKind.Purchase, 4), "   Z rezerwacją"}, 
+                                 {new ContractIdentifier(ContractKind.Internal, 0), "Przyjęcie towaru"}, 
+                                 {new ContractIdentifier(ContractKind.Internal, 1), "   Towary nowe"}, 
+                                 {new ContractIdentifier(ContractKind.Internal, 2), "   Towary używane"}, 
                             };
 
             ThingParameters =
@@ -305,7 +305,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 CriterionDescription += string.Format("  Typ operacji: {0}", OperationTypes[OperationType]);
             }
 
-            if (ContractType.ContractType != ContractKind.Unspecified)
+            if (ContractType.ContractType != ContractKind.Unknown)
             {
                 criterions.Add(Expression.Eq("ContractType", (int) ContractType.ContractType));
                 // The main kind's label is looked up under subtype 0. The subtype label is

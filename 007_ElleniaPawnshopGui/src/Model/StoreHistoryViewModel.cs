@@ -15,10 +15,6 @@ using Ellenia.Core.Gui.Reports;
 using Ellenia.Pawnshop.Gui.Model.Store;
 using System.Windows.Input;
 using Ellenia.Pawnshop.Gui.Model.Events;
-using Ellenia.Core.Gui.Model.Permissions;
-using Ellenia.Core.Services.Model.Permissions;
-using Ellenia.Pawnshop.Gui.Model.Permissions;
-using Ellenia.Pawnshop.Gui.Model.Reports;
 
 namespace Ellenia.Pawnshop.Gui.Model {
     /// <summary>
@@ -155,12 +151,14 @@ namespace Ellenia.Pawnshop.Gui.Model {
         }
 
         private void OnCorrectInvoice() {
+#if G40_G57
             CorrectInvoiceViewModel correct = new CorrectInvoiceViewModel();
             // IdInvoice.Value is only reached when CanCorrectInvoice has returned true, which
             // requires IdInvoice to be non-null. The same holds for the .Value calls in
             // OnInvoiceToReceipt via CanInvoiceToReceipt.
             if (correct.Show(SelectedItem.IdInvoice.Value))
                 RefreshItems();
+#endif
         }
 
         private bool CanInvoiceToReceipt() {

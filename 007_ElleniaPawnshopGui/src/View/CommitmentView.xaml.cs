@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Ellenia.Pawnshop.Gui.ViewModel;
-using Ellenia.Pawnshop.Services.Dao;
 
 namespace Ellenia.Pawnshop.Gui.View
 {

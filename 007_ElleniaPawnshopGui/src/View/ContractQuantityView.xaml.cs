@@ -1,10 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using Ellenia.Core.Services.Animations;
 using Ellenia.Core.Services.Model;
-using Ellenia.Pawnshop.Gui.ViewModel;
-using Ellenia.Pawnshop.Gui.ViewModel.EventView;
-using Ellenia.Pawnshop.Services.Dao;
 
 namespace Ellenia.Pawnshop.Gui.View
 {

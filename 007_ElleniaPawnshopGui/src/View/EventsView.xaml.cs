@@ -1,15 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
-using Ellenia.Core.Common;
-using Ellenia.Core.Gui.Common;
 using Ellenia.Core.Gui.View;
-using Ellenia.Core.Model.Common;
-using Ellenia.Core.Services.Animations;
-using Ellenia.Pawnshop.Gui.Common;
-using Ellenia.Pawnshop.Gui.ViewModel;
-using Ellenia.Pawnshop.Gui.ViewModel.EventView;
-using Ellenia.Pawnshop.Services.Dao;
 
 namespace Ellenia.Pawnshop.Gui.View
 {

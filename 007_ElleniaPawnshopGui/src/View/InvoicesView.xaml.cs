@@ -1,12 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Effects;
-using Ellenia.Core.Model.Common;
-using Ellenia.Core.Services.Animations;
 using Ellenia.Core.Services.Model;
-using Ellenia.Pawnshop.Gui.ViewModel;
-using Ellenia.Pawnshop.Gui.ViewModel.EventView;
-using Ellenia.Pawnshop.Services.Dao;
 
 namespace Ellenia.Pawnshop.Gui.View
 {

@@ -1,7 +1,4 @@
 using System.Windows.Controls;
-using Ellenia.Core.Services.Animations;
-using Ellenia.Pawnshop.Gui.ViewModel.EventView;
-using Ellenia.Pawnshop.Services.Dao;
 
 namespace Ellenia.Pawnshop.Gui.View
 {

@@ -1,4 +1,3 @@
-using Ellenia.Pawnshop.Gui.ViewModel.StoreView;
 using Ellenia.Pawnshop.Services.Model;
 using System.Windows;
 using System.Windows.Controls;

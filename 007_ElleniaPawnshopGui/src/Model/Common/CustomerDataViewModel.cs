@@ -4,14 +4,13 @@ using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Core.Services.Model.Customers;
-using Ellenia.Pawnshop.Gui.Model.Legacy;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Ellenia.Core.Gui.Model.Interfaces;
+using Expression = Ellenia.Core.Services.Model.Criteria.Expression;
 using Ellenia.Pawnshop.Gui.View.Common;
 
 namespace Ellenia.Pawnshop.Gui.Model.Common
@@ -66,7 +65,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Common
 
             // The start value must be a key that QueryTypes offers: 0 where it lists 0 and 1,
             // otherwise 2. Keep this condition the same as the one in QueryTypes.
-            QueryType = CustomerUnautorizedAccess || Global.Settings.PersonalDataAuthorizationMethod == PersonalDataAuthorizationMethod.ScopeAndPin ? 0 : 2;
+            QueryType = CustomerUnautorizedAccess || Global.Settings.PersonalDataAuthorizationMethod == 1 ? 0 : 2;
         }
 
         #region QueryType 
@@ -84,7 +83,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Common
             {
                 // Same condition as the constructor's starting QueryType; changing one without the
                 // other leaves the selector on a missing key.
-                if (CustomerUnautorizedAccess || Global.Settings.PersonalDataAuthorizationMethod == PersonalDataAuthorizationMethod.ScopeAndPin)
+                if (CustomerUnautorizedAccess || Global.Settings.PersonalDataAuthorizationMethod == 1)
                     return new Dictionary<int, string>
                     {
                         {0, "według nazwy" },

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
 
-using Ellenia.Core.Gui.Controls;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;

@@ -29,7 +29,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
             // Assigning through the property also stores the rate in Global.Settings and refreshes
             // both maximum rates. The setter dereferences the value, so GetSetting must not return
             // null here.
-            NBPRateSetting = _configService.GetSetting((int)SettingType.__NBPRate, Global.IdCompany);
+            NBPRateSetting = _configService.GetSetting((int)SettingItem.NBPRate, Global.IdCompany);
             // Regulations is only ever 0 or 1. OnSaving uses it to decide which fee fields
             // survive.
             if (item.NewRegulations == false)
@@ -45,25 +45,25 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
             Validate(() => NumberPrefix, x => string.IsNullOrWhiteSpace(x), "Prefiks numeru umowy nie może być pusty");
             // DefaultDays is nullable. A lifted comparison with null is false, so an empty value
             // passes this check. The same applies to the nullable fee checks below.
-            Validate(() => DefaultDays, x => Item.SubType == (int)LoanSubType._Lombard && x < 7,
+            Validate(() => DefaultDays, x => Item.SubType == LoanScheme.PAWNS && x < 7,
                 "Zgodnie z ustawą długość pożyczki lombardowej nie powinna być krótsza niż 7 dni.", true);
             Validate(() => InterestRate, x => x > MaxInterestRate, "Oprocentowanie dzienne nie może być większe od stawki maksymalnej!");
             // The overdue limit is checked only for non-_Lombard schemes. For _Lombard with
             // Regulations 0, OverdueInterestRate is zeroed on save anyway.
-            Validate(() => OverdueInterestRate, x => Item.SubType != (int)LoanSubType._Lombard && x > MaxOverdueInterestRate, "Oprocentowanie dzienne należności przeterminowanych nie może być większe od stawki maksymalnej!");
+            Validate(() => OverdueInterestRate, x => Item.SubType != LoanScheme.PAWNS && x > MaxOverdueInterestRate, "Oprocentowanie dzienne należności przeterminowanych nie może być większe od stawki maksymalnej!");
 
-            Validate(() => PawnsLatePaymentFee, x => Item.SubType == (int)LoanSubType._Lombard && PawnsLatePaymentFeeType == 0 && x > Item.Limits.PawnsLatePaymentFee, 
+            Validate(() => PawnsLatePaymentFee, x => Item.SubType == LoanScheme.PAWNS && PawnsLatePaymentFeeType == 0 && x > Item.Limits.PawnsLatePaymentFee, 
                 string.Format("Maksymalny procent opłat po terminie nie może być większy niż {0}% jednorazowo", Item.Limits.PawnsLatePaymentFee));
 
             // The per-day limit is the one-time limit spread over 30 days. For a limit of 20 it is
             // 0.6666…, shown as 0.667. The 0.666 default set by PawnsLatePaymentFeeType stays just
             // under it.
-            Validate(() => PawnsLatePaymentFee, x => Item.SubType == (int)LoanSubType._Lombard && PawnsLatePaymentFeeType == (int)PawnsLatePaymentFeeCalcType._ByDay && x > (Item.Limits.PawnsLatePaymentFee / 30),
+            Validate(() => PawnsLatePaymentFee, x => Item.SubType == LoanScheme.PAWNS && PawnsLatePaymentFeeType == 1 && x > (Item.Limits.PawnsLatePaymentFee / 30),
                 string.Format("Maksymalny procent opłat po terminie powinien być mniejszy niż {0:0.000}% za każdy dzień. Ustawienie wyższych wartości spowoduje ograniczenie naliczania opłat przed upływem 30 dni.", Item.Limits.PawnsLatePaymentFee / 30), true);
             
-            Validate(() => PawnsAfterSaleFee, x => Item.SubType == (int)LoanSubType._Lombard && x > Item.Limits.PawnsAfterSaleFee, 
+            Validate(() => PawnsAfterSaleFee, x => Item.SubType == LoanScheme.PAWNS && x > Item.Limits.PawnsAfterSaleFee, 
                 string.Format("Maksymalna procent od nadwyżki sprzedaży zastawu nie może być większy niż {0}%", Item.Limits.PawnsAfterSaleFee));
-            Validate(() => InitialFeeProportional, x => Item.SubType == (int)LoanSubType._Lombard && InitialFeeProportional == false, "Zgodnie z ustawą opłata manipulacyjna powinna być proporcjonalnie obniżona w przypadku wcześniejszej spłaty umowy.", true);
+            Validate(() => InitialFeeProportional, x => Item.SubType == LoanScheme.PAWNS && InitialFeeProportional == false, "Zgodnie z ustawą opłata manipulacyjna powinna być proporcjonalnie obniżona w przypadku wcześniejszej spłaty umowy.", true);
 
             // Runs after the loan checks, so base validation sees their results.
             return base.OnValidate(page);
@@ -71,13 +71,13 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 
         protected override bool OnSaving()
         {
-            // Every subtype except _Loan is forced to CreditKind._46.
-            if (Item.SubType != (int)LoanSubType._Loan)
-                Item.Kind = (int)CreditKind._46;
+            // Every subtype except instalments is forced to Kind 0 (monthly).
+            if (Item.SubType != LoanScheme.INSTALLMENT)
+                Item.Kind = 0;
 
             // Pawn fees are kept only for _Lombard with Regulations 0. Those schemes get their
             // overdue interest zeroed instead.
-            if (Item.SubType != (int)LoanSubType._Lombard || Regulations == 1)
+            if (Item.SubType != LoanScheme.PAWNS || Regulations == 1)
             {
                 Item.PawnsLatePaymentFeeType = null;
                 Item.PawnsLatePaymentFee = null;
@@ -107,7 +107,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
                 _NBPRateSetting = value;
                 Global.Settings.NBPRate = value.DecimalValue;
                 MaxInterestRate = Global.Settings.MaxInterestRate;
-                MaxOverdueInterestRate = Global.Settings.MaxOverdueInterestRate;
+                MaxOverdueInterestRate = Global.Settings.MaxInterestRate;
                 OnPropertyChanged(() => NBPRate);
             }
         }
@@ -124,7 +124,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
                 NBPRateSetting.DecimalValue = value;
                 Global.Settings.NBPRate = value;
                 MaxInterestRate = Global.Settings.MaxInterestRate;
-                MaxOverdueInterestRate = Global.Settings.MaxOverdueInterestRate;
+                MaxOverdueInterestRate = Global.Settings.MaxInterestRate;
                 OnPropertyChanged(() => NBPRate);
             }
         }
@@ -259,8 +259,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
                 
                 // Changing the fee type always overwrites the fee with that type's default: 20 for
                 // _OneTime, 0.666 for _ByDay. Any other type, or null, clears it.
-                PawnsLatePaymentFee = value == (int)PawnsLatePaymentFeeCalcType._OneTime ? 20 :
-                    value == (int)PawnsLatePaymentFeeCalcType._ByDay ? (decimal?)0.666m : null;
+                PawnsLatePaymentFee = value == 0 ? 20 :
+                    value == 1 ? (decimal?)0.666m : null;
 
                 OnPropertyChanged(() => PawnsLatePaymentFeeType);
             }
@@ -376,9 +376,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
             {
                 // _Loan gives "msc." when Kind is _46 and "tyg." otherwise. Every other subtype
                 // gives "dni.".
-                if (SubType == (int)LoanSubType._Loan)
+                if (SubType == LoanScheme.INSTALLMENT)
                 {
-                    return Item.Kind != (int)CreditKind._46 ? "tyg." : "msc.";
+                    return Item.Kind != 0 ? "tyg." : "msc.";
                 }
                 return "dni.";
             }

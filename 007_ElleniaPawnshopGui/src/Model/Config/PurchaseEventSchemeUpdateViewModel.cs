@@ -17,6 +17,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
         private bool _setMaxCount;
         private bool _setDailyRate;
 
+        /// <summary>The numbering fields are shown (schemes with a payment).</summary>
+        public bool ShowNumbering { get; set; }
+
         public PurchaseEventSchemeUpdateViewModel(PurchaseEventScheme item)
             : base(item, new PurchaseEventSchemeUpdateView())
         {

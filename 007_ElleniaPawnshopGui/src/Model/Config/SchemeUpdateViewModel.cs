@@ -8,7 +8,9 @@ using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Pawnshop.Gui.Reports;
 using Ellenia.Pawnshop.Gui.View.Config;
 using Ellenia.Core.Services.Model;
-using Ellenia.Pawnshop.Services.Model.Config;
+using Ellenia.Core.Services.Model.Config;
+using Ellenia.Core.Gui.Model.Config;
+using Ellenia.Core.Gui.Reports;
 using Ellenia.Pawnshop.Gui.Properties;
 using Microsoft.Win32;
 using MessageBox = Ellenia.Core.Gui.Model.Base.MessageBox;
@@ -18,7 +20,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 	///<summary>
 	/// Obsluga dialogu edycji/dodawania schematu umow
 	///</summary>
-	public class SchemeUpdateViewModel<T> : DialogModel<T> where T : Scheme{
+	public class SchemeUpdateViewModel<T> : DialogModel<T>, ISchemeUpdateViewModel where T : Scheme{
 		#region Fields
 
 		protected Services.Model.IConfigurationService _configService;
@@ -48,6 +50,11 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 		}
 
 		public ObservableCollection<TemplateViewModel> Templates { get; set; }
+
+		/// <summary>The numbering kinds of NumberType (NumberingType).</summary>
+		public System.Collections.Generic.IDictionary<int, string> NumberTypes {
+			get { return new System.Collections.Generic.Dictionary<int, string> { { 0, "numer/rok" }, { 1, "numer/miesiąc/rok" }, { 2, "dowolny" }, { 3, "ręcznie" } }; }
+		}
 
 		#region Source Item
 
@@ -89,7 +96,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 			// Inicjalizacja modelu
 			Item = item;
 			Name = Item.Name;
-			NumberType = Item.NumberType;
+			NumberType = (int?)Item.NumberType;
 			NumberPrefix = Item.NumberPrefix;
 			Templates = new ObservableCollection<TemplateViewModel>(item.Templates.Select(x => new TemplateViewModel(x)));
 
@@ -156,7 +163,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 					string path = ReportViewer.GetTemplatePath(template.Name);
 
 					ReportViewer viewer = new ReportViewer();
-					viewer.Show(path, false);
+					viewer.Show(path, false, null);
 				} catch (Exception ex) {
 					MessageBox.ShowError("Błąd edycji szablonu", ex);
 				}
@@ -179,10 +186,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 		protected override bool OnSaving() {
 			Item.Name = Name;
 			Item.NumberPrefix = NumberPrefix;
-			Item.NumberType = NumberType;
+			Item.NumberType = (NumberingType?)NumberType;
 			Item.Templates.Clear();
 			foreach (TemplateViewModel tmvm in Templates) {
-				Services.Model.Config.Template t = Item.NewTemplate(tmvm.Name, tmvm.Copies, tmvm.IsChecked, tmvm.CopyPageBreak, tmvm.Save);
+				Template t = Item.NewTemplate(tmvm.Name, tmvm.Copies, tmvm.IsChecked, tmvm.CopyPageBreak, false, tmvm.Save);
 				Item.Templates.Add(t);
 			}
 			_configService.UpdateScheme(Item, Duplicate, Global.PawnshopId, PrincipalHelper.Identity.Name);

@@ -1,5 +1,5 @@
 using Ellenia.Core.Gui.Model.Base;
-using Ellenia.Pawnshop.Services.Model.Config;
+using Ellenia.Core.Services.Model.Config;
 
 namespace Ellenia.Pawnshop.Gui.Model.Config
 {

@@ -178,7 +178,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         private void SetContractId()
         {
-            using (new OverrideCursor())
+            using (new OverrideCursor(System.Windows.Input.Cursors.Wait))
             {
                 // Both the prefix and a valid number are needed. Otherwise ContractId is cleared
                 // and the screen empties on the refresh below.
@@ -423,7 +423,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             try
             {
                 // OnlyCollect prints one label that lists every item of the purchase.
-                if (label == PrintContractLabel.OnlyCollect)
+                if (label == PrintContractLabel.PrintContractSummary)
                 {
                     // These printouts assume the loaded history is a PurchaseHistory.
                     var purchaseHistory = ContractHistory as PurchaseHistory;
@@ -434,7 +434,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                             .Generate("Umowy - etykieta zakupu"),
                         Global.Settings.EditorLabelPrinter1);
                 }
-                else if ((label == PrintContractLabel.AllSeparately) || (label == PrintContractLabel.MixedSeparately))
+                else if ((label == PrintContractLabel.PrintContractSeparate) || (label == PrintContractLabel.PrintThingSeparate))
                 {
                     var purchaseHistory = ContractHistory as PurchaseHistory;
 
@@ -446,14 +446,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     var printer = Global.Settings.EditorLabelPrinter1;
                     foreach (var thing in purchaseHistory.Purchase.Things)
                     {
-                        if (label == PrintContractLabel.MixedSeparately)
+                        if (label == PrintContractLabel.PrintThingSeparate)
                         {
                             thingStore.Categories.FirstOrDefault(x => x.Id == thing.Category).GetEditorLabelPrinter(out printer, out template);
                         }
 
                         // Items counted in pieces get one label per piece, for example Quantity 3
                         // gives three labels. Any other unit gets a single label.
-                        var loop = thing.Unit == Unit.Pcs ? thing.Quantity : 1M;
+                        var loop = thing.Unit == Unit.Piece ? thing.Quantity : 1M;
                         for (var j = 0; j < loop; j++)
                         {
                             ReportViewer.DoPrintout(viewer => viewer
@@ -488,9 +488,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 // A new list is built on every read.
                 return new List<ContextMenuButonItem>
                 {
-                    new ContextMenuButonItem("Etykieta zbiorcza dla wszystkich towarów", () => OnPrintLabel(PrintContractLabel.OnlyCollect)),
-                    new ContextMenuButonItem("Etykieta osobna dla każdego towaru (etykieta umowy)", () => OnPrintLabel(PrintContractLabel.AllSeparately)),
-                    new ContextMenuButonItem("Etykieta osobna dla każdego towaru (etykieta towaru)", () => OnPrintLabel(PrintContractLabel.MixedSeparately))
+                    new ContextMenuButonItem("Etykieta zbiorcza dla wszystkich towarów", () => OnPrintLabel(PrintContractLabel.PrintContractSummary)),
+                    new ContextMenuButonItem("Etykieta osobna dla każdego towaru (etykieta umowy)", () => OnPrintLabel(PrintContractLabel.PrintContractSeparate)),
+                    new ContextMenuButonItem("Etykieta osobna dla każdego towaru (etykieta towaru)", () => OnPrintLabel(PrintContractLabel.PrintThingSeparate))
                 };
             }
         }

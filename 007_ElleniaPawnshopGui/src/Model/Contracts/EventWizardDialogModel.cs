@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using Ellenia.Core.Gui.Extensions;
 using Ellenia.Core.Gui.Model.Base;
+using Ellenia.Core.Gui.Model.Common;
 using System.Windows;
 using MessageBox = Ellenia.Core.Gui.Model.Base.MessageBox;
 
@@ -97,7 +98,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
 		public OtherDataViewModel OtherData { get; set; }
 
-		public bool SignatureEnabled { get { return Global.Settings.SignaturePad && SelectedSchema != null && (SelectedSchema.SignatureMode == SignatureMode.Additional || SelectedSchema.SignatureMode == SignatureMode.Required); } }
+		public bool SignatureEnabled { get { return Global.Settings.SignaturePad && SelectedSchema != null && (SelectedSchema.SignatureMode == SignatureMode.Visible || SelectedSchema.SignatureMode == SignatureMode.Required); } }
 		public bool IsSignatureAccepted { get { return SignatureHost.IsSignatureAccepted; } }
 		/// <summary>
 		/// The view must implement ISignatureHostContiner; otherwise this throws

@@ -9,8 +9,6 @@ using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;
-using Ellenia.Core.Services.Model.Reports;
-using Ellenia.Pawnshop.Gui.Model.Reports;
 using Ellenia.Pawnshop.Gui.View.Contracts;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Config;
@@ -100,7 +98,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 var message = string.Concat(string.Format("Łączne koszty pozaodsetkowe naliczone klientowi wynoszą: {0:N2} zł.\n", ChargeAmount + MaxNonInterestCosts.UsedCosts), string.Format(" Koszty te przekraczają wartość maksymalną: {0:N2} zł.\n\n", MaxNonInterestCosts.CaclulatedCosts), " Co chcesz teraz zrobić?");
                 // The dialog can lower the charge to the allowed maximum. The last argument is
                 // false when the setting is Required.
-                if (!Validate(() => ChargeAmount, x => maxNonInterestCostExceeded, message, () => LoanMaxCostsWarningViewModel.Show(message, () => ChargeAmount = MaxNonInterestCostsAmount, Global.Settings.MaxOtherCostsWarning != SalesWarning.Required)))
+                if (!Validate(() => ChargeAmount, x => maxNonInterestCostExceeded, message, () => LoanMaxCostsWarningViewModel.Show(message, () => ChargeAmount = MaxNonInterestCostsAmount, Global.Settings.MaxOtherCostsWarning != SalesWarning.Blocade)))
                     return false;
             }
             if (page == 1)
@@ -126,8 +124,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 OverdueDays = OverdueDays, 
                 OverdueLoan = OverdueLoan,
                 OverdueCosts = OverdueCosts,
-                OverdueDate = OverdueDate,
-                TotalAmount = OverdueAmount + ChargeAmount
+                OverdueDate = OverdueDate
             };
 
             var documents = new List<Document>();
@@ -302,7 +299,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             // This is never negative. With Date 15 March and OverdueDate 10 March it is 5. On or
             // before the overdue date it is 0.
             OverdueDays = Math.Max(0, (Date - OverdueDate).Days);
-            if (Loan.Type == LoanType.gs5z)
+            if (Loan.Type == LoanType.Installment)
             {
                 if (OverdueDays > 0)
                 {
@@ -368,9 +365,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 loader.SetFilter(new List<Core.Services.Model.Criteria.ICriterion>
                     {
                         Core.Services.Model.Criteria.Expression.Not(Core.Services.Model.Criteria.Expression.Eq("Id", Loan.Id)),
-                        Core.Services.Model.Criteria.Expression.Not(Core.Services.Model.Criteria.Expression.Eq("Type", (int)LoanType.pl)),
+                        Core.Services.Model.Criteria.Expression.Not(Core.Services.Model.Criteria.Expression.Eq("Type", (int)LoanType.Pawns)),
                         Core.Services.Model.Criteria.Expression.Eq("IdCustomer", Loan.IdCustomer),
-                        Core.Services.Model.Criteria.Expression.In("Status", new[] { (int)ContractStatus.InProgress, (int)ContractStatus.Closed }),
+                        Core.Services.Model.Criteria.Expression.In("Status", new[] { ContractStatus.Active, ContractStatus.Archived }),
                         Core.Services.Model.Criteria.Expression.Gt("Date", DateTime.Today.AddDays(-120))
                     });
                 loader.SetSort(new List<Core.Services.Model.Criteria.Order>

@@ -99,13 +99,13 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     if (Validate(() => Date, x => x < lastEvent.Date, string.Format("Data operacji nie może być wcześniejsza od {0}",
                         lastEvent.Date)) && Validate(() => RefundAmount, x => RefundAvailable && x <= 0, "Kwota zwrotu nadwyżki musi być większa od 0"))
                     {
-                        var maxNonInterestCostExceeded2 = (Global.Settings.MaxNonInterestCostsWarning != SalesWarning.Disable)
+                        var maxNonInterestCostExceeded2 = (Global.Settings.MaxNonInterestCostsWarning != SalesWarning.Disabled)
                                                               && (TotalNonInterestCosts + MaxNonInterestCosts.CostsIn120Days) > MaxNonInterestCosts.CaclulatedCosts;
                         var message = string.Format("Łączne koszty pozaodsetkowe naliczone klientowi wynoszą: {0:N2} zł.\n Koszty te przekraczają wartość maksymalną: {1:N2} zł.\n\n Co chcesz teraz zrobić?",
                             (TotalNonInterestCosts + MaxNonInterestCosts.CostsIn120Days), MaxNonInterestCosts.CaclulatedCosts);
 
                         if (!Validate(() => PaymentAmount, x => maxNonInterestCostExceeded2, message,
-                            () => LoanMaxCostsWarningViewModel.Show(message, SetMaxNonInterestCosts, Global.Settings.MaxNonInterestCostsWarning != SalesWarning.Allow)))
+                            () => LoanMaxCostsWarningViewModel.Show(message, SetMaxNonInterestCosts, Global.Settings.MaxNonInterestCostsWarning != SalesWarning.Blocade)))
                             return false;
 
                         if (SelectedPage == 0 && PaymentAvailable && PaymentAmount <= 0 && !MessageBox.ShowQuestion("Wprowadzona kwota spłaty jest mniejsza lub równa zeru. \nCzy na pewno chcesz kontynuować?"))
@@ -119,7 +119,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     }
                 }
 
-                if (Global.Settings.BalanceWarning != BalanceWarning.Disable && string.IsNullOrEmpty(Error))
+                if (Global.Settings.BalanceWarning != BalanceWarning.Disabled && string.IsNullOrEmpty(Error))
                 {
                     var balance = _eventsService.GetLastBalance(Global.IdCompany);
                     if (balance < RefundAmount)
@@ -127,12 +127,12 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                         var balanceWarning = string.Format("Kwota zwrotu jest większa od aktualnego salda kasy.\n(AKTUALNE SALDO: {0:N2} zł)",
                                          balance);
 
-                        if (Global.Settings.BalanceWarning == BalanceWarning.Ask && SelectedPage == 0)
+                        if (Global.Settings.BalanceWarning == BalanceWarning.Enabled && SelectedPage == 0)
                         {
                             if (!MessageBox.ShowQuestion(balanceWarning + "\nCzy na pewno chcesz kontynuować?"))
                                 return false;
                         }
-                        else if (Global.Settings.BalanceWarning == BalanceWarning.Disallow)
+                        else if (Global.Settings.BalanceWarning == BalanceWarning.Blocade)
                         {
                             MessageBox.ShowMessage(balanceWarning + "\nNie można kontynuować operacji.");
                             return false;
@@ -165,7 +165,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     state = 10;
             }
 
-            if (Global.Settings.FiscalPrinterOperationType == FiscalPrinterOperationType.Payment && Global.Settings.FiscalPrinter)
+            if (Global.Settings.FiscalPrinterOperationType == FiscalPrinterOperationType.SalesAndPayments && Global.Settings.FiscalPrinter)
             {
                 if (payment != null && !PrintFiscalReceipt(payment))
                     return false;
@@ -278,7 +278,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         {
             get
             {
-                var totalRefundable = Global.Settings.MaxOtherCostsWarning != OtherCostsWarningSales.Ignore;
+                var totalRefundable = Global.Settings.MaxOtherCostsWarning != SalesWarning.Disabled;
                 return LoanState.GetNonInterestCosts(totalRefundable).Paid + _paymentAmounts.GetNonInterestCosts(totalRefundable);
             }
         }
@@ -295,7 +295,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         public bool MaxNonInterestCostsExceeded2 => (TotalNonInterestCosts + MaxNonInterestCosts.CostsIn120Days) > MaxNonInterestCosts.CaclulatedCosts;
 
-        public bool ShowMaxNonInterestCosts => Global.Settings.MaxNonInterestCostsWarning != SalesWarning.Disable;
+        public bool ShowMaxNonInterestCosts => Global.Settings.MaxNonInterestCostsWarning != SalesWarning.Disabled;
 
         public bool ShowMaxNonInterestCostsForPayment => ShowMaxNonInterestCosts && SelectedSchema.IsEndingPayment;
         #endregion
@@ -379,12 +379,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         private void OnDefinePaymentForms()
         {
+#if G40_G57
             var viewModel = new DefinePaymentFormsViewModel();
             if (viewModel.Show())
             {
                 PaymentForms = viewModel.OriginPaymentForms.Where(x => x.Return == 1).ToList();
                 RefundPaymentForm = PaymentForms.FirstOrDefault(x => x.Id == SelectedSchema.IdPaymentForm);
             }
+#endif
         }
         #endregion
 
@@ -507,7 +509,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 OnlyChangeState = Loan.Things.All(x => x.Status == 7) && remainAmount <= 0.01m;
             }
 
-            var totalRefundable = Global.Settings.MaxOtherCostsWarning != OtherCostsWarningSales.Ignore;
+            var totalRefundable = Global.Settings.MaxOtherCostsWarning != SalesWarning.Disabled;
 
             MaxNonInterestCosts.ContractDate = Loan.Date;
             MaxNonInterestCosts.CalculateInFirsDay = Loan.InterestInFirstDay;
@@ -526,7 +528,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         private void SetMaxNonInterestCosts()
         {
-            var totalRefundable = Global.Settings.MaxOtherCostsWarning != OtherCostsWarningSales.Ignore;
+            var totalRefundable = Global.Settings.MaxOtherCostsWarning != SalesWarning.Disabled;
             var totalCostAmount = MaxNonInterestCosts.CaclulatedCosts - MaxNonInterestCosts.CostsIn120Days - LoanState.GetNonInterestCosts(totalRefundable).Paid;
 
             if (!Global.Settings.AutoSettleOverpaid)
@@ -550,10 +552,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             MaxNonInterestCosts.NewRegulations = Loan.NewRegulations;
             MaxNonInterestCosts.Limits = Loan.Limits;
 
-            if (Global.Settings.MaxNonInterestCostsWarning == SalesWarning.Disable)
+            if (Global.Settings.MaxNonInterestCostsWarning == SalesWarning.Disabled)
                 return;
 
-            var totalRefundable = Global.Settings.MaxOtherCostsWarning != OtherCostsWarningSales.Ignore;
+            var totalRefundable = Global.Settings.MaxOtherCostsWarning != SalesWarning.Disabled;
 
             MaxNonInterestCosts.CurrentLoan = Loan.Amount;
             MaxNonInterestCosts.CurrentLoanCosts = LoanState.GetNonInterestCosts(totalRefundable).Due;

@@ -4,6 +4,8 @@ using System.Linq.Expressions;
 using Ellenia.Core.Gui.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Contracts;
+using Ellenia.Core.Services.Model;
 using Expression = Ellenia.Core.Services.Model.Criteria.Expression;
 
 namespace Ellenia.Pawnshop.Gui.Model.Contracts
@@ -21,8 +23,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             // DefaultWithUnclosed. Any other setting starts with them shown.
             SkipClosed = new[]
             {
-                DefaultFilterUnclosed.DefaultNoFilter,
-                DefaultFilterUnclosed.DefaultWithUnclosed,
+                DefaultFilterUnclosed.InOthersContract,
+                DefaultFilterUnclosed.InBothCases,
             }.Contains(Global.Settings.DefaultFilterUnclosed);
         }
 
@@ -56,14 +58,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
             if (OnlyExpired)
             {
-                criterions.Add(Expression.Eq("Status", LoanStatus.Expired));
+                criterions.Add(Expression.Eq("Status", ContractStatus.Overdue));
             }
 
             if (SkipClosed)
             {
                 // This relies on status ordering: every status numerically below Closed counts as
                 // not closed.
-                criterions.Add(Expression.Lt("Status", LoanStatus.Closed));
+                criterions.Add(Expression.Lt("Status", ContractStatus.Saled));
             }
 
             if (WithThings)
@@ -72,14 +74,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 // Besides the Sold flag, this also drops loans whose pledge is under execution or
                 // already sold. The statuses are compared as int values.
                 criterions.Add(Expression.Not(
-                    Expression.In("Status", new[] { (int)LoanStatus.ExecutionOfPledge, (int)LoanStatus.SoldPledge })));
+                    Expression.In("Status", new[] { ContractStatus.Saled, ContractStatus.Sold })));
             }
 
             if (!string.IsNullOrEmpty(ContractSearch))
             {
                 // The text matches either the pawn descriptions or the contract number. Null or
                 // empty text adds no criterion.
-                criterions.Add(Expression.Or(Expression.MultiLike("Pawns", ContractSearch), DocNumberCriterion("ContractNo", ContractSearch)));
+                criterions.Add(Expression.Or(Expression.MultiLike("Pawns", ContractSearch), Expression.Like("ContractNo", Number.Parse(ContractSearch, out _))));
             }
 
             return criterions;

@@ -37,7 +37,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             _storeService = ServiceLocator.GetService<IStoreService>();
             // With either of these default-filter settings, the list opens on unfinished loans
             // (-2) instead of showing all statuses.
-            if (new[] { DefaultFilterUnclosed.ClosedOrRescissionInDays, DefaultFilterUnclosed.RescissionInDays }.Contains(Global.Settings.DefaultFilterUnclosed))
+            if (new[] { DefaultFilterUnclosed.InRegistry, DefaultFilterUnclosed.InBothCases }.Contains(Global.Settings.DefaultFilterUnclosed))
             {
                 Status = -2;
             }
@@ -280,7 +280,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 }
                 else if (Status == -4)
                 {
-                    criterions.Add(Expression.Gt("Mark", (int)LoanMark.None));
+                    criterions.Add(Expression.Gt("Mark", 0));
                 }
                 // The label is looked up in Statuses, so every Status value that reaches this
                 // point must be a key there.

@@ -366,7 +366,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             var count = Things.Count;
             if (PurchaseHistory.AmountToPay < Purchase.Amount)
             {
-                var thingsTotalValue = Things.Sum(x => x.EstimatedTotalValue);
+                var thingsTotalValue = Things.Sum(x => x.EstimatedTotalValue) ?? 0;
                 var amountToSpan = PurchaseHistory.AmountToPay + FinalPayment;
                 var amountSpanned = 0m;
                 for (int i = 0; i < count; i++)
@@ -378,7 +378,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     // quantity gives 0 here.
                     thing.AlienationValue = i == count - 1 
                         ? Math.Round(thing.Quantity == 0 ? 0 : (amountToSpan - amountSpanned) / thing.Quantity, 2, MidpointRounding.AwayFromZero) 
-                        : Math.Round(amountToSpan * thing.EstimatedValue / thingsTotalValue, 2, MidpointRounding.AwayFromZero);
+                        : Math.Round(amountToSpan * thing.EstimatedValue.GetValueOrDefault() / thingsTotalValue, 2, MidpointRounding.AwayFromZero);
 
                     // Adds the item's total (price times quantity), not the unit price, because
                     // the remainder is measured in totals.

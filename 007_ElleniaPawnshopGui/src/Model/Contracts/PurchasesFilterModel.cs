@@ -28,7 +28,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
             // When the configured default is either unclosed setting, the list opens filtered to
             // "Niezakończona" (-2), a filter-only state handled in BuildCriterions.
-            if (new[] { DefaultFilterUnclosed.DoNotPaidFull, DefaultFilterUnclosed.PaidFull }.Contains(Global.Settings.DefaultFilterUnclosed))
+            if (new[] { DefaultFilterUnclosed.InRegistry, DefaultFilterUnclosed.InBothCases }.Contains(Global.Settings.DefaultFilterUnclosed))
                 ContractState = -2;
 
             PersonalDataAuthorizationMethod = ((CoreSettings)Global.Settings).PersonalDataAuthorizationMethod;
@@ -281,7 +281,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     // but only when a bound is set.
                     if (FromDate.HasValue || ToDate.HasValue)
                     {
-                        criterions.Add(Expression.Eq("Status", (int) ContractStatus.Expired));
+                        criterions.Add(Expression.Eq("Status", (int) ContractStatus.Canceled));
                     }
                     break;
             }
@@ -331,28 +331,28 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 {
                     switch (ContractState)
                     {
-                        case (int)ContractStatus.Default:
+                        case (int)ContractStatus.Current:
                             // "Default" here means still running: not expired, realized or
                             // extended, with a redemption date today or later.
                             criterions.Add(Expression.Not(Expression.In(
                                 "Status", 
                                 new[] 
                                 { 
-                                    (int)ContractStatus.Expired, 
-                                    (int)ContractStatus.Realized, 
-                                    (int)ContractStatus.Extended}
+                                    (int)ContractStatus.Canceled, 
+                                    (int)ContractStatus.Redeemed, 
+                                    (int)ContractStatus.Saled}
                                 )
                             ));
                             criterions.Add(Expression.Ge("RedemptionDate", DateTime.Today));
                             break;
-                        case (int)ContractStatus.Extended:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Extended));
+                        case (int)ContractStatus.Saled:
+                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Saled));
                             break;
-                        case (int)ContractStatus.Realized:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Realized));
+                        case (int)ContractStatus.Redeemed:
+                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Redeemed));
                             break;
-                        case (int)ContractStatus.Expired:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Expired));
+                        case (int)ContractStatus.Canceled:
+                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Canceled));
                             break;
                         case -2:
                             // Unclosed: every closing status is excluded, and a redemption date
@@ -361,10 +361,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                                 "Status", 
                                 new[] 
 						        { 
-							        (int)ContractStatus.Realized, 
-							        (int)ContractStatus.Extended, 
-							        (int)ContractStatus.Expired, 
-							        (int)ContractStatus.Renewed
+							        (int)ContractStatus.Redeemed, 
+							        (int)ContractStatus.Saled, 
+							        (int)ContractStatus.Canceled, 
+							        (int)ContractStatus.Archived
 						        }
                                 )
                             ));
@@ -373,7 +373,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                         case -3:
                             // Goods still in stock: unsold and not expired.
                             criterions.Add(Expression.Eq("Sold", false));
-                            criterions.Add(Expression.Not(Expression.Eq("Status", (int) ContractStatus.Expired)));
+                            criterions.Add(Expression.Not(Expression.Eq("Status", (int) ContractStatus.Canceled)));
                             break;
                         case -4:
                             criterions.Add(Expression.Gt("Mark", 0));

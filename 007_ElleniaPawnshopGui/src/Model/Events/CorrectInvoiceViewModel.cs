@@ -3,25 +3,21 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using Ellenia.Core.Gui.Lib;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.Model.Common;
 using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;
-using Ellenia.Pawnshop.Gui.Model.Assemblers.Events;
 using Ellenia.Pawnshop.Gui.Model.Common;
 using Ellenia.Pawnshop.Gui.Model.Config;
 using Ellenia.Pawnshop.Gui.Model.Contracts;
-using Ellenia.Pawnshop.Gui.Model.Events.Assemblers;
 using Ellenia.Pawnshop.Gui.Reports;
 using Ellenia.Pawnshop.Gui.View.Events;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
-using Ellenia.Pawnshop.Services.Model.Lib;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using Ellenia.Pawnshop.Services.Model.Store;
 
@@ -52,7 +48,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
         private IList<PaymentForm> _paymentForms;
 
         public CorrectInvoiceViewModel()
-            : base(new CorrectInvoiceView(), SchemeType.InvoiceSale)
+            : base(new CorrectInvoiceView(), 5)
         {
             _storeService = ServiceLocator.GetService<IStoreService>();
 
@@ -96,7 +92,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
         /// Split payment is offered only for a Corrective scheme paid by transfer; the PaymentForm
         /// setter raises its change.
         /// </summary>
-        public bool ShowSplitPayment { get { return SelectedSchema.DocType == DocType.Corrective && PaymentForm?.Type == PaymentFormType.Transfer; } }
+        public bool ShowSplitPayment { get { return SelectedSchema.DocType == SaleScheme.CORRECT_INVOICE && PaymentForm?.Type == PaymentForm.TRANSFER; } }
 
         public bool SplitPayment { get; set; }
 
@@ -260,7 +256,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 
         protected override bool OnValidate(int page)
         {
-            var receipt = InvoiceSchema.DocType == DocType.Receipt;
+            var receipt = InvoiceSchema.DocType == SaleScheme.RECEIPT;
 
             if (page == 0)
             {
@@ -460,14 +456,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
         {
             // Page 2 (customer data) is skipped for any original DocType other than Normal, so
             // forward from page 1 goes to page 3.
-            SelectedPage += SelectedPage != 1 || InvoiceSchema.DocType == DocType.Normal ? 1 : 2;
+            SelectedPage += SelectedPage != 1 || InvoiceSchema.DocType == SaleScheme.INVOICE ? 1 : 2;
             return true;
         }
 
         protected override bool OnBack()
         {
             // Mirrors OnNext: back from page 3 goes to page 1 when page 2 was skipped.
-            SelectedPage -= SelectedPage != 3 || InvoiceSchema.DocType == DocType.Normal ? 1 : 2;
+            SelectedPage -= SelectedPage != 3 || InvoiceSchema.DocType == SaleScheme.INVOICE ? 1 : 2;
             return true;
         }
 

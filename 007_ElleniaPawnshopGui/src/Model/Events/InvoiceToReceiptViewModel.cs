@@ -136,8 +136,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 
 			CustomerData = new CustomerDataViewModel(true, true, false, false);
 			Things = new ObservableCollection<ThingViewModel>();
-			GTU = new CheckableItemViewModel(ThingCategory.GTUItems);
-			OT = new CheckableItemViewModel(Invoice.OTItems);
+			GTU = new CheckableItemViewModel(ThingCategory.GTUItems, null);
+			OT = new CheckableItemViewModel(Invoice.OTItems, null);
 		}
 
 		/// <summary>
@@ -158,16 +158,16 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 
 			// None skips the check. Prohibit refuses when no NIP was printed on the receipt.
 			// Question lets the user decide.
-			if (Global.Settings.InvoiceToReceiptNipWarning != InvoiceToReceiptNipWarning.None)
+			if (Global.Settings.InvoiceToReceiptNipWarning != InvoiceToReceiptNipWarning.Disabled)
             {
 				if(!Invoice.FiscalNipPrinted)
 				{
-					if (Global.Settings.InvoiceToReceiptNipWarning == InvoiceToReceiptNipWarning.Prohibit)
+					if (Global.Settings.InvoiceToReceiptNipWarning == InvoiceToReceiptNipWarning.Blocade)
 					{
 						MessageBox.ShowMessage("Nie można wystawiać faktury do paragonu bez numeru NIP kontrahenta.", true);
 						return false;
 					}
-					else if (Global.Settings.InvoiceToReceiptNipWarning == InvoiceToReceiptNipWarning.Question)
+					else if (Global.Settings.InvoiceToReceiptNipWarning == InvoiceToReceiptNipWarning.Enabled)
 						if (!MessageBox.ShowQuestion("Nie powinno się wystawiać faktury do paragonu bez numeru NIP kontrahenta.\nCzy chcesz mimo to kontynuować?"))
 							return false;
 				}

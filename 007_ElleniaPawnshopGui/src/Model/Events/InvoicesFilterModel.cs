@@ -77,7 +77,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 		{
 			get
 			{
-				var dict = Pawnshop.Services.Model.Store.PaymentForm.PaymentForms.WithEmpty();
+				var dict = new Dictionary<int, string>(Pawnshop.Services.Model.Store.PaymentForm.PaymentForms) { { 0, "" } };
 				dict.Add(-10, "");
 				dict.Add(-11, "Wszystkie gotówkowe");
 				dict.Add(-12, "Wszystkie bezgotówkowe");
@@ -94,7 +94,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 
 		public IDictionary<Int32, String> DeliveryKinds
 		{
-			get { return Pawnshop.Services.Model.Store.PaymentForm.DeliveryTypes.WithEmpty(); }
+			get { return new Dictionary<int, string>(Pawnshop.Services.Model.Store.PaymentForm.DeliveryTypes) { { 0, "" } }; }
 		}
 		#endregion
 

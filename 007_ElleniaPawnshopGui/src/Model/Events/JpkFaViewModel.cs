@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Ellenia.Pawnshop.Gui.View.Events;
 using Ellenia.Core.Gui.Model.Base;
+using Ellenia.Pawnshop.Gui.View.Events;
 
 namespace Ellenia.Pawnshop.Gui.Model.Events
 {

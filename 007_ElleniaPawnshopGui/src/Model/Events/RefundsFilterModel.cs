@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Ellenia.Core.Gui.Extensions;
 using Ellenia.Core.Services.Model.Criteria;
-using Ellenia.Pawnshop.Gui.ViewModel;
 
 namespace Ellenia.Pawnshop.Gui.Model.Events
 {

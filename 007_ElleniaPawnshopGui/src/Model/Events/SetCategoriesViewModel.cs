@@ -3,8 +3,9 @@ using System.Linq;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Gui.Model.Common;
-using Ellenia.Pawnshop.Gui.View.Events;
 using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Config;
+using Ellenia.Pawnshop.Gui.View.Events;
 
 namespace Ellenia.Pawnshop.Gui.Model.Events
 {
@@ -44,14 +45,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 
 		protected override bool OnSaving()
 		{
-			var goldSetting = _configurationService.GetSetting(SettingCodes.GoldCategory);
+			var goldSetting = _configurationService.GetSetting((int)SettingItem.GoldCategory, Global.IdCompany);
 			// An empty selection is stored as -1, which FindCategory reads back as null.
 			goldSetting.IntValue = (GoldCategory != null) ? GoldCategory.Id : -1;
 			_configurationService.UpdateSetting(goldSetting, Global.IdCompany, PrincipalHelper.Identity.Name);
 
 			// Silver is saved the same way, and both updates happen before the settings are
 			// reloaded below.
-			var silverSetting = _configurationService.GetSetting(SettingCodes.SilverCategory);
+			var silverSetting = _configurationService.GetSetting((int)SettingItem.SilverCategory, Global.IdCompany);
 			silverSetting.IntValue = (SilverCategory != null) ? SilverCategory.Id : -1;
 			_configurationService.UpdateSetting(silverSetting, Global.IdCompany, PrincipalHelper.Identity.Name);
 

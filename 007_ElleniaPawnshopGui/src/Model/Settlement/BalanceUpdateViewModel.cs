@@ -30,7 +30,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Settlement
         }
 
         public BalanceUpdateViewModel(Balance item)
-            : base(new View.Settlement.BalanceUpdateViewModel())
+            : base(new View.Settlement.BalanceUpdateView())
         {
             _contractService = ServiceLocator.GetService<IEventsService>();
             Item = item;
@@ -54,7 +54,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Settlement
             Item.Supplements = Supplements;
             Item.Expenses = Expenses;
             Item.Refunds = Refunds;
-            Item.SetIdentityData();
+            Item.SetIdentityData(PrincipalHelper.Identity.Name);
             _contractService.UpdateBalance(Item);
             MainWindowModel.Current.RefreshBalance();
             return true;

@@ -87,7 +87,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Settlement
 
             // The balance check runs for expenses only, and only when every other validation
             // passed, so the user is not asked about an entry that would be rejected anyway.
-            if (Item is Expense && Global.Settings.BalanceWarning != BalanceWarning.None && string.IsNullOrEmpty(Error))
+            if (Item is Expense && Global.Settings.BalanceWarning != BalanceWarning.Disabled && string.IsNullOrEmpty(Error))
             {
                 var balance = _eventsService.GetLastBalance(Global.IdCompany);
                 if (balance < Amount)
@@ -95,14 +95,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Settlement
                     var text = $"Kwota wydatku jest większa od aktualnego salda kasy.\n(AKTUALNE SALDO: {balance:N2} zł)";
                     // In Warning mode the user may go on after confirming. In Error mode the
                     // expense is refused.
-                    if (Global.Settings.BalanceWarning == BalanceWarning.Warning)
+                    if (Global.Settings.BalanceWarning == BalanceWarning.Enabled)
                     {
                         if (!MessageBox.ShowQuestion($"{text}\nCzy na pewno chcesz kontynuować?"))
                         {
                             return false;
                         }
                     }
-                    else if (Global.Settings.BalanceWarning == BalanceWarning.Error)
+                    else if (Global.Settings.BalanceWarning == BalanceWarning.Blocade)
                     {
                         MessageBox.ShowMessage($"{text}\nNie można kontynuować operacji.");
                         return false;
@@ -141,7 +141,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Settlement
                     // Generate is passed to the save call.
                     ReportViewer.DoPrintout(viewer => viewer.AddPlainCodes(new ExpenseCodes().GetItemCodes(expense)).Generate(checkedTemplates, documents));
                 }
-                expense.SetIdentityData();
+                expense.SetIdentityData(PrincipalHelper.Identity.Name);
                 _eventsService.UpdateExpense(expense, documents);
             }
             else if (Item is Supplement)
@@ -158,7 +158,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Settlement
                 {
                     ReportViewer.DoPrintout(viewer => viewer.AddPlainCodes(new SupplementCodes().GetItemCodes(supplement)).Generate(checkedTemplates, documents));
                 }
-                supplement.SetIdentityData();
+                supplement.SetIdentityData(PrincipalHelper.Identity.Name);
                 _eventsService.UpdateSupplement(supplement, documents);
             }
 

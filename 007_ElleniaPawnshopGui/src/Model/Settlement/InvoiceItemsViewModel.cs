@@ -29,8 +29,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Settlement
 			// Both commands are enabled only while an item is selected; Return opens the contract
 			// details.
 			return mcBuilder
-				.AddNewCommand(new DelegateCommand(OnShowContractDetails, IsSelectedItem), Resources.CMD_CONTRACTS_SHOW, Resources.CMD_CONTRACTS_SHOW_TOOLTIP, icon: "show.png", key: Key.Return)
-				.AddNewCommand(new DelegateCommand(OnPrintContract, IsSelectedItem), Resources.CMD_CONTRACTS_PRINT3, Resources.CMD_CONTRACTS_PRINT3_TOOLTIP, icon: "print.png")
+				.AddNewCommand(new DelegateCommand(OnShowContractDetails, IsSelectedItem), Resources.CMD_CONTRACTS_SHOW, Resources.CMD_CONTRACTS_SHOW_TOOLTIP, image: "show.png", key: Key.Return)
+				.AddNewCommand(new DelegateCommand(OnPrintContract, IsSelectedItem), Resources.CMD_CONTRACTS_PRINT3, Resources.CMD_CONTRACTS_PRINT3_TOOLTIP, image: "print.png")
 				.ToList();
 		}
 

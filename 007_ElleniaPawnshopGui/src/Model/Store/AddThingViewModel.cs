@@ -26,6 +26,7 @@ using Internal = Ellenia.Pawnshop.Services.Model.Contracts.Internal;
 using Event = Ellenia.Pawnshop.Services.Model.Events.Event;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using System.Xml.Linq;
+using MessageBox = Ellenia.Core.Gui.Model.Base.MessageBox;
 
 namespace Ellenia.Pawnshop.Gui.Model.Store
 {
@@ -183,10 +184,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                     // Uniqueness of the source number is checked only when the number is filled in
                     // and the schema's level is not Simple. The last argument is true only for the
                     // Warning level.
-                    Validate(() => ExternalNo, x => !string.IsNullOrEmpty(x) && SelectedSchema.DocNoUniqueness != SalesWarning.Simple &&
+                    Validate(() => ExternalNo, x => !string.IsNullOrEmpty(x) && SelectedSchema.DocNoUniqueness != SalesWarning.Disabled &&
                         _eventsService.ExistsInternal(FromPoint, ExternalNo, Global.IdCompany),
                         $"Dokument o numerze {ExternalNo}{doc} został już zaimportowany.",
-                        SelectedSchema.DocNoUniqueness == SalesWarning.Warning);
+                        SelectedSchema.DocNoUniqueness == SalesWarning.Enabled);
 
                     if (Validate(() => this.Things, x => (x.Count == 0),
                         "Wprowadź dane towarów"))
@@ -642,7 +643,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 
         private void LoadThings(Func<StoreReceipt> loadReceipt, bool fromFile = false)
         {
-            using (new OverrideCursor())
+            using (new OverrideCursor(System.Windows.Input.Cursors.Wait))
             {
                 var model = loadReceipt();
                 if (model != null)

@@ -5,6 +5,7 @@ using Ellenia.Pawnshop.Gui.View.Store;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using System;
+using Ellenia.Core.Services.Model.Extensions;
 using System.Linq.Expressions;
 
 namespace Ellenia.Pawnshop.Gui.Model.Store
@@ -13,9 +14,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 	/// Dialog for one precious-metal item. Edits go to Item and are copied onto Item.Thing only
 	/// when saving.
 	/// </summary>
-	public class PreciousMetalsDetailsViewModel : DialogModel
+	public class PreciousMetalsDetailsViewModel : AbstractThingDetailsModel
 	{
 		private readonly IStoreService _storeService;
+		private Thing _original;
 
 		public string Description
 		{
@@ -83,9 +85,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 		/// <summary>
 		/// Sales figures are not reloaded here; the caller's view model is used as given.
 		/// </summary>
-		public bool Show(ThingViewModel item)
+		public override bool Show(ThingViewModel item)
 		{
 			Item = item;
+			_original = item.Thing.DeepCopy();
 			Description = item.Description;
 
 			return Show();
@@ -137,8 +140,16 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 		{
 			if (InputMode)
 			{
-				// Edits went straight into the shared Item, so cancelling restores it from Thing.
-				Item.SetData(Item.Thing, false);
+				// Edits went straight into the shared Item's thing, so cancelling gives back what
+				// it had when the dialog opened.
+				Item.Description = _original.Description;
+				Item.Category = _original.Category;
+				Item.Type = _original.Type;
+				Item.Trial = _original.Trial;
+				Item.Quantity = _original.Quantity;
+				Item.AlienationValue = _original.AlienationValue;
+				Item.NetValue = _original.NetValue;
+				Item.Price = _original.Price;
 			}
 
 			return base.OnCanceling();

@@ -224,7 +224,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                         // stock.
                         if (Validate(() => Things, x => x.Any(y => y.SaleQuantity <= decimal.Zero || y.SaleQuantity > y.Quantity), "Wprowadź poprawną ilości towaru"))
                         {
-                            Validate(() => Things, x => x.Any(y => y.AuctionObligatory), "Wydajesz towar dla którego wymagana jest aukcja internetowa", true);
+                            Validate(() => Things, x => x.Any(y => ThingDetailsModel.IsAuctionObligatory(y.Thing)), "Wydajesz towar dla którego wymagana jest aukcja internetowa", true);
                         }
                     }
                     OnPropertyChanged(() => Things);
@@ -623,7 +623,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                 decimal contractAmount = Global.Settings.IncludeLatePaymentFeeForSurplus ? history.State.Total.ToPay : history.State.TotalWithoutLatePaymentFee.ToPay;
                 // For Auction or PublicAuction the contract amount is the base. Otherwise the base
                 // is the plain amount still to pay.
-                decimal bailiffFeeWithContractAmount = ((AlienationTypes)FILTERINITIALFEETYPESURPLUS.GetValueOrDefault()).IsOneOf(AlienationTypes.Auction, AlienationTypes.PublicAuction) ? contractAmount : history.State.Amount.ToPay;
+                decimal bailiffFeeWithContractAmount = ((AlienationTypes)FILTERINITIALFEETYPESURPLUS.GetValueOrDefault()).IsOneOf(AlienationTypes.LoanAndCosts, AlienationTypes.LoanAndCostsAndRefund) ? contractAmount : history.State.Amount.ToPay;
                 decimal TotalAlienationValueThings = history.Loan.Things.Where(x => x.AlienationTotalValue.HasValue).Sum(x => x.AlienationTotalValue.GetValueOrDefault());
                 decimal SurplusSaleAmount = history.State.Sale.Total(Global.Settings.CalculateSurplusFromSaleNet)
                                             - contractAmount;

@@ -70,7 +70,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 				// binding is refreshed here.
 				if (No == 1)
 					Model.Auction2.OnPropertyChanged(() => AuctionObligatory);
-				Model.Item.RefreshAuctionObligatory();
+				Model.RefreshAuctionObligatory();
 			}
 		}
 
@@ -205,7 +205,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 			{
 				if (No == 3)
 					return false;
-				if (!Model.Item.AuctionObligatory)
+				if (!Model.AuctionObligatory)
 					return false;
 				if (No == 1)
 					return true;
@@ -287,7 +287,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 
 		public bool OnValidate()
 		{
-			if (No == 3 || !AuctionObligatory || Global.Settings.AuctionRequiredDataWarning == SalesWarning.None)
+			if (No == 3 || !AuctionObligatory || Global.Settings.AuctionRequiredDataWarning == SalesWarning.Disabled)
 				return true;
 
 			var warningMessage = "Zgodnie z przepisami należy dokonać sprzedaży w formie aukcji.\n";
@@ -309,7 +309,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 			{
 				// Switches the owner to page 1 so the user sees the fields the warning refers to.
 				Model.Page = 1;
-				if (Global.Settings.AuctionRequiredDataWarning == SalesWarning.Mandatory)
+				if (Global.Settings.AuctionRequiredDataWarning == SalesWarning.Blocade)
 				{
 					MessageBox.ShowMessage(warningMessage + "\n" + details, true);
 					return false;

@@ -1,15 +1,15 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 
 namespace Ellenia.Pawnshop.Gui.View.Store
 {
-    public partial class SetPriceView
+    public partial class SetPriceView : Window
     {
         public SetPriceView()
         {
-            this.InitializeComponent();
-            // Owner keeps this window above the main window; the main window must already be
-            // shown.
-            this.Owner = Application.Current.MainWindow;
+            InitializeComponent();
+            Owner = Application.Current.MainWindow;
         }
     }
 }

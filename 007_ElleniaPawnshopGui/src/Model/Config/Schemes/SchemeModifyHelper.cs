@@ -81,15 +81,15 @@ namespace Ellenia.Pawnshop.Gui.Model.Config.Schemes
             {
                 // Builds a new list on every read, so changes made by callers are not kept.
                 return new List<SchemaTypeViewModel>{                                        
-                    new SchemaTypeViewModel(LOANS, "Umowy pożyczek"),
+                    new SchemaTypeViewModel(LOANS, "Umowy pożyczek", true),
                     new SchemaTypeViewModel(LOANS_EVENTS, "Obsługa pożyczek", false),
-                    new SchemaTypeViewModel(PURCHASES, "Umowy kupna-sprzedaży"), 
+                    new SchemaTypeViewModel(PURCHASES, "Umowy kupna-sprzedaży", true), 
                     new SchemaTypeViewModel(PURCHASES_EVENT, "Obsługa umów kupna-sprzedaży", false), 
                     new SchemaTypeViewModel(SALES, "Sprzedaż towarów", false),
-                    new SchemaTypeViewModel(CASH, "Wydatki, uzupełnienia"),
-                    new SchemaTypeViewModel(STORE, "Operacje magazynowe"),
-                    new SchemaTypeViewModel(CHARGES, "Opłaty inne, monity"),
-                    new SchemaTypeViewModel(CONTACTS, "Kontakty z klientem"),
+                    new SchemaTypeViewModel(CASH, "Wydatki, uzupełnienia", true),
+                    new SchemaTypeViewModel(STORE, "Operacje magazynowe", true),
+                    new SchemaTypeViewModel(CHARGES, "Opłaty inne, monity", true),
+                    new SchemaTypeViewModel(CONTACTS, "Kontakty z klientem", true),
                 };
             }
         }

@@ -1,0 +1,30 @@
+using System.Collections.Generic;
+using Ellenia.Pawnshop.Gui.View.Config;
+using Ellenia.Pawnshop.Services.Model.Config;
+using Ellenia.Pawnshop.Services.Model.Store;
+
+namespace Ellenia.Pawnshop.Gui.Model.Config
+{
+    /// <summary>
+    /// Edits a scheme of the sale of goods (invoice or receipt): numbering, templates, the VAT
+    /// method and the default payment form. Saved through IConfigurationService.UpdateScheme.
+    /// </summary>
+    public class SaleSchemeUpdateViewModel : SchemeUpdateViewModel<SaleScheme>
+    {
+        public SaleSchemeUpdateViewModel(SaleScheme item)
+            : base(item, new SaleSchemeUpdateView())
+        {
+        }
+
+        public IList<PaymentForm> PaymentForms => Global.PaymentForms;
+
+        /// <summary>VatMargin: 0 VAT on the whole price, 1 VAT on the margin.</summary>
+        public IDictionary<int, string> VatMargins => new Dictionary<int, string> { { 0, "VAT od ceny" }, { 1, "VAT marża" } };
+
+        protected override bool OnValidate(int page)
+        {
+            Validate(() => NumberPrefix, x => string.IsNullOrWhiteSpace(x), "Prefiks numeru dokumentu nie może być pusty");
+            return base.OnValidate(page);
+        }
+    }
+}

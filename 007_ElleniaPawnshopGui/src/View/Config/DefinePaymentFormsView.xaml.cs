@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Ellenia.Pawnshop.Gui.View.Config
+{
+    public partial class DefinePaymentFormsView : Window
+    {
+        public DefinePaymentFormsView()
+        {
+            InitializeComponent();
+        }
+    }
+}

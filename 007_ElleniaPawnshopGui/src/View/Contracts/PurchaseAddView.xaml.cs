@@ -1,0 +1,19 @@
+using System.Windows;
+using Ellenia.Core.Gui.SignaturePad;
+
+namespace Ellenia.Pawnshop.Gui.View.Contracts
+{
+    public partial class PurchaseAddView : Window, ISignatureHostContiner
+    {
+        public PurchaseAddView()
+        {
+            InitializeComponent();
+            Owner = Application.Current.MainWindow;
+        }
+
+        WacomSignatureHost ISignatureHostContiner.SignatureHost
+        {
+            get { return SignatureHost; }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Ellenia.Pawnshop.Gui.View.Events
+{
+    public partial class JpkFaView : Window
+    {
+        public JpkFaView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Ellenia.Pawnshop.Gui.View
+{
+    public partial class ScheduleHistoryView : UserControl
+    {
+        public ScheduleHistoryView()
+        {
+            InitializeComponent();
+        }
+    }
+}
