@@ -90,6 +90,9 @@ namespace Ellenia.Pawnshop.Services
 
                     using (ITransaction trans = session.BeginTransaction())
                     {
+                        // A prolongation removed with its payment takes the payment branch below,
+                        // which does not reach the due date; it is rolled back here.
+                        if (e is Prolongate && payment != null) (contract as Loan).DueDate = prolongate != null ? prolongate.DueDate : (contract as Loan).StartDueDate;
                         // A deleted payment, or one removed along with this event, can reopen a
                         // contract that the payment had closed.
                         if ((e is Payment) || (payment is Payment) || e is PurchasePayment)

@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using System.Linq;
+using Ellenia.Core.Services.Model;
+using Ellenia.Core.Services.Model.Criteria;
+using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Contracts;
+using Ellenia.Pawnshop.Services.Model.Events;
+using Ellenia.Pawnshop.Services.Model.Store;
+using Xunit;
+
+namespace Pawnshop.Tests.Server
+{
+    /// <summary>
+    /// The purchase and store jobs through IEventsService and IStoreService on PostgreSQL:
+    /// purchases, store receipts and issues, sales and their documents, the inventory and JPK_MAG.
+    /// </summary>
+    [Collection("Server")]
+    public class StoreTests : PawnshopTests
+    {
+        public StoreTests(ServerFixture server) : base(server)
+        {
+        }
+
+        /// <summary>A store receipt (PZ) of new goods worth 100 each, as the store's intake dialog saves it.</summary>
+        private Internal AddReceipt(int point, params string[] things)
+        {
+            var receipt = Stamp(new Internal
+            {
+                ContractNo = Numbered(Events.GetNextInternalNumber(Today, NumberingType.Yearly, "PZ", point), "PZ"), Status = ContractStatus.Active,
+                StatusDate = Today, IdStore = 1, DocType = 3, ExternalNo = "FV 7/" + Today.Year, Amount = 100 * things.Length, RegDescription = "Przyj. towaru"
+            }, point);
+            foreach (var description in things)
+                AddThing(receipt, description, 100, ThingStatus.New);
+            return (Internal)Events.GetLastContractEvent(Events.SaveContract(receipt, NoDocuments, null));
+        }
+
+        /// <summary>An issue (RW) of a thing out of the store, as the store's issue dialog saves it.</summary>
+        private int Issue(Thing thing, string policeUnit = null)
+        {
+            var point = thing.Contract.IdCompany;
+            var receipt = new StoreReceipt
+            {
+                IdCompany = point, IdStore = 1, UserSymbol = Admin, Date = Today, DocType = 2, ToPoint = "Serwis", Total = 100, PoliceUnit = policeUnit,
+                ReceiptNo = Numbered(Store.GetNextStoreReceiptNo(Today, NumberingType.Yearly, "RW", point), "RW")
+            };
+            thing.Status = ThingStatus.Sold;
+            receipt.Items.Add(Stamp(new StoreReceiptItem(receipt) { IdContract = thing.Contract.Id, Thing = thing, ContractNo = thing.Contract.ContractNo, Amount = 100, RegDescription = "Wyd. towaru" }, point));
+            return Store.SaveStoreReceipt(receipt, NoDocuments, null);
+        }
+
+        [Fact]
+        public void TheGoodsAndPreciousMetalsStoresTheNoCategoryAndCashAreThereFromTheStart()
+        {
+            var stores = Server.Get<IConfigurationService>().GetThingStores();
+            Assert.Equal(new[] { ThingStore.STANDARD, ThingStore.PRECIOUS_METALS }, stores.Where(x => x.Id <= 2).Select(x => x.Type));
+            Assert.Contains(stores[0].Categories, x => x.Id == 0);
+            Assert.Contains(Server.Get<IConfigurationService>().GetPaymentForms(), x => x.Type == PaymentForm.CASH);
+        }
+
+        [Fact]
+        public void APurchaseIsMadeItsTermExtendedAndItIsRedeemedOnce()
+        {
+            var point = AddPoint();
+            var purchase = AddPurchase(point);
+            Assert.True(Events.IsLastPurchaseContract(purchase.ContractNo, point));
+
+            Events.AddPurchaseEvent(null, Stamp(new RepurchaseTerm { IdContract = purchase.Id, DueDate = Today.AddDays(28), RegDescription = "Prol. odkupu" }, point), ContractStatus.Current, NoDocuments, null);
+            var extended = Events.GetPurchaseHistory(purchase.Id).Purchase;
+            Assert.Equal(Today.AddDays(28), extended.RedemptionDate);
+            Assert.Equal(Today.AddDays(14), extended.StartRedemptionDate);
+
+            Sell(extended.Things, 880, extended.Customer, true);
+            var redeemed = Events.GetPurchaseHistory(purchase.Id).Purchase;
+            Assert.Equal(ContractStatus.Redeemed, redeemed.Status);
+            Assert.All(redeemed.Things, x => Assert.Equal(ThingStatus.Sold, x.Status));
+            Assert.Contains("została już odkupiona", Refusal(() => Sell(redeemed.Things, 880, redeemed.Customer, true)));
+        }
+
+        [Fact]
+        public void AConfiscationIssuesATakenOverPledgeFromTheStore()
+        {
+            var point = AddPoint();
+            var loan = Alienate(AddLoan(point).Loan).Loan;
+            Assert.Equal(1, InStore(loan.Things[0].Id));
+
+            var id = Issue(loan.Things[0], "KMP Kraków");
+
+            Assert.Equal("KMP Kraków", Store.GetStoreReceipt(id).PoliceUnit);
+            Assert.Equal(loan.Things[0].Id, Store.GetStoreReceipt(id).Items.Single().Thing.Id);
+            var after = Events.GetLoanHistory(loan.Id).Loan;
+            Assert.Equal(ContractStatus.Sold, after.Status);
+            Assert.Equal(new[] { ThingStatus.Sold, ThingStatus.Alienated }, after.Things.Select(x => x.Status));
+            Assert.Equal(new decimal?[] { 0, 1 }, after.Things.Select(x => InStore(x.Id)));
+        }
+
+        [Fact]
+        public void AStoreReceiptTakesGoodsInAndAnIssueTakesOneOut()
+        {
+            var point = AddPoint();
+            var things = AddReceipt(point, "Telefon", "Laptop").Things;
+            Assert.All(things, x => Assert.Equal(1, InStore(x.Id)));
+            Assert.Equal(things[1].Id, Store.GetThingByBarcode(things[1].Barcode, true).Id);
+
+            var id = Issue(things[0]);
+
+            Assert.True(Store.ExistStoreReceipt(Store.GetStoreReceipt(id).ReceiptNo, point));
+            Assert.Equal(ThingStatus.Sold, Store.GetCurrentThingStatus(things[0].Id));
+            Assert.Equal(new decimal?[] { 0, 1 }, things.Select(x => InStore(x.Id)));
+            Assert.Contains("nie jest już na magazynie", Refusal(() => Issue(things[0])));
+        }
+
+        [Fact]
+        public void ASaleIsInvoicedAndAReceiptSaleGetsItsInvoiceLater()
+        {
+            var point = AddPoint();
+            var things = AddReceipt(point, "Telefon", "Laptop").Things;
+
+            var invoice = Events.GetInvoice(Sell(new[] { things[0] }, 150, NewCustomer()));
+            Assert.NotNull(invoice.IdCustomer);
+            Assert.True(Store.ExistInvoice(invoice.InvoiceNo, false, point));
+            Assert.Equal(150, Store.GetInvoiceItems(invoice.Id).Single().Sale);
+            Assert.Equal(0, InStore(things[0].Id));
+
+            var receipt = Events.GetInvoice(Sell(new[] { things[1] }, 200));
+            Assert.Null(receipt.IdCustomer);
+            receipt.RelatedDate = Today;
+            receipt.RelatedInvoiceNo = Numbered(Store.GetNextInvoiceToReceiptNo(Today, NumberingType.Yearly, "FP", point), "FP");
+            receipt.Customer = NewCustomer();
+            Store.SaveInvoice(receipt, NoDocuments, null, false, true);
+
+            Assert.True(Store.ExistInvoiceToReceipt(receipt.RelatedInvoiceNo, point));
+            Assert.NotNull(Events.GetInvoice(receipt.Id).IdCustomer);
+            Assert.EndsWith("już istnieje", Refusal(() => Store.SaveInvoice(receipt, NoDocuments, null, false, true)));
+        }
+
+        [Fact]
+        public void AnInvoiceIsCorrectedByTakingTheGoodsBack()
+        {
+            var point = AddPoint();
+            var thing = AddReceipt(point, "Telefon").Things[0];
+            var invoice = Events.GetInvoice(Sell(new[] { thing }, 150, NewCustomer()));
+            var sold = invoice.Sales.Single();
+            var correction = new Invoice
+            {
+                IdParent = invoice.Id, IdCompany = point, UserSymbol = Admin, Date = Today, PaymentDate = Today, DocType = 2, IdCustomer = invoice.IdCustomer,
+                InvoiceNo = Numbered(Store.GetNextInvoiceNo(Today, NumberingType.Yearly, "KOR", point), "KOR"), PaymentForm = invoice.PaymentForm,
+                PaymentFormId = invoice.PaymentFormId, Correction = -150, TotalVat = invoice.TotalVat - sold.Vat, CorrectionVat = -sold.Vat, CorrectionReason = "Zwrot towaru"
+            };
+            sold.Thing.RevertSoldStatus();
+            correction.Sales.Add(Stamp(new Sale(correction) { Thing = sold.Thing, IdContract = sold.IdContract, ContractNo = sold.ContractNo, Turn = true,
+                Quantity = -1, Amount = 150, Vat = -sold.Vat, VatRate = 23, Balance = -150, RegDescription = "Zwr. towaru" }, point));
+
+            var id = Store.SaveInvoice(correction, NoDocuments, null, false, false);
+
+            Assert.Equal(id, Events.GetCorrectingInvoice(invoice.Id).Id);
+            Assert.Equal(-150, Events.GetInvoice(id).Correction);
+            Assert.Equal(ThingStatus.Stored, Store.GetCurrentThingStatus(thing.Id));
+            Assert.Equal(1, InStore(thing.Id));
+        }
+
+        [Fact]
+        public void TheInventoryListsTheGoodsStillInStoreWithATotal()
+        {
+            var point = AddPoint();
+            var things = AddReceipt(point, "Telefon", "Laptop", "Aparat").Things;
+            Sell(new[] { things[0] }, 150, NewCustomer());
+            Issue(things[1]);
+
+            var inventory = Store.GetInventoryView(Today, Of(point), new List<Order>(), true);
+
+            Assert.Equal(new[] { "Aparat", "Ł Ą C Z N I E:" }, inventory.Select(x => x.Description));
+            Assert.Equal(things[2].Id, inventory[0].IdThing);
+            Assert.Equal(100, inventory[1].EstimatedTotalValue);
+        }
+
+        [Fact]
+        public void TheJpkMagExportHasTheReceiptsSalesAndIssuesOfThePeriod()
+        {
+            var point = AddPoint();
+            var things = AddReceipt(point, "Telefon", "Laptop").Things;
+            var buyer = NewCustomer();
+            Sell(new[] { things[0] }, 150, buyer);
+            Issue(things[1]);
+            var period = new List<ICriterion> { Expression.Eq("IdCompany", point), Expression.Ge("Date", Today), Expression.Lt("Date", Today.AddDays(1)) };
+
+            var jpk = Store.GetJpkMag(point, period, new[] { Order.Asc("Date"), Order.Asc("Id") });
+
+            Assert.Equal(Server.Get<ICompanyService>().GetCompany(point, false).Symbol, jpk.StoreSymbol);
+            Assert.Equal(new[] { "Telefon", "Laptop" }, jpk.PZ.Select(x => x.Description));
+            Assert.All(jpk.PZ, x => Assert.Equal("FV 7/" + Today.Year, x.SourceDocNumber));
+            Assert.Equal(buyer.Name, jpk.WZ.Single().Customer);
+            Assert.Equal(150, jpk.WZ.Single().Value);
+            Assert.Equal("Serwis", jpk.RW.Single().ToStore);
+            Assert.Empty(jpk.MM);
+            Assert.Empty(Store.GetJpkMag(point, new List<ICriterion> { Expression.Eq("IdCompany", point), Expression.Lt("Date", Today) }, new Order[0]).PZ);
+        }
+    }
+}
