@@ -151,14 +151,12 @@ namespace Ellenia.Pawnshop.Gui.Model {
         }
 
         private void OnCorrectInvoice() {
-#if G40_G57
             CorrectInvoiceViewModel correct = new CorrectInvoiceViewModel();
             // IdInvoice.Value is only reached when CanCorrectInvoice has returned true, which
             // requires IdInvoice to be non-null. The same holds for the .Value calls in
             // OnInvoiceToReceipt via CanInvoiceToReceipt.
             if (correct.Show(SelectedItem.IdInvoice.Value))
                 RefreshItems();
-#endif
         }
 
         private bool CanInvoiceToReceipt() {

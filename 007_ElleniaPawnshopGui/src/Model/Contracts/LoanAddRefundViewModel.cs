@@ -379,14 +379,12 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         private void OnDefinePaymentForms()
         {
-#if G40_G57
             var viewModel = new DefinePaymentFormsViewModel();
             if (viewModel.Show())
             {
                 PaymentForms = viewModel.OriginPaymentForms.Where(x => x.Return == 1).ToList();
                 RefundPaymentForm = PaymentForms.FirstOrDefault(x => x.Id == SelectedSchema.IdPaymentForm);
             }
-#endif
         }
         #endregion
 
