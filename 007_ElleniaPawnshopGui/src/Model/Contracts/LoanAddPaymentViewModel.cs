@@ -37,6 +37,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         public LoanAddPaymentViewModel() : base(new LoanAddPaymentView(), 2)
         {
             SpendMoney = new Common.SpendMoney();
+            ProlongateDetailsCommand = new DelegateCommand(OnProlongateDetails);
         }
 
         public int Type { get; private set; }
@@ -116,6 +117,16 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         /// <summary>Change to give back from what the customer hands over.</summary>
         public Common.SpendMoney SpendMoney { get; private set; }
+
+        public DelegateCommand ProlongateDetailsCommand { get; private set; }
+
+        /// <summary>The loan that runs on after the prolongation and the costs paid for it.</summary>
+        private void OnProlongateDetails()
+        {
+            var costs = Math.Min(Amount, State.TotalCosts.ToPay);
+            new ProlongateDetailsViewModel().Show(State.Amount.ToPay - (Amount - costs), "Pożyczka po prolongacie", costs,
+                "Koszty zapłacone", $"Nowy termin spłaty: {DueDate:d}");
+        }
 
         protected override void SetScheme()
         {
@@ -209,8 +220,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     IdSchema = SelectedSchema.Id,
                     Date = Date,
                     DueDate = DueDate,
-                    Amount = State.Amount.ToPay,
-                    ProlongateLoan = State.Amount.ToPay,
+                    Amount = State.Amount.ToPay - (payment?.Loan ?? 0),
+                    ProlongateLoan = State.Amount.ToPay - (payment?.Loan ?? 0),
                     InitialFeeType = SelectedSchema.InitialFeeType ?? Loan.InitialFeeType,
                     InitialFeeRate = SelectedSchema.InitialFeeRate ?? Loan.InitialFeeRate,
                     InterestRate = SelectedSchema.InterestRate ?? Loan.InterestRate,

@@ -7,6 +7,7 @@ using Ellenia.Core.Gui.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Config;
 using Ellenia.Core.Services.Model.Customers;
+using Ellenia.Pawnshop.Gui.Properties;
 using Ellenia.Pawnshop.Gui.View.Contracts;
 using Ellenia.Pawnshop.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Config;
@@ -44,6 +45,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             AddThingCommand = new DelegateCommand(OnAddThing);
             DeleteThingCommand = new DelegateCommand(OnDeleteThing);
             CalculateCommand = new DelegateCommand(Calculate);
+            ExpectedAmountCommand = new DelegateCommand(OnExpectedAmount);
             _date = DateTime.Today;
         }
 
@@ -178,6 +180,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         public DelegateCommand AddThingCommand { get; private set; }
         public DelegateCommand DeleteThingCommand { get; private set; }
         public DelegateCommand CalculateCommand { get; private set; }
+        public DelegateCommand ExpectedAmountCommand { get; private set; }
 
         #endregion
 
@@ -301,6 +304,29 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 return;
             var loan = BuildLoan();
             State = new LoanStateCalculator(Global.Settings).Calculate(DueDate, new List<Event> { loan });
+        }
+
+        /// <summary>
+        /// The largest loan whose total to repay at the due date does not pass the amount the
+        /// customer expects (JOBS G18), found by halving on the calculator's total.
+        /// </summary>
+        private void OnExpectedAmount()
+        {
+            var dialog = new ExpectedAmountViewModel(Resources.EXPECTED_TOTAL_AMOUNT, Resources.EXPECTED_TOTAL_AMOUNT_COMMENT);
+            if (SelectedSchema == null || !dialog.Show() || dialog.Amount <= 0)
+                return;
+            decimal low = 0, high = dialog.Amount;
+            while (high - low > 0.01M)
+            {
+                Amount = Math.Round((low + high) / 2, 2);
+                Calculate();
+                if (State.Total.Due > dialog.Amount)
+                    high = Amount;
+                else
+                    low = Amount;
+            }
+            Amount = low;
+            Calculate();
         }
 
         protected override bool OnValidate(int page)
