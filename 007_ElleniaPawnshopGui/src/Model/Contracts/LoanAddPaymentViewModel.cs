@@ -211,6 +211,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         {
             var payment = Amount > 0 || !IsProlongation ? BuildPayment() : null;
             Prolongate prolongate = null;
+            var prolongatedLoan = State.Amount.ToPay - (payment?.Loan ?? 0);
             if (IsProlongation)
                 prolongate = new Prolongate
                 {
@@ -220,8 +221,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     IdSchema = SelectedSchema.Id,
                     Date = Date,
                     DueDate = DueDate,
-                    Amount = State.Amount.ToPay - (payment?.Loan ?? 0),
-                    ProlongateLoan = State.Amount.ToPay - (payment?.Loan ?? 0),
+                    Amount = prolongatedLoan,
+                    ProlongateLoan = prolongatedLoan,
                     InitialFeeType = SelectedSchema.InitialFeeType ?? Loan.InitialFeeType,
                     InitialFeeRate = SelectedSchema.InitialFeeRate ?? Loan.InitialFeeRate,
                     InterestRate = SelectedSchema.InterestRate ?? Loan.InterestRate,

@@ -22,15 +22,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
     /// amount and due date on the second; the customer's signature on the last when the scheme
     /// asks for one. Saved through IEventsService.SaveContract with the scheme's printouts.
     /// </summary>
-    public class LoanAddViewModel : EventWizardDialogModel<LoanScheme>
+    public class LoanAddViewModel : ContractAddViewModel<LoanScheme>
     {
-        private readonly ICoreCustomerService _customerService;
-        private Customer _customer;
-        private string _customerName;
-        private string _customerIdentifier;
-        private string _numberPrefix;
-        private string _contractNo;
-        private DateTime _date;
         private DateTime _dueDate;
         private decimal _amount;
         private LoanState _state;
@@ -38,30 +31,11 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         public LoanAddViewModel() : base(new LoanAddView(), 3)
         {
-            _customerService = ServiceLocator.GetService<ICoreCustomerService>();
             Things = new ObservableCollection<ThingViewModel>();
-            FindCustomerCommand = new DelegateCommand(OnFindCustomer);
-            NewCustomerCommand = new DelegateCommand(OnNewCustomer);
             AddThingCommand = new DelegateCommand(OnAddThing);
             DeleteThingCommand = new DelegateCommand(OnDeleteThing);
             CalculateCommand = new DelegateCommand(Calculate);
             ExpectedAmountCommand = new DelegateCommand(OnExpectedAmount);
-            _date = DateTime.Today;
-        }
-
-        /// <summary>Id of the saved loan.</summary>
-        public int IdContract { get; private set; }
-
-        public new bool Show()
-        {
-            return base.Show();
-        }
-
-        /// <summary>A new loan for the given customer.</summary>
-        public bool Show(int idCustomer)
-        {
-            Customer = _customerService.GetCustomer(idCustomer);
-            return base.Show();
         }
 
         /// <summary>A new loan copying the customer and the things of the given one.</summary>
@@ -100,56 +74,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         #region Properties
 
-        public Customer Customer
-        {
-            get { return _customer; }
-            set
-            {
-                SetProperty(ref _customer, value, () => Customer);
-                OnPropertyChanged(() => CustomerDesc);
-            }
-        }
-
-        public string CustomerDesc => Customer == null ? "Nie wybrano klienta" : $"{Customer.Name} {Customer.NipOrPesel}";
-
-        public string CustomerName
-        {
-            get { return _customerName; }
-            set { SetProperty(ref _customerName, value, () => CustomerName); }
-        }
-
-        public string CustomerIdentifier
-        {
-            get { return _customerIdentifier; }
-            set { SetProperty(ref _customerIdentifier, value, () => CustomerIdentifier); }
-        }
-
         public string Plenipotentiary
         {
             get { return _plenipotentiary; }
             set { SetProperty(ref _plenipotentiary, value, () => Plenipotentiary); }
-        }
-
-        public string NumberPrefix
-        {
-            get { return _numberPrefix; }
-            set { SetProperty(ref _numberPrefix, value, () => NumberPrefix); }
-        }
-
-        public string ContractNo
-        {
-            get { return _contractNo; }
-            set { SetProperty(ref _contractNo, value, () => ContractNo); }
-        }
-
-        public DateTime Date
-        {
-            get { return _date; }
-            set
-            {
-                SetProperty(ref _date, value, () => Date);
-                SetScheme();
-            }
         }
 
         public DateTime DueDate
@@ -175,8 +103,6 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         public IDictionary<int, string> Units => Thing.Units;
 
-        public DelegateCommand FindCustomerCommand { get; private set; }
-        public DelegateCommand NewCustomerCommand { get; private set; }
         public DelegateCommand AddThingCommand { get; private set; }
         public DelegateCommand DeleteThingCommand { get; private set; }
         public DelegateCommand CalculateCommand { get; private set; }
@@ -211,26 +137,6 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         }
 
         #endregion
-
-        private void OnFindCustomer()
-        {
-            var ids = _customerService.GetCustomerIds(CustomerName, CustomerIdentifier);
-            if (ids.Count == 0)
-            {
-                MessageBox.ShowMessage("Nie znaleziono klienta o podanych danych.", false);
-                return;
-            }
-            Customer = _customerService.GetCustomer(ids.First());
-            if (ids.Count > 1)
-                MessageBox.ShowMessage($"Znaleziono {ids.Count} klientów; wybrano pierwszego. Podaj PESEL lub NIP, aby wskazać innego.", false);
-        }
-
-        private void OnNewCustomer()
-        {
-            var model = new Core.Gui.Model.CustomerUpdateViewModel(CustomerName, () => Global.Settings);
-            if (model.Show())
-                Customer = model.Item;
-        }
 
         private void OnAddThing()
         {

@@ -21,41 +21,17 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
     /// bought and their values; the redemption date and profit rate for the kinds with a right of
     /// redemption (the scheme's). Saved through IEventsService.SaveContract.
     /// </summary>
-    public class PurchaseAddViewModel : EventWizardDialogModel<PurchaseScheme>
+    public class PurchaseAddViewModel : ContractAddViewModel<PurchaseScheme>
     {
-        private readonly ICoreCustomerService _customerService;
-        private Customer _customer;
-        private string _customerName;
-        private string _customerIdentifier;
-        private string _numberPrefix;
-        private string _contractNo;
-        private DateTime _date;
         private DateTime? _redemptionDate;
         private decimal _amount;
         private decimal? _profitRate;
 
         public PurchaseAddViewModel() : base(new PurchaseAddView(), 3)
         {
-            _customerService = ServiceLocator.GetService<ICoreCustomerService>();
             Things = new ObservableCollection<ThingViewModel>();
-            FindCustomerCommand = new DelegateCommand(OnFindCustomer);
-            NewCustomerCommand = new DelegateCommand(OnNewCustomer);
             AddThingCommand = new DelegateCommand(OnAddThing);
             DeleteThingCommand = new DelegateCommand(OnDeleteThing);
-            _date = DateTime.Today;
-        }
-
-        public int IdContract { get; private set; }
-
-        public new bool Show()
-        {
-            return base.Show();
-        }
-
-        public bool Show(int idCustomer)
-        {
-            Customer = _customerService.GetCustomer(idCustomer);
-            return base.Show();
         }
 
         public bool ShowDuplicate(int idContract)
@@ -93,52 +69,6 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         /// <summary>Every kind but the standard purchase is redeemed or concluded later.</summary>
         public bool HasRedemption => SelectedSchema != null && SelectedSchema.SubType != Purchase.STANDARD;
 
-        public Customer Customer
-        {
-            get { return _customer; }
-            set
-            {
-                SetProperty(ref _customer, value, () => Customer);
-                OnPropertyChanged(() => CustomerDesc);
-            }
-        }
-
-        public string CustomerDesc => Customer == null ? "Nie wybrano klienta" : $"{Customer.Name} {Customer.NipOrPesel}";
-
-        public string CustomerName
-        {
-            get { return _customerName; }
-            set { SetProperty(ref _customerName, value, () => CustomerName); }
-        }
-
-        public string CustomerIdentifier
-        {
-            get { return _customerIdentifier; }
-            set { SetProperty(ref _customerIdentifier, value, () => CustomerIdentifier); }
-        }
-
-        public string NumberPrefix
-        {
-            get { return _numberPrefix; }
-            set { SetProperty(ref _numberPrefix, value, () => NumberPrefix); }
-        }
-
-        public string ContractNo
-        {
-            get { return _contractNo; }
-            set { SetProperty(ref _contractNo, value, () => ContractNo); }
-        }
-
-        public DateTime Date
-        {
-            get { return _date; }
-            set
-            {
-                SetProperty(ref _date, value, () => Date);
-                SetScheme();
-            }
-        }
-
         public DateTime? RedemptionDate
         {
             get { return _redemptionDate; }
@@ -173,30 +103,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         public IDictionary<int, string> Units => Thing.Units;
 
-        public DelegateCommand FindCustomerCommand { get; private set; }
-        public DelegateCommand NewCustomerCommand { get; private set; }
         public DelegateCommand AddThingCommand { get; private set; }
         public DelegateCommand DeleteThingCommand { get; private set; }
-
-        private void OnFindCustomer()
-        {
-            var ids = _customerService.GetCustomerIds(CustomerName, CustomerIdentifier);
-            if (ids.Count == 0)
-            {
-                MessageBox.ShowMessage("Nie znaleziono klienta o podanych danych.", false);
-                return;
-            }
-            Customer = _customerService.GetCustomer(ids.First());
-            if (ids.Count > 1)
-                MessageBox.ShowMessage($"Znaleziono {ids.Count} klientów; wybrano pierwszego. Podaj PESEL lub NIP, aby wskazać innego.", false);
-        }
-
-        private void OnNewCustomer()
-        {
-            var model = new Core.Gui.Model.CustomerUpdateViewModel(CustomerName, () => Global.Settings);
-            if (model.Show())
-                Customer = model.Item;
-        }
 
         private void OnAddThing()
         {
