@@ -1,23 +1,13 @@
--- Loans made (1: count, amount, agreed costs) and loan payments taken (2: count, loan repaid,
--- gross costs) per point and month (dated by its first day).
+-- The days of LoansPaymentsPerDay summed per point and month (dated by its first day); the view
+-- scripts run in name order, so LoansPaymentsPerDay stands before this one.
 CREATE OR REPLACE VIEW LoansPaymentsPerMonth AS
-SELECT x.IdCompany,
-       x.Date,
-       CAST(count(x.Loan) AS int) AS Count1,
-       coalesce(sum(x.Loan), 0) AS Amount1,
-       coalesce(sum(x.LoanCosts), 0) AS Costs1,
-       CAST(count(x.Paid) AS int) AS Count2,
-       coalesce(sum(x.Paid), 0) AS Amount2,
-       coalesce(sum(x.PaidCosts), 0) AS Costs2
-FROM (SELECT e.IdCompany,
-             CAST(date_trunc('month', e.Date) AS date) AS Date,
-             l.Amount AS Loan,
-             l.InitialFee + l.Interest + l.Charges AS LoanCosts,
-             p.Loan AS Paid,
-             p.InterestNet + p.InterestVat + p.InitialFeeNet + p.InitialFeeVat + p.ChargesNet + p.ChargesVat
-                 + p.FixedCostsNet + p.FixedCostsVat + p.LatePaymentFeeNet + p.LatePaymentFeeVat AS PaidCosts
-      FROM Events e
-      LEFT JOIN Loans l ON l.IDEvent = e.IDEvent
-      LEFT JOIN Payments p ON p.IDEvent = e.IDEvent
-      WHERE l.IDEvent IS NOT NULL OR p.IDEvent IS NOT NULL) x
-GROUP BY x.IdCompany, x.Date
+SELECT IdCompany,
+       CAST(date_trunc('month', Date) AS date) AS Date,
+       CAST(sum(Count1) AS int) AS Count1,
+       sum(Amount1) AS Amount1,
+       sum(Costs1) AS Costs1,
+       CAST(sum(Count2) AS int) AS Count2,
+       sum(Amount2) AS Amount2,
+       sum(Costs2) AS Costs2
+FROM LoansPaymentsPerDay
+GROUP BY IdCompany, CAST(date_trunc('month', Date) AS date)

@@ -1,22 +1,13 @@
--- Purchases made (1: count, amount, redemption profit) and sales (2: count, gross sale, margin)
--- per point and month (dated by its first day).
+-- The days of PurchasesSalesPerDay summed per point and month (dated by its first day); the view
+-- scripts run in name order, so PurchasesSalesPerDay stands before this one.
 CREATE OR REPLACE VIEW PurchasesSalesPerMonth AS
-SELECT x.IdCompany,
-       x.Date,
-       CAST(count(x.Purchase) AS int) AS Count1,
-       coalesce(sum(x.Purchase), 0) AS Amount1,
-       coalesce(sum(x.PurchaseCosts), 0) AS Costs1,
-       CAST(count(x.Sale) AS int) AS Count2,
-       coalesce(sum(x.Sale), 0) AS Amount2,
-       coalesce(sum(x.SaleCosts), 0) AS Costs2
-FROM (SELECT e.IdCompany,
-             CAST(date_trunc('month', e.Date) AS date) AS Date,
-             pu.Amount AS Purchase,
-             pu.RedemptionProfit AS PurchaseCosts,
-             CASE WHEN s.IDEvent IS NOT NULL THEN round(s.Quantity * s.Amount, 2) END AS Sale,
-             s.Profit AS SaleCosts
-      FROM Events e
-      LEFT JOIN Purchases pu ON pu.IDEvent = e.IDEvent
-      LEFT JOIN Sales s ON s.IDEvent = e.IDEvent
-      WHERE pu.IDEvent IS NOT NULL OR s.IDEvent IS NOT NULL) x
-GROUP BY x.IdCompany, x.Date
+SELECT IdCompany,
+       CAST(date_trunc('month', Date) AS date) AS Date,
+       CAST(sum(Count1) AS int) AS Count1,
+       sum(Amount1) AS Amount1,
+       sum(Costs1) AS Costs1,
+       CAST(sum(Count2) AS int) AS Count2,
+       sum(Amount2) AS Amount2,
+       sum(Costs2) AS Costs2
+FROM PurchasesSalesPerDay
+GROUP BY IdCompany, CAST(date_trunc('month', Date) AS date)
