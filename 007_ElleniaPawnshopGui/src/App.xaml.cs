@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Xml.Linq;
 using System.Windows;
 using Ellenia.Core.Gui;
 using Ellenia.Core.Gui.Helpers;
@@ -38,7 +39,8 @@ namespace Ellenia.Pawnshop.Gui
             base.OnStartup(e);
 
             var version = Assembly.GetEntryAssembly().GetName().Version;
-            ServiceLocator.Start(ServiceProxies.Build(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.config")));
+            var settingsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.config");
+            ServiceLocator.Start(ServiceProxies.Build(settingsFile));
             var maintenance = ServiceLocator.GetService<IMaintenanceService>();
 
             new SplashScreenViewModel(Gui.Properties.Resources.APP_SPLASH_START)
@@ -55,9 +57,9 @@ namespace Ellenia.Pawnshop.Gui
                 }, Gui.Properties.Resources.APP_SPLASH_CONFIGURATION)
                 .AddStep(() => maintenance.BackupData(false, Folders.BackupsPath, Folders.DefaultBackupsPath), Gui.Properties.Resources.APP_SPLASH_BACKUP)
                 .AddStep(() => maintenance.StartingActions(Global.PawnshopId), Gui.Properties.Resources.APP_SPLASH_RUNNING)
-                // The repair starts the server's service through 006 (Pawnshop.Diagnostic), named by this instance.
+                // The repair starts the server's service, service_name of settings.config, through Pawnshop.Diagnostic beside the program.
                 .Start(Gui.Properties.Resources.APP_SPLASH_ENDING, null,
-                    ex => Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pawnshop.Diagnostic.exe"), Folders.Instance));
+                    ex => Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Pawnshop.Diagnostic.exe"), XElement.Load(settingsFile).Element("service_name").Value.Trim()));
         }
     }
 }

@@ -7,14 +7,15 @@ using System.Xml.Linq;
 using Autofac;
 using Autofac.Builder;
 using Ellenia.Core.Services.Model;
+using Ellenia.Pawnshop.Gui.Model;
 using Ellenia.Pawnshop.Services.Model;
 
 namespace Ellenia.Pawnshop.Gui.Helpers
 {
     /// <summary>
     /// The client's side of the server's remoting: a proxy for each service interface the server
-    /// (Core.Services.Host) publishes at tcp://server_name:server_port/InterfaceName. It touches no
-    /// WPF type, so it also runs where WPF does not.
+    /// (Core.Services.Host) publishes at tcp://server_name:server_port/InterfaceName, and the
+    /// current point's settings. It touches no WPF type, so it also runs where WPF does not.
     /// </summary>
     public static class ServiceProxies
     {
@@ -54,6 +55,8 @@ namespace Ellenia.Pawnshop.Gui.Helpers
                 builder.RegisterComponent(RegistrationBuilder.ForDelegate(type, (c, p) => Activator.GetObject(type, uri))
                     .As(type).SingleInstance().CreateRegistration());
             }
+            // The settings of the current point, read anew after the point or its settings change.
+            builder.Register<CoreSettings>(c => Global.Settings).ExternallyOwned();
             return builder.Build();
         }
     }

@@ -39,7 +39,7 @@ namespace Ellenia.Pawnshop.Gui.Model
             {
                 if (_pawnshop == null)
                 {
-                    var id = _pointId ?? App.License.Id;
+                    var id = _pointId ?? Core.Services.Model.License.Current.Id;
                     var pawnshop = (id != 0 ? Service.GetCompany(id) : null) ?? Service.GetCompany(false);
                     pawnshop.TotalCount = Service.GetCompanies(null).Count;
                     _pawnshop = pawnshop;

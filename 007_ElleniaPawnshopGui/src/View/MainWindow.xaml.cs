@@ -1,4 +1,9 @@
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using Ellenia.Core.Gui.Model.Base;
+using Ellenia.Core.Gui.View.Base;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Gui.Model;
 using Ellenia.Pawnshop.Services.Model;
@@ -31,6 +36,19 @@ namespace Ellenia.Pawnshop.Gui.View
 
             DataContext = new MainWindowModel();
             return true;
+        }
+
+        /// <summary>
+        /// A key pressed in the module shown goes to the module's PreviewKey command, which runs
+        /// the module's command of that key; in a text box only the function keys do.
+        /// </summary>
+        private void OnModulePreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            var module = ((ContentControl)sender).Content as ModuleViewModel;
+            var key = e.Key == Key.System ? e.SystemKey : e.Key;
+            if (module == null || (e.OriginalSource is TextBoxBase && (key < Key.F1 || key > Key.F24)))
+                return;
+            module.PreviewKey.Execute(new PreviewKeyDescription { Key = key, ModifierKeys = Keyboard.Modifiers });
         }
     }
 }

@@ -1,7 +1,10 @@
+using System;
 using System.IO;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Gui.Helpers;
+using Ellenia.Pawnshop.Gui.Model;
 using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Config;
 using Pawnshop.Tests.Server;
 using Xunit;
 
@@ -37,6 +40,36 @@ namespace Pawnshop.Tests.Client
             }
             finally
             {
+                ServiceLocator.Stop();
+            }
+        }
+
+        [Fact]
+        public void TheScreensGetTheSettingsOfTheCurrentPointThroughServiceLocator()
+        {
+            var companies = _server.Get<ICompanyService>();
+            var main = companies.GetCompany(false);
+            if (main.Id == 0)
+            {
+                main.Name = "Lombard";
+                main.Id = companies.UpdateCompany(main, 0, "ADM");
+            }
+            var point = main.NewPoint();
+            point.Symbol = "S" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            var id = companies.UpdateCompany(point, main.Id, "ADM");
+            _server.Get<ISettingsService>().UpdateSetting((int)SettingItem.DaysOfWithdrawal, "30", id, "ADM");
+
+            ServiceLocator.Start(ServiceProxies.Build(Path.Combine(_server.Folder, "settings.config")));
+            try
+            {
+                Global.SetPoint(id);
+                Assert.Equal(30, ((Settings)ServiceLocator.GetService<CoreSettings>()).DaysOfWithdrawal);
+                Global.SetPoint(main.Id);
+                Assert.Equal(14, ((Settings)ServiceLocator.GetService<CoreSettings>()).DaysOfWithdrawal);
+            }
+            finally
+            {
+                Global.Reset();
                 ServiceLocator.Stop();
             }
         }

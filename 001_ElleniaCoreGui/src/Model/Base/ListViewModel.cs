@@ -29,7 +29,6 @@ namespace Ellenia.Core.Gui.Model.Base
             // The sort property may be a comma-separated list of columns.
             Sort = new DelegateCommand<ListSortDescription>((e) => { OnSort(e.Property, e.Asc); });
             Default = new DelegateCommand(OnDefault);
-            PreviewKey = new DelegateCommand<PreviewKeyDescription>((e) => { OnPreviewKey(e.Key, e.ModifierKeys); });
         }
 
 		public bool Initialized { get; private set; } 
@@ -141,8 +140,6 @@ namespace Ellenia.Core.Gui.Model.Base
         public ICommand Sort { get; private set; }
 
         public ICommand Default { get; private set; }
-        
-        public ICommand PreviewKey { get; private set; }
 
         #endregion
 
@@ -176,28 +173,6 @@ namespace Ellenia.Core.Gui.Model.Base
             if (cmd != null && cmd.IsPermitted && cmd.Command.CanExecute(null))
             {
                 cmd.Command.Execute(null);
-            }
-        }
-
-        protected virtual void OnPreviewKey(Key key, ModifierKeys modifierKeys)
-        {
-            // The exact key and modifier match among top-level commands wins first.
-            var cmd = Commands.FirstOrDefault(x => x.Key == key && x.ModifierKeys == modifierKeys);
-            if (cmd != null && cmd.IsPermitted && cmd.Command.CanExecute(null))
-            {
-                cmd.Command.Execute(null);
-                return;
-            }
-
-            // look for subcommands
-            var cmdSub = Commands
-                .Where(x => x.IsPermitted && x.SubCommands != null)
-                .SelectMany(x => x.SubCommands)
-                .FirstOrDefault(x => x.Key == key && x.ModifierKeys == modifierKeys);
-
-            if (cmdSub != null && cmdSub.Command.CanExecute(null))
-            {
-                cmdSub.Command.Execute(null);
             }
         }
 

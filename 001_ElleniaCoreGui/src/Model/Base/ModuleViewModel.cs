@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows.Input;
+using Ellenia.Core.Gui.View.Base;
 
 namespace Ellenia.Core.Gui.Model.Base
 {
@@ -10,7 +12,12 @@ namespace Ellenia.Core.Gui.Model.Base
 
         public ObservableCollection<ModuleCommand> Commands { get; set; }
 
-        public ModuleViewModel() { }
+        public ModuleViewModel()
+        {
+            PreviewKey = new DelegateCommand<PreviewKeyDescription>((e) => { OnPreviewKey(e.Key, e.ModifierKeys); });
+        }
+
+        public ICommand PreviewKey { get; private set; }
 
         public void Initialize()
         {
@@ -51,6 +58,28 @@ namespace Ellenia.Core.Gui.Model.Base
 
         protected virtual void OnActivate()
         {
+        }
+
+        protected virtual void OnPreviewKey(Key key, ModifierKeys modifierKeys)
+        {
+            // The exact key and modifier match among top-level commands wins first.
+            var cmd = Commands.FirstOrDefault(x => x.Key == key && x.ModifierKeys == modifierKeys);
+            if (cmd != null && cmd.IsPermitted && cmd.Command.CanExecute(null))
+            {
+                cmd.Command.Execute(null);
+                return;
+            }
+
+            // look for subcommands
+            var cmdSub = Commands
+                .Where(x => x.IsPermitted && x.SubCommands != null)
+                .SelectMany(x => x.SubCommands)
+                .FirstOrDefault(x => x.Key == key && x.ModifierKeys == modifierKeys);
+
+            if (cmdSub != null && cmdSub.Command.CanExecute(null))
+            {
+                cmdSub.Command.Execute(null);
+            }
         }
     }
 }
