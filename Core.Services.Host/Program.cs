@@ -57,9 +57,11 @@ namespace Core.Services.Host
             ServiceLocator.Start(container);
 
             var maintenance = container.Resolve<IMaintenanceService>();
-            maintenance.Start(Assembly.GetEntryAssembly().GetName().Version);
-            foreach (var company in container.Resolve<ICompanyService>().GetCompanies(null))
-                maintenance.StartingActions(company.Id);
+            // A database the start leaves to the client's licence gets its starting actions from
+            // the client's start.
+            if (maintenance.Start(Assembly.GetEntryAssembly().GetName().Version))
+                foreach (var company in container.Resolve<ICompanyService>().GetCompanies(null))
+                    maintenance.StartingActions(company.Id);
 
             // The services live as long as the server: their leases never run out.
             LifetimeServices.LeaseTime = TimeSpan.FromDays(36500);

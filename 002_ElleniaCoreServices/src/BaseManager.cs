@@ -71,11 +71,11 @@ namespace Ellenia.Core.Services
             {
                 return action();
             }
-            catch (Exception ex)
+            catch (Exception ex) when (!(ex is Ellenia.Core.Services.Model.LicenceException))
             {
                 Logger.Error(exceptionMessage, ex);
                 // Logs the failure, then rethrows it wrapped with the same message, keeping the
-                // original as the inner exception.
+                // original as the inner exception. A licence's refusal goes on as it is.
                 throw new Exception(exceptionMessage, ex);
             }
         }

@@ -53,16 +53,22 @@ namespace Ellenia.Core.Services
         #region ICoreMaintenanceService members
 
         /// <summary>
-        /// Creates or updates the database. Without a loaded licence the database is treated as a
-        /// demo one.
+        /// Creates or updates the database at the server's start. The licence is the client's, so
+        /// here the database is checked as a demo's; one that rule refuses is left as it is, and
+        /// false returned: the client checks it again with its licence at its start.
         /// </summary>
         public virtual bool Start(Version version)
         {
-            var license = License.Current;
-            var info = CheckDatabase(version, license == null || license.IsDemo);
-            if (license != null)
-                license.DatabaseCreated = info.Created;
-            return true;
+            try
+            {
+                CheckDatabase(version, true);
+                return true;
+            }
+            catch (LicenceException ex)
+            {
+                Logger.Warn(ex.Message + " " + ex.Details);
+                return false;
+            }
         }
 
         /// <summary>
@@ -125,7 +131,8 @@ namespace Ellenia.Core.Services
         }
 
         /// <summary>
-        /// Drops the main database and its archives; the next start creates a new one.
+        /// Drops the main database and its archives; the client's next start (its database step,
+        /// CheckDatabase) creates a new one.
         /// </summary>
         public void DropDatabase()
         {
@@ -236,8 +243,9 @@ namespace Ellenia.Core.Services
         }
 
         /// <summary>
-        /// An unknown, deleted or blocked user or a wrong password gives a context that is not
-        /// authenticated. Users with all points (Points null) or chosen points may switch points.
+        /// An unknown, deleted or blocked user, a wrong password or a point the user is not given
+        /// gives a context that is not authenticated. Users with all points (Points null) or chosen
+        /// points may switch points.
         /// </summary>
         public SecurityContext Authenticate(string login, string password, int IdCompany)
         {
@@ -253,6 +261,11 @@ namespace Ellenia.Core.Services
                     if (user == null || user.IsBlocked || !CoreConfigurationService.VerifyPassword(password, user.Password))
                         return new SecurityContext();
 
+                    // A user given chosen points logs in only at one of them.
+                    var points = string.IsNullOrEmpty(user.Points) ? null : user.Points.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
+                    if (points != null && !points.Contains(IdCompany))
+                        return new SecurityContext();
+
                     var permissions = (user.Permissions ?? string.Empty).Split(new[] { CorePermissions.SEPARATOR }, StringSplitOptions.RemoveEmptyEntries).ToList();
                     if (user.Points != string.Empty)
                         permissions.Add(CorePermissions.USER_CHANGE_POINTS);
@@ -265,7 +278,7 @@ namespace Ellenia.Core.Services
                         Symbol = user.Symbol,
                         Name = user.Name,
                         Permissions = permissions.ToArray(),
-                        Points = string.IsNullOrEmpty(user.Points) ? null : user.Points.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray(),
+                        Points = points,
                         Signature = user.Signature,
                         PasswordChanged = user.PasswordChanged
                     };

@@ -161,9 +161,10 @@ namespace Ellenia.Core.Services
                     if (isDemo && dateOfCreation.HasValue)
                     {
                         // A demo database older than three months is not updated and the whole
-                        // call fails.
+                        // call fails with the licence's refusal, which the client shows as such.
                         if (dateOfCreation < DateTime.Today.AddMonths(-3))
-                            throw new Exception("Błąd aktualizacji baz danych! Przed odtworzeniem bazy danych wczytaj klucz licencyjny programu!");
+                            throw new Model.LicenceException("Błąd aktualizacji baz danych! Przed odtworzeniem bazy danych wczytaj klucz licencyjny programu!",
+                                String.Format("Data utworzenia bazy danych: {0:d}", dateOfCreation));
                     }
                 }
 

@@ -55,12 +55,28 @@ namespace Ellenia.Core.Services.Model
   }
  
 
+  /// <summary>
+  /// Serializable, so that the server's refusal reaches the client with its details.
+  /// </summary>
+  [Serializable]
   public class LicenceException : Exception
   {
     public LicenceException(string message, string details)
       : base(message)
     {
       Details = details;
+    }
+
+    protected LicenceException(SerializationInfo info, StreamingContext context)
+      : base(info, context)
+    {
+      Details = info.GetString("Details");
+    }
+
+    public override void GetObjectData(SerializationInfo info, StreamingContext context)
+    {
+      base.GetObjectData(info, context);
+      info.AddValue("Details", Details);
     }
         
     public string Details { get; private set; }

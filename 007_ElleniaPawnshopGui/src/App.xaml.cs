@@ -14,8 +14,8 @@ namespace Ellenia.Pawnshop.Gui
 {
     /// <summary>
     /// The client's start: the service proxies of the server named in settings.config, then the
-    /// splash screen's steps (licence, updates, settings, backup, starting actions), then the main
-    /// window (SplashScreenViewModel opens it).
+    /// splash screen's steps (licence, database, updates, settings, backup, starting actions), then
+    /// the main window (SplashScreenViewModel opens it).
     /// </summary>
     public partial class App : Application
     {
@@ -47,6 +47,9 @@ namespace Ellenia.Pawnshop.Gui
                     License = new LicenseManager().CheckLicense(null);
                     new Services.Model.Config.License { UpdatesTo = License.UpdatesTo }.VerifyVersion(version);
                 }, Gui.Properties.Resources.APP_SPLASH_LICENSE)
+                // The database is created or updated under the licence just read; a demo's database
+                // older than three months is refused with a LicenceException, which the splash shows.
+                .AddStep(() => License.DatabaseCreated = maintenance.CheckDatabase(version, License.IsDemo).Created, Gui.Properties.Resources.APP_SPLASH_DATABASE)
                 .AddStep(() => Update = maintenance.StartupCheckUpdates(version, License), Gui.Properties.Resources.APP_SPLASH_UPDATES)
                 .AddStep(() =>
                 {

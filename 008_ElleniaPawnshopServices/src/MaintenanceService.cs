@@ -36,17 +36,18 @@ namespace Ellenia.Pawnshop.Services
 
         /// <summary>
         /// The base start runs first; a failure in rate loading or SMS setup is passed to TryRun
-        /// and does not undo it.
+        /// and does not undo it. Returns whether the base start found the database ready.
         /// </summary>
         public override bool Start(Version version)
         {
-            base.Start(version);
-            return TryRun(() =>
+            var database = base.Start(version);
+            TryRun(() =>
             {
                 StartLoadInterestRate();
                 StartSmsSchedule();
                 return true;
             });
+            return database;
         }
         private void StartLoadInterestRate()
         {

@@ -93,6 +93,19 @@ namespace Pawnshop.Tests.Server
         }
 
         [Fact]
+        public void AUserGivenChosenPointsLogsInOnlyAtThem()
+        {
+            var given = AddPoint();
+            var other = AddPoint();
+            var symbol = Unique("U");
+            _server.Get<IUserService>().UpdateUser(new User { Symbol = symbol, Name = "Anna Nowak", Password = "tajne1", Points = ";" + given + ";", IsActive = true }, true, 0, Admin);
+            var security = _server.Get<ISecurityService>();
+
+            Assert.Equal(new[] { given }, security.Authenticate(symbol, "tajne1", given).Points);
+            Assert.False(security.Authenticate(symbol, "tajne1", other).IsAuthenticated);
+        }
+
+        [Fact]
         public void APermissionProfileIsSavedReplacedAndDeleted()
         {
             var users = _server.Get<IUserService>();
