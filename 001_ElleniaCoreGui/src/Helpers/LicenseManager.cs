@@ -137,7 +137,8 @@ namespace Ellenia.Core.Gui.Helpers
         public void Save(string file)
         {
             var dataFile = Folders.UserDataPath + _dataFile;
-            File.SetAttributes(dataFile, File.GetAttributes(dataFile) & ~FileAttributes.ReadOnly);
+            if (File.Exists(dataFile))
+                File.SetAttributes(dataFile, File.GetAttributes(dataFile) & ~FileAttributes.ReadOnly);
             File.Copy(file, dataFile, true);
         }
 
@@ -182,7 +183,7 @@ namespace Ellenia.Core.Gui.Helpers
 
         public void Save(byte[] buffer)
         {
-            using (var licenseFile = new FileStream(Folders.UserDataPath + _dataFile, FileMode.Truncate,
+            using (var licenseFile = new FileStream(Folders.UserDataPath + _dataFile, FileMode.Create,
                 FileAccess.Write, FileShare.None))
             {
                 licenseFile.Write(buffer, 0, buffer.Length);
