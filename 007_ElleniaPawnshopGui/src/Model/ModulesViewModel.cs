@@ -136,6 +136,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 {
                     new Option(Properties.Resources.MODULE_ACCOUNTING_DAILY, Properties.Resources.MODULE_ACCOUNTING_DAILY_TOOLTIP, "280", new DailyEventsViewModel()),
                     new Option(Properties.Resources.MODULE_ACCOUNTING_CASHSTATE, Properties.Resources.MODULE_ACCOUNTING_CASHSTATE_TOOLTIP, "300", new EventsViewModel()),
+                    new Option(Properties.Resources.MODULE_ACCOUNTING_EXPENSES, Properties.Resources.MODULE_ACCOUNTING_EXPENSES_TOOLTIP, "300", new ExpansesViewModel()),
                     new Option(Properties.Resources.MODULE_ACCOUNTING_PAYMENTS, Properties.Resources.MODULE_ACCOUNTING_PAYMENTS_TOOLTIP, "326", new PaymentsViewModel()),
                     new Option(Properties.Resources.MODULE_ACCOUNTING_SALES, Properties.Resources.MODULE_ACCOUNTING_SALES_TOOLTIP, "329", new InvoicesViewModel()),
                     new Option(Properties.Resources.MODULE_ACCOUNTING_REPORTS, Properties.Resources.MODULE_ACCOUNTING_REPORTS_TOOLTIP, "350", new AccountingViewModel())

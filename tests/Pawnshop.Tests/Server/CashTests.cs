@@ -48,6 +48,26 @@ namespace Pawnshop.Tests.Server
             Assert.Equal(Today, Events.GetLastEventDate(point));
         }
 
+        [Fact]
+        public void AnExpenseOfTheRegisterInAPeriodIsDeletedAndTheCashGetsItBack()
+        {
+            var point = AddPoint();
+            Events.UpdateSupplement(NewSupplement(point, 1000), NoDocuments);
+            Events.UpdateExpense(Stamp(new Expense { DocumentNo = Numbered(Events.GetNextExpenseNumber(Today, NumberingType.Yearly, "KW", point), "KW"), Amount = 200, Balance = -200, RegDescription = "Roz. gotówki" }, point), NoDocuments);
+            var period = new List<ICriterion> { Expression.Eq("IdCompany", point), Expression.Ge("Date", Today), Expression.Lt("Date", Today.AddDays(1)) };
+            var register = Events.GetDataLoader(typeof(ExpanseView));
+            register.SetFilter(period);
+            var expense = register.GetDataItems<ExpanseView>().Single(x => x.Type == 0);
+            var summary = Events.GetExpanseSummary(period);
+            Assert.Equal(new decimal?[] { 1000, 200 }, new[] { summary.Supplements, summary.Expenses });
+
+            Events.DeleteEvent(expense.Id, Admin);
+
+            Assert.Equal(new[] { "Uzupełnienia" }, register.GetDataItems<ExpanseView>().Select(x => x.TypeDesc));
+            Assert.Null(Events.GetExpanseSummary(period).Expenses);
+            Assert.Equal(1000, Events.GetBalance(Today, point));
+        }
+
         private static IEnumerable<int> Ids(IEnumerable<object> rows) => rows.Select(x => (int)x.GetType().GetProperty("Id").GetValue(x));
 
         [Fact]

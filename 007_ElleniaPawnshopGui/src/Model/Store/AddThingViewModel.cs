@@ -535,11 +535,13 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
             bool isGoodsStore = IdStore == 1;
             // Store 1 uses the goods details dialog; every other store uses the precious metals
             // dialog.
-            var thingView = isGoodsStore ? (AbstractThingDetailsModel)new ThingDetailsModel(true) : new PreciousMetalsDetailsViewModel(true);
+            var thingView = isGoodsStore ? (AbstractThingDetailsModel)new ThingDetailsModel(true) { IsQuantityReadOnly = IsQuantityReadOnly, IsValueReadOnly = IsValueReadOnly } : new PreciousMetalsDetailsViewModel(true);
 
+            // A new row joins the total like one added by hand.
             if (thingView.Show(thing) && !Things.Contains(thing))
             {
-                Things.Add(thing);
+                AddThing(thing);
+                TotalPurchaseValue = Things.Sum(x => x.AlienationValue.HasValue ? x.Quantity * x.AlienationValue.Value : 0);
             }
         }
         #endregion

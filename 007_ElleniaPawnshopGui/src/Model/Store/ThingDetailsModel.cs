@@ -143,6 +143,13 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 
 		public bool AuctionsVisible => !InputMode && PrincipalHelper.Principal.IsInRole("228");
 
+		/// <summary>
+		/// Quantity and takeover value are typed in only where the caller lets them be (the goods
+		/// receipt's AddThingViewModel); everywhere else they are shown.
+		/// </summary>
+		public bool IsQuantityReadOnly { get; set; } = true;
+		public bool IsValueReadOnly { get; set; } = true;
+
 		#region Picture
 
 		public BitmapSource Image
@@ -240,6 +247,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 			Item.Category = _original.Category;
 			Item.Type = _original.Type;
 			Item.IdMark = _original.IdMark;
+			if (!IsQuantityReadOnly)
+				Item.Quantity = _original.Quantity;
+			if (!IsValueReadOnly)
+				Item.AlienationValue = _original.AlienationValue;
 			Item.Price = _original.Price;
 			Item.VatRate = _original.VatRate;
 			Item.NetValue = _original.NetValue;

@@ -109,6 +109,9 @@ namespace Ellenia.Pawnshop.Services.Model.Config
             new Permission("300", "Kasa", new List<Permission>
             {
                 new Permission("280", "Operacje dnia"),
+                new Permission("volt", "Stan kasy: zmiana salda i usuwanie operacji"),
+                new Permission("print", "Stan kasy: wydruk raportu kasowego"),
+                new Permission("excel", "Stan kasy: eksport raportu kasowego"),
                 new Permission("326", "Płatności"),
                 new Permission("327", "Wydruk płatności"),
                 new Permission("328", "Eksport płatności"),
