@@ -1,6 +1,7 @@
 -- The loan register for printing: the columns of LoanView with the customer's contact data, the
 -- pledged things (Pawns), the payments (repaid loan, real costs net and VAT), the takeover and the
--- sale of the things (net and VAT sale and margin). PaidDate is the date of repayment.
+-- sale of the things (net and VAT sale and margin). PaidDate is the date of repayment, StatusDate
+-- the date the loan took its status, RefundDate its settlement term.
 CREATE OR REPLACE VIEW LoanPrintView AS
 SELECT e.IDEvent AS Id,
        e.IdCompany,
@@ -39,7 +40,9 @@ SELECT e.IDEvent AS Id,
        sa.SaleAmount - sa.Vat AS SaleAmountNet,
        sa.Vat AS SaleAmountVat,
        sa.Profit - sa.Vat AS ProfitNet,
-       sa.Vat AS ProfitVat
+       sa.Vat AS ProfitVat,
+       c.StatusDate,
+       l.RefundDate
 FROM Loans l
 JOIN Contracts c ON c.IDEvent = l.IDEvent
 JOIN Events e ON e.IDEvent = l.IDEvent

@@ -1,7 +1,8 @@
 -- The loan register. Costs are the costs agreed with the loan (initial fee, interest, charges);
 -- TermDate is the repayment term (the due date unless a term of its own was set); OverdueDays
 -- counts the days past the due date of a current or overdue loan; Prolonged marks a loan with a
--- prolongation.
+-- prolongation; AlienationDate is the date of the takeover of the pledges, StatusDate the date the
+-- loan took its status (for a dissolved one, the date of dissolution).
 CREATE OR REPLACE VIEW LoanView AS
 SELECT e.IDEvent AS Id,
        e.IdCompany,
@@ -23,7 +24,9 @@ SELECT e.IDEvent AS Id,
        CASE WHEN c.Status IN (1, 2) AND l.DueDate < current_date THEN current_date - CAST(l.DueDate AS date) ELSE 0 END AS OverdueDays,
        EXISTS (SELECT 1 FROM Events x JOIN Prolongates pr ON pr.IDEvent = x.IDEvent WHERE x.IdContract = e.IDEvent) AS Prolonged,
        c.Sold,
-       c.Mark
+       c.Mark,
+       (SELECT max(x.Date) FROM Events x JOIN Alienations al ON al.IDEvent = x.IDEvent WHERE x.IdContract = e.IDEvent) AS AlienationDate,
+       c.StatusDate
 FROM Loans l
 JOIN Contracts c ON c.IDEvent = l.IDEvent
 JOIN Events e ON e.IDEvent = l.IDEvent

@@ -735,7 +735,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 
 			// Confiscation needs at least one of the loan's things to still be in store.
-			if (LoanHistory.Loan.Things.All(x => x.Status != ThingStatus.Stored))
+			if (LoanHistory.Loan.Things.All(x => x.Status != ThingStatus.Store))
 			{
 				MessageBox.ShowMessage("Na magazynie nie ma dostępnego towaru z tej umowy!", false);
 				return;

@@ -85,7 +85,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 					new ModuleCommand(new DelegateCommand(() => OnAddPayment(1), IsContract), Resources.CMD_CONTRACT_PAY, "30", "pay.png", Key.F1),
 					new ModuleCommand(new DelegateCommand(() => OnAddPayment(2), IsContract), Resources.CMD_CONTRACT_PROLONGATE, "30", "prolongate.png", Key.F2, () => SelectedItem?.Type != (int)LoanType.Auto),
 					new ModuleCommand(new DelegateCommand(OnCharge, IsContract), Resources.CMD_CONTRACT_ADD_FIXED_COST, "62", "monit.png"),
-					new ModuleCommand(new DelegateCommand(() => OnAddPayment(8), IsContract), Resources.CMD_CONTRACT_AGREEMENT, "30", "prolongate.png", Key.None, () => SelectedItem?.Type == (int)LoanType.Installment),
+					new ModuleCommand(new DelegateCommand(() => OnAddPayment(8), IsContract), Resources.CMD_CONTRACT_AGREEMENT, "30", "prolongate.png", Key.None, () => SelectedItem?.Type == (int)LoanType.BillOfExchange),
 					new ModuleCommand(new DelegateCommand(OnAlienation, IsContract), Resources.CMD_CONTRACT_ALIENATION, "50", "pawns.png", Key.F3, () => SelectedItem?.Type == (int)LoanType.Pawns),
 					new ModuleCommand(new DelegateCommand(OnAddRefund, IsContract), Resources.CMD_CONTRACT_SALE_REFUND, "54", "refund.png", Key.None, () => SelectedItem?.Type == (int)LoanType.Pawns),
 					new ModuleCommand(new DelegateCommand(OnConfiscation, IsContract), Resources.CMD_CONTRACT_CONFISCATION, "53", "store_out.png", Key.None, () => SelectedItem?.Type == (int)LoanType.Pawns),
@@ -349,7 +349,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
 			// With an empty Things list, All returns true, so a contract with no goods also gets
 			// this message.
-			if (history.Loan.Things.All(x => x.Status != ThingStatus.Stored))
+			if (history.Loan.Things.All(x => x.Status != ThingStatus.Store))
 			{
 				MessageBox.ShowMessage("Na magazynie nie ma dostępnego towaru z tej umowy!", false);
 				return;
@@ -468,7 +468,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			// The mark is toggled on the row first and then saved. Op 1, 2 and 3 come from Space,
 			// Ctrl+Space and Shift+Space.
-			this.SelectedItem.InvertMark();
+			this.SelectedItem.InvertMark(op);
 			_contractService.MarkContract(this.SelectedItem.Id, this.SelectedItem.Mark);
 		}
 

@@ -284,6 +284,32 @@ namespace Pawnshop.Tests.Server
         }
 
         [Fact]
+        public void TheRegisterFindsTheLoansTakenOverOrDissolvedInThePeriod()
+        {
+            var point = AddPoint();
+            var taken = Alienate(AddLoan(point).Loan).Loan;
+            var dissolved = AddLoan(point).Loan;
+            Events.AddPayment(NewPayment(dissolved, 0, Payment.CancelConract), null, ContractStatus.Canceled, null, NoDocuments, null);
+            AddLoan(point);
+
+            // The criteria of the loans filter's periods 2 and 3 (LoansFilterModel) for today, as
+            // the list and the printed register take them.
+            foreach (var (date, loan) in new[] { ("AlienationDate", taken), ("StatusDate", dissolved) })
+            {
+                var filter = Of(point);
+                if (date == "StatusDate")
+                    filter.Add(Expression.Eq("Status", 6));
+                filter.Add(Expression.Ge(date, Today));
+                filter.Add(Expression.Lt(date, Today.AddDays(1)));
+                var loader = Events.GetDataLoader(typeof(LoanView));
+                loader.SetFilter(filter);
+
+                Assert.Equal(new[] { loan.Id }, loader.GetDataItems<LoanView>().Select(x => x.Id));
+                Assert.Equal(1, Events.GetLoansPrintSummary(filter).Count);
+            }
+        }
+
+        [Fact]
         public void TheSurplusFromTheSaleOfThePledgesIsRefundedAndSettlesTheLoan()
         {
             var point = AddPoint();

@@ -81,6 +81,8 @@ namespace Pawnshop.Tests.Server
         {
             var point = AddPoint();
             var loan = Alienate(AddLoan(point).Loan).Loan;
+            // What the loan screens look for before they open the issue.
+            Assert.All(loan.Things, x => Assert.Equal(ThingStatus.Store, x.Status));
             Assert.Equal(1, InStore(loan.Things[0].Id));
 
             var id = Issue(loan.Things[0], "KMP Kraków");

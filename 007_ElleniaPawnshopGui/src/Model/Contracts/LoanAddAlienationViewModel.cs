@@ -29,7 +29,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         private decimal _totalAlienationValue;
         private string _remarks;
 
-        public LoanAddAlienationViewModel() : base(new LoanAddAlienationView(), 2)
+        public LoanAddAlienationViewModel() : base(new LoanAddAlienationView(), 3)
         {
         }
 
@@ -129,6 +129,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             };
             alienation.SetIdentityData(OtherData.UserSymbol);
 
+            Loan.Customer.Signature = GetCustomerSignature();
             var documents = new List<Document>();
             var templates = SelectedSchema.Templates.Where(x => x.IsChecked).ToList();
             if (templates.Count > 0)

@@ -34,7 +34,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         private decimal _amount;
         private LoanState _state;
 
-        public LoanAddPaymentViewModel() : base(new LoanAddPaymentView(), 2)
+        public LoanAddPaymentViewModel() : base(new LoanAddPaymentView(), 3)
         {
             SpendMoney = new Common.SpendMoney();
             ProlongateDetailsCommand = new DelegateCommand(OnProlongateDetails);
@@ -123,9 +123,25 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         /// <summary>The loan that runs on after the prolongation and the costs paid for it.</summary>
         private void OnProlongateDetails()
         {
-            var costs = Math.Min(Amount, State.TotalCosts.ToPay);
-            new ProlongateDetailsViewModel().Show(State.Amount.ToPay - (Amount - costs), "Pożyczka po prolongacie", costs,
+            var amounts = GetAmounts();
+            new ProlongateDetailsViewModel().Show(State.Amount.ToPay - amounts.Loan, "Pożyczka po prolongacie", amounts.TotalCosts,
                 "Koszty zapłacone", $"Nowy termin spłaty: {DueDate:d}");
+        }
+
+        /// <summary>The amount paid split over what is due in the settlement order of the settings.</summary>
+        private PaymentAmounts GetAmounts() => new PaymentCalculator(Global.Settings).GetAmounts(State, Amount, SelectedSchema?.IsEndingPayment ?? false);
+
+        /// <summary>
+        /// The last instalment that the capital paid, this payment's share included, covers in
+        /// full (0 when none is); null for a loan without instalments.
+        /// </summary>
+        private int? GetInstallmentNo(decimal loan)
+        {
+            if (!Loan.Installments.Any())
+                return null;
+            var paid = State.Amount.Paid + loan;
+            decimal capital = 0;
+            return Loan.Installments.TakeWhile(x => (capital += x.CapitalInstallment) <= paid).Select(x => x.Number).LastOrDefault();
         }
 
         protected override void SetScheme()
@@ -176,10 +192,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             return base.OnValidate(page);
         }
 
-        /// <summary>The amount paid split over what is due: fees first, the loan last.</summary>
         private Payment BuildPayment()
         {
             var number = new Number(PaymentNo, NumberPrefix);
+            var amounts = GetAmounts();
             var payment = new Payment
             {
                 IdContract = Loan.Id,
@@ -192,16 +208,24 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 PaymentForm = SelectedSchema.IdPaymentForm,
                 RegDescription = $"{Title} - {Loan.ContractNo}",
                 Description = OtherData.AdditionalInfo,
-                Balance = Amount
+                Balance = Amount,
+                Loan = amounts.Loan,
+                InterestNet = amounts.InterestNet,
+                InterestVat = amounts.InterestVat,
+                InterestVatRate = amounts.InterestOriginVatRate,
+                InitialFeeNet = amounts.InitialFeeNet,
+                InitialFeeVat = amounts.InitialFeeVat,
+                InitialFeeVatRate = amounts.InitialFeeOriginVatRate,
+                ChargesNet = amounts.ChargesNet,
+                ChargesVat = amounts.ChargesVat,
+                ChargesVatRate = amounts.ChargesOriginVatRate,
+                FixedCostsNet = amounts.FixedCostsNet,
+                FixedCostsVat = amounts.FixedCostsVat,
+                FixedCostsVatRate = amounts.FixedCostsOriginVatRate,
+                LatePaymentFeeNet = amounts.LatePaymentFeeNet,
+                LatePaymentFeeVat = amounts.LatePaymentFeeVat,
+                LatePaymentFeeVatRate = amounts.LatePaymentFeeOriginVatRate
             };
-            var rest = Amount;
-            Func<Services.Model.Contracts.Settlement, decimal> take = s => { var v = Math.Min(rest, Math.Max(0, s.ToPay)); rest -= v; return v; };
-            payment.LatePaymentFeeNet = take(State.LatePaymentFee);
-            payment.FixedCostsNet = take(State.FixedCosts);
-            payment.ChargesNet = take(State.Charges);
-            payment.InterestNet = take(State.Interest);
-            payment.InitialFeeNet = take(State.InitialFee);
-            payment.Loan = take(State.Amount);
             payment.AfterPayment = State.Total.ToPay - Amount;
             payment.AfterPaymentLoan = State.Amount.ToPay - payment.Loan;
             return payment;
@@ -242,6 +266,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             payment?.SetIdentityData(OtherData.UserSymbol);
             prolongate?.SetIdentityData(OtherData.UserSymbol);
 
+            Loan.Customer.Signature = GetCustomerSignature();
             var documents = new List<Document>();
             var templates = SelectedSchema.Templates.Where(x => x.IsChecked).ToList();
             if (templates.Count > 0)
@@ -258,7 +283,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 });
             }
 
-            _eventsService.AddPayment(payment, prolongate, status, null, documents, OtherData.Schedule);
+            _eventsService.AddPayment(payment, prolongate, status, payment != null ? GetInstallmentNo(payment.Loan) : null, documents, OtherData.Schedule);
             return base.OnSaving();
         }
     }

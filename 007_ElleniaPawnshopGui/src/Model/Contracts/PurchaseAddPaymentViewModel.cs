@@ -32,7 +32,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         private decimal _amount;
         private PurchaseState _state;
 
-        public PurchaseAddPaymentViewModel() : base(new PurchaseAddPaymentView(), 2)
+        public PurchaseAddPaymentViewModel() : base(new PurchaseAddPaymentView(), 3)
         {
         }
 
@@ -199,6 +199,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
             var status = IsCancel ? ContractStatus.Canceled : ContractStatus.Current;
 
+            Purchase.Customer.Signature = GetCustomerSignature();
             var documents = new List<Document>();
             var templates = SelectedSchema.Templates.Where(x => x.IsChecked).ToList();
             if (templates.Count > 0)

@@ -38,11 +38,13 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
     /// </summary>
     public static class ThingStatus
     {
-        /// <summary>In the store (a purchased item, or a pledge taken into the store).</summary>
+        /// <summary>In the store: a purchased item.</summary>
         public const int Stored = 1;
         public const int Pledged = 2;
-        /// <summary>Pledge of a loan taken over (forfeited).</summary>
+        /// <summary>Pledge of a loan taken over (forfeited) into the store.</summary>
         public const int Alienated = 3;
+        /// <summary>A taken-over pledge in the store, as the loan screens look for it to confiscate.</summary>
+        public const int Store = Alienated;
         /// <summary>Returned to the customer on payoff.</summary>
         public const int Returned = 4;
         /// <summary>New item taken into the store by an intake document.</summary>

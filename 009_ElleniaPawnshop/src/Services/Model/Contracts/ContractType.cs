@@ -60,6 +60,10 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 
         Individual = 7,
 
-        Auto = 8
+        /// <summary>
+        /// The instalment loan under the name that deleting a payment and the loan screens use:
+        /// it is not prolonged and, once paid, takes no payment correction.
+        /// </summary>
+        Auto = Installment
     }
 }

@@ -47,6 +47,8 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public DateTime? AlienationDate { get; set; }
         public DateTime? PaidDate { get; set; }
         public DateTime? SaleDate { get; set; }
+        public DateTime? StatusDate { get; set; }
+        public DateTime? RefundDate { get; set; }
 
         public decimal Amount { get; set; }
         public decimal Costs { get; set; }

@@ -30,6 +30,8 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public DateTime? DueDate { get; set; }
         public DateTime? TermDate { get; set; }
         public DateTime? RefundDate { get; set; }
+        public DateTime? AlienationDate { get; set; }
+        public DateTime? StatusDate { get; set; }
         public decimal Amount { get; set; }
         public decimal Costs { get; set; }
         public int Type { get; set; }
@@ -42,9 +44,10 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 
         public StatusInfo StatusDesc => StatusBuilder?.GetLoanStatusDesc(Status, DueDate ?? DateTime.MaxValue, Prolonged);
 
-        public void InvertMark()
+        /// <summary>The same mark clears it to 0, another one replaces it, as in PurchaseView.</summary>
+        public void InvertMark(int mark)
         {
-            Mark = Mark == 1 ? 0 : 1;
+            Mark = Mark == mark ? 0 : mark;
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Mark)));
         }
 
