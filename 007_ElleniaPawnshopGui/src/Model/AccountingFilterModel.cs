@@ -16,7 +16,7 @@ namespace Ellenia.Pawnshop.Gui.Model
     /// common filter into query conditions for one report. The state-based reports (inventory,
     /// purchases, loans, timecards) treat ToDate as a single as-of day instead of a range.
     /// </summary>
-    public class AccountingFilterModel : PeriodFilterModel
+    public partial class AccountingFilterModel : PeriodFilterModel
     {
         public AccountingFilterModel()
         {
@@ -67,16 +67,18 @@ namespace Ellenia.Pawnshop.Gui.Model
         #region Method
 
         /// <summary>
-        /// This override only delegates to the base: the period and the point.
+        /// This override only delegates to the base; the overload below adds the report-specific
+        /// conditions.
         /// </summary>
         public override IList<ICriterion> BuildCriterions()
         {
             return base.BuildCriterions();
         }
 
-        // The report-specific BuildCriterions(int reportId, out string) of another product's
-        // registry (RegistryType, defined nowhere in this program) is left out; the pawnshop's
-        // reports (ReportNames.AccountingReports) take the period and points of this filter.
+        // The overload BuildCriterions(int reportId, out string) and its helpers are in
+        // AccountingFilterModel.2.cs, left out of the build (RegistryType is defined nowhere in
+        // this program); the pawnshop's reports (ReportNames.AccountingReports) take the period
+        // and points of this filter.
 
         /// <summary>
         /// Returns the identity's points as they are, null included. An empty list is replaced by a
