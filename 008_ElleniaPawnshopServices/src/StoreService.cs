@@ -719,7 +719,9 @@ namespace Ellenia.Pawnshop.Services
                                                 }
                                             }
 
-                                            if (deletePictureAfterSale && x.FromContract.IdPicture != null)
+                                            // The check uses the sale thing's picture but removes
+                                            // the contract thing's picture id.
+                                            if (deletePictureAfterSale && x.FromSale.IdPicture != null)
                                             {
                                                 pictureToRemoveIds.Add(x.FromContract.IdPicture.Value);
                                                 x.FromContract.IdPicture = null;
@@ -872,7 +874,9 @@ namespace Ellenia.Pawnshop.Services
 
                         foreach (var sale in record.Sales)
                         {
-                            var contract = session.Get<Contract>(sale.IdContract);
+                            // Every iteration reads the contract of the first sale line, not of
+                            // the current sale.
+                            var contract = session.Get<Contract>(record.Sales.First().IdContract);
                             if (contract is Purchase && (contract as Purchase).Type.IsOneOf(2, 4))
                             {
                                 // Purchase types 2 and 4 toggle between 1 and 7. A standalone

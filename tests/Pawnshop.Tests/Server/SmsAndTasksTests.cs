@@ -124,6 +124,48 @@ namespace Pawnshop.Tests.Server
         }
     }
 
+    public class SmsWindowTests : PawnshopTests, IClassFixture<SmsAndTasksMiddayServer>
+    {
+        public SmsWindowTests(SmsAndTasksMiddayServer server) : base(server)
+        {
+        }
+
+        /// <summary>
+        /// A purchase due today got its automatic SMS (a day before) from yesterday's run; today's
+        /// run, which starts the day after the last one, sends it no second SMS.
+        /// </summary>
+        [Fact]
+        public void TheSchedulerTextsAPurchaseOnlyOnceAhead()
+        {
+            var point = AddPoint();
+            var purchase = Stamp(new Purchase
+            {
+                ContractNo = Numbered(Events.GetNextPurchaseNumber(Today, NumberingType.Yearly, "S", point), "S"), Customer = NewCustomer(),
+                Type = Purchase.REDEMPTION, Status = ContractStatus.Current, StatusDate = Today, Amount = 800, ThingsValue = 800,
+                StartRedemptionDate = Today, RedemptionDate = Today, RedemptionProfit = 80, Balance = -800, RegDescription = "Skup towaru"
+            }, point);
+            AddThing(purchase, "Zegarek", 800, ThingStatus.Stored);
+            var id = Events.SaveContract(purchase, NoDocuments, null);
+            var configuration = Server.Get<IConfigurationService>();
+            var schemeId = configuration.UpdateScheme(new ContactScheme { Name = "SMS", IdCompany = point, SubType = ContactSubType.Purchase, ContactType = ContactType.Sms, Auto = true, DefaultNote = "Przypominamy o terminie odkupu" }, false, point, Admin);
+            var scheme = configuration.GetContactSchemes(point, (int)ContractType.Purchase).Single(x => x.Id == schemeId);
+            // What yesterday's run left: its SMS and its date.
+            Events.AddContact(new Contact { IdContract = id, IdCompany = point, UserSymbol = "", Schema = scheme, Type = scheme.ContactType, Auto = true,
+                Date = Today.AddDays(-1), Time = DateTime.Now.AddDays(-1), RegDescription = scheme.DefaultNote }, NoDocuments, null);
+            var settings = Server.Get<ISettingsService>();
+            settings.UpdateSetting((int)SettingItem.SmsExecutionDate, Today.AddDays(-1).ToString("yyyy-MM-dd"), point, Admin);
+            settings.UpdateSetting((int)SettingItem.SmsPurchaseDays, ((int)ScheduleDays.OneDayBefore).ToString(), point, Admin);
+
+            settings.UpdateSetting((int)SettingItem.SmsEnabled, "1", point, Admin);
+            Func<DateTime?> lastRun = () => configuration.GetSettings(point).SmsExecutionDate;
+            for (var i = 0; i < 180 && lastRun() != Today; i++)
+                Thread.Sleep(1000);
+
+            Assert.Equal(Today, lastRun());
+            Assert.Equal(Today.AddDays(-1), Events.GetPurchaseHistory(id).Events.OfType<Contact>().Single().Date);
+        }
+    }
+
     internal static class SmsAndTasksData
     {
         public const string Admin = "ADM";

@@ -173,6 +173,21 @@ namespace Pawnshop.Tests.Server
             Assert.Equal(100, inventory[1].EstimatedTotalValue);
         }
 
+        /// <summary>
+        /// The totals row the store module shows under its rows: the goods of the filter summed,
+        /// and the row still there when the filter finds no goods.
+        /// </summary>
+        [Fact]
+        public void TheStoreListHasItsTotalsRowAlsoWhenNoGoodsMatch()
+        {
+            var point = AddPoint();
+            Assert.Equal("Ł Ą C Z N I E:", Store.GetStoreSummary(Of(point)).Description);
+
+            AddReceipt(point, "Telefon", "Laptop");
+
+            Assert.Equal(200, Store.GetStoreSummary(Of(point)).TotalValue);
+        }
+
         [Fact]
         public void TheJpkMagExportHasTheReceiptsSalesAndIssuesOfThePeriod()
         {
