@@ -55,7 +55,7 @@ namespace Ellenia.Pawnshop.Gui.Model
             // consumer-credit rules, which also opens after login while setting 500 is on.
             HelpCommand = new DelegateCommand(() => new HtmlBrowserModel().Show(new Uri(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Help", "index.html"))));
             NewRegulationsCommand = new DelegateCommand(() => new Main.NewLegalRegulationViewModel().Show());
-            // Calculators (JOBS G18): RRSO of a loan, and the system calculator.
+            // Calculators: RRSO of a loan, and the system calculator.
             RrsoCalculatorCommand = new DelegateCommand(() => new RrsoCalculatorViewModel().Show());
             WindowsCalculatorCommand = new DelegateCommand(() => System.Diagnostics.Process.Start("calc.exe"));
             LogoutCommand = new DelegateCommand(LogoutUser);

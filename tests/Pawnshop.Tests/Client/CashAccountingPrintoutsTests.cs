@@ -17,8 +17,8 @@ using Xunit;
 namespace Pawnshop.Tests.Client
 {
     /// <summary>
-    /// The sales register's JPK_FA file (JpkFaSerializer, G44) and the Word templates of the cash,
-    /// accounting, statistics and schedule printouts (G40-G57): each template holds the codes its
+    /// The sales register's JPK_FA file (JpkFaSerializer) and the Word templates of the cash,
+    /// accounting, statistics and schedule printouts: each template holds the codes its
     /// screen gives ReportViewer, so that ReportGenerator fills every field and repeats the row.
     /// </summary>
     public class CashAccountingPrintoutsTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace Pawnshop.Tests.Client
 {
     /// <summary>
-    /// The store's JPK_MAG export (StoreSerializer, G38): per kind of document one ...Wartosc
+    /// The store's JPK_MAG export (StoreSerializer): per kind of document one ...Wartosc
     /// element per document with the sum of its lines, one ...Wiersz per line (value = quantity ×
     /// price rounded to grosze) and the ...Ctrl count and sum; the company's data it needs.
     /// </summary>

@@ -15,7 +15,7 @@ using Ellenia.Pawnshop.Services.Model.Reports;
 namespace Ellenia.Pawnshop.Gui.Model.Contracts
 {
     /// <summary>
-    /// Takeover of a loan's pledges (JOBS G13): each thing gets the value it is taken over at,
+    /// Takeover of a loan's pledges: each thing gets the value it is taken over at,
     /// which together cover what the customer owes on the chosen date; saved through
     /// IEventsService.AddAlienations, which marks the loan taken over.
     /// </summary>

@@ -15,7 +15,7 @@ using Ellenia.Pawnshop.Services.Model.Reports;
 namespace Ellenia.Pawnshop.Gui.Model.Contracts
 {
     /// <summary>
-    /// Payment, prolongation, agreement or cancellation of a loan (JOBS G11); the operation is the
+    /// Payment, prolongation, agreement or cancellation of a loan; the operation is the
     /// type its callers pass: 1 payment, 2 prolongation, 8 agreement, 16 cancellation. The loan's
     /// state on the chosen date comes from the model's LoanStateCalculator; the event goes to
     /// IEventsService.AddPayment with the status the loan takes.

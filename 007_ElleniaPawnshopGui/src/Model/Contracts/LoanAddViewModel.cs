@@ -18,7 +18,7 @@ using Ellenia.Pawnshop.Services.Model.Reports;
 namespace Ellenia.Pawnshop.Gui.Model.Contracts
 {
     /// <summary>
-    /// New loan (JOBS G10): customer, scheme, number and date on the first page; pledged things,
+    /// New loan: customer, scheme, number and date on the first page; pledged things,
     /// amount and due date on the second; the customer's signature on the last when the scheme
     /// asks for one. Saved through IEventsService.SaveContract with the scheme's printouts.
     /// </summary>
@@ -214,7 +214,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         /// <summary>
         /// The largest loan whose total to repay at the due date does not pass the amount the
-        /// customer expects (JOBS G18), found by halving on the calculator's total.
+        /// customer expects, found by halving on the calculator's total.
         /// </summary>
         private void OnExpectedAmount()
         {

@@ -16,7 +16,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 {
     /// <summary>
     /// Prolongation of a purchase's redemption date with the payment of the profit so far, a
-    /// shift of the date alone, or the cancellation of a preliminary contract (JOBS G22): type 1
+    /// shift of the date alone, or the cancellation of a preliminary contract: type 1
     /// prolongation (shiftOnly: no payment), type 16 cancellation. Saved through
     /// IEventsService.AddPurchaseEvent with the status the purchase takes.
     /// </summary>

@@ -17,7 +17,7 @@ using Ellenia.Pawnshop.Services.Model.Reports;
 namespace Ellenia.Pawnshop.Gui.Model.Contracts
 {
     /// <summary>
-    /// New purchase ("k-s" contract, JOBS G21): customer, scheme, number and date; the things
+    /// New purchase ("k-s" contract): customer, scheme, number and date; the things
     /// bought and their values; the redemption date and profit rate for the kinds with a right of
     /// redemption (the scheme's). Saved through IEventsService.SaveContract.
     /// </summary>

@@ -7,7 +7,7 @@ using Ellenia.Pawnshop.Services.Model.Contracts;
 namespace Ellenia.Pawnshop.Gui.Model.Contracts
 {
     /// <summary>
-    /// The state of a purchase on a chosen date (JOBS G20): advance, withdrawal charges, profit
+    /// The state of a purchase on a chosen date: advance, withdrawal charges, profit
     /// and what redemption costs, replayed by the model's PurchaseStateCalculator from the events
     /// the details screen loaded (IEventsService.GetPurchaseHistory).
     /// </summary>
