@@ -177,8 +177,9 @@ namespace Ellenia.Pawnshop.Services
                         continue;
                     }
 
-                    // Codes fill placeholders in the scheme note to build the message text.
-                    var codes = new Model.Reports.LoanCodes(settings).GetItemCodes(result);
+                    // Codes fill placeholders in the scheme note to build the message text; they read the
+                    // point's whole settings (overdue levels among them), not only the SMS ones.
+                    var codes = new Model.Reports.LoanCodes(new ConfigurationService().GetSettings(idCompany)).GetItemCodes(result);
 
                     yield return new Contact()
                                 {

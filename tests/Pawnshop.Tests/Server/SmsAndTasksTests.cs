@@ -132,12 +132,18 @@ namespace Pawnshop.Tests.Server
 
         /// <summary>
         /// A purchase due today got its automatic SMS (a day before) from yesterday's run; today's
-        /// run, which starts the day after the last one, sends it no second SMS.
+        /// run, which starts the day after the last one, sends it no second SMS. A loan due today
+        /// gets its SMS on that run, its text made from the loan's codes under the point's whole
+        /// settings. (The scheduler's next run is an hour later, so both are seen on one run.)
         /// </summary>
         [Fact]
-        public void TheSchedulerTextsAPurchaseOnlyOnceAhead()
+        public void TheSchedulerTextsALoanDueTodayAndAPurchaseOnlyOnceAhead()
         {
             var point = AddPoint();
+            var loan = NewLoan(point);
+            loan.TermDate = loan.DueDate = loan.StartDueDate = Today;
+            loan.Limits = LoanLimits.Default(Today);
+            var idLoan = Events.SaveContract(loan, NoDocuments, null);
             var purchase = Stamp(new Purchase
             {
                 ContractNo = Numbered(Events.GetNextPurchaseNumber(Today, NumberingType.Yearly, "S", point), "S"), Customer = NewCustomer(),
@@ -155,6 +161,8 @@ namespace Pawnshop.Tests.Server
             var settings = Server.Get<ISettingsService>();
             settings.UpdateSetting((int)SettingItem.SmsExecutionDate, Today.AddDays(-1).ToString("yyyy-MM-dd"), point, Admin);
             settings.UpdateSetting((int)SettingItem.SmsPurchaseDays, ((int)ScheduleDays.OneDayBefore).ToString(), point, Admin);
+            configuration.UpdateScheme(new ContactScheme { Name = "SMS", IdCompany = point, SubType = ContactSubType.Loan, ContactType = ContactType.Sms, Auto = true, DefaultNote = "Dziś mija termin spłaty pożyczki" }, false, point, Admin);
+            settings.UpdateSetting((int)SettingItem.SmsLoansDays, ((int)ScheduleDays.Today).ToString(), point, Admin);
 
             settings.UpdateSetting((int)SettingItem.SmsEnabled, "1", point, Admin);
             Func<DateTime?> lastRun = () => configuration.GetSettings(point).SmsExecutionDate;
@@ -163,6 +171,7 @@ namespace Pawnshop.Tests.Server
 
             Assert.Equal(Today, lastRun());
             Assert.Equal(Today.AddDays(-1), Events.GetPurchaseHistory(id).Events.OfType<Contact>().Single().Date);
+            Assert.Equal("Dziś mija termin spłaty pożyczki", Events.GetLoanHistory(idLoan).Events.OfType<Contact>().Single().RegDescription);
         }
     }
 
