@@ -1,7 +1,7 @@
 -- The first update: the register of applied updates and the routines DatabaseManager calls
 -- (CALL RebuildIndexes(), SELECT GetArchiveName(...), CALL ArchiveData(...)).
--- Archive databases are separate databases (<database>Archive<N>), so the archive routines reach
--- them through dblink.
+-- The archive database is a separate database (<database>Archive), so the archive routines reach
+-- it through dblink.
 CREATE EXTENSION IF NOT EXISTS dblink
 GO
 -- IDUpdate holds a script name (v_00001) or a view marker VIEWS_<version>_<guid>.
@@ -26,28 +26,13 @@ BEGIN
 END
 $$
 GO
--- The archive database that ArchiveData fills: the last one (<base><N>, highest N), or <base>1
--- when there is none; once the last one has reached 9728 MB (the size at which DatabaseInfo warns)
--- the next number is taken.
+-- The archive database that ArchiveData fills: the archive base itself (<database>Archive), the
+-- one ValidateArchiveData checks. Its backup is written as .arc, the name the restore dialog
+-- takes, and RestoreBackup restores a .arc file to it.
 CREATE OR REPLACE FUNCTION GetArchiveName(archive_base text) RETURNS text
-LANGUAGE plpgsql
+LANGUAGE sql
 AS $$
-DECLARE
-    last_number int;
-BEGIN
-    SELECT max(substr(datname, length(archive_base) + 1)::int) INTO last_number
-    FROM pg_database
-    WHERE starts_with(datname, archive_base)
-      AND substr(datname, length(archive_base) + 1) ~ '^\d+$';
-
-    IF last_number IS NULL THEN
-        RETURN archive_base || '1';
-    END IF;
-    IF pg_database_size(archive_base || last_number) >= 9728 * 1048576::bigint THEN
-        RETURN archive_base || (last_number + 1);
-    END IF;
-    RETURN archive_base || last_number;
-END
+    SELECT archive_base
 $$
 GO
 -- Moves the contents of the documents named by the view ArchivableDocuments into the Documents
