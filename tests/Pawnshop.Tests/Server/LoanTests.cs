@@ -344,5 +344,21 @@ namespace Pawnshop.Tests.Server
             Assert.False(Events.ExistPaymentNo(payment.PaymentNo, other));
             Assert.Equal(loan.ContractNo.RawNumber, AddLoan(other).Loan.ContractNo.RawNumber);
         }
+
+        [Fact]
+        public void ALoansTaskIsFoundByTheContractNumberTypedInTheScheduleScreensFilter()
+        {
+            var point = AddPoint();
+            var loan = NewLoan(point);
+            var id = Events.SaveContract(loan, NoDocuments, new Schedule { IdCompany = point, Date = DateTime.Now, ActionDate = Today.AddDays(3), Description = "Telefon do klienta" });
+            var loader = Server.Get<ICoreScheduleService>().GetDataLoader(typeof(ScheduleView));
+
+            // The criteria of Core.Gui's ScheduleFilterModel for a typed number and status 3 or 1.
+            var filter = Of(point).Concat(new ICriterion[] { Expression.Eq("Closed", false), Expression.Like("ContractNo", new Number(loan.ContractNo.ToShortString(), "%")) }).ToList();
+            loader.SetFilter(filter.Concat(new ICriterion[] { Expression.Ge("ActionDate", Today.AddDays(1)) }).ToList());
+            Assert.Equal(id, loader.GetDataItems<ScheduleView>(0, 10).Single().IdContract);
+            loader.SetFilter(filter.Concat(new ICriterion[] { Expression.Lt("ActionDate", Today.AddDays(1)) }).ToList());
+            Assert.Equal(0, loader.GetDataCount());
+        }
     }
 }

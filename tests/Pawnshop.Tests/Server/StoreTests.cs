@@ -194,5 +194,21 @@ namespace Pawnshop.Tests.Server
             Assert.Empty(jpk.MM);
             Assert.Empty(Store.GetJpkMag(point, new List<ICriterion> { Expression.Eq("IdCompany", point), Expression.Lt("Date", Today) }, new Order[0]).PZ);
         }
+
+        [Fact]
+        public void ASampleOfAStoresDictionaryIsSavedAndTheNextSaveWithoutItDeletesIt()
+        {
+            var configuration = Server.Get<IConfigurationService>();
+            var description = "Obrączka " + System.Guid.NewGuid().ToString("N").Substring(0, 8);
+            var samples = configuration.GetThingSamples(1).ToList();
+            samples.Add(new ThingSample { IdStore = 1, Description = description, Sequence = samples.Count + 1, DefaultCategory = 0, Trial = 585 });
+
+            configuration.SaveThingSamples(1, samples);
+            var saved = configuration.GetThingSamples(1).Single(x => x.Description == description);
+            Assert.Equal(585, saved.Trial);
+
+            configuration.SaveThingSamples(1, configuration.GetThingSamples(1).Where(x => x.Id != saved.Id).ToList());
+            Assert.DoesNotContain(configuration.GetThingSamples(1), x => x.Description == description);
+        }
     }
 }
