@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 using Ellenia.Core.Gui.Model.Base;
 
@@ -15,5 +16,10 @@ namespace Ellenia.Pawnshop.Gui.Model
         T ShowModule<T>(Action<T> action) where T : ModuleViewModel;
 
         Module CurrentModule { get; }
+
+        /// <summary>
+        /// The modules of the logged user, each with its options' view models.
+        /// </summary>
+        IList<Module> Modules { get; }
     }
 }

@@ -45,6 +45,7 @@ namespace Ellenia.Pawnshop.Gui.Model
             {
                 new Core.Gui.Model.Main.BarcodeReaderViewModel(Global.IdCompany, CoreSettings.CoreIdentifiers.BarCodeCOM).Show();
                 Global.Reset();
+                SettingsViewModel.ReconnectBarcodeReader();
             });
             FiscalPrinterCommand = new DelegateCommand(() =>
             {

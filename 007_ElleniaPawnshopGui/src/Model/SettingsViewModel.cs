@@ -121,15 +121,23 @@ namespace Ellenia.Pawnshop.Gui.Model
 
         /// <summary>
         /// Releases the reader first, so at most one contract reader is attached; it is re-attached
-        /// only when barcodes for contracts are still enabled.
+        /// only when barcodes for contracts are still enabled. The store's screens listen to the
+        /// new reader too. The devices dialog, where the port may change or the reader be
+        /// reconnected, ends here as well.
         /// </summary>
-        private void ReconnectBarcodeReader()
+        public static void ReconnectBarcodeReader()
         {
             BarcodeReader.Release();
 
             if (Global.Settings.BarCodeForContracts)
             {
                 new ContractViewer().AttachContractBarcodeReader();
+            }
+
+            foreach (var model in MainWindowModel.Current.Modules.Modules.Where(x => x.Options != null).SelectMany(x => x.Options).Select(x => x.Model))
+            {
+                (model as StoreViewModel)?.AttachBarcodeReader();
+                (model as StoreInventoryViewModel)?.AttachBarcodeReader();
             }
         }
 

@@ -31,13 +31,22 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			_storeService = ServiceLocator.GetService<IStoreService>();
 			FindCommand = new DelegateCommand(OnFind, () => !string.IsNullOrWhiteSpace(ContractNo));
+			AttachBarcodeReader();
+			base.OnInitialize();
+		}
+
+		/// <summary>
+		/// Listens to the reader of the settings' port; called again with the new reader after the
+		/// old one was released (SettingsViewModel.ReconnectBarcodeReader).
+		/// </summary>
+		public void AttachBarcodeReader()
+		{
 			if (Global.Settings.BarCodeForThings)
 			{
 				_barcodeReader = BarcodeReader.Get(Global.Settings.BarCodeCOMName);
 				if (_barcodeReader != null)
 					_barcodeReader.DataReceived += BarcodeReader_DataReceived;
 			}
-			base.OnInitialize();
 		}
 
 		protected override IList<ModuleCommand> BuildCommands(IModuleCommandBuilder mcBuilder)

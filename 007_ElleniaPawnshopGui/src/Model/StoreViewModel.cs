@@ -56,6 +56,16 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			_storeService = ServiceLocator.GetService<IStoreService>();
 			_eventsService = ServiceLocator.GetService<IEventsService>();
+			AttachBarcodeReader();
+			base.OnInitialize();
+		}
+
+		/// <summary>
+		/// Listens to the reader of the settings' port; called again with the new reader after the
+		/// old one was released (SettingsViewModel.ReconnectBarcodeReader).
+		/// </summary>
+		public void AttachBarcodeReader()
+		{
 			if (Global.Settings.BarCodeForThings)
 			{
 				_barcodeReader = BarcodeReader.Get(Global.Settings.BarCodeCOMName);
@@ -65,7 +75,6 @@ namespace Ellenia.Pawnshop.Gui.Model
 					_barcodeReader.DataReceived += BarcodeReader_DataReceived;
 				}
 			}
-			base.OnInitialize();
 		}
 
 		protected override IList<ModuleCommand> BuildCommands(IModuleCommandBuilder mcBuilder)

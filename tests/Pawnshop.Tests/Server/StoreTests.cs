@@ -210,5 +210,17 @@ namespace Pawnshop.Tests.Server
             configuration.SaveThingSamples(1, configuration.GetThingSamples(1).Where(x => x.Id != saved.Id).ToList());
             Assert.DoesNotContain(configuration.GetThingSamples(1), x => x.Description == description);
         }
+
+        [Fact]
+        public void ThePortTheDevicesDialogSavesIsThePortTheStoresReaderIsOpenedOn()
+        {
+            var point = AddPoint();
+            var settings = Server.Get<ISettingsService>();
+            var port = settings.GetSetting(CoreSettings.CoreIdentifiers.BarCodeCOM, point);
+            port.IntValue = port.Items.Single(x => x.Value == "COM3").Key;
+
+            settings.UpdateSetting(port, point, Admin);
+            Assert.Equal("COM3", Server.Get<IConfigurationService>().GetSettings(point).BarCodeCOMName);
+        }
     }
 }
