@@ -136,7 +136,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         /// <summary>
         /// Заполняет описание состояния для видов складской самообработки
         /// </summary>        
-        private void StateOnlyCritrionDescription()
+        internal void StateOnlyCritrionDescription()
         {
             var lIdentity = PrincipalHelper.Identity;
 

@@ -360,5 +360,35 @@ namespace Pawnshop.Tests.Server
             loader.SetFilter(filter.Concat(new ICriterion[] { Expression.Lt("ActionDate", Today.AddDays(1)) }).ToList());
             Assert.Equal(0, loader.GetDataCount());
         }
+
+        [Fact]
+        public void TheAccountingStatesShowALoansPledgesAsPawnedUntilTakenOverAndAPurchaseByItsType()
+        {
+            var point = AddPoint();
+            var loan = AddLoan(point).Loan;
+            var purchase = AddPurchase(point);
+            // The criteria of the accounting reports' states on a day (AccountingViewModel.State).
+            Func<DateTime, ICriterion[], List<ICriterion>> state = (day, conditions) => new List<ICriterion>
+            {
+                Expression.In("IdCompany", new[] { point }), Expression.Lt("InDate", day.Date.AddDays(1)),
+                Expression.Or(Expression.IsNull("OutDate"), Expression.Lt("OutDate", day.Date.AddDays(1))), Expression.Not(Expression.Eq("Status", ThingStatus.Returned))
+            }.Concat(conditions).ToList();
+            Func<DateTime, ICriterion[]> pawned = day => new ICriterion[] { Expression.Eq("ContractType", (int)ContractType.Loan), Expression.Eq("LoanType", (int)LoanType.Pawns),
+                Expression.Or(Expression.IsNull("AlienationDate"), Expression.Gt("AlienationDate", day)) };
+            Func<DateTime, ICriterion[]> takenOver = day => new ICriterion[] { Expression.Eq("ContractType", (int)ContractType.Loan), Expression.Le("AlienationDate", day) };
+
+            var now = DateTime.Now;
+            var inventory = Events.GetLoanInventoryView(now, state(now, pawned(now)));
+            Assert.Equal(new[] { loan.Id, 0 }, inventory.Select(x => x.ContractId));
+            Assert.Equal(1100, inventory.Last().Amount);
+            Assert.Equal(new[] { purchase.Id, 0 }, Events.GetPurchaseInventoryView(now, state(now, new ICriterion[] { Expression.Eq("ContractType", (int)ContractType.Purchase), Expression.Eq("PurchaseType", Purchase.REDEMPTION) })).Select(x => x.ContractId));
+            Assert.Empty(Events.GetPurchaseInventoryView(now, state(now, new ICriterion[] { Expression.Eq("ContractType", (int)ContractType.Purchase), Expression.Eq("PurchaseType", Purchase.STANDARD) })));
+
+            Alienate(loan);
+            now = DateTime.Now;
+            Assert.Empty(Events.GetLoanInventoryView(now, state(now, pawned(now))));
+            Assert.Equal(900, Events.GetLoanInventoryView(now, state(now, takenOver(now))).Last().AlienationAmount);
+            Assert.Equal(3, Store.GetInventoryView(now, state(now, takenOver(now)), new List<Order> { Order.Asc("ContractNo") }, true).Count);
+        }
     }
 }
