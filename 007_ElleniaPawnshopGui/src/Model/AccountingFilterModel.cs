@@ -138,7 +138,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         /// <summary>
         /// Заполняет описание состояния для видов складской самообработки
         /// </summary>        
-        private void StateOnlyCritrionDescription()
+        internal void StateOnlyCritrionDescription()
         {
             var lIdentity = PrincipalHelper.Identity;
 
