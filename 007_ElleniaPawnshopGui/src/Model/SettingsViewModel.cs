@@ -134,11 +134,13 @@ namespace Ellenia.Pawnshop.Gui.Model
                 new ContractViewer().AttachContractBarcodeReader();
             }
 
-            foreach (var model in MainWindowModel.Current.Modules.Modules.Where(x => x.Options != null).SelectMany(x => x.Options).Select(x => x.Model))
-            {
-                (model as StoreViewModel)?.AttachBarcodeReader();
-                (model as StoreInventoryViewModel)?.AttachBarcodeReader();
-            }
+            // A store screen not shown yet attaches the reader itself when it is first initialized,
+            // so only those already initialized are handed the new one (else it would listen twice).
+            var models = MainWindowModel.Current.Modules.Modules.Where(x => x.Options != null).SelectMany(x => x.Options).Select(x => x.Model).ToList();
+            foreach (var store in models.OfType<StoreViewModel>().Where(x => x.Initialized))
+                store.AttachBarcodeReader();
+            foreach (var inventory in models.OfType<StoreInventoryViewModel>().Where(x => x.Initialized))
+                inventory.AttachBarcodeReader();
         }
 
         private bool ShowPath(string path)
