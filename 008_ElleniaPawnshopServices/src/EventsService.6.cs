@@ -44,7 +44,7 @@ namespace Ellenia.Pawnshop.Services
 
 						// The summary for a Buffer item is saved while the item is still attached
 						// to the contract.
-						if (cInternal.IdStore == 2)
+						if (cInternal.IdStore == Store.Buffer)
 							this.SaveSummary(session, thing);
 
 						// The auction records of the item are deleted explicitly before the item

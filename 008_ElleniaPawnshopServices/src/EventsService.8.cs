@@ -6,6 +6,7 @@ using Ellenia.Core.Services.Helpers;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
 using NHibernate;
@@ -238,15 +239,14 @@ namespace Ellenia.Pawnshop.Services
                             info.OverdueContractCount += count;
                         }
 
-                        if ((type == (int)ContractType.Loan) && (status == (int)ContractStatus.Active))
+                        if ((type == (int)ContractType.Loan) && (status == (int)LoanStatus.Current))
                         {
                             info.CurrentContractCount += count;
                         }
                         else if ((type == (int)ContractType.Purchase))
                         {
-                            // A purchase whose redemption is deferred keeps the status Current, so it
-                            // counts here as well.
-                            if (status == (int)ContractStatus.Current)
+                            //tu zmiana polegajaca na dodaniu do typu Skup status: Wykup zwlekajacy
+                            if (status == (int)PurchaseStatus.Current || (status == (int)ContractStatus.Current && subType == (int)PurchaseSubType.Refinance))
                             {
                                 info.CurrentContractCount += count;
                             }
@@ -352,7 +352,7 @@ namespace Ellenia.Pawnshop.Services
         private ISmsSender GetSmsSender(int idCompany)
         {
             var configService = new ConfigurationService();
-            var settings = configService.GetSettings(idCompany, (int)Model.Config.SettingItem.SmsGateway, (int)Model.Config.SettingItem.SmsParameter1, (int)Model.Config.SettingItem.SmsParameter2);
+            var settings = configService.GetSettings(idCompany, (int)KeyDescriptor.SmsGateway, (int)KeyDescriptor.SmsParameter1, (int)KeyDescriptor.SmsParameter2);
 
             // Both login parameters must be set before a sender is built; the gateway setting
             // itself is not checked.

@@ -29,9 +29,9 @@ namespace Ellenia.Pawnshop.Services
                         Settings settings = configurationService.GetSettings
                             (
                                 idCompany,
-                                (int)SettingItem.SmsLoansDays,
-                                (int)SettingItem.SmsPurchaseDays,
-                                (int)SettingItem.SmsExecutionDate
+                                (int)DictionaryEnum.SmsLoansDays,
+                                (int)DictionaryEnum.SmsPurchaseDays,
+                                (int)DictionaryEnum.SmsExecutionDate
                             );
 
                         using (var session = SessionFactory.OpenSession())
@@ -53,10 +53,10 @@ namespace Ellenia.Pawnshop.Services
 
                                 // The setting key is composite (Id plus IdCompany); a company
                                 // without its own row gets one copied from the IdCompany 0 row.
-                                Setting logSetting = session.Get<Setting>(new Setting() { Id = (int)SettingItem.SmsExecutionDate, IdCompany = idCompany });
+                                Setting logSetting = session.Get<Setting>(new Setting() { Id = (int)DictionaryEnum.SmsExecutionDate, IdCompany = idCompany });
                                 if (logSetting == null)
                                 {
-                                    logSetting = session.Get<Setting>(new Setting() { Id = (int)SettingItem.SmsExecutionDate, IdCompany = 0}).DeepCopy();
+                                    logSetting = session.Get<Setting>(new Setting() { Id = (int)DictionaryEnum.SmsExecutionDate, IdCompany = 0}).DeepCopy();
                                     logSetting.IdCompany = idCompany;
                                 }
 
@@ -131,7 +131,7 @@ namespace Ellenia.Pawnshop.Services
             using (var session = SessionFactory.OpenSession())
             {
                 ICriteria ic = session.CreateCriteria<Setting>();
-                ic.Add(Restrictions.In("Id", new int[] { (int)SettingItem.SmsLoansDays, (int)SettingItem.SmsPurchaseDays }));
+                ic.Add(Restrictions.In("Id", new int[] { (int)DictionaryEnum.SmsLoansDays, (int)DictionaryEnum.SmsPurchaseDays }));
                 // Value is compared as text, so only the exact string "0" counts as disabled for
                 // either schedule.
                 ic.Add(Restrictions.Not(Restrictions.Eq("Value", "0")));
@@ -151,7 +151,7 @@ namespace Ellenia.Pawnshop.Services
                 DateTime dateTo = DateTime.Today.GetDate(settings.SmsLoansDays);
 
                 ICriteria ic = session.CreateCriteria<LoanView>();
-                ic.Add(Restrictions.Lt("Status", (int)ContractStatus.Redeemed));
+                ic.Add(Restrictions.Lt("Status", (int)LoanStatus.Redeemed));
                 ic.Add(Restrictions.Le("TermDate", dateTo));
                 ic.Add(Restrictions.Ge("TermDate", dateFrom));
                 ic.Add(Restrictions.Eq("IdCompany", idCompany));
@@ -213,7 +213,7 @@ namespace Ellenia.Pawnshop.Services
 
                 ICriteria ic = session.CreateCriteria<PurchaseView>();
                 // Contracts already closed out are skipped; any other status is in scope.
-                ic.Add(Restrictions.Not(Restrictions.In("Status", new int[] { (int)ContractStatus.Redeemed, (int)ContractStatus.Saled, (int)ContractStatus.Reverse, (int)ContractStatus.Atrophied })));
+                ic.Add(Restrictions.Not(Restrictions.In("Status", new int[] { (int)PurchaseStatus.Redeemed, (int)PurchaseStatus.Sold, (int)PurchaseStatus.Claimed, (int)PurchaseStatus.Depreciated })));
                 ic.Add(Restrictions.Le("RedemptionDate", dateTo));
                 ic.Add(Restrictions.Ge("RedemptionDate", dateFrom));
                 ic.Add(Restrictions.Eq("IdCompany", idCompany));
@@ -270,9 +270,9 @@ namespace Ellenia.Pawnshop.Services
             Settings settings = configurationService.GetSettings
                 (
                     idCompany,
-                    (int)SettingItem.SmsGateway,
-                    (int)SettingItem.SmsParameter1,
-                    (int)SettingItem.SmsParameter2
+                    (int)DictionaryEnum.SmsGateway,
+                    (int)DictionaryEnum.SmsParameter1,
+                    (int)DictionaryEnum.SmsParameter2
                 );
 
             // Both login parameters must be present; the gateway value itself is not checked here.

@@ -240,7 +240,7 @@ namespace Ellenia.Pawnshop.Services
                         // item's value is rounded to 2 places away from zero before summing, for
                         // example 2.345 becomes 2.35.
                         var list2 = new List<CommitmentView>(new StoreService().GetInventoryView(date, idCompany)
-                            .Where(x => new[] { ThingStatus.New, ThingStatus.Alienated, ThingStatus.Stored }.Contains(x.Status)).GroupBy(x => x.Status).Select(x => new CommitmentView { Status = x.Key, Amount = x.Sum(y => Math.Round(y.EstimatedTotalValue, 2, MidpointRounding.AwayFromZero)) }));
+                            .Where(x => new[] { (int)ItemStatus.New, (int)ItemStatus.Alienated, (int)ItemStatus.Buyout }.Contains(x.Status)).GroupBy(x => x.Status).Select(x => new CommitmentView { Status = x.Key, Amount = x.Sum(y => Math.Round(y.EstimatedTotalValue, 2, MidpointRounding.AwayFromZero)) }));
 
                         // The cash balance is read for the same date and company.
                         var state = new EventsService().GetBalance(date, idCompany);
@@ -252,9 +252,9 @@ namespace Ellenia.Pawnshop.Services
                             {
                                 LoansCurrent = result.Where(x => x.Status == (int)ContractStatus.Current).Sum(x => x.Amount - x.Paid),
                                 LoansOverdue = result.Where(x => x.Status == (int)ContractStatus.Overdue).Sum(x => x.Amount - x.Paid),
-                                ThingsAlienations = list2.Where(x => x.Status == ThingStatus.Alienated).Sum(x => x.Amount),
-                                ThingsInputs = list2.Where(x => x.Status == ThingStatus.Stored).Sum(x => x.Amount),
-                                ThingsPurchases = list2.Where(x => x.Status == ThingStatus.New).Sum(x => x.Amount),
+                                ThingsAlienations = list2.Where(x => x.Status == (int)ItemStatus.Alienated).Sum(x => x.Amount),
+                                ThingsInputs = list2.Where(x => x.Status == (int)ItemStatus.Buyout).Sum(x => x.Amount),
+                                ThingsPurchases = list2.Where(x => x.Status == (int)ItemStatus.New).Sum(x => x.Amount),
 
                                 CashState = state
                             };

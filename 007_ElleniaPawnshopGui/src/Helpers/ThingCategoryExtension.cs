@@ -13,21 +13,21 @@ namespace Ellenia.Pawnshop.Gui.Helpers
         {
             // Outside standard stores the category's own label variant is ignored and every item
             // prints as gold scrap.
-            var labelVariant = thingCategory.Store.IsStandard ? thingCategory.LabelVariant : 3; // 0-2: ThingCategory.LabelVariants, 3: gold scrap
+            var labelVariant = thingCategory.Store.IsStandard ? thingCategory.LabelVariant : LabelVariant.GoldScrap;
 
             switch (labelVariant)
             {
-                case 1:
+                case LabelVariant.Variant2:
                     printer = Global.Settings.EditorLabelPrinter2;
                     template = "Magazyn - etykieta towaru - wariant 2";
                     break;
 
-                case 2:
+                case LabelVariant.Variant3:
                     printer = Global.Settings.EditorLabelPrinter3;
                     template = "Magazyn - etykieta towaru - wariant 3";
                     break;
 
-                case 3:
+                case LabelVariant.GoldScrap:
                     printer = Global.Settings.EditorLabelPrinter4;
                     template = "Magazyn - etykieta towaru - złom złota";
                     break;

@@ -30,7 +30,9 @@ namespace Ellenia.Pawnshop.Gui.Model
 	{
 		Store = 1,
 		PreciousMetals = 2,
-		Redemption = 3
+		Redemption = 3,
+		/// <summary>The goods store, as the purchases register opens the store issue dialog on it.</summary>
+		RemovalThing = Store
 	}
 
 	/// <summary>

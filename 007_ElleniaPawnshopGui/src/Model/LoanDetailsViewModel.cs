@@ -170,12 +170,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 			{
 				if (LoanHistory != null)
 				{
-					// LoanScheme.ChargesTypes: 0 percentage, 1 amount, 2 automatic (a rate).
 					switch (LoanHistory.Loan.ChargesType)
 					{
-						case 0: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N4}%)";
-						case 1: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N2}zł)";
-						case 2: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N4}%)";
+						case ChargesType.Percentage: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N4}%)";
+						case ChargesType.Amount: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N2}zł)";
+						case ChargesType.PercentagePerMonth: return $"{Resources.CONTRACT_LOAN_CHARGES} ({LoanHistory.Loan.ChargesRate:N4}%)";
 					}
 				}
 
@@ -1027,7 +1026,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				}
 
 				var viewer = new ContractViewer();
-				viewer.ShowDocument(item.Id, 1);
+				viewer.ShowDocument(item.Id, LoanReportType.Event);
 			}
 		}
 
@@ -1086,7 +1085,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 						// Items counted in pieces get one label per piece, other units get a
 						// single label. Quantity 3 in pieces prints 3 labels; 12.5 in another unit
 						// prints 1.
-						var copies = thing.Unit == Unit.Piece ? thing.Quantity : 1;
+						var copies = thing.Unit == ThingUnit.Item ? thing.Quantity : 1;
 
 						for (int i = 0; i < copies; i++)
 						{

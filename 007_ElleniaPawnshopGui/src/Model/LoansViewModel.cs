@@ -223,8 +223,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (SelectedItem.Status == ContractStatus.Saled || SelectedItem.Status == ContractStatus.Sold ||
-			    SelectedItem.Status == ContractStatus.Saled)
+			if (SelectedItem.Status == ContractStatus.Alienated || SelectedItem.Status == ContractStatus.Confiscated ||
+			    SelectedItem.Status == ContractStatus.Loss)
 			{
 				MessageBox.ShowMessage("Umowa została przewłaszczona. Operacja dodawania opłat jest niedostępna!", false);
 				return;
@@ -252,8 +252,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 
 			// Statuses showing the goods were already taken are checked before Redeemed, so these
 			// contracts get the "already taken" message.
-			if (SelectedItem.Status == ContractStatus.Saled || SelectedItem.Status == ContractStatus.Sold ||
-			    SelectedItem.Status == ContractStatus.Saled)
+			if (SelectedItem.Status == ContractStatus.Alienated || SelectedItem.Status == ContractStatus.Confiscated ||
+			    SelectedItem.Status == ContractStatus.Loss)
 			{
 				MessageBox.ShowMessage("Towary umowy zostały już przejęte. Operacja powtórnego przejęcia towarów jest niedostępna!", false);
 				return;
@@ -333,7 +333,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (SelectedItem.Status != ContractStatus.Saled)
+			if (SelectedItem.Status != ContractStatus.Alienated)
 			{
 				MessageBox.ShowMessage("Towar umowy nie został już przejęty. Operacja konfiskaty towaru jest niedostępna!", false);
 				return;
@@ -355,8 +355,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			// The store issue dialog; store 1 holds the goods (as the loan details screen opens it).
-			if (new RemoveThingViewModel(1).Show(history))
+			if (new RemoveThingViewModel(OperationType.Confiscation).Show(history))
 				RefreshItems();
 		}
 
@@ -382,8 +381,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 					return false;
 			}
 
-			if (SelectedItem.Status == ContractStatus.Saled || SelectedItem.Status == ContractStatus.Sold ||
-			    SelectedItem.Status == ContractStatus.Saled)
+			if (SelectedItem.Status == ContractStatus.Alienated || SelectedItem.Status == ContractStatus.Confiscated ||
+			    SelectedItem.Status == ContractStatus.Loss)
 			{
 				MessageBox.ShowMessage("Towar umowy został przejęty. Operacja spłaty lub przedłużenia terminu spłaty pożyczki jest niedostępna!", false);
 				return false;
@@ -567,7 +566,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		internal void FilterByDueDate(string filter)
 		{
 			OnResetFilter();
-			Filter.PeriodType = 1;
+			Filter.PeriodType = (int) PeriodType.DueDate;
 			// The range is a single day. DateTime.Parse uses the current culture and throws
 			// FormatException on text it cannot read.
 			Filter.ToDate = Filter.FromDate = DateTime.Parse(filter);
@@ -577,7 +576,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		internal void FilterByRefundDate(string filter)
 		{
 			OnResetFilter();
-			Filter.PeriodType = 4;
+			Filter.PeriodType = (int)PeriodType.FromRefundDate;
 			// The range is a single day on the refund date. A date in an unparsable format throws
 			// here.
 			Filter.ToDate = Filter.FromDate = DateTime.Parse(filter);

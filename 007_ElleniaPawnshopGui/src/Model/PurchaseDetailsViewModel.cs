@@ -62,7 +62,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		/// history is loaded. It is true for a preliminary contract that is running, overdue or
 		/// terminated.
 		/// </summary>
-		public bool Preliminary => PurchaseType == Purchase.PRELIMINARY && (PurchaseHistory.Purchase.IsCurrentOrOverdue || PurchaseHistory.Purchase.Status == ContractStatus.Canceled);
+		public bool Preliminary => PurchaseType == Purchase.PRELIMINARY && (PurchaseHistory.Purchase.IsCurrentOrOverdue || PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated);
 		public string LeftDaysDesc
 		{
 			get
@@ -106,7 +106,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		/// </summary>
 		public bool PrintPcc => PurchaseHistory != null && 
 								PurchaseHistory.Purchase.Amount > 1000 && 
-								(PurchaseHistory.Purchase.Type != Purchase.PRELIMINARY || PurchaseHistory.Purchase.Status == ContractStatus.Saled);
+								(PurchaseHistory.Purchase.Type != Purchase.PRELIMINARY || PurchaseHistory.Purchase.Status == PurchaseStatusType.Confiscated);
 		public int OthersContractState
 		{
 			get => _othersContractState;
@@ -240,11 +240,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 			var contract = _contractService.GetPurchase(PurchaseHistory.Purchase.Id);
 
 			string message = null;
-			if (contract.Status == ContractStatus.Redeemed)
+			if (contract.Status == PurchaseStatusType.Redeemed)
 			{
 				message = "Umowa została już odkupiona. Operacja powtórnego odkupienia towaru jest niedostępna!";
 			}
-			else if (contract.Status == ContractStatus.Saled)
+			else if (contract.Status == PurchaseStatusType.Confiscated)
 			{
 				message = "Towar został przejęty. Operacja odkupienia towaru jest niedostępna!";
 			}
@@ -275,15 +275,15 @@ namespace Ellenia.Pawnshop.Gui.Model
 			var operation = shiftOnly ? "przesnięcia terminu" : "przedłużenia umowy";
 
 			string message = null;
-			if (PurchaseHistory.Purchase.Status == ContractStatus.Canceled)
+			if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated)
 			{
 				message = $"Umowa została rozwiązana. Operacja {operation} jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == ContractStatus.Redeemed)
+			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Redeemed)
 			{
 				message = $"Umowa została odkupiona. Operacja {operation} jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == ContractStatus.Saled)
+			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Confiscated)
 			{
 				message = $"Towar został przejęty. Operacja {operation} jest niedostępna!";
 			}
@@ -294,7 +294,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 
 			var model = new PurchaseAddPaymentViewModel();
-			if (model.Show(PurchaseHistory, 1, shiftOnly))
+			if (model.Show(PurchaseHistory, VoucherType.PurchasePayment, shiftOnly))
 				RefreshData();
 		}
 		private bool CanCancellation()
@@ -310,11 +310,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 
 			string message = null;
-			if (PurchaseHistory.Purchase.Status == ContractStatus.Canceled)
+			if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated)
 			{
 				message = "Umowa została już rozwiązana. Operacja ponownego rozwiązania umowy jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == ContractStatus.Saled)
+			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Confiscated)
 			{
 				message = "Towar został przejęty. Operacja rozwiązania umowy jest niedostępna!";
 			}
@@ -334,7 +334,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 
 			var model = new PurchaseAddPaymentViewModel();
-			if (model.Show(PurchaseHistory, 16))
+			if (model.Show(PurchaseHistory, VoucherType.PreliminaryTermination))
 				RefreshData();
 		}
 		private bool CanAlienation()
@@ -354,20 +354,20 @@ namespace Ellenia.Pawnshop.Gui.Model
 			var alienation = ContractHistory.Events.OfType<Alienation>().LastOrDefault();
 
 			string message = null;
-			if (PurchaseHistory.Purchase.Status == ContractStatus.Canceled)
+			if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated)
 			{
 				message = "Umowa została rozwiązana. Operacja przejęcia towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == ContractStatus.Redeemed)
+			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Redeemed)
 			{
 				message = "Umowa została odkupiona. Operacja przejęcia towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == ContractStatus.Saled && alienation != null)
+			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Confiscated && alienation != null)
 			{
 				message = "Towar został już przejęty. Operacja powtórnego przejęcia towaru jest niedostępna!";
 			}
 			else if (PurchaseHistory.Purchase.Type.IsOneOf(Purchase.REDEMPTION, Purchase.RESERVATION) &&
-				   !PrincipalHelper.Principal.IsInRole("88") && !PurchaseHistory.Purchase.IsOverDue())
+				   !PrincipalHelper.Principal.IsInRole(UserFunctionType.ConfiscateCurrentOverTime) && !PurchaseHistory.Purchase.IsOverDue())
 			{
 				message = "Umowa nie jest zaległa. Nie masz uprawnień do przejęcia towaru, dla umów bieżących!";
 			}
@@ -409,11 +409,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 			var alienation = ContractHistory.Events.OfType<Alienation>().LastOrDefault();
 
 			string message = null;
-			if (PurchaseHistory.Purchase.Status == ContractStatus.Canceled)
+			if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Terminated)
 			{
 				message = "Umowa została rozwiązana. Operacja konfiskaty towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Status == ContractStatus.Redeemed)
+			else if (PurchaseHistory.Purchase.Status == PurchaseStatusType.Redeemed)
 			{
 				message = "Umowa została odkupiona. Operacja konfiskaty towaru jest niedostępna!";
 			}
@@ -421,7 +421,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			{
 				message = "Umowa nie została przejęta. Operacja konfiskaty towaru jest niedostępna!";
 			}
-			else if (PurchaseHistory.Purchase.Things.All(x => !(new[] { ThingStatus.Stored, ThingStatus.Alienated }).Contains(x.Status)))
+			else if (PurchaseHistory.Purchase.Things.All(x => !(new[] { ThingStatus.Valid, ThingStatus.OutOfStock }).Contains(x.Status)))
 			{
 				message = "Na magazynie nie ma dostępnego towaru z tej umowy!";
 			}
@@ -431,8 +431,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			// The store issue dialog on the goods store (1).
-			var model = new RemoveThingViewModel(1);
+			var model = new RemoveThingViewModel(RemoveBookItemType.Confiscation);
 			if (model.Show(ContractHistory))
 				RefreshData();
 		}
@@ -477,7 +476,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				// A user holding only DelLastOperation may delete an event only when it is the
 				// last one of its type in the company. For an extension with a linked payment,
 				// both must be last, because the confirmation names both together.
-				if (PrincipalHelper.Principal.IsInRole("93") && !PrincipalHelper.Principal.IsInRole("86"))
+				if (PrincipalHelper.Principal.IsInRole(UserFunctionType.DelLastOperation) && !PrincipalHelper.Principal.IsInRole(UserFunctionType.DelAnyLastOperation))
 				{
 					if (!_contractService.IsLastEvent(contractEvent.Id, Global.IdCompany))
 					{
@@ -580,7 +579,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				}
 				// With DelLastContract but not DelArbitrary, only the latest purchase contract
 				// number of the company can be deleted.
-				if (PrincipalHelper.Principal.IsInRole("92") && !PrincipalHelper.Principal.IsInRole("90") && !_contractService.IsLastPurchaseContract(ContractHistory.Contract.ContractNo, Global.IdCompany))
+				if (PrincipalHelper.Principal.IsInRole(UserFunctionType.DelLastContract) && !PrincipalHelper.Principal.IsInRole(UserFunctionType.DelArbitrary) && !_contractService.IsLastPurchaseContract(ContractHistory.Contract.ContractNo, Global.IdCompany))
 				{
 					MessageBox.ShowMessage("Uwaga! Posiadasz uprawnienia pozwalające na usunięcie wyłącznie ostatniej umowy kupna-sprzedaży.", true);
 					return;
@@ -684,8 +683,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 				var contractInfo = _contractService.GetContractInfo(Global.IdCompany, Customer.Id, PurchaseHistory.Purchase.Id);
 				// Overdue takes priority: any overdue contract makes the state Overdue, even when
 				// current contracts also exist.
-				OthersContractState = contractInfo.OverdueContractCount > 0 ? 3 :
-					contractInfo.CurrentContractCount > 0 ? 2 : 0;
+				OthersContractState = contractInfo.OverdueContractCount > 0 ? ContractState.Overdue :
+					contractInfo.CurrentContractCount > 0 ? ContractState.Current : ContractState.None;
 
 				if (contractInfo.OverdueContractCount > 0 && contractInfo.CurrentContractCount > 0)
 					OthersContractInfo = $"Klient posiada inne umowy zaległe: {contractInfo.OverdueContractCount} i bieżące: {contractInfo.CurrentContractCount}";
@@ -697,7 +696,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			}
 			else
 			{
-				OthersContractState = 0;
+				OthersContractState = ContractState.None;
 				OthersContractInfo = null;
 			}
 		}

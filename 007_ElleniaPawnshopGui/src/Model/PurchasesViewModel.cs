@@ -414,8 +414,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 return;
             }
 
-            // The store issue dialog on the goods store (1).
-            var model = new RemoveThingViewModel(1);
+            var model = new RemoveThingViewModel((int)InvoiceType.RemovalThing);
 
             if (model.Show(purchase))
                 RefreshItems();
@@ -554,7 +553,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                 return;
             }
 
-            new ContractViewer().ShowDocument(this.SelectedItem.Id, 1);
+            new ContractViewer().ShowDocument(this.SelectedItem.Id, (int)DocumentType.Contract);
         }
 
         protected void OnPrintDetails()
@@ -608,7 +607,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         {
             OnResetFilter();
 
-            Filter.PeriodType = 1;
+            Filter.PeriodType = PeriodType.Current;
             // Resets every other criterion, then filters the current period to the single day
             // given. DateTime.Parse uses the current culture and throws on text it cannot read.
             Filter.ToDate = Filter.FromDate = DateTime.Parse(filter);

@@ -34,6 +34,9 @@ namespace Ellenia.Core.Gui.Model.Config
     /// </summary>
     public enum SettingType
     {
-        Gui = 4
+        Gui = 4,
+
+        /// <summary>Not a kind: the id of the NBP rate setting, as the loan scheme dialog reads it.</summary>
+        __NBPRate = 5
     }
 }

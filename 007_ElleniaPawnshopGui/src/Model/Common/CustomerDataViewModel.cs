@@ -65,7 +65,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Common
 
             // The start value must be a key that QueryTypes offers: 0 where it lists 0 and 1,
             // otherwise 2. Keep this condition the same as the one in QueryTypes.
-            QueryType = CustomerUnautorizedAccess || Global.Settings.PersonalDataAuthorizationMethod == 1 ? 0 : 2;
+            QueryType = CustomerUnautorizedAccess || Global.Settings.PersonalDataAuthorizationMethod == PersonalDataAuthorizationMethod.ScopeAndPin ? 0 : 2;
         }
 
         #region QueryType 
@@ -83,7 +83,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Common
             {
                 // Same condition as the constructor's starting QueryType; changing one without the
                 // other leaves the selector on a missing key.
-                if (CustomerUnautorizedAccess || Global.Settings.PersonalDataAuthorizationMethod == 1)
+                if (CustomerUnautorizedAccess || Global.Settings.PersonalDataAuthorizationMethod == PersonalDataAuthorizationMethod.ScopeAndPin)
                     return new Dictionary<int, string>
                     {
                         {0, "według nazwy" },

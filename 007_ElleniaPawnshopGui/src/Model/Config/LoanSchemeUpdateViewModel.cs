@@ -29,7 +29,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
             // Assigning through the property also stores the rate in Global.Settings and refreshes
             // both maximum rates. The setter dereferences the value, so GetSetting must not return
             // null here.
-            NBPRateSetting = _configService.GetSetting((int)SettingItem.NBPRate, Global.IdCompany);
+            NBPRateSetting = _configService.GetSetting((int)SettingType.__NBPRate, Global.IdCompany);
             // Regulations is only ever 0 or 1. OnSaving uses it to decide which fee fields
             // survive.
             if (item.NewRegulations == false)
@@ -58,7 +58,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
             // The per-day limit is the one-time limit spread over 30 days. For a limit of 20 it is
             // 0.6666…, shown as 0.667. The 0.666 default set by PawnsLatePaymentFeeType stays just
             // under it.
-            Validate(() => PawnsLatePaymentFee, x => Item.SubType == LoanScheme.PAWNS && PawnsLatePaymentFeeType == 1 && x > (Item.Limits.PawnsLatePaymentFee / 30),
+            Validate(() => PawnsLatePaymentFee, x => Item.SubType == LoanScheme.PAWNS && PawnsLatePaymentFeeType == (int)PawnsLatePaymentFeeCalcType._ByDay && x > (Item.Limits.PawnsLatePaymentFee / 30),
                 string.Format("Maksymalny procent opłat po terminie powinien być mniejszy niż {0:0.000}% za każdy dzień. Ustawienie wyższych wartości spowoduje ograniczenie naliczania opłat przed upływem 30 dni.", Item.Limits.PawnsLatePaymentFee / 30), true);
             
             Validate(() => PawnsAfterSaleFee, x => Item.SubType == LoanScheme.PAWNS && x > Item.Limits.PawnsAfterSaleFee, 
@@ -71,9 +71,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 
         protected override bool OnSaving()
         {
-            // Every subtype except instalments is forced to Kind 0 (monthly).
+            // Every subtype except instalments is forced to CreditKind._46.
             if (Item.SubType != LoanScheme.INSTALLMENT)
-                Item.Kind = 0;
+                Item.Kind = (int)CreditKind._46;
 
             // Pawn fees are kept only for _Lombard with Regulations 0. Those schemes get their
             // overdue interest zeroed instead.
@@ -259,8 +259,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
                 
                 // Changing the fee type always overwrites the fee with that type's default: 20 for
                 // _OneTime, 0.666 for _ByDay. Any other type, or null, clears it.
-                PawnsLatePaymentFee = value == 0 ? 20 :
-                    value == 1 ? (decimal?)0.666m : null;
+                PawnsLatePaymentFee = value == (int)PawnsLatePaymentFeeCalcType._OneTime ? 20 :
+                    value == (int)PawnsLatePaymentFeeCalcType._ByDay ? (decimal?)0.666m : null;
 
                 OnPropertyChanged(() => PawnsLatePaymentFeeType);
             }
@@ -378,7 +378,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
                 // gives "dni.".
                 if (SubType == LoanScheme.INSTALLMENT)
                 {
-                    return Item.Kind != 0 ? "tyg." : "msc.";
+                    return Item.Kind != (int)CreditKind._46 ? "tyg." : "msc.";
                 }
                 return "dni.";
             }

@@ -453,7 +453,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
                         // Items counted in pieces get one label per piece, for example Quantity 3
                         // gives three labels. Any other unit gets a single label.
-                        var loop = thing.Unit == Unit.Piece ? thing.Quantity : 1M;
+                        var loop = thing.Unit == Unit.Pcs ? thing.Quantity : 1M;
                         for (var j = 0; j < loop; j++)
                         {
                             ReportViewer.DoPrintout(viewer => viewer

@@ -58,14 +58,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
             if (OnlyExpired)
             {
-                criterions.Add(Expression.Eq("Status", ContractStatus.Overdue));
+                criterions.Add(Expression.Eq("Status", LoanStatus.Expired));
             }
 
             if (SkipClosed)
             {
                 // This relies on status ordering: every status numerically below Closed counts as
                 // not closed.
-                criterions.Add(Expression.Lt("Status", ContractStatus.Saled));
+                criterions.Add(Expression.Lt("Status", LoanStatus.Closed));
             }
 
             if (WithThings)
@@ -74,7 +74,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 // Besides the Sold flag, this also drops loans whose pledge is under execution or
                 // already sold. The statuses are compared as int values.
                 criterions.Add(Expression.Not(
-                    Expression.In("Status", new[] { ContractStatus.Saled, ContractStatus.Sold })));
+                    Expression.In("Status", new[] { (int)LoanStatus.ExecutionOfPledge, (int)LoanStatus.SoldPledge })));
             }
 
             if (!string.IsNullOrEmpty(ContractSearch))

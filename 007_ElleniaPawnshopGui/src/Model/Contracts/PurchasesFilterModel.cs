@@ -281,7 +281,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     // but only when a bound is set.
                     if (FromDate.HasValue || ToDate.HasValue)
                     {
-                        criterions.Add(Expression.Eq("Status", (int) ContractStatus.Canceled));
+                        criterions.Add(Expression.Eq("Status", (int) ContractStatus.Expired));
                     }
                     break;
             }
@@ -331,28 +331,28 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 {
                     switch (ContractState)
                     {
-                        case (int)ContractStatus.Current:
+                        case (int)ContractStatus.Default:
                             // "Default" here means still running: not expired, realized or
                             // extended, with a redemption date today or later.
                             criterions.Add(Expression.Not(Expression.In(
                                 "Status", 
                                 new[] 
                                 { 
-                                    (int)ContractStatus.Canceled, 
-                                    (int)ContractStatus.Redeemed, 
-                                    (int)ContractStatus.Saled}
+                                    (int)ContractStatus.Expired, 
+                                    (int)ContractStatus.Realized, 
+                                    (int)ContractStatus.Extended}
                                 )
                             ));
                             criterions.Add(Expression.Ge("RedemptionDate", DateTime.Today));
                             break;
-                        case (int)ContractStatus.Saled:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Saled));
+                        case (int)ContractStatus.Extended:
+                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Extended));
                             break;
-                        case (int)ContractStatus.Redeemed:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Redeemed));
+                        case (int)ContractStatus.Realized:
+                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Realized));
                             break;
-                        case (int)ContractStatus.Canceled:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Canceled));
+                        case (int)ContractStatus.Expired:
+                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Expired));
                             break;
                         case -2:
                             // Unclosed: every closing status is excluded, and a redemption date
@@ -361,10 +361,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                                 "Status", 
                                 new[] 
 						        { 
-							        (int)ContractStatus.Redeemed, 
-							        (int)ContractStatus.Saled, 
-							        (int)ContractStatus.Canceled, 
-							        (int)ContractStatus.Archived
+							        (int)ContractStatus.Realized, 
+							        (int)ContractStatus.Extended, 
+							        (int)ContractStatus.Expired, 
+							        (int)ContractStatus.Renewed
 						        }
                                 )
                             ));
@@ -373,7 +373,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                         case -3:
                             // Goods still in stock: unsold and not expired.
                             criterions.Add(Expression.Eq("Sold", false));
-                            criterions.Add(Expression.Not(Expression.Eq("Status", (int) ContractStatus.Canceled)));
+                            criterions.Add(Expression.Not(Expression.Eq("Status", (int) ContractStatus.Expired)));
                             break;
                         case -4:
                             criterions.Add(Expression.Gt("Mark", 0));

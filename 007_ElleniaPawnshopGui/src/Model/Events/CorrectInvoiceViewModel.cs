@@ -48,7 +48,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
         private IList<PaymentForm> _paymentForms;
 
         public CorrectInvoiceViewModel()
-            : base(new CorrectInvoiceView(), 5)
+            : base(new CorrectInvoiceView(), SchemeType.InvoiceSale)
         {
             _storeService = ServiceLocator.GetService<IStoreService>();
 

@@ -15,7 +15,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 		public PreciousMetalsFilterModel()
 		{
 			// Setting Type here also sets Date to today.
-			this.Type = 0 /* current state */;
+			this.Type = (int)Services.Model.PreciousMetalsView.PreciousMetalsStatusType.Current;
 		}
 
 		public int[] Excludes
@@ -42,8 +42,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 				// A new dictionary is built on every read.
 				return new Dictionary<int, string>
 				{
-					{ 0 /* current state */, "Stan aktualny" },
-					{ 1 /* state on a day */, "Stan na dzień" },
+					{ (int)Services.Model.PreciousMetalsView.PreciousMetalsStatusType.Current, "Stan aktualny" },
+					{ (int)Services.Model.PreciousMetalsView.PreciousMetalsStatusType.OnDate, "Stan na dzień" },
 				};
 			}
 		}

@@ -268,6 +268,14 @@ namespace Ellenia.Pawnshop.Services.Model
         /// </summary>
         ForRedemptionOrShipment = 4,
     }
+
+    /// <summary>
+    /// Values of CoreSettings.PersonalDataAuthorizationMethod: 1 asks for the scope and the PIN.
+    /// </summary>
+    public static class PersonalDataAuthorizationMethod
+    {
+        public const int ScopeAndPin = 1;
+    }
 }
 
 namespace Ellenia.Pawnshop.Services.Model.Config

@@ -11,6 +11,15 @@ namespace Ellenia.Pawnshop.Services.Model
     [Serializable]
     public class PreciousMetalsView
     {
+        /// <summary>
+        /// The precious metals screen's kinds of state: the current one or the one on a day.
+        /// </summary>
+        public enum PreciousMetalsStatusType
+        {
+            Current = 0,
+            OnDate = 1
+        }
+
         public int Id { get; set; }
         public int IdCompany { get; set; }
 

@@ -167,4 +167,16 @@ namespace Ellenia.Pawnshop.Services.Model.Config
             return JoinPermissions();
         }
     }
+
+    /// <summary>
+    /// Kody uprawnień skupu (Permissions.All), którymi ekran umowy kupna-sprzedaży sprawdza role.
+    /// </summary>
+    public static class UserFunctionType
+    {
+        public const string DelArbitrary = "90";
+        public const string DelLastContract = "92";
+        public const string ConfiscateCurrentOverTime = "88";
+        public const string DelAnyLastOperation = "86";
+        public const string DelLastOperation = "93";
+    }
 }

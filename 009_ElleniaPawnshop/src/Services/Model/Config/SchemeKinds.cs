@@ -23,5 +23,24 @@ namespace Ellenia.Pawnshop.Services.Model.Config
     {
         /// <summary>Reminder (monit) schemes; they are kept with the other charges (ChargesScheme, type 7).</summary>
         public const int WithCommission = 7;
+        /// <summary>The invoice correction dialog's wizard pages, passed under this name.</summary>
+        public const int InvoiceSale = 5;
+    }
+
+    /// <summary>
+    /// Values of LoanScheme.Kind for an instalment loan: monthly (0) or weekly instalments.
+    /// </summary>
+    public static class CreditKind
+    {
+        public const int _46 = 0;
+    }
+
+    /// <summary>
+    /// Values of LoanScheme.PawnsLatePaymentFeeType: a one-time fee or a fee per day.
+    /// </summary>
+    public static class PawnsLatePaymentFeeCalcType
+    {
+        public const int _OneTime = 0;
+        public const int _ByDay = 1;
     }
 }

@@ -152,4 +152,33 @@ namespace Ellenia.Pawnshop.Services.Model.Config
 
         NewLegalRegulations = 500
     }
+
+    /// <summary>
+    /// The SMS settings under the names the SMS service and the contract info give them.
+    /// </summary>
+    public static class DictionaryEnum
+    {
+        public const int SmsGateway = (int)SettingItem.SmsGateway;
+        public const int SmsParameter1 = (int)SettingItem.SmsParameter1;
+        public const int SmsParameter2 = (int)SettingItem.SmsParameter2;
+        public const int SmsLoansDays = (int)SettingItem.SmsLoansDays;
+        public const int SmsPurchaseDays = (int)SettingItem.SmsPurchaseDays;
+        public const int SmsExecutionDate = (int)SettingItem.SmsExecutionDate;
+    }
+
+    public static class KeyDescriptor
+    {
+        public const int SmsGateway = DictionaryEnum.SmsGateway;
+        public const int SmsParameter1 = DictionaryEnum.SmsParameter1;
+        public const int SmsParameter2 = DictionaryEnum.SmsParameter2;
+    }
+
+    /// <summary>
+    /// The categories of gold and silver that the store's state counts apart.
+    /// </summary>
+    public static class StoreStateCategory
+    {
+        public const int Gold = (int)SettingItem.GoldCategory;
+        public const int Silver = (int)SettingItem.SilverCategory;
+    }
 }

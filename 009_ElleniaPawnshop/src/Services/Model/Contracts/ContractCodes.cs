@@ -9,6 +9,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public const int New = 0;
         /// <summary>Loan in progress ("Bieżąca").</summary>
         public const int Active = 1;
+        public const int InProgress = Active;
         /// <summary>Overdue ("Zaległa"); a reminder has been or can be sent.</summary>
         public const int Overdue = 2;
         public const int Monit = Overdue;
@@ -16,21 +17,107 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public const int Saled = 4;
         public const int Nullity = Saled;
         public const int Atrophied = Saled;
+        public const int Alienated = Saled;
+        public const int Extended = Saled;
         /// <summary>Loan paid off ("Spłacona").</summary>
         public const int Archived = 5;
+        public const int Closed = Archived;
+        public const int Renewed = Archived;
         /// <summary>Cancelled or dissolved ("Anulowana", "Rozwiązana").</summary>
         public const int Canceled = 6;
         public const int Reverse = Canceled;
+        public const int Expired = Canceled;
         /// <summary>Purchase bought back ("Odkupiona").</summary>
         public const int Redeemed = 7;
+        public const int Realized = Redeemed;
         /// <summary>Purchase in progress ("Bieżąca").</summary>
         public const int Current = 8;
         public const int Redeemable = Current;
+        public const int Default = Current;
         /// <summary>Loan whose sale surplus is settled ("Rozliczona").</summary>
         public const int Settled = 10;
         /// <summary>Loan with a sold pledge, surplus not yet settled.</summary>
         public const int Sold = 11;
         public const int WaitForSale = Sold;
+        public const int Confiscated = Sold;
+        public const int Loss = Saled;
+    }
+
+    /// <summary>
+    /// The status codes of a loan under the names some screens and services give them.
+    /// </summary>
+    public static class LoanStatus
+    {
+        public const int Current = ContractStatus.Active;
+        public const int Expired = ContractStatus.Overdue;
+        public const int Closed = ContractStatus.Saled;
+        public const int ExecutionOfPledge = ContractStatus.Saled;
+        public const int SoldPledge = ContractStatus.Sold;
+        public const int Redeemed = ContractStatus.Redeemed;
+    }
+
+    /// <summary>
+    /// The status codes of a purchase under the names some screens and services give them.
+    /// </summary>
+    public static class PurchaseStatus
+    {
+        public const int Current = ContractStatus.Current;
+        public const int Redeemed = ContractStatus.Redeemed;
+        public const int Sold = ContractStatus.Saled;
+        public const int Claimed = ContractStatus.Reverse;
+        public const int Depreciated = ContractStatus.Atrophied;
+    }
+
+    public static class PurchaseStatusType
+    {
+        public const int Terminated = ContractStatus.Canceled;
+        public const int Redeemed = ContractStatus.Redeemed;
+        public const int Confiscated = ContractStatus.Saled;
+    }
+
+    public static class PurchaseSubType
+    {
+        /// <summary>A purchase whose redemption is deferred.</summary>
+        public const int Refinance = PurchaseType.Deferred;
+    }
+
+    /// <summary>
+    /// The state of a customer's other contracts (none, current, overdue) on the details screens,
+    /// and the current status of a loan and of a purchase in the store's state.
+    /// </summary>
+    public static class ContractState
+    {
+        public const int None = 0;
+        public const int Current = 2;
+        public const int Overdue = 3;
+        public const int Loan = ContractStatus.Active;
+        public const int Purchase = ContractStatus.Current;
+    }
+
+    /// <summary>
+    /// Values of <see cref="Contract.Mark"/>.
+    /// </summary>
+    public static class LoanMark
+    {
+        public const int None = 0;
+    }
+
+    /// <summary>
+    /// Values of the loan's ChargesType (LoanScheme.ChargesTypes).
+    /// </summary>
+    public static class ChargesType
+    {
+        public const int Percentage = 0;
+        public const int Amount = 1;
+        public const int PercentagePerMonth = 2;
+    }
+
+    /// <summary>
+    /// Ids of the thing stores that the services name: 2 is the buffer.
+    /// </summary>
+    public static class Store
+    {
+        public const int Buffer = 2;
     }
 
     /// <summary>
@@ -51,6 +138,18 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public const int New = 5;
         public const int Reserved = 6;
         public const int Sold = 7;
+        public const int Valid = Stored;
+        public const int OutOfStock = Alienated;
+    }
+
+    /// <summary>
+    /// The status codes of a thing under the names the store's state gives them.
+    /// </summary>
+    public static class ItemStatus
+    {
+        public const int New = ThingStatus.New;
+        public const int Alienated = ThingStatus.Alienated;
+        public const int Buyout = ThingStatus.Stored;
     }
 
     /// <summary>
@@ -125,7 +224,13 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
     public static class Unit
     {
         public const int Piece = 0;
+        public const int Pcs = Piece;
         public const int Gram = 1;
+    }
+
+    public static class ThingUnit
+    {
+        public const int Item = Unit.Piece;
     }
 
     /// <summary>
@@ -136,6 +241,17 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public const int New = 1;
         public const int Used = 2;
         public const int ScrapMetal = 3;
+    }
+
+    /// <summary>
+    /// Label variants of a thing's category (ThingCategory.LabelVariants 0-2) and the gold scrap
+    /// label, each printed on its own label printer.
+    /// </summary>
+    public static class LabelVariant
+    {
+        public const int Variant2 = 1;
+        public const int Variant3 = 2;
+        public const int GoldScrap = 3;
     }
 
     /// <summary>
