@@ -1,6 +1,7 @@
 -- The purchase register. RedemptionValue is the amount to pay for a redemption (amount and
 -- redemption profit); OverdueDays counts the days past the redemption date of a current or
--- overdue purchase; Prolonged marks a purchase whose redemption term was extended.
+-- overdue purchase; Status is 2 (overdue) for a current purchase past its redemption date;
+-- Prolonged marks a purchase whose redemption term was extended.
 CREATE OR REPLACE VIEW PurchaseView AS
 SELECT e.IDEvent AS Id,
        e.IdCompany,
@@ -27,7 +28,7 @@ SELECT e.IDEvent AS Id,
        pu.Amount + pu.RedemptionProfit AS RedemptionValue,
        CASE WHEN c.Status IN (2, 8) AND pu.RedemptionDate < current_date THEN current_date - CAST(pu.RedemptionDate AS date) ELSE 0 END AS OverdueDays,
        pu.Type,
-       c.Status,
+       CASE WHEN c.Status = 8 AND pu.RedemptionDate < current_date THEN 2 ELSE c.Status END AS Status,
        EXISTS (SELECT 1 FROM Events x JOIN RepurchaseTerms rt ON rt.IDEvent = x.IDEvent WHERE x.IdContract = e.IDEvent) AS Prolonged,
        coalesce(cu.Status, 0) AS CustomerStatus,
        pu.ThingsValue

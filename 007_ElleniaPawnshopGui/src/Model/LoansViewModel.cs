@@ -44,7 +44,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 		public LoanHistory LoanHistory
 		{
 			get { return _loanHistory; }
-			set { SetProperty(ref _loanHistory, value, () => LoanHistory); }
+			set
+			{
+				SetProperty(ref _loanHistory, value, () => LoanHistory);
+				OnPropertyChanged(() => HasAdditionalInfo);
+			}
 		}
 
 		public int ShowDetails

@@ -130,6 +130,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 			// observed. With no history it falls back to Registration.
 			PurchaseType = purchaseHistory?.Purchase.Type ?? Purchase.STANDARD;
 			PurchaseHistory = purchaseHistory;
+			RedemptionCurrentProfit = purchaseHistory?.State.CurrentProfit;
+			RedemptionCurrentValue = purchaseHistory?.State.CurrentValue;
 			ShowStatus = purchaseHistory != null && purchaseHistory.Purchase.Type != Purchase.STANDARD;
 			OnPropertyChanged(() => StatusDesc);
 			OnPropertyChanged(() => LeftDaysDesc);

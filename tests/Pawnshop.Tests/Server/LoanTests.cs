@@ -85,13 +85,14 @@ namespace Pawnshop.Tests.Server
 
         protected LoanHistory AddLoan(int point, decimal amount = 1000) => Events.GetLoanHistory(Events.SaveContract(NewLoan(point, amount), NoDocuments, null));
 
-        protected Purchase AddPurchase(int point)
+        /// <summary>A purchase with redemption in the days given, of a new customer or of the one given.</summary>
+        protected Purchase AddPurchase(int point, int days = 14, Customer customer = null)
         {
             var purchase = Stamp(new Purchase
             {
-                ContractNo = Numbered(Events.GetNextPurchaseNumber(Today, NumberingType.Yearly, "S", point), "S"), Customer = NewCustomer(),
+                ContractNo = Numbered(Events.GetNextPurchaseNumber(Today, NumberingType.Yearly, "S", point), "S"), Customer = customer ?? NewCustomer(), IdCustomer = customer?.Id ?? 0,
                 Type = Purchase.REDEMPTION, Status = ContractStatus.Current, StatusDate = Today, Amount = 800, ThingsValue = 800,
-                StartRedemptionDate = Today.AddDays(14), RedemptionDate = Today.AddDays(14), RedemptionProfit = 80, Balance = -800,
+                StartRedemptionDate = Today.AddDays(days), RedemptionDate = Today.AddDays(days), RedemptionProfit = 80, Balance = -800,
                 RegDescription = "Skup towaru"
             }, point);
             AddThing(purchase, "Zegarek", 800, ThingStatus.Stored);
@@ -326,6 +327,57 @@ namespace Pawnshop.Tests.Server
             Assert.Equal(ContractStatus.Settled, history.Loan.Status);
             Assert.Equal(550, history.Events.OfType<Refund>().Single().Amount);
             Assert.Equal(550, Events.GetRefundSummary(Of(point)).Refund);
+
+            // The loans register (LoansViewModel) refuses payments, charges and a takeover at the
+            // statuses it names, as the details screen refuses 4, 11 and 10.
+            var register = Events.GetDataLoader(typeof(LoanView));
+            register.SetFilter(Of(point));
+            Assert.Contains(register.GetDataItems<LoanView>().Single().Status, new[] { ContractStatus.Alienated, ContractStatus.Confiscated, ContractStatus.Loss });
+        }
+
+        [Fact]
+        public void ALoanAndAPurchasePastTheirTermAreOverdueInTheRegistersAndAmongTheCustomersOtherContracts()
+        {
+            var point = AddPoint();
+            var overdue = NewLoan(point);
+            overdue.DueDate = overdue.StartDueDate = Today.AddDays(-1);
+            var loan = Events.GetLoanHistory(Events.SaveContract(overdue, NoDocuments, null)).Loan;
+            AddPurchase(point, -1);
+            var current = NewLoan(point);
+            current.Customer = loan.Customer;
+            current.IdCustomer = loan.IdCustomer;
+            var other = Events.SaveContract(current, NoDocuments, null);
+
+            // "Zaległe" of the loans and purchases registers and of the customer's contracts.
+            foreach (var view in new[] { typeof(LoanView), typeof(PurchaseView), typeof(LoanPrintView), typeof(PurchasePrintView) })
+            {
+                var loader = Events.GetDataLoader(view);
+                loader.SetFilter(Of(point).Concat(new[] { Expression.Eq("Status", ContractStatus.Overdue) }).ToList());
+                Assert.Equal(1, loader.GetDataCount());
+            }
+
+            // The details screen of the current loan tells of the customer's other, overdue loan.
+            var info = Events.GetContractInfo(point, loan.IdCustomer, other);
+            Assert.Equal(new[] { 1, 0 }, new[] { info.OverdueContractCount, info.CurrentContractCount });
+        }
+
+        [Fact]
+        public void TheCustomersOtherContractsAreHisLoansAndPurchasesAtThePointFoundByTheirThings()
+        {
+            var point = AddPoint();
+            var loan = AddLoan(point).Loan;
+            var purchase = AddPurchase(point, customer: loan.Customer);
+            AddPurchase(point);
+
+            // The criteria of the "Inne umowy klienta..." dialog's pages (LoanListFilterViewModel on
+            // the point filter) for the customer, the purchases' searched for a thing.
+            var filter = new List<ICriterion> { Expression.Eq("IdPawnshop", point), Expression.Eq("IdCustomer", loan.IdCustomer) };
+            var loans = Events.GetContractPrintViewLoader(ContractType.Loan);
+            loans.SetFilter(filter);
+            Assert.Equal(new[] { loan.Id }, loans.GetDataItems<LoanPrintView>().Where(x => x.Id != 0).Select(x => x.Id));
+            var purchases = Events.GetContractPrintViewLoader(ContractType.Purchase);
+            purchases.SetFilter(filter.Concat(new[] { Expression.Or(Expression.MultiLike("Pawns", "zegarek"), Expression.Like("ContractNo", Number.Parse("zegarek", out _))) }).ToList());
+            Assert.Equal(new[] { purchase.Id }, purchases.GetDataItems<PurchasePrintView>().Where(x => x.Id != 0).Select(x => x.Id));
         }
 
         [Fact]

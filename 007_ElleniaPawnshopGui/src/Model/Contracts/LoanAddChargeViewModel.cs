@@ -359,15 +359,15 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     return;
                 }
                 var loader = _contractsService.GetDataLoader(typeof(LoanView));
-                // These are the customer's other loans, except type pl, that are in progress or
-                // closed and dated within 120 days before today. The window counts from today, not
-                // from this loan's date.
+                // These are the customer's other loans, except type pl, that are in progress
+                // (overdue too) or closed and dated within 120 days before today. The window counts
+                // from today, not from this loan's date.
                 loader.SetFilter(new List<Core.Services.Model.Criteria.ICriterion>
                     {
                         Core.Services.Model.Criteria.Expression.Not(Core.Services.Model.Criteria.Expression.Eq("Id", Loan.Id)),
                         Core.Services.Model.Criteria.Expression.Not(Core.Services.Model.Criteria.Expression.Eq("Type", (int)LoanType.Pawns)),
                         Core.Services.Model.Criteria.Expression.Eq("IdCustomer", Loan.IdCustomer),
-                        Core.Services.Model.Criteria.Expression.In("Status", new[] { (int)ContractStatus.InProgress, (int)ContractStatus.Closed }),
+                        Core.Services.Model.Criteria.Expression.In("Status", new[] { (int)ContractStatus.InProgress, (int)ContractStatus.Overdue, (int)ContractStatus.Closed }),
                         Core.Services.Model.Criteria.Expression.Gt("Date", DateTime.Today.AddDays(-120))
                     });
                 loader.SetSort(new List<Core.Services.Model.Criteria.Order>

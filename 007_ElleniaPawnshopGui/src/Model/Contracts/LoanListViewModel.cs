@@ -25,17 +25,17 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         protected override void OnInitialize()
         {
-            base.OnInitialize();
-
-            // The customer filter is copied from the parent once, at initialization.
+            // The customer filter is copied from the parent once, at initialization, before the
+            // base builds and loads the list.
             Filter.IdCustomer = _parent.IdCustomer;
+            base.OnInitialize();
         }
 
         protected override IList<LoanPrintView> BuildItems()
         {
             // The status builder is replaced before loading, so overdue status uses the current
             // OverdueDays setting.
-            LoanView.StatusBuilder = new LoanStatusBuilder(Global.Settings.OverdueDays);
+            LoanPrintView.StatusBuilder = new LoanStatusBuilder(Global.Settings.OverdueDays);
             var loader = _contractService.GetContractPrintViewLoader(ContractType.Loan);
             loader.SetSort(Order.Asc("ContractNo"));
             // Rows are sorted by contract number and fetched through the loader in blocks of 1000.

@@ -29,8 +29,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         protected override void OnInitialize()
         {
-            base.OnInitialize();
             Filter.IdCustomer = _parent.IdCustomer;
+            base.OnInitialize();
         }
 
         protected override IList<PurchasePrintView> BuildItems()

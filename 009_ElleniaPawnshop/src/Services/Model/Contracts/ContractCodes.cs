@@ -39,8 +39,9 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         /// <summary>Loan with a sold pledge, surplus not yet settled.</summary>
         public const int Sold = 11;
         public const int WaitForSale = Sold;
+        /// <summary>The loan register refuses a loan taken over, sold or settled, as its details screen does.</summary>
         public const int Confiscated = Sold;
-        public const int Loss = Saled;
+        public const int Loss = Settled;
     }
 
     /// <summary>
