@@ -2,6 +2,9 @@
 -- its contract, its takeover (AlienationValue per unit, AlienationTotalValue for the quantity) and
 -- the sale (SaleValue per unit, SaleTotalValue, Profit; for an issue the profit is the value
 -- issued less the takeover value). Customer1 is the customer of the contract, Customer2 the buyer.
+-- The history's filters: IdSchema, the scheme of the sale or issue; SaleType, PaymentForm and
+-- Delivery, those of the invoice (SaleType its VAT kind); ContractSubType, the type of the loan or
+-- purchase, else the contract's own (a goods receipt's kind of goods).
 CREATE OR REPLACE VIEW StoreHistoryView AS
 SELECT m.Id,
        m.IdCompany,
@@ -42,21 +45,30 @@ SELECT m.Id,
        CAST(m.LoyaltyCardId AS text) AS LoyaltyCard,
        coalesce(m.FiscalReceiptNo, i.FiscalReceiptNo) AS FiscalReceiptNo,
        i.GTU,
-       i.OT
+       i.OT,
+       t.Barcode,
+       m.IdSchema,
+       i.Type AS SaleType,
+       c.ContractType,
+       coalesce(l.Type, p.Type, c.ContractSubType) AS ContractSubType,
+       i.PaymentForm,
+       i.Delivery
 FROM (SELECT s.IDEvent AS Id, e.IdCompany, s.IdThing, s.IdInvoice, CAST(NULL AS int) AS IdReceipt, i.InvoiceNo AS DocumentNo,
-             s.Quantity, s.Amount, s.Profit, e.Date, s.LoyaltyCardId, s.FiscalReceiptNo
+             s.Quantity, s.Amount, s.Profit, e.Date, s.LoyaltyCardId, s.FiscalReceiptNo, e.IdSchema
       FROM Sales s
       JOIN Events e ON e.IDEvent = s.IDEvent
       LEFT JOIN Invoices i ON i.IDInvoice = s.IdInvoice
       UNION ALL
       SELECT ri.IDEvent, e.IdCompany, ri.IdThing, NULL, ri.IdReceipt, sr.ReceiptNo,
-             ri.Quantity, ri.Amount, NULL, e.Date, NULL, NULL
+             ri.Quantity, ri.Amount, NULL, e.Date, NULL, NULL, e.IdSchema
       FROM StoreReceiptItems ri
       JOIN Events e ON e.IDEvent = ri.IDEvent
       LEFT JOIN StoreReceipts sr ON sr.IDReceipt = ri.IdReceipt) m
 JOIN Things t ON t.IDThing = m.IdThing
 JOIN Contracts c ON c.IDEvent = t.IdContract
 JOIN Events ce ON ce.IDEvent = c.IDEvent
+LEFT JOIN Loans l ON l.IDEvent = c.IDEvent
+LEFT JOIN Purchases p ON p.IDEvent = c.IDEvent
 LEFT JOIN Invoices i ON i.IDInvoice = m.IdInvoice
 LEFT JOIN ThingCategories tc ON tc.IDCategory = t.Category
 LEFT JOIN Events al ON al.IDEvent = t.IdAlienation

@@ -4,6 +4,7 @@ using System.Linq;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
 using Xunit;
@@ -25,6 +26,26 @@ namespace Pawnshop.Tests.Server
             DocumentNo = Numbered(Events.GetNextSupplementNumber(Today, NumberingType.Yearly, "KP", point), "KP"), Amount = amount, Balance = amount,
             RegDescription = "Prz. gotówki"
         }, point);
+
+        /// <summary>
+        /// The report sets dialog (DefineReportSetViewModel) edits the stored sets and saves them
+        /// all; the accounting filter offers the named ones.
+        /// </summary>
+        [Fact]
+        public void TheReportSetsDialogFindsUnnamedSetsAndTheAccountingFilterOffersOneNamedThere()
+        {
+            var configuration = Server.Get<IConfigurationService>();
+            var sets = configuration.GetReportSets();
+            Assert.Equal(10, sets.Count);
+            Assert.All(sets, x => Assert.True(string.IsNullOrEmpty(x.Description) && string.IsNullOrEmpty(x.Reports)));
+
+            configuration.SaveReportSets(sets.Select(x => new ReportSet(x.Id) { Description = x == sets[0] ? "Miesięczne" : x.Description, Reports = x == sets[0] ? ";101;" : ";;" }).ToList());
+
+            var named = configuration.GetReportSets().Where(x => !string.IsNullOrEmpty(x.Description)).ToList();
+            Assert.Equal(new[] { sets[0].Id }, named.Select(x => x.Id));
+            Assert.Equal(";101;", named[0].Reports);
+            Assert.Equal(10, configuration.GetReportSets().Count);
+        }
 
         [Fact]
         public void CashInAndOutMoveTheBalanceAndABalanceRecordStartsItAnew()

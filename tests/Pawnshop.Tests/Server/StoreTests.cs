@@ -35,7 +35,7 @@ namespace Pawnshop.Tests.Server
         }
 
         /// <summary>An issue (RW) of a thing out of the store, as the store's issue dialog saves it.</summary>
-        private int Issue(Thing thing, string policeUnit = null)
+        private int Issue(Thing thing, string policeUnit = null, int? scheme = null)
         {
             var point = thing.Contract.IdCompany;
             var receipt = new StoreReceipt
@@ -44,7 +44,7 @@ namespace Pawnshop.Tests.Server
                 ReceiptNo = Numbered(Store.GetNextStoreReceiptNo(Today, NumberingType.Yearly, "RW", point), "RW")
             };
             thing.Status = ThingStatus.Sold;
-            receipt.Items.Add(Stamp(new StoreReceiptItem(receipt) { IdContract = thing.Contract.Id, Thing = thing, ContractNo = thing.Contract.ContractNo, Amount = 100, RegDescription = "Wyd. towaru" }, point));
+            receipt.Items.Add(Stamp(new StoreReceiptItem(receipt) { IdContract = thing.Contract.Id, Thing = thing, ContractNo = thing.Contract.ContractNo, Amount = 100, RegDescription = "Wyd. towaru", IdSchema = scheme }, point));
             return Store.SaveStoreReceipt(receipt, NoDocuments, null);
         }
 
@@ -109,6 +109,39 @@ namespace Pawnshop.Tests.Server
             Assert.Equal(ThingStatus.Sold, Store.GetCurrentThingStatus(things[0].Id));
             Assert.Equal(new decimal?[] { 0, 1 }, things.Select(x => InStore(x.Id)));
             Assert.Contains("nie jest już na magazynie", Refusal(() => Issue(things[0])));
+        }
+
+        /// <summary>
+        /// The criteria of the store history's filter (StoreHistoryFilterModel) for the text typed
+        /// in "Towar" (a barcode), the operations, an issue scheme, the contract types, the payment
+        /// form and the delivery, on what the history's screen queries.
+        /// </summary>
+        [Fact]
+        public void TheStoreHistoryIsFilteredByBarcodeOperationSchemeContractPaymentFormAndDelivery()
+        {
+            var point = AddPoint();
+            var goods = AddReceipt(point, "Telefon", "Laptop").Things;
+            var pledge = Alienate(AddLoan(point).Loan).Loan.Things[0];
+            Sell(new[] { pledge }, 900, NewCustomer());
+            Sell(new[] { goods[0] }, 150);
+            Issue(goods[1], null, 7);
+            int[] History(params ICriterion[] criteria)
+            {
+                var loader = Store.GetDataLoader(typeof(StoreHistoryView));
+                loader.SetFilter(Of(point).Concat(criteria).ToList());
+                return loader.GetDataItems<StoreHistoryView>().Select(x => x.IdThing).OrderBy(x => x).ToArray();
+            }
+            var sold = new[] { goods[0].Id, pledge.Id }.OrderBy(x => x).ToArray();
+
+            Assert.Equal(new[] { goods[1].Id }, History(Expression.Or(Expression.MultiLike("Description", goods[1].Barcode), Expression.Or(Expression.MultiLike("MoreDescription", goods[1].Barcode),
+                Expression.Or(Expression.MultiLike("Identifier", goods[1].Barcode), Expression.MultiLike("Barcode", goods[1].Barcode))))));
+            Assert.Equal(new[] { goods[1].Id }, History(Expression.IsNull("IdInvoice"), Expression.Eq("IdSchema", 7)));
+            Assert.Equal(sold, History(Expression.Eq("SaleType", 0)));
+            Assert.Empty(History(Expression.Eq("SaleType", 1)));
+            Assert.Equal(new[] { pledge.Id }, History(Expression.Eq("ContractType", (int)ContractType.Loan), Expression.Eq("ContractSubType", (int)LoanType.Pawns)));
+            Assert.Equal(goods.Select(x => x.Id), History(Expression.Eq("ContractType", (int)ContractType.Internal)));
+            Assert.Equal(sold, History(Expression.Eq("PaymentForm", PaymentForm.CASH), Expression.Eq("Delivery", Invoice.DELIVERY_PERSONAL)));
+            Assert.Equal(1050, Store.GetStoreHistorySummary(Of(point).Concat(new[] { Expression.Eq("PaymentForm", PaymentForm.CASH) }).ToList()).SaleTotalValue);
         }
 
         [Fact]

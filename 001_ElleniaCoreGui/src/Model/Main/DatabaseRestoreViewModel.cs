@@ -47,9 +47,8 @@ namespace Ellenia.Core.Gui.Model.Main
         #region Base methods
         protected override bool OnValidate(int page)
         {
-            // This fails only when no backup file is given and at least one archive entry has no
-            // path.
-            this.Validate(() => BackupFile, x => string.IsNullOrEmpty(x) && ArchiveFiles.Any(y => string.IsNullOrEmpty(y.FilePath)), "Wskaż plik kopii bazy podstawowej i/lub kapii archiwum!");
+            // This fails only when neither a backup file nor any archive file is given.
+            this.Validate(() => BackupFile, x => string.IsNullOrEmpty(x) && ArchiveFiles.All(y => string.IsNullOrEmpty(y.FilePath)), "Wskaż plik kopii bazy podstawowej i/lub kapii archiwum!");
             return base.OnValidate(page);
         }
 

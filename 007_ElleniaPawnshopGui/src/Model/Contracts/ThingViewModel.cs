@@ -11,7 +11,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
     /// <summary>
     /// One thing in the lists of the contract, store and invoice dialogs. The data fields write
     /// through to the wrapped Thing; the sale fields (value and quantity of an issue or a sale, the
-    /// corrected ones of an invoice correction) live only here. Values are per unit.
+    /// corrected ones of an invoice correction) and the quantity of a thing in store (its stock)
+    /// live only here. Values are per unit.
     /// </summary>
     public class ThingViewModel : ViewModel
     {
@@ -20,6 +21,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         private decimal _precent;
         private decimal _correctedQuantity;
         private decimal? _correctedValue;
+        private decimal? _stockQuantity;
 
         public ThingViewModel(Thing thing) : this(thing, false)
         {
@@ -32,6 +34,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             Thing = thing;
             AllPieces = allPieces;
             _saleQuantity = thing.CurrentQuantity ?? thing.Quantity;
+            _stockQuantity = thing.CurrentQuantity;
         }
 
         public Thing Thing { get; private set; }
@@ -121,12 +124,17 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         public IDictionary<int, string> Units => Thing.Units;
 
+        /// <summary>The quantity of a new thing, written to the thing; of a thing in store, the
+        /// quantity in stock, held here (the thing keeps the quantity it was taken in with).</summary>
         public decimal Quantity
         {
-            get { return Thing.Quantity; }
+            get { return _stockQuantity ?? Thing.Quantity; }
             set
             {
-                Thing.Quantity = value;
+                if (_stockQuantity.HasValue)
+                    _stockQuantity = value;
+                else
+                    Thing.Quantity = value;
                 OnPropertyChanged(() => Quantity);
                 OnPropertyChanged(() => QuantityDescription);
                 OnPropertyChanged(() => EstimatedTotalValue);
@@ -144,7 +152,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             set { Thing.CurrentQuantity = value; OnPropertyChanged(() => CurrentQuantity); }
         }
 
-        public string QuantityDescription => Thing.QuantityDescription;
+        public string QuantityDescription => Thing.GetQuantityDesc(Unit, Quantity);
 
         public int Type
         {

@@ -59,12 +59,12 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 
 		public bool Show(StoreView item)
 		{
-			return Show(_storeService.GetThing(item.Id, true));
+			return Show(_storeService.GetThing(item.Id, false));
 		}
 
 		public bool Show(StoreHistoryView item)
 		{
-			return Show(_storeService.GetThing(item.IdThing, true));
+			return Show(_storeService.GetThing(item.IdThing, false));
 		}
 
 		public bool Show(Thing item)

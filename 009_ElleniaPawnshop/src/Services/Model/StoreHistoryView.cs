@@ -49,6 +49,13 @@ namespace Ellenia.Pawnshop.Services.Model
         public string FiscalReceiptNo { get; set; }
         public string GTU { get; set; }
         public string OT { get; set; }
+        public string Barcode { get; set; }
+        public int? IdSchema { get; set; }
+        public int? SaleType { get; set; }
+        public int ContractType { get; set; }
+        public int ContractSubType { get; set; }
+        public int? PaymentForm { get; set; }
+        public int? Delivery { get; set; }
 
         public string QuantityDescription => Contracts.Thing.GetQuantityDesc(Unit, Quantity);
     }
