@@ -40,6 +40,8 @@ namespace Ellenia.Pawnshop.Gui
 
             var version = Assembly.GetEntryAssembly().GetName().Version;
             var settingsFile = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "settings.config");
+            // Technical settings and Folders read and write the program's folders in this file.
+            ConfigurationFileChanger.SettingsFile = settingsFile;
             ServiceLocator.Start(ServiceProxies.Build(settingsFile));
             var maintenance = ServiceLocator.GetService<IMaintenanceService>();
 
