@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
+using System.Windows.Media;
 using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.View.Base;
 using Ellenia.Core.Services.Model;
@@ -40,7 +41,9 @@ namespace Ellenia.Pawnshop.Gui.View
 
         /// <summary>
         /// A key pressed in the module shown goes to the module's PreviewKey command, which runs
-        /// the module's command of that key; in a text box only the function keys do.
+        /// the command shown with that key, one of the focused part's first (the nearest model of
+        /// a list with its own commands); in a text box only the function keys do. A key taken is
+        /// handled, so that a grid's own binding of the key does not run a command again.
         /// </summary>
         private void OnModulePreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -48,7 +51,12 @@ namespace Ellenia.Pawnshop.Gui.View
             var key = e.Key == Key.System ? e.SystemKey : e.Key;
             if (module == null || (e.OriginalSource is TextBoxBase && (key < Key.F1 || key > Key.F24)))
                 return;
-            module.PreviewKey.Execute(new PreviewKeyDescription { Key = key, ModifierKeys = Keyboard.Modifiers });
+            var element = e.OriginalSource as DependencyObject;
+            while (element is Visual && element != sender && !((element as FrameworkElement)?.DataContext is ModuleViewModel))
+                element = VisualTreeHelper.GetParent(element);
+            var description = new PreviewKeyDescription { Key = key, ModifierKeys = Keyboard.Modifiers, Part = (element as FrameworkElement)?.DataContext as ModuleViewModel };
+            module.PreviewKey.Execute(description);
+            e.Handled = description.Handled;
         }
     }
 }

@@ -9,12 +9,14 @@ namespace Ellenia.Core.Gui.Model.Base
     public abstract class ModuleViewModel : ViewModel
     {
         private bool _initialized;
+        private bool _keyTaken;
+        private ModuleViewModel _focusedPart;
 
         public ObservableCollection<ModuleCommand> Commands { get; set; }
 
         public ModuleViewModel()
         {
-            PreviewKey = new DelegateCommand<PreviewKeyDescription>((e) => { OnPreviewKey(e.Key, e.ModifierKeys); });
+            PreviewKey = new DelegateCommand<PreviewKeyDescription>((e) => { _keyTaken = false; _focusedPart = e.Part; OnPreviewKey(e.Key, e.ModifierKeys); e.Handled = _keyTaken; });
         }
 
         public ICommand PreviewKey { get; private set; }
@@ -62,24 +64,17 @@ namespace Ellenia.Core.Gui.Model.Base
 
         protected virtual void OnPreviewKey(Key key, ModifierKeys modifierKeys)
         {
-            // The exact key and modifier match among top-level commands wins first.
-            var cmd = Commands.FirstOrDefault(x => x.Key == key && x.ModifierKeys == modifierKeys);
-            if (cmd != null && cmd.IsPermitted && cmd.Command.CanExecute(null))
-            {
-                cmd.Command.Execute(null);
+            // The command shown with the key takes it: one of the focused part's first, then the
+            // top-level commands before the subcommands shown; it runs once, if it can.
+            var cmd = Commands?
+                .Concat(Commands.Where(x => x.Visible && x.SubCommands != null).SelectMany(x => x.SubCommands))
+                .Where(x => x.Key == key && x.ModifierKeys == modifierKeys && x.IsPermitted && x.Visible)
+                .OrderBy(x => _focusedPart?.Commands?.Contains(x) != true).FirstOrDefault();
+            if (cmd == null)
                 return;
-            }
-
-            // look for subcommands
-            var cmdSub = Commands
-                .Where(x => x.IsPermitted && x.SubCommands != null)
-                .SelectMany(x => x.SubCommands)
-                .FirstOrDefault(x => x.Key == key && x.ModifierKeys == modifierKeys);
-
-            if (cmdSub != null && cmdSub.Command.CanExecute(null))
-            {
-                cmdSub.Command.Execute(null);
-            }
+            _keyTaken = true;
+            if (cmd.Command.CanExecute(null))
+                cmd.Command.Execute(null);
         }
     }
 }

@@ -12,11 +12,14 @@ namespace Ellenia.Core.Gui.View.Base
     }
 
     /// <summary>
-    /// Parameter of a list's PreviewKey command: the key pressed and its modifiers.
+    /// Parameter of a list's PreviewKey command: the key pressed and its modifiers, the model of
+    /// the focused part of the screen; Handled when a command shown took the key.
     /// </summary>
     public class PreviewKeyDescription
     {
         public Key Key { get; set; }
         public ModifierKeys ModifierKeys { get; set; }
+        public Model.Base.ModuleViewModel Part { get; set; }
+        public bool Handled { get; set; }
     }
 }
