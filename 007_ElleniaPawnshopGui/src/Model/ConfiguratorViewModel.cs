@@ -354,11 +354,11 @@ namespace Ellenia.Pawnshop.Gui.Model
         private void OnRestoreLicense()
         {
             // The first callback passes the running entry assembly version to VerifyVersion. The
-            // second copies the licence's demo flag into IsDemo, which re-checks the restore
-            // commands.
+            // second makes the licence the program's (the login panel checks it) and copies its
+            // demo flag into IsDemo, which re-checks the restore commands.
             new LicenseViewModel(
                 l => new Services.Model.Config.License { UpdatesTo = l.UpdatesTo }.VerifyVersion(System.Reflection.Assembly.GetEntryAssembly().GetName().Version),
-                l => IsDemo = l.IsDemo).Show();
+                l => { App.License = l; IsDemo = l.IsDemo; }).Show();
         }
 
         /// <summary>
