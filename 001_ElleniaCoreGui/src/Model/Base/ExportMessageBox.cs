@@ -12,7 +12,7 @@ namespace Ellenia.Core.Gui.Model.Base
     /// </summary>
     public class ExportMessageBox : ViewModel
     {
-        private const string INFO_ICON = "../images/info.png";
+        private const string INFO_ICON = "/Core.Gui;component/View/Images/info.png";
         private ExportMessageBoxView _view;
         private string _title;
         private string _message;
