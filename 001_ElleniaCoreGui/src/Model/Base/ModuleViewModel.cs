@@ -9,14 +9,13 @@ namespace Ellenia.Core.Gui.Model.Base
     public abstract class ModuleViewModel : ViewModel
     {
         private bool _initialized;
-        private bool _keyTaken;
-        private ModuleViewModel _focusedPart;
+        private PreviewKeyDescription _keyPressed;
 
         public ObservableCollection<ModuleCommand> Commands { get; set; }
 
         public ModuleViewModel()
         {
-            PreviewKey = new DelegateCommand<PreviewKeyDescription>((e) => { _keyTaken = false; _focusedPart = e.Part; OnPreviewKey(e.Key, e.ModifierKeys); e.Handled = _keyTaken; });
+            PreviewKey = new DelegateCommand<PreviewKeyDescription>((e) => { _keyPressed = e; OnPreviewKey(e.Key, e.ModifierKeys); });
         }
 
         public ICommand PreviewKey { get; private set; }
@@ -69,10 +68,10 @@ namespace Ellenia.Core.Gui.Model.Base
             var cmd = Commands?
                 .Concat(Commands.Where(x => x.Visible && x.SubCommands != null).SelectMany(x => x.SubCommands))
                 .Where(x => x.Key == key && x.ModifierKeys == modifierKeys && x.IsPermitted && x.Visible)
-                .OrderBy(x => _focusedPart?.Commands?.Contains(x) != true).FirstOrDefault();
+                .OrderBy(x => _keyPressed.Part?.Commands?.Contains(x) != true).FirstOrDefault();
             if (cmd == null)
                 return;
-            _keyTaken = true;
+            _keyPressed.Handled = true;
             if (cmd.Command.CanExecute(null))
                 cmd.Command.Execute(null);
         }
