@@ -1,7 +1,8 @@
 // Stand-in for the Windows service manager behind System.ServiceProcess.ServiceController, which
 // Mono does not implement. The services are the lines of the file that the "services_file"
 // application setting names (relative to the program's folder): a service name, then the command
-// line that runs it. A service is Running while the process it started lives; the process id is
+// line that runs it, started in that file's folder, so that a relative path in it is taken from
+// there. A service is Running while the process it started lives; the process id is
 // kept in "<name>.pid" beside that file, so that another program sees it too.
 using System;
 using System.Configuration;
@@ -27,11 +28,13 @@ namespace System.ServiceProcess
     {
         private readonly string _command;
         private readonly string _pidFile;
+        private readonly string _folder;
 
         private ServiceController(string serviceName, string command, string folder)
         {
             ServiceName = serviceName;
             _command = command;
+            _folder = folder;
             _pidFile = Path.Combine(folder, serviceName + ".pid");
             Refresh();
         }
@@ -57,7 +60,7 @@ namespace System.ServiceProcess
         public void Start()
         {
             var parts = _command.Split(new[] { ' ' }, 2);
-            var process = Process.Start(new ProcessStartInfo(parts[0], parts.Length > 1 ? parts[1] : string.Empty) { UseShellExecute = false });
+            var process = Process.Start(new ProcessStartInfo(parts[0], parts.Length > 1 ? parts[1] : string.Empty) { UseShellExecute = false, WorkingDirectory = _folder });
             File.WriteAllText(_pidFile, process.Id.ToString());
             Refresh();
         }

@@ -7,7 +7,8 @@ using Xunit;
 namespace Pawnshop.Tests
 {
     /// <summary>
-    /// 004 and 006 run as their users run them: under Mono, from a folder of their own.
+    /// 004 and 006 run as their users run them: under Mono, from a folder of their own, started from
+    /// another (as the client starts the repair from the folder it was started in).
     /// </summary>
     public class DiagnosticTests : IDisposable
     {
@@ -33,7 +34,7 @@ namespace Pawnshop.Tests
 
         private int Run(string exe, string arguments)
         {
-            using (var process = Process.Start(new ProcessStartInfo("mono", exe + " " + arguments) { WorkingDirectory = _folder, UseShellExecute = false }))
+            using (var process = Process.Start(new ProcessStartInfo("mono", Path.Combine(_folder, exe) + " " + arguments) { WorkingDirectory = Path.GetTempPath(), UseShellExecute = false }))
             {
                 Assert.True(process.WaitForExit(90000));
                 return process.ExitCode;
@@ -82,7 +83,9 @@ namespace Pawnshop.Tests
         [InlineData("Pawnshop.Diagnostic.exe", "", "")]
         public void StartingAServiceThroughTheServiceManager(string exe, string serviceOption, string noArguments)
         {
-            File.WriteAllText(Path.Combine(_folder, "services.list"), "Pawnshop sleep 60\n");
+            // The server's path is relative to the list.
+            File.WriteAllText(Path.Combine(_folder, "server.sh"), "exec sleep 60\n");
+            File.WriteAllText(Path.Combine(_folder, "services.list"), "Pawnshop sh server.sh\n");
 
             Assert.Equal(1, Run(exe, noArguments));
             Assert.Equal(2, Run(exe, serviceOption + "nosuch"));

@@ -41,9 +41,10 @@ namespace Ellenia.Pawnshop.Gui.View
 
         /// <summary>
         /// A key pressed in the module shown goes to the module's PreviewKey command, which runs
-        /// the command shown with that key, one of the focused part's first (the nearest model of
-        /// a list with its own commands); in a text box only the function keys do. A key taken is
-        /// handled, so that a grid's own binding of the key does not run a command again.
+        /// the command shown with that key, the focused part's first (the nearest model of a list
+        /// with its own commands); in a text box only the function keys do. A key whose command
+        /// ran is handled, so that a grid's own binding of the key does not run a command again;
+        /// any other goes on to the focused control (a button, an open list).
         /// </summary>
         private void OnModulePreviewKeyDown(object sender, KeyEventArgs e)
         {

@@ -9,9 +9,10 @@ namespace Pawnshop.Tests.CoreGui
 {
     /// <summary>
     /// A key the main window hands to a module (ModuleViewModel.PreviewKey) runs one command once:
-    /// the one shown with the key, the focused part's first, and the key is handled. The module is
-    /// built as the company and customers screens are: its own commands, then those of its pages,
-    /// each shown only while its page is the one open.
+    /// the one shown with the key, the focused part's first, and the key is handled only when it
+    /// ran. The module is built as the company and customers screens are: its own commands, then
+    /// those of its pages, each shown only while its page is the one open; a list of entries beside
+    /// it keeps its commands to itself, as the precious-metal entries do.
     /// </summary>
     public class ModuleKeysTests
     {
@@ -31,12 +32,14 @@ namespace Pawnshop.Tests.CoreGui
         {
             public readonly List<string> Runs = new List<string>();
             public int OpenPage, ContractType;
-            public readonly Page Users, Points;
+            public readonly Page Users, Points, Entries;
 
             public Module()
             {
                 Users = new Page { Name = "users", Runs = Runs, Open = () => OpenPage == 0 };
                 Points = new Page { Name = "points", Runs = Runs, Open = () => OpenPage == 1 };
+                Entries = new Page { Name = "entries", Runs = Runs, Open = () => true };
+                Entries.Initialize();
                 Users.Initialize();
                 Points.Initialize();
                 Initialize();
@@ -80,9 +83,13 @@ namespace Pawnshop.Tests.CoreGui
             Assert.True(module.Press(Key.Return, module.Users));
             Assert.Equal(new[] { "edit" }, module.Runs);
 
-            // The focused page's command shown takes its key even when it cannot run now.
+            Assert.True(module.Press(Key.Return, module.Entries));
+            Assert.Equal(new[] { "entries show" }, module.Runs);
+
+            // The focused page's command shown takes its key; when it cannot run now, the key goes
+            // on to the focused control.
             module.Points.CanShow = () => false;
-            Assert.True(module.Press(Key.Return, module.Points));
+            Assert.False(module.Press(Key.Return, module.Points));
             Assert.Empty(module.Runs);
 
             Assert.True(module.Press(Key.F3));

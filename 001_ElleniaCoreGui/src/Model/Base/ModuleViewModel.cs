@@ -63,17 +63,22 @@ namespace Ellenia.Core.Gui.Model.Base
 
         protected virtual void OnPreviewKey(Key key, ModifierKeys modifierKeys)
         {
-            // The command shown with the key takes it: one of the focused part's first, then the
-            // top-level commands before the subcommands shown; it runs once, if it can.
-            var cmd = Commands?
-                .Concat(Commands.Where(x => x.Visible && x.SubCommands != null).SelectMany(x => x.SubCommands))
-                .Where(x => x.Key == key && x.ModifierKeys == modifierKeys && x.IsPermitted && x.Visible)
-                .OrderBy(x => _keyPressed.Part?.Commands?.Contains(x) != true).FirstOrDefault();
-            if (cmd == null)
+            // The command shown with the key takes it: the focused part's first, even those the
+            // module does not hold, then the module's; the top-level commands of each before the
+            // subcommands shown. It runs once, if it can, and only then is the key handled.
+            var cmd = ShownCommands(_keyPressed.Part).Concat(ShownCommands(this))
+                .FirstOrDefault(x => x.Key == key && x.ModifierKeys == modifierKeys);
+            if (cmd == null || !cmd.Command.CanExecute(null))
                 return;
             _keyPressed.Handled = true;
-            if (cmd.Command.CanExecute(null))
-                cmd.Command.Execute(null);
+            cmd.Command.Execute(null);
+        }
+
+        private static IEnumerable<ModuleCommand> ShownCommands(ModuleViewModel model)
+        {
+            var commands = model?.Commands ?? Enumerable.Empty<ModuleCommand>();
+            return commands.Concat(commands.Where(x => x.Visible && x.SubCommands != null).SelectMany(x => x.SubCommands))
+                .Where(x => x.IsPermitted && x.Visible);
         }
     }
 }

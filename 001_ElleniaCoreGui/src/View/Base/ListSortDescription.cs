@@ -13,7 +13,7 @@ namespace Ellenia.Core.Gui.View.Base
 
     /// <summary>
     /// Parameter of a list's PreviewKey command: the key pressed and its modifiers, the model of
-    /// the focused part of the screen; Handled when a command shown took the key.
+    /// the focused part of the screen; Handled when a command shown with the key ran.
     /// </summary>
     public class PreviewKeyDescription
     {
