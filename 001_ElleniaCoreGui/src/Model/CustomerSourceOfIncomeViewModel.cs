@@ -4,6 +4,7 @@ using Ellenia.Core.Gui.Model.Base;
 using Ellenia.Core.Gui.Properties;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Customers;
+using Ellenia.Core.Services.Model.Security;
 
 namespace Ellenia.Core.Gui.Model
 {
@@ -28,7 +29,9 @@ namespace Ellenia.Core.Gui.Model
 
         public void SetCustomer(int idCustomer)
         {
-            Customer = _customerService.GetCustomer(idCustomer);
+            // Shown as the details tab shows it: masked without access to the customer's data.
+            var customer = _customerService.GetCustomer(idCustomer);
+            Customer = customer == null ? null : PersonalDataAccess.AuthorizedAccess(customer);
         }
 
         private Customer _customer;

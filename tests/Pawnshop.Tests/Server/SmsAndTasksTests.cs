@@ -134,16 +134,25 @@ namespace Pawnshop.Tests.Server
         /// A purchase due today got its automatic SMS (a day before) from yesterday's run; today's
         /// run, which starts the day after the last one, sends it no second SMS. A loan due today
         /// gets its SMS on that run, its text made from the loan's codes under the point's whole
-        /// settings. (The scheduler's next run is an hour later, so both are seen on one run.)
+        /// settings; a paid-off and a cancelled loan due today get none. (The scheduler's next run
+        /// is an hour later, so all are seen on one run.)
         /// </summary>
         [Fact]
         public void TheSchedulerTextsALoanDueTodayAndAPurchaseOnlyOnceAhead()
         {
             var point = AddPoint();
-            var loan = NewLoan(point);
-            loan.TermDate = loan.DueDate = loan.StartDueDate = Today;
-            loan.Limits = LoanLimits.Default(Today);
-            var idLoan = Events.SaveContract(loan, NoDocuments, null);
+            Func<Loan> dueToday = () =>
+            {
+                var loan = NewLoan(point);
+                loan.TermDate = loan.DueDate = loan.StartDueDate = Today;
+                loan.Limits = LoanLimits.Default(Today);
+                return Events.GetLoanHistory(Events.SaveContract(loan, NoDocuments, null)).Loan;
+            };
+            var idLoan = dueToday().Id;
+            var paidOff = dueToday();
+            Events.AddPayment(NewPayment(paidOff, 1000, Payment.TotalPaymentAndPawnsReturn), null, ContractStatus.Archived, null, NoDocuments, null);
+            var cancelled = dueToday();
+            Events.AddPayment(NewPayment(cancelled, 0, Payment.CancelConract), null, ContractStatus.Canceled, null, NoDocuments, null);
             var purchase = Stamp(new Purchase
             {
                 ContractNo = Numbered(Events.GetNextPurchaseNumber(Today, NumberingType.Yearly, "S", point), "S"), Customer = NewCustomer(),
@@ -172,6 +181,7 @@ namespace Pawnshop.Tests.Server
             Assert.Equal(Today, lastRun());
             Assert.Equal(Today.AddDays(-1), Events.GetPurchaseHistory(id).Events.OfType<Contact>().Single().Date);
             Assert.Equal("Dziś mija termin spłaty pożyczki", Events.GetLoanHistory(idLoan).Events.OfType<Contact>().Single().RegDescription);
+            Assert.Empty(new[] { paidOff, cancelled }.SelectMany(x => Events.GetLoanHistory(x.Id).Events.OfType<Contact>()));
         }
     }
 

@@ -18,8 +18,11 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 
         public IList<PaymentForm> PaymentForms => Global.PaymentForms;
 
-        /// <summary>VatMargin: 0 VAT on the whole price, 1 VAT on the margin.</summary>
-        public IDictionary<int, string> VatMargins => new Dictionary<int, string> { { 0, "VAT od ceny" }, { 1, "VAT marża" } };
+        /// <summary>VatMargin: VAT on the margin, on the whole price, or reverse charge.</summary>
+        public IDictionary<int, string> VatMargins => new Dictionary<int, string>
+        {
+            { SaleScheme.VAT_FROM_MARGIN, "VAT marża" }, { SaleScheme.VAT_FROM_SALE, "VAT od ceny" }, { SaleScheme.VAT_REVERTION, "VAT odwr. obciążenie" }
+        };
 
         protected override bool OnValidate(int page)
         {

@@ -40,6 +40,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             set { SetProperty(ref _skipClosed, value, () => SkipClosed); }
         }
 
+        /// <summary>The statuses "Pomiń zamknięte" drops where they are not a loan's (the purchases').</summary>
+        public int[] ClosedStatuses { get; set; }
+
         public bool WithThings
         {
             get { return _withThings; }
@@ -63,9 +66,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
             if (SkipClosed)
             {
-                // This relies on status ordering: every status numerically below Closed counts as
-                // not closed.
-                criterions.Add(Expression.Lt("Status", LoanStatus.Closed));
+                // A loan relies on status ordering: every status numerically below Closed counts as
+                // not closed. A list with ClosedStatuses drops those instead.
+                criterions.Add(ClosedStatuses == null ? Expression.Lt("Status", LoanStatus.Closed) : (ICriterion)Expression.Not(Expression.In("Status", ClosedStatuses)));
             }
 
             if (WithThings)

@@ -30,6 +30,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         protected override void OnInitialize()
         {
             Filter.IdCustomer = _parent.IdCustomer;
+            // A purchase is closed when redeemed, taken over or cancelled.
+            Filter.ClosedStatuses = new[] { PurchaseStatus.Redeemed, PurchaseStatus.Sold, PurchaseStatus.Claimed };
             base.OnInitialize();
         }
 

@@ -54,7 +54,8 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public const int Closed = ContractStatus.Saled;
         public const int ExecutionOfPledge = ContractStatus.Saled;
         public const int SoldPledge = ContractStatus.Sold;
-        public const int Redeemed = ContractStatus.Redeemed;
+        /// <summary>A loan paid off, as the loan screens name it.</summary>
+        public const int Redeemed = ContractStatus.Archived;
     }
 
     /// <summary>
