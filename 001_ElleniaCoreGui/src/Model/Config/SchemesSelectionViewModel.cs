@@ -6,7 +6,8 @@ using Ellenia.Core.Gui.View.Config;
 namespace Ellenia.Core.Gui.Model.Config
 {
 	/// <summary>
-	/// Lets the user pick one scheme type. The choice is read from IsChecked through SchemeType.
+	/// Lets the user pick one scheme type among those a user can add (CanAdd). The choice is read
+	/// from IsChecked through SchemeType.
 	/// </summary>
 	public class SchemesSelectionViewModel : DialogModel
 	{
@@ -15,7 +16,7 @@ namespace Ellenia.Core.Gui.Model.Config
 		public SchemesSelectionViewModel(IList<SchemaTypeViewModel> types)
 			: base(new SchemesSelectionView())
 		{
-			SchemeTypes = types;
+			SchemeTypes = types.Where(x => x.CanAdd).ToList();
 		}
 
 		/// <summary>
