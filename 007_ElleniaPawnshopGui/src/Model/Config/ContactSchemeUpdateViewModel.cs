@@ -20,6 +20,19 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 			get { return new Dictionary<int, string> { { 0, "" }, { 1, "Umów pożyczek" }, { 2, "Umów kupna-sprzedaży" } }; }
 		}
 
+		/// <summary>The contracts the scheme refers to; Sample and Help follow it.</summary>
+		public int SubType
+		{
+			get { return Item.SubType; }
+			set
+			{
+				Item.SubType = value;
+				OnPropertyChanged(() => SubType);
+				OnPropertyChanged(() => Sample);
+				OnPropertyChanged(() => Help);
+			}
+		}
+
 		public IDictionary<int, string> ContactTypes
 		{
 			get { return Contact.ContactTypes; }
