@@ -4,7 +4,7 @@
 // "master" means PostgreSQL's maintenance database. Bracketed names, TOP and the {n} parameters
 // are turned into PostgreSQL's forms; CREATE/DROP DATABASE, the catalog queries, "exec" of the
 // schema's procedures, and BACKUP/RESTORE (through pg_dump and pg_restore) get their PostgreSQL
-// counterparts.
+// counterparts. A database it creates runs its queries without JIT compilation.
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Diagnostics;
@@ -139,7 +139,7 @@ namespace System.Data.Linq
             if (create.Success)
             {
                 if (!Exists(create.Groups[1].Value))
-                    Maintenance("CREATE DATABASE \"" + create.Groups[1].Value + "\"");
+                    Create(create.Groups[1].Value);
                 return true;
             }
             var drops = Regex.Matches(sql, @"DROP DATABASE \[(\w+)\]");
@@ -165,7 +165,7 @@ namespace System.Data.Linq
             {
                 var name = (string)parameters[0];
                 Drop(name);
-                Maintenance("CREATE DATABASE \"" + name + "\"");
+                Create(name);
                 Tool("pg_restore", "--no-owner " + Arguments(name) + " \"" + parameters[1] + "\"");
                 return true;
             }
@@ -200,6 +200,17 @@ namespace System.Data.Linq
         {
             Maintenance("SELECT pg_terminate_backend(pid) FROM pg_stat_activity WHERE datname = @p0 AND pid <> pg_backend_pid()", database);
             Maintenance("DROP DATABASE IF EXISTS \"" + database + "\"");
+        }
+
+        /// <summary>
+        /// A new database, without PostgreSQL's JIT compilation, which SQL Server does not have:
+        /// the history of a contract joins some thirty tables, and compiling that query took
+        /// seconds each time where running it takes milliseconds.
+        /// </summary>
+        private void Create(string database)
+        {
+            Maintenance("CREATE DATABASE \"" + database + "\"");
+            Maintenance("ALTER DATABASE \"" + database + "\" SET jit = off");
         }
 
         private void Maintenance(string sql, params object[] parameters)
