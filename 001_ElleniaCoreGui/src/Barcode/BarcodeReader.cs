@@ -121,7 +121,11 @@ namespace Ellenia.Core.Gui.Barcode
                     // whitespace trimmed.
                     _syncContext.Post(x =>
                     {
-                        DataReceived(this, new DataReceivedArgs(data.Trim()));
+                        var handler = DataReceived;
+                        if (handler != null)
+                        {
+                            handler(this, new DataReceivedArgs(data.Trim()));
+                        }
                     }, null);
                 }
             }
