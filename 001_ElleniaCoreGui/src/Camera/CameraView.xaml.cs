@@ -197,9 +197,11 @@ namespace Ellenia.Core.Gui.Camera
         void FinalFrame_NewFrame(object sender, AForge.Video.NewFrameEventArgs eventArgs)
         {
             // The frame is cloned because it is handed over only for the duration of this handler.
-            var bitmap = (Bitmap)eventArgs.Frame.Clone();
             var stream = new MemoryStream();
-            bitmap.Save(stream, ImageFormat.Bmp);
+            using (var bitmap = (Bitmap)eventArgs.Frame.Clone())
+            {
+                bitmap.Save(stream, ImageFormat.Bmp);
+            }
             stream.Seek(0L, SeekOrigin.Begin);
 
             var image = new BitmapImage();
