@@ -123,7 +123,7 @@ namespace Ellenia.Core.Gui.Extensions
                                        //Ако има формат го прилага
                                        res = string.IsNullOrEmpty(binding.StringFormat)
                                                  ? val.ToString()
-                                                 : string.Format(binding.StringFormat, val);
+                                                 : string.Format(binding.StringFormat.Contains("{") ? binding.StringFormat : "{0:" + binding.StringFormat + "}", val);
 
                                        // Removes spaces that grouped number formats insert, e.g.
                                        // "1 234,50" becomes "1234,50".
@@ -139,26 +139,34 @@ namespace Ellenia.Core.Gui.Extensions
                        var cmbColumn = (column as DataGridComboBoxColumn);
 
                        string displayMemberPath = string.Empty;
+                       System.Collections.IEnumerable cmbItemsSource = null;
+                       string selectedValuePath = string.Empty;
 
                        // DisplayMemberPath is a dependency property, so off the grid thread it is
                        // read through the Dispatcher.
                        if (isStaThread)
                        {
                            displayMemberPath = cmbColumn.DisplayMemberPath;
+                           cmbItemsSource = cmbColumn.ItemsSource;
+                           selectedValuePath = cmbColumn.SelectedValuePath;
                        }
                        else
                        {
                            grid.Dispatcher.Invoke(new Action(() =>
                            {
                                displayMemberPath = cmbColumn.DisplayMemberPath;
+                               cmbItemsSource = cmbColumn.ItemsSource;
+                               selectedValuePath = cmbColumn.SelectedValuePath;
                            }));
                        }
                        var bindingBase = cmbColumn.SelectedValueBinding;
 
-                       // As with bound columns, a missing binding drops the field instead of
-                       // leaving it empty.
+                       // A missing binding leaves the field empty.
                        if (bindingBase == null)
+                       {
+                           tempLines.Add(res);
                            continue;
+                       }
                        
                        var binding = bindingBase as Binding;
                        if(binding != null)
@@ -182,11 +190,11 @@ namespace Ellenia.Core.Gui.Extensions
                                    if(propType.IsPrimitive || propType.Equals(typeof (string)))
                                    {
                                        // Проверява дали Combobox-a има таблица с данни
-                                       if(cmbColumn.ItemsSource != null)
+                                       if(cmbItemsSource != null)
                                        {
                                            // Търси обекта от таблицата с данни
-                                           var comboboxObject = cmbColumn.ItemsSource.Cast<object>().Select(oo => new { oo, prop = oo.GetType().GetProperty(cmbColumn.SelectedValuePath) })
-                                               .Where(a => a.prop != null && a.prop.GetValue(a.oo, null).Equals(boundProperyValue))
+                                           var comboboxObject = cmbItemsSource.Cast<object>().Select(oo => new { oo, prop = oo.GetType().GetProperty(selectedValuePath) })
+                                               .Where(a => a.prop != null && object.Equals(a.prop.GetValue(a.oo, null), boundProperyValue))
                                                .Select(a => a.oo).FirstOrDefault();
 
                                            // An unmatched key leaves the field empty rather than
