@@ -38,7 +38,7 @@ namespace Ellenia.Core.Gui.Helpers
         {
             if (time > 0)
                 _idleTimer = new DispatcherTimer(TimeSpan.FromMinutes(time),
-                    DispatcherPriority.ApplicationIdle, Idle, Application.Current.Dispatcher);
+                    DispatcherPriority.ApplicationIdle, (s, e) => Idle?.Invoke(s, e), Application.Current.Dispatcher);
         }
 
         public void Stop()
