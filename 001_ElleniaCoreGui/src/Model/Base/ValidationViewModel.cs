@@ -106,7 +106,7 @@ namespace Ellenia.Core.Gui.Model.Base
         private bool ConfirmedValueChanged(string property, object value)
         {
             // A confirmation holds only while the current value Equals the stored one.
-            return !_validationConfirmations.ContainsKey(property) || !value.Equals(_validationConfirmations[property]);
+            return !_validationConfirmations.ContainsKey(property) || !object.Equals(value, _validationConfirmations[property]);
         }
 
         protected bool Validate<T>(Expression<Func<T>> property, Func<T, bool> rule, Func<T, String> message)
