@@ -128,6 +128,14 @@ namespace Ellenia.Core.Gui.Model.Config
                      x => !IsValidPosCode(x),
                      "Niepoprawny numer kodu pocztowego");
 
+            Validate(() => OwnerPostCode,
+                     x => !IsValidPosCode(x),
+                     "Niepoprawny numer kodu pocztowego");
+
+            Validate(() => MainPostCode,
+                     x => !IsValidPosCode(x),
+                     "Niepoprawny numer kodu pocztowego");
+
             // nip
             Validate(() => Nip,
                      x => !IsValidNip(x),
@@ -193,8 +201,8 @@ namespace Ellenia.Core.Gui.Model.Config
 
             Item.Symbol = Symbol;
 
-            // The owner and main postal codes are reformatted without being checked in OnValidate.
-            // A value shorter than 2 characters would make Substring throw.
+            // The owner and main postal codes are checked in OnValidate like the postal code,
+            // so Substring does not throw.
             if (Item.OwnerAddress.IsEmpty())
             {
                 Item.OwnerAddress = null;
@@ -245,7 +253,7 @@ namespace Ellenia.Core.Gui.Model.Config
                 OnPropertyChanged(() => EnableMainData);
                 OnPropertyChanged(() => DisableMainData);
                 this.OnPropertyChanged(() => SetMainAddress);
-                this.OnPropertyChanged(() => MainAddressReadOnly);
+                MainAddressReadOnly = !SetMainAddress || DisableMainData;
             }
         }
 
