@@ -38,15 +38,15 @@ namespace Ellenia.Core.Gui.Model.Customers
             var notEmptyVerifyCount = new[] { Name, Pesel, DocNumber }.Where(x => !string.IsNullOrEmpty(x)).Count();
             var min = Math.Min(customerVerifyCount, PersonalDataAuthorizationMethod);
             var msg = $"Wymagane jest podanie conajmniej {PersonalDataAuthorizationMethod} identyfikatorów klienta";
-            // An empty field is an error when the record has that value or when fewer than min
+            // An empty field is an error when the record has that value and fewer than min
             // fields are filled. The mismatch check runs only if this one passes.
-            if (this.Validate(() => Name, x => string.IsNullOrEmpty(x) && (!string.IsNullOrEmpty(Item.Name) || notEmptyVerifyCount < min), msg))
+            if (this.Validate(() => Name, x => string.IsNullOrEmpty(x) && (!string.IsNullOrEmpty(Item.Name) && notEmptyVerifyCount < min), msg))
                 this.Validate(() => Name, x => !string.IsNullOrEmpty(x) && !Equals(x, Item.Name), "Niezgodne nazwisko, imię");
 
-            if (this.Validate(() => Pesel, x => string.IsNullOrEmpty(x) && (!string.IsNullOrEmpty(Item.Pesel) || notEmptyVerifyCount < min), msg))
+            if (this.Validate(() => Pesel, x => string.IsNullOrEmpty(x) && (!string.IsNullOrEmpty(Item.Pesel) && notEmptyVerifyCount < min), msg))
                 this.Validate(() => Pesel, x => !string.IsNullOrEmpty(x) && !Equals(x, Item.Pesel), "Niezgodny numer PESEL");
 
-            if (this.Validate(() => DocNumber, x => string.IsNullOrEmpty(x) && (!string.IsNullOrEmpty(Item.DocNumber) || notEmptyVerifyCount < min), msg))
+            if (this.Validate(() => DocNumber, x => string.IsNullOrEmpty(x) && (!string.IsNullOrEmpty(Item.DocNumber) && notEmptyVerifyCount < min), msg))
                 this.Validate(() => DocNumber, x => !string.IsNullOrEmpty(x) && !Equals(x, Item.DocNumber), "Niezgodny numer dokumentu");
             return base.OnValidate(page);
         }
