@@ -123,6 +123,10 @@ namespace Ellenia.Core.Gui.Model.Main
 
         protected override void OnClosed()
         {
+            if (IsConnected)
+            {
+                OnConnect();
+            }
             UpdateSettings();
         }
 
