@@ -243,6 +243,10 @@ namespace Ellenia.Core.Gui.Model.Main
             {
                 // _printer must be cleared before Status is set, so the commands raised by the
                 // Status setter turn disabled.
+                if (_printer != null)
+                {
+                    try { _printer.Dispose(); } catch (Exception) { }
+                }
                 _printer = null;
                 Status = ex.Message;
             }
@@ -555,7 +559,7 @@ namespace Ellenia.Core.Gui.Model.Main
                     _commTypeSetting.IntValue = CommType;
                     _maintenanceService.UpdateSetting(_commTypeSetting, _companyId, PrincipalHelper.Identity.Name);
                 }
-                if(_comPortSetting.ToString() != PortName)
+                if(_comPortSetting.ToString() != PortName && _comPortSetting.Items.Any(x => x.Value == PortName))
                 {
                     var item = _comPortSetting.Items.FirstOrDefault(x => x.Value == PortName);
                     _comPortSetting.IntValue = item.Key;
