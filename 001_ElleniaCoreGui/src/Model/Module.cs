@@ -61,7 +61,7 @@ namespace Ellenia.Core.Gui.Model
             this.IconName = iconName;
             // A null option list stays null, and such a module counts as permitted.
             this.Options = options?.Where(x => x.IsPermitted).ToList();
-            _currentOption = options?.FirstOrDefault();
+            _currentOption = this.Options?.FirstOrDefault();
         }
 
         #endregion
