@@ -390,7 +390,7 @@ namespace Ellenia.Core.Gui.Model
                                 foreach (XmlNode propNode in item.ChildNodes)
                                 {
                                     if (propNode.Attributes != null && propNode.Attributes.Count > 0 &&
-                                        propNode.Attributes.GetNamedItem("name").Value == "connection.connection_string")
+                                        propNode.Attributes.GetNamedItem("name")?.Value == "connection.connection_string")
                                     {
                                         this.ConnectionString = propNode.InnerText.Trim();
                                         break;
