@@ -77,7 +77,7 @@ namespace Ellenia.Core.Services
                         // on "Customer" that filters on "Name".
                         if (indexOf > 0)
                         {
-                            // Only Eq and Like are cloned; other types give null, which
+                            // Eq, Like, Ge, Gt, Le and Lt are cloned; other types give null, which
                             // CriteriaBuilder.Create cannot handle.
                             SimpleExpression q = this.SubCriterionClone(s);
                             criteria.CreateCriteria(s.PropertyName.Substring(0, indexOf)).Add(CriteriaBuilder.Create(q));
@@ -249,6 +249,14 @@ namespace Ellenia.Core.Services
                 return Expression.Eq(fixedPropertyName, e.Value);
             if (e is Like)
                 return Expression.Like(fixedPropertyName, e.Value);
+            if (e is Ge)
+                return Expression.Ge(fixedPropertyName, e.Value);
+            if (e is Gt)
+                return Expression.Gt(fixedPropertyName, e.Value);
+            if (e is Le)
+                return Expression.Le(fixedPropertyName, e.Value);
+            if (e is Lt)
+                return Expression.Lt(fixedPropertyName, e.Value);
 
             return null;
         }
