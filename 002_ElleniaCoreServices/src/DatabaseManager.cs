@@ -150,7 +150,8 @@ namespace Ellenia.Core.Services
                         // swallowed, so all updates are treated as pending.
                         updates = ctx.ExecuteQuery<string>("SELECT IdUpdate FROM Updates").ToArray();
                         dateOfCreation = ctx.ExecuteQuery<DateTime?>("SELECT Min(Date) FROM Updates").FirstOrDefault();
-                        Version.TryParse(ctx.ExecuteQuery<string>("SELECT TOP 1 AppVersion FROM Updates ORDER BY Date DESC").FirstOrDefault(), out lastVersion);
+                        if (!Version.TryParse(ctx.ExecuteQuery<string>("SELECT TOP 1 AppVersion FROM Updates ORDER BY Date DESC").FirstOrDefault(), out lastVersion))
+                            lastVersion = new Version();
                     }
                     catch
                     {
