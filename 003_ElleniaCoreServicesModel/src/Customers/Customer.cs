@@ -163,7 +163,7 @@ namespace Ellenia.Core.Services.Model.Customers
 				Status = this.Status,
 				IdAddress = this.IdAddress,
 				Email = this.Email,
-				Address = this.Address.Duplicate(),
+				Address = this.Address == null ? null : this.Address.Duplicate(),
 				MailingAddress = this.MailingAddress == null ? null : this.MailingAddress.Duplicate(),
 				Giodo = Giodo,
 				SourceOfIncome = this.SourceOfIncome,
@@ -183,8 +183,11 @@ namespace Ellenia.Core.Services.Model.Customers
 			Func<string, string> Ret = (x) => String.IsNullOrEmpty(x) ? x : pattern;
 
 			Name = Ret(Name);
+			FamilyName = Ret(FamilyName);
 			Pesel = Ret(Pesel);
 			Nip = Ret(Nip);
+			NormalizedNip = Ret(NormalizedNip);
+			Signature = null;
 			DocNumber = Ret(DocNumber);
 			Phone = Ret(Phone);
 			Info = Ret(Info);
