@@ -27,7 +27,7 @@ namespace Ellenia.Core.Services.Model.Customers
         /// </summary>
         public override int GetHashCode()
         {
-            return EmployerName.GetHashCode() ^ EmployerAddress.GetHashCode();
+            return (EmployerName == null ? 0 : EmployerName.GetHashCode()) ^ (EmployerAddress == null ? 0 : EmployerAddress.GetHashCode());
         }
     }
 }
