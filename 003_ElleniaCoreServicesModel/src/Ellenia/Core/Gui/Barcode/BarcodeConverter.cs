@@ -195,7 +195,7 @@ namespace Ellenia.Core.Gui.Barcode
                     throw new Exception("Invalid data length");
                 }
 
-                return String.Format("{0}{1}", value, ret);
+                return String.Format("{0}{1}", value.Substring(0, 12), ret);
             }
 
             /// <summary>
