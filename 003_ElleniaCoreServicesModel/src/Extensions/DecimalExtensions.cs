@@ -181,7 +181,7 @@ namespace Ellenia.Core.Services.Model.Extensions
 					else if (amount > 5 && amount < 20)
 						builder += "złotych ";
 					else
-						switch (amount%10)
+						switch (amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10)
 						{
 							case 1:
 								builder += "złotych ";
