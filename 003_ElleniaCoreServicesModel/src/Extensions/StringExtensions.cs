@@ -191,12 +191,12 @@ namespace Ellenia.Core.Services.Model.Extensions
 
 			// calculate sum 
 			sum = 0;
-			// Only the first 12 digits count, so a thirteenth is ignored. Even indexes weigh 3 and
-			// odd indexes weigh 1. For example, a sum of 87 gives check digit 3.
+			// Only the first 12 digits count, so a thirteenth is ignored. Even indexes weigh 1 and
+			// odd indexes weigh 3. For example, a sum of 87 gives check digit 3.
 			for (int pos = 11; pos >= 0; pos--)
 			{
 				int c = data[pos] - '0';
-				if ((pos & 1) == 1)
+				if ((pos & 1) == 0)
 				{
 					sum += (int)c;
 				}
