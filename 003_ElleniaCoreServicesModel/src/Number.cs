@@ -219,7 +219,7 @@ namespace Ellenia.Core.Services.Model
 			// Wildcard forms such as "2024/00/%/P" fall through to the split on the last '/'.
 			var regex = new Regex(@"(^[0-9]{4})/([0-9]{2})/([0-9]{7})/(.*)$");
 
-			if (regex.IsMatch(_rawNumber))
+			if (_rawNumber != null && regex.IsMatch(_rawNumber))
 			{
 				var m = regex.Match(_rawNumber).Groups;
 
