@@ -479,6 +479,7 @@ namespace RalleLio.WPF.Controls
                     }
                 }
                 this.isDragging = false;
+                isDropping = false;
             }
             // This always runs, even without an active drag, so a press that never became a drag
             // is cleared too.
