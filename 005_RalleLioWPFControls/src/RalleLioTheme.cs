@@ -33,7 +33,7 @@ namespace RalleLio.WPF.Controls
                 // The assembly is loaded from the base name plus ".dll" before the pack URI below
                 // can be resolved; if loading fails it throws here, outside the try, so a missing
                 // theme file raises an exception instead of returning null.
-                Assembly.LoadFrom(themeAssemblyName + ".dll");
+                Assembly.LoadFrom(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, themeAssemblyName + ".dll"));
 
                 // For example "RalleLio.WPF.Theme.Silver" and "Button" give
                 // "/RalleLio.WPF.Theme.Silver;component/Button.xaml", one XAML file per control
