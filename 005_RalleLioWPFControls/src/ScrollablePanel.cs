@@ -539,9 +539,10 @@ namespace RalleLio.WPF.Controls
             ElementLeftHorizontalScrollBar = this.GetTemplateChild(ScrollablePanel.ElementLeftHorizontalScrollBarName) as ScrollElement;
             ElementRightHorizontalScrollBar = this.GetTemplateChild(ScrollablePanel.ElementRightHorizontalScrollBarName) as ScrollElement;
 
-            // This runs before the null check below, so a template without a PanelContentPresenter
-            // part fails here.
-            ElementScrollContentPresenter.ScrollOwner = this;
+            // This runs before the null check below, so it checks on its own for a template without
+            // a PanelContentPresenter part.
+            if (ElementScrollContentPresenter != null)
+                ElementScrollContentPresenter.ScrollOwner = this;
 
             if (ElementRightHorizontalScrollBar != null) {
                 ElementRightHorizontalScrollBar.IsButtonMouseOverChanged += ElementRightHorizontalScrollBar_IsButtonMouseOverChanged;
