@@ -267,8 +267,8 @@ namespace RalleLio.WPF.Controls
             try
             {
                 // This is the value written to the position property before the new animation is
-                // built. When no animation has been built yet, it is the current position.
-                double begin = isVertical ? TargetVerticalOffset : TargetHorizontalOffset;
+                // built. It is the current, possibly animated, position.
+                double begin = isVertical ? VerticalScroll : HorizontalScroll;
                 if (storyBoard.Children.Count == 0)
                     begin = isVertical ? VerticalScroll : HorizontalScroll;
                 // Raised while the old animation is torn down, so scroll commands arriving during
@@ -601,7 +601,7 @@ namespace RalleLio.WPF.Controls
             else if (args.Command == ScrollBar.ScrollToHorizontalOffsetCommand && args.Parameter is Double)
             {
                 // This branch is taken only when the parameter is a double; other parameters fall
-                // through and the command is still marked handled.
+                // through and the command is left unhandled.
                 viewer.hScrollBar.Value = (double)args.Parameter;
                 if (viewer.ScrollAnimationMode == ScrollAnimationModes.NO_ANIMATION)
                 {
@@ -619,9 +619,10 @@ namespace RalleLio.WPF.Controls
                     ((ScrollViewer)target).ScrollToVerticalOffset((double)args.Parameter);
                 }
             }
+            else
+                return;
 
-            // Every command reaching here is marked handled, including ones no branch matched.
-            // This stops further routing.
+            // Every command matched above is marked handled. This stops further routing.
             args.Handled = true;
         }
         #endregion
