@@ -158,7 +158,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
             {
                 var index = Items.IndexOf(item);
                 // The last item, at index Count - 1, stays in place.
-                if (index < Items.Count - 1)
+                if (index >= 0 && index < Items.Count - 1)
                 {
                     // After removal the next item shifts into index, so inserting at index + 1
                     // puts this one after it. Moving B down in [A, B, C] gives [A, C, B].
