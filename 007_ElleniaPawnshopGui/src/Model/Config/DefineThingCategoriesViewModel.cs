@@ -170,6 +170,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
       }
     }
 
+    // A null item counts as allowed: the commands are requeried when the list changes, not when
+    // the selection does, so they are first asked before anything is selected. The On* methods
+    // ignore a missing item.
     private bool CanUp(ThingCategory item)
     {
       return item == null
@@ -203,7 +206,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
     private void OnDown(ThingCategory item)
     {
       var index = Categories.IndexOf(item);
-      if (index < Categories.Count - 1)
+      if (index >= 0 && index < Categories.Count - 1)
       {
         Categories.Remove(item);
         Categories.Insert(index + 1, item);
@@ -227,6 +230,11 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
 
     private void OnLeft(ThingCategory item)
     {
+      if (item == null)
+      {
+        return;
+      }
+
       item.IdParent = null;
       var index = Categories.IndexOf(item);
       // Removing the item and inserting it at the same index raises CollectionChanged, so the view
@@ -243,9 +251,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
     private void OnRight(ThingCategory item)
     {
       var index = Categories.IndexOf(item);
-      if (index == 0)
+      if (index <= 0)
       {
-        // The first item has nothing above it to nest under.
+        // The first item has nothing above it to nest under; with no selection there is no item.
         return;
       }
 
