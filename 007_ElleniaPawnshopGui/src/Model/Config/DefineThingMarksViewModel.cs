@@ -123,7 +123,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
     private void OnDown(ThingMark item)
     {
       var index = Items.IndexOf(item);
-      if (index < Items.Count - 1)
+      if (index >= 0 && index < Items.Count - 1)
       {
         Items.Remove(item);
         Items.Insert(index + 1, item);
