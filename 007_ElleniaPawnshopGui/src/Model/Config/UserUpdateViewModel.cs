@@ -218,8 +218,12 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
             if (MessageBox.ShowQuestion("Czy na pewno chcesz ustawić uprawnienia zgodnie z wybranym profilem?"))
             {
                 // The profile is looked up by the name passed as the command parameter. If no
-                // profile matches, FirstOrDefault returns null and the next line throws.
-                var profile = this.PermissionProfiles.FirstOrDefault(x => x.Name == this.PermissionProfileLoad.Parameter.ToString());
+                // profile matches, nothing is changed.
+                var profile = this.PermissionProfiles.FirstOrDefault(x => this.PermissionProfileLoad.Parameter != null && x.Name == this.PermissionProfileLoad.Parameter.ToString());
+                if (profile == null)
+                {
+                    return;
+                }
                 var permissions = string.Format(";{0};", profile.Permissions);
                 // A new tree replaces the old one, so all unsaved edits in the tree are dropped.
                 this.PermissionTreeModel = new PermissionTreeModel(Permissions.AllPermissions, permissions, !this.Item.Internal);
@@ -235,21 +239,25 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
         {
             if (MessageBox.ShowQuestion("Czy na pewno chcesz usunąć wybrany profil uprawnień?"))
             {
-                // This looks up by name and then deletes by name, so a missing match throws here
-                // as well.
-                var profile = this.PermissionProfiles.FirstOrDefault(x => x.Name == this.PermissionProfileDelete.Parameter.ToString());
+                // This looks up by name and then deletes by name; a missing match deletes nothing.
+                var profile = this.PermissionProfiles.FirstOrDefault(x => this.PermissionProfileDelete.Parameter != null && x.Name == this.PermissionProfileDelete.Parameter.ToString());
+                if (profile == null)
+                {
+                    return;
+                }
                 this._configurationService.DeletePermissionProfile(profile.Name);
                 this.LoadProfiles();
             }
         }
 
         /// <summary>
-        /// PermissionProfiles raises no change notification of its own. Only PermissionProfileExist
-        /// is announced, and it throws if the service returns null.
+        /// PermissionProfiles and PermissionProfileExist are announced after reloading;
+        /// PermissionProfileExist throws if the service returns null.
         /// </summary>
         private void LoadProfiles()
         {
             this.PermissionProfiles = this._configurationService.GetPermissionProfiles();
+            this.OnPropertyChanged(() => this.PermissionProfiles);
             this.OnPropertyChanged(() => this.PermissionProfileExist);
         }
 
