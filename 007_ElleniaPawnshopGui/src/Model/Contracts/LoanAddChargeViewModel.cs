@@ -84,9 +84,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     if (_contractsService.ExistChargeNo(new Core.Services.Model.Number(ChargeNo, NumberPrefix), Global.IdCompany))
                     {
                         if (!MessageBox.ShowQuestion("Operacja o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
-                            Validate(() => ChargeNo, x => false, "Operacja o podanym numerze już istnieje");
-
-                        ChargeNo = _contractsService.GetNextChargesNumber(_date, SelectedSchema.NumberType, NumberPrefix, Global.IdCompany).ToShortString();
+                            Validate(() => ChargeNo, x => true, "Operacja o podanym numerze już istnieje");
+                        else
+                            ChargeNo = _contractsService.GetNextChargesNumber(_date, SelectedSchema.NumberType, NumberPrefix, Global.IdCompany).ToShortString();
                     }
 
                 var lastEvent = LoanHistory.Events.Last();
