@@ -300,6 +300,11 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
 		private void SetScheme()
 		{
+			if (SelectedSchema == null)
+			{
+				return;
+			}
+
 			NumberPrefix = SelectedSchema.NumberPrefix;
 			// Numbering depends on the date, and MonthlyNumbering decides whether it restarts each
 			// month.
