@@ -297,7 +297,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         public bool ShowMaxNonInterestCosts => Global.Settings.MaxNonInterestCostsWarning != SalesWarning.Disabled;
 
-        public bool ShowMaxNonInterestCostsForPayment => ShowMaxNonInterestCosts && SelectedSchema.IsEndingPayment;
+        public bool ShowMaxNonInterestCostsForPayment => ShowMaxNonInterestCosts && (SelectedSchema?.IsEndingPayment ?? false);
         #endregion
 
         public decimal RemainFromSale { get { return LoanState.Sale.Remain(Global.Settings.CalculateSurplusFromSaleNet); } }
