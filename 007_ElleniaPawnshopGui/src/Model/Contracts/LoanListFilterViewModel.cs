@@ -103,6 +103,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             SkipClosed = false;
             OnlyExpired = false;
             WithThings = false;
+            ContractSearch = null;
         }
     }
 }
