@@ -248,7 +248,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                         {
                             if (CanReorganizePawns)
                             {
-                                if (Validate(() => Things, x => x.Any(y => y.AlienationValue == 0), "Uzupełnij wartości nabycia towarów"))
+                                if (Validate(() => Things, x => x.Any(y => (y.AlienationValue ?? 0) == 0), "Uzupełnij wartości nabycia towarów"))
                                 {
                                     // A mismatch between item total and amount due plus final
                                     // payment is allowed only after the user confirms; declining
