@@ -69,8 +69,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             SetAppendDays();
 
             Schemes = _configurationService.GetPurchaseEventSchemes(EventTypes.RepurchaseTerm);
-            // With no configured schemes SelectedSchema stays null, and OnSaving would then fail
-            // reading its Templates.
+            // With no configured schemes SelectedSchema stays null, and OnSaving then prints no
+            // templates.
             SelectedSchema = Schemes.FirstOrDefault();
 
             base.OnInitialize();
@@ -93,10 +93,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
             var prolongate = CreatePurchaseEvent();
 
             var documents = new List<Document>();
-            var checkedTemplates = SelectedSchema.Templates.Where(x => x.IsChecked).ToList();
+            var checkedTemplates = SelectedSchema == null ? null : SelectedSchema.Templates.Where(x => x.IsChecked).ToList();
             // Printing runs only when at least one template is ticked; otherwise an empty document
             // list is saved.
-            if (checkedTemplates.Count > 0)
+            if (checkedTemplates != null && checkedTemplates.Count > 0)
             {
                 ReportViewer.DoPrintout(viewer => viewer
                     .AddPlainCodes(new PurchaseEventCodes().GetItemCodes(prolongate))
