@@ -29,10 +29,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 
         public override void ClearCriterions()
         {
+            var idCustomer = IdCustomer;
             base.ClearCriterions();
 
-            // After clearing, the customer criterion is left out completely.
-            IdCustomer = null;            
+            // After clearing, the customer criterion is kept.
+            IdCustomer = idCustomer;            
         }
     }
 }
