@@ -606,7 +606,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                     City = c.Address.City;
 
                 if (!string.IsNullOrEmpty(c.Address.PostCode))
-                    PostCode = c.Address.PostCode;
+                    PostCode = c.Address.PostCode.Replace("-", "");
 
                 if (!string.IsNullOrEmpty(c.Address.Street))
                     Item.Address.Street = c.Address.Street;
