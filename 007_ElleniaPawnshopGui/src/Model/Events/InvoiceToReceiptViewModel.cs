@@ -214,11 +214,11 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 
 		protected override Boolean OnValidate(Int32 page)
 		{
-			var schema = InvoiceSchema.DocType;
+			var schema = InvoiceSchema?.DocType;
 
 			// The uniqueness query runs only when the format check's Validate returns true.
 			if (page == 0)
-				if(Validate(() => InvoiceNo, x => !Number.IsValidNumber(x, SelectedSchema.NumberType, SelectedSchema.NumberMinLength), "Brak lub nieprawidłowy format numeru faktury do paragonu"))
+				if(Validate(() => InvoiceNo, x => SelectedSchema == null || !Number.IsValidNumber(x, SelectedSchema.NumberType, SelectedSchema.NumberMinLength), "Brak lub nieprawidłowy format numeru faktury do paragonu"))
 					Validate(() => InvoiceNo, x => _storeService.ExistInvoiceToReceipt(new Number(x, NumberPrefix), Global.IdCompany), "Faktury do paragonu o podanym numerze już istnieje");
 
 			if (page == 1)
