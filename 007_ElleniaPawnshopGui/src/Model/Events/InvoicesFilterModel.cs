@@ -225,6 +225,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 				DocType = DocType,
 				VatType = VatType,
 				PaymentForm = PaymentForm,
+				OperationType = OperationType,
+				DeliveryKind = DeliveryKind,
 				FromDate = FromDate,
 				ToDate = ToDate,
 				Customer = Customer,
