@@ -133,6 +133,12 @@ namespace Ellenia.Pawnshop.Gui.Model.FiscalPrinter {
                 Status = String.Format("Połączono z: {0}", printerType);
 
             } catch (Exception ex) {
+                if (_printer != null) {
+                    try {
+                        _printer.Dispose();
+                    } catch (Exception) {
+                    }
+                }
                 _printer = null;
                 Status = ex.Message;
             }
@@ -333,7 +339,7 @@ namespace Ellenia.Pawnshop.Gui.Model.FiscalPrinter {
             try {
                 // The port is stored as the key of the matching setting item, not as the port
                 // name.
-                if (_comPortSetting.ToString() != PortName) {
+                if (_comPortSetting.ToString() != PortName && _comPortSetting.Items.Any(x => x.Value == PortName)) {
                     var portNo = _comPortSetting.Items.FirstOrDefault(x => x.Value == PortName);
                     _comPortSetting.IntValue = portNo.Key;
 
