@@ -122,6 +122,9 @@ namespace Ellenia.Pawnshop.Gui.Model
 				OnPropertyChanged(() => ChargesRateLabel);
 				OnPropertyChanged(() => SecondCustomerVisible);
 				OnPropertyChanged(() => CanPrintLabel);
+				OnPropertyChanged(() => OtherCostsLabel);
+				OnPropertyChanged(() => OtherCostsLabelTooltip);
+				OnPropertyChanged(() => ShowSaleData);
 
 				if (value != null)
 				{
