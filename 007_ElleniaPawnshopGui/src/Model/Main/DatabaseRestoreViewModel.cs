@@ -22,6 +22,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Main
 	{
 		private string _backupFile;
 		private string _archiveFile;
+		private Timer _restoreTimer;
 		public bool Confirmation
 		{
 			get;
@@ -89,7 +90,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Main
 			base.OperationStarted = true;
 			// One-shot timer: fires once after 1000 ms (period -1), so the restore runs off the UI
 			// thread and the dialog can first show the started state.
-			new Timer(delegate(object x)
+			this._restoreTimer = new Timer(delegate(object x)
 			{
 				Task task = new Task(delegate
 				{
