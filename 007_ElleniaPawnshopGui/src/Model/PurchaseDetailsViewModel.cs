@@ -570,8 +570,8 @@ namespace Ellenia.Pawnshop.Gui.Model
 					return;
 				}
 
-				var contractEvent = ContractHistory.Events.Last();
-				if (contractEvent is Sale)
+				var contractEvent = ContractHistory.Events.OfType<Sale>().LastOrDefault();
+				if (contractEvent != null)
 				{
 					var invoice = (contractEvent as Sale).Invoice;
 					MessageBox.ShowMessage($"Uwaga! Z umową związany jest dokument sprzedaży o numerze: " +
