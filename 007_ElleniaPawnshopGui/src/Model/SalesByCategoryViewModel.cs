@@ -96,6 +96,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         protected override void OnInitialize()
         {
             _statisticsService = Ellenia.Core.Services.Model.ServiceLocator.GetService<IStatisticsService>();
+            base.OnInitialize();
         }
 
 		/// <summary>
