@@ -207,7 +207,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                         {
                             if (!MessageBox.ShowQuestion("Dokument o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
                             {
-                                Validate(() => ReceiptNo, x => false, "Dokument o podanym numerze już istnieje");
+                                Validate(() => ReceiptNo, x => true, "Dokument o podanym numerze już istnieje");
                             }
 
                             ReceiptNo = _storeService.GetNextStoreReceiptNo(Date, SelectedSchema.NumberType, NumberPrefix, Global.IdCompany).ToShortString();
@@ -593,7 +593,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                     }
 
                     var model = new StoreListViewModel();
-                    if (model.Show(found, false, 1, number))
+                    if (model.Show(found, false, IdStore, number))
                     {
                         foreach (var id in model.ThingIds)
                         {
@@ -612,7 +612,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
         /// </summary>
         private void AddThing(Thing item)
         {
-            var model = new ThingViewModel(item, SelectedSchema.AllPieces);
+            var model = new ThingViewModel(item, SelectedSchema != null && SelectedSchema.AllPieces);
             if (!item.AlienationValue.HasValue)
             {
                 var history = _eventsService.GetLoanHistory(item.Contract.Id);
@@ -647,6 +647,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
             Things.Add(model);
             // Subscribed after the model is added, so Summary always finds it in Things.
             model.SaleValueChanged += (a, b) => Summary(a as ThingViewModel);
+            Summary(model);
         }
 
         /// <summary>
