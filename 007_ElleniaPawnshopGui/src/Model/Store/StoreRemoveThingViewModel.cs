@@ -217,7 +217,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                     return Things.Any(y => y.Thing.Contract.Date > x);
                 }, "Data wydania nie może być wcześniejsza od daty nabycia towarów");
 
-                if (Validate(() => ReceiptNo, x => !Number.IsValidNumber(x, SelectedSchema.NumberType), 
+                if (SelectedSchema != null && Validate(() => ReceiptNo, x => !Number.IsValidNumber(x, SelectedSchema.NumberType), 
                     "Nieprawidłowy format numeru dokumentu magazynowego"))
                 {
                     // The format check passed, so the number is checked against existing receipts
