@@ -192,7 +192,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 				}
 				else
 				{
-					result = (decimal)0.9 * (Model.Item.Thing.Auction1?.StartingPrice ?? 0);
+					result = (decimal)0.9 * (Model.Auction1.StartingPrice ?? 0);
 				}
 
 				return result;
