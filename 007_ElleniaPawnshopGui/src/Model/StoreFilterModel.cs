@@ -362,9 +362,9 @@ namespace Ellenia.Pawnshop.Gui.Model
             if (Auction.SelectedItems.Any())
             {
                 // Each selected auction id is wrapped in semicolons and the ids are joined with
-                // "|". For ids 3 and 7 the pattern is ";3;|7;". The same pattern is checked
+                // "|". For ids 3 and 7 the pattern is ";3;|;7;". The same pattern is checked
                 // against all three auction columns.
-                var str = ';' + string.Join(";|", Auction.SelectedItems.Select(x => x.Id)) + ';';
+                var str = ';' + string.Join(";|;", Auction.SelectedItems.Select(x => x.Id)) + ';';
                 criteria.Add(Expression.Or(Expression.Or(Expression.MultiLike("Auctions1", str), Expression.MultiLike("Auctions2", str)), Expression.MultiLike("Auctions3", str)));
                 CriterionDescription += string.Format("  Aukcje: {0}", Auction.Display);
             }
@@ -372,8 +372,8 @@ namespace Ellenia.Pawnshop.Gui.Model
             if (ThingParameters.SelectedItems.Any())
             {
                 // Selected parameters use the same pattern as auctions. For ids 2 and 5 the
-                // pattern is ";2;|5;".
-                criteria.Add(Expression.MultiLike("Parameters", ';' + string.Join(";|", ThingParameters.SelectedItems.Select(x => x.Id)) + ';'));
+                // pattern is ";2;|;5;".
+                criteria.Add(Expression.MultiLike("Parameters", ';' + string.Join(";|;", ThingParameters.SelectedItems.Select(x => x.Id)) + ';'));
                 CriterionDescription += string.Format("  Parametry towaru: {0}", ThingParameters.Display);
             }
 
