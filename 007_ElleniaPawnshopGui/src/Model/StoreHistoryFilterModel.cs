@@ -413,11 +413,11 @@ namespace Ellenia.Pawnshop.Gui.Model
             if (ThingParameters.SelectedItems.Any())
             {
                 // Each selected parameter id is wrapped in semicolons and the ids are joined with
-                // ";|". For example, ids 3 and 7 give ";3;|7;" and a single id 3 gives ";3;".
+                // ";|;". For example, ids 3 and 7 give ";3;|;7;" and a single id 3 gives ";3;".
                 criterions.Add(
                     Expression.MultiLike(
                         "Parameters",
-                        string.Concat(";", string.Join(";|", ThingParameters.SelectedItems.Select(x => x.Id)), ";")));
+                        string.Concat(";", string.Join(";|;", ThingParameters.SelectedItems.Select(x => x.Id)), ";")));
                 CriterionDescription += string.Format(
                     "  Parametry towaru: {0}",
                     ThingParameters.Display);
