@@ -92,7 +92,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
                if (newPath != BackupDataPath)
                {
-                   string fileName = "Settings.config";
+                   string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.config");
                    try
                    {
                        var nodeName = "backups_path";
@@ -150,7 +150,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
                if (newPath != ExportDataPath)
                {
-                   string fileName = "Settings.config";
+                   string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.config");
                    try
                    {
                        var nodeName = "exports_path";
