@@ -175,7 +175,7 @@ namespace Ellenia.Pawnshop.Gui.Reports
                 parameters.Add("cen_adres_koresp", pawnshop.Main.Address.AddressWithPostCode2Lines);
                 parameters.Add("cen_adr_msc", pawnshop.Main.Address.City);
                 parameters.Add("cen_adr_ulica", pawnshop.Main.Address.Street);
-                parameters.Add("cen_adr_nr", pawnshop.Main.Address.HouseNo);
+                parameters.Add("cen_adr_nr", pawnshop.Main.Address.Number);
                 parameters.Add("cen_adr_nr_d", pawnshop.Main.Address.HouseNo);
                 parameters.Add("cen_adr_lok", pawnshop.Main.Address.ApartmentNo);
                 parameters.Add("cen_adr_kod", pawnshop.Main.Address.PostCode);
