@@ -78,7 +78,7 @@ namespace Ellenia.Pawnshop.Services
 		{
 			// Restore and drop run from master because the target database cannot be the current
 			// database of the connection.
-			var connection = Regex.Replace(_connectionString, @"Initial Catalog=(.*?;)", "Initial Catalog=master;", RegexOptions.IgnoreCase);
+			var connection = Regex.Replace(_connectionString, @"Initial Catalog=[^;]*", "Initial Catalog=master", RegexOptions.IgnoreCase);
 
 			using (var context = new DataContext(connection))
 			{
