@@ -75,6 +75,7 @@ namespace Ellenia.Pawnshop.Services
         protected virtual ICriteria BuildFilterCriteria(CrtieriaType op, IList<Model.Criteria.ICriterion> filterCriteria, ICriteria criteria)
         {
             // utworzenie wyrażeń filtrujących
+            Dictionary<string, ICriteria> subCriteria = new Dictionary<string, ICriteria>();
             if (filterCriteria != null)
                 foreach (Model.Criteria.ICriterion c in filterCriteria)
                 {
@@ -88,11 +89,20 @@ namespace Ellenia.Pawnshop.Services
 
                         if (dot > 0)
                         {
-                            // Only Eq and Like are cloned; for other operators the clone is null
-                            // and CriteriaBuilder.Create then throws.
+                            // Only Eq and Like are cloned; other operators are added on the root
+                            // and resolved through the association alias.
+                            string path = se.PropertyName.Substring(0, dot);
+                            ICriteria sub;
+                            if (!subCriteria.TryGetValue(path, out sub))
+                            {
+                                sub = criteria.CreateCriteria(path, path);
+                                subCriteria[path] = sub;
+                            }
                             Model.Criteria.SimpleExpression seSub = SubCriterionClone(se);
-                            criteria.CreateCriteria(se.PropertyName.Substring(0, dot)).
-                                Add(CriteriaBuilder.Create(seSub));
+                            if (seSub != null)
+                                sub.Add(CriteriaBuilder.Create(seSub));
+                            else
+                                criteria.Add(CriteriaBuilder.Create(c));
                         }
                         else
                             criteria.Add(CriteriaBuilder.Create(c));
