@@ -50,7 +50,7 @@ namespace Ellenia.Pawnshop.Services
 
 		void CreateDatabase()
 		{
-			var connection = Regex.Replace(_connectionString, @"Initial Catalog=(.*?;)", "Initial Catalog=master;", RegexOptions.IgnoreCase);
+			var connection = new SqlConnectionStringBuilder(_connectionString) { InitialCatalog = "master" }.ConnectionString;
 
 			using (var context = new DataContext(connection))
 			{
