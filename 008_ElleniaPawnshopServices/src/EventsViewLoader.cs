@@ -255,7 +255,7 @@ namespace Ellenia.Pawnshop.Services
 		{
 			// Without a Date filter this returns null because the select yields DateTime? values,
 			// which leaves the date bound off in GetLastBalance.
-			return GetFilter().OfType<SimpleExpression>().Where(x => x.PropertyName == "Date").Select(x => Convert.ToDateTime(x.Value)).FirstOrDefault();
+			return GetFilter().OfType<SimpleExpression>().Where(x => x.PropertyName == "Date").Select(x => (DateTime?)Convert.ToDateTime(x.Value)).FirstOrDefault();
 		}
 	}
 }
