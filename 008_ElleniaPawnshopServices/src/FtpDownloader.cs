@@ -76,7 +76,15 @@ namespace Ellenia.Pawnshop.Services
 
                         while (offset < result.Length)
                         {
-                            offset += binaryStream.Read(result, offset, result.Length - offset);
+                            var read = binaryStream.Read(result, offset, result.Length - offset);
+
+                            if (read == 0)
+                            {
+                                Array.Resize(ref result, offset);
+                                break;
+                            }
+
+                            offset += read;
                         }
 
                         binaryStream.Close();
