@@ -250,10 +250,12 @@ namespace Ellenia.Pawnshop.Services
                 // For example, 7 March gives "__0307%". The pattern does not filter by company, so
                 // customers of every company are counted.
                 var day = String.Format("__{0:00}{1:00}%", date.Month, date.Day);
+                // Customers born from 2000 on carry the month increased by 20.
+                var day2000 = String.Format("__{0:00}{1:00}%", date.Month + 20, date.Day);
 
                 var crit = session.CreateCriteria<Customer>();
 
-                crit.Add(Expression.Like("Pesel", day));
+                crit.Add(Restrictions.Or(Expression.Like("Pesel", day), Expression.Like("Pesel", day2000)));
 
 
                 crit.SetProjection(Projections.RowCount());
