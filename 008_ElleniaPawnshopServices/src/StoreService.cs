@@ -874,9 +874,8 @@ namespace Ellenia.Pawnshop.Services
 
                         foreach (var sale in record.Sales)
                         {
-                            // Every iteration reads the contract of the first sale line, not of
-                            // the current sale.
-                            var contract = session.Get<Contract>(record.Sales.First().IdContract);
+                            // Every iteration reads the contract of the current sale line.
+                            var contract = session.Get<Contract>(sale.IdContract);
                             if (contract is Purchase && (contract as Purchase).Type.IsOneOf(2, 4))
                             {
                                 // Purchase types 2 and 4 toggle between 1 and 7. A standalone
