@@ -149,7 +149,7 @@ namespace Ellenia.Pawnshop.Service.Model.Reports
                                 { "kli_parametr5", customizedDescription.Parameter5 },
                                 { "kli_skrot", item.Loan.Customer.CustomerCode() },
                                 { "kli_podpis", GetSignature(item.Loan.Customer) },
-                                { "barcode", _settings.BarCodeForContracts ? item.Loan.ContractNo.ToString().ToCode128() : null }
+                                { "barcode", _settings.BarCodeForContracts && item.Loan.ContractNo != null ? item.Loan.ContractNo.ToString().ToCode128() : null }
                             };
 
             // A second borrower is optional; without one the "kli2_" placeholders are never added,
