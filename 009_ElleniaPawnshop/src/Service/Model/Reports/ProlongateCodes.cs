@@ -31,7 +31,7 @@ namespace Ellenia.Pawnshop.Service.Model.Reports
         /// <returns></returns>
         protected override IDictionary<string, object> GetCodes(Prolongate item)
         {
-            // Unlike LoanCodes, the initial fee rate always prints with "%", even when the "zł"
+            // The initial fee rate prints with "%", except when the "zł"
             // unit is chosen for fee type 1.
             return new Dictionary<string, object>
                        {
@@ -41,7 +41,7 @@ namespace Ellenia.Pawnshop.Service.Model.Reports
                            { "opis", item.Description },
                            { "oplaty", item.Costs },
                            { "do_splaty", item.Total },
-                           { "opl_manip_st", item.InitialFeeRate.ToString("0.00") + "%" },
+                           { "opl_manip_st", item.InitialFeeType == 1 ? item.InitialFeeRate.ToString("N2") : item.InitialFeeRate.ToString("0.00") + "%" },
                            { "opl_manip_st1", item.InitialFeeType == 1 ? "zł" : "kwoty pożyczki" },
                            { "opl_manip", item.InitialFee },
                            { "opl_dod", item.Charges },
