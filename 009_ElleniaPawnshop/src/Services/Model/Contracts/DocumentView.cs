@@ -22,8 +22,8 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         public string Title { get { return _title; } }
 
         /// <summary>
-        /// Two views equal when event, document and type all match; GetHashCode stays per-instance,
-        /// so equal views can hash differently.
+        /// Two views equal when event, document and type all match; GetHashCode uses the same fields,
+        /// so equal views hash alike.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -33,7 +33,14 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + this.IdEvent;
+                hash = hash * 31 + this.IdDocument;
+                hash = hash * 31 + this.Type;
+                return hash;
+            }
         }
     }
 }
