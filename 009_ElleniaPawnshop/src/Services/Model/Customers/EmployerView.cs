@@ -26,8 +26,8 @@ namespace Ellenia.Pawnshop.Services.Model.Customers
         }
 
         /// <summary>
-        /// Equality compares name and address, but GetHashCode stays per-instance, so equal objects
-        /// can hash differently and hashed collections will not treat them as duplicates.
+        /// Equality compares name and address, and GetHashCode is derived from the same fields, so equal objects
+        /// hash alike and hashed collections treat them as duplicates.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -37,7 +37,10 @@ namespace Ellenia.Pawnshop.Services.Model.Customers
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                return ((EmployerName != null ? EmployerName.GetHashCode() : 0) * 397) ^ (EmployerAddress != null ? EmployerAddress.GetHashCode() : 0);
+            }
         }
     }
 }
