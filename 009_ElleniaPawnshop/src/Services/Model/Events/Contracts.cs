@@ -581,15 +581,15 @@ namespace Ellenia.Pawnshop.Services.Model.Events
 		/// <summary>
 		/// Общо разходи с ДДС.
 		/// </summary>
-		public decimal? TotalCosts { get { return FixedCosts + Charges + InitialFee + Interest + LatePayment; } }
+		public decimal? TotalCosts { get { return Sum(FixedCostsNet, FixedCostsVat, ChargesNet, ChargesVat, InitialFeeNet, InitialFeeVat, InterestNet, InterestVat, LatePaymentFeeNet, LatePaymentFeeVat); } }
 		/// <summary>
 		/// Общо разходи - нето.
 		/// </summary>
-		public decimal? TotalCostsNet { get { return FixedCostsNet + ChargesNet + InitialFeeNet + InterestNet + LatePaymentFeeNet; } }
+		public decimal? TotalCostsNet { get { return Sum(FixedCostsNet, ChargesNet, InitialFeeNet, InterestNet, LatePaymentFeeNet); } }
 		/// <summary>
 		/// Общо разходи - ДДС.
 		/// </summary>
-		public decimal? TotalCostsVat { get { return FixedCostsVat + ChargesVat + InitialFeeVat + InterestVat + LatePaymentFeeVat; } }
+		public decimal? TotalCostsVat { get { return Sum(FixedCostsVat, ChargesVat, InitialFeeVat, InterestVat, LatePaymentFeeVat); } }
 
 		/// <summary>
 		/// Транфер - нето.
