@@ -97,8 +97,8 @@ namespace Ellenia.Pawnshop.Services.Model.Events
                     return this.ChargesRate;
 
                 // The rate is given as a percent per day. For example, 30 / (0.01 × 1000 × 30
-                // days) = 0.1. A zero loan gives 0.
-                return (this.ProlongateLoan == 0M) ? 0M : this.Charges / (0.01M * this.ProlongateLoan * this.Days);
+                // days) = 0.1. A zero loan or no days gives 0.
+                return (this.ProlongateLoan == 0M || this.Days == 0) ? 0M : this.Charges / (0.01M * this.ProlongateLoan * this.Days);
             }
         }
 
