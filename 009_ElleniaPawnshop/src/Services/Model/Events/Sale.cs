@@ -81,7 +81,7 @@ namespace Ellenia.Pawnshop.Services.Model.Events
         public string QuantityAfterCorrectionDesc => Thing.GetQuantityDesc(this.Thing?.Unit ?? 0, QuantityAfterCorrection);
 
         /// <summary>Wartość brutto sprzedażny wg. faktury sprzedaży towaru.</summary>
-        public decimal AlienationValue => Math.Round(this.Quantity * this.Thing.AlienationValue ?? 0, 2, MidpointRounding.AwayFromZero);
+        public decimal AlienationValue => Math.Round(this.Quantity * this.Thing?.AlienationValue ?? 0, 2, MidpointRounding.AwayFromZero);
 
         /// <summary>Wartość marży.</summary>
         /// <remarks>Pole bazy danych - Sales.Profit</remarks>
@@ -126,9 +126,9 @@ namespace Ellenia.Pawnshop.Services.Model.Events
         /// <returns>Opis zdarzenia.</returns>
         public override string ToString()
         {
-            // The due date is added only when the item's contract is a Loan. This line reads
-            // Thing.Contract, so Thing must be set.
-            var l = this.Thing.Contract as Loan;
+            // The due date is added only when the item's contract is a Loan. With no item there
+            // is no due date.
+            var l = this.Thing?.Contract as Loan;
 	        var due = l != null ? $", termin rozliczenia: {l?.RefundDate:d}" : null;
             // A correction takes priority over a redemption; with no invoice the text is a plain
             // sale.
@@ -136,7 +136,7 @@ namespace Ellenia.Pawnshop.Services.Model.Events
 
 	        // The amount shown is the unit Amount, not GrossValue, so quantity is reflected only
 	        // through QuantityDesc.
-	        return $"{cor} towaru: '{Thing.Description}' {QuantityDesc} na kwotę: {Amount:C}{due}";
+	        return $"{cor} towaru: '{Thing?.Description}' {QuantityDesc} na kwotę: {Amount:C}{due}";
         }
     }
 }
