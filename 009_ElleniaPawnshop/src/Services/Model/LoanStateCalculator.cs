@@ -491,9 +491,9 @@ namespace Ellenia.Pawnshop.Services.Model
 				if (countType == 0)
 				{
 					var onMonthDue = loan.Date.AddMonths(i);
-					// Moves to dayOfDue within the month after AddMonths. The offset is limited by
+					// Moves to dayOfDue within the month after AddMonths. The due day is limited by
 					// the days in that month.
-					day = onMonthDue.AddDays(Math.Min(DateTime.DaysInMonth(onMonthDue.Year, onMonthDue.Month), dayOfDue - onMonthDue.Day));
+					day = onMonthDue.AddDays(Math.Min(DateTime.DaysInMonth(onMonthDue.Year, onMonthDue.Month), dayOfDue) - onMonthDue.Day);
 				}
 				else
 				{
