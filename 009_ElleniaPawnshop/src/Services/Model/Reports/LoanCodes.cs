@@ -212,11 +212,11 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
         private decimal CalculateOverdueOnDay(LoanHistory item, int days)
         {
             // If the limit or fee is null, the lifted multiplication is null and "?? 0" yields 0.
-            // The minimum then becomes 0, not the amount due.
-            var calc1 = item.State.Total.Due * (1 + 0.01m * item.Loan.Limits.PawnsLatePaymentFee ?? 0);
+            // That projection then equals the amount due.
+            var calc1 = item.State.Total.Due * (1 + (0.01m * item.Loan.Limits.PawnsLatePaymentFee ?? 0));
             // Fee type 0 is applied once, whatever the number of days. Any other type is
             // multiplied by the day count.
-            var calc2 = item.State.Total.Due * (1 + 0.01m * item.Loan.PawnsLatePaymentFee * (item.Loan.PawnsLatePaymentFeeType == 0 ? 1 : days) ?? 0);
+            var calc2 = item.State.Total.Due * (1 + (0.01m * item.Loan.PawnsLatePaymentFee * (item.Loan.PawnsLatePaymentFeeType == 0 ? 1 : days) ?? 0));
             return Math.Min(calc1, calc2);
         }
 
