@@ -22,9 +22,9 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
 
         protected override IDictionary<string, object> GetCodes(LoanHistory item)
         {
-            // With the setting on, all 101 days are computed. Otherwise only days up to Loan.Days
+            // With the setting off, all 101 days are computed. Otherwise only days up to Loan.Days
             // are computed; with 30 days, keys "0".."30" hold amounts and "31".."100" hold "-".
-            var skipCharges = _settings.SkipChargesSimulationAfterDueDate ? 100 : item.Loan.Days;
+            var skipCharges = _settings.SkipChargesSimulationAfterDueDate ? item.Loan.Days : 100;
             var calculator = new LoanStateCalculator(_settings);
             var result = new Dictionary<string, object>();
 
