@@ -29,7 +29,7 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
                 {"opis", item.Description},
                 {"oplaty", item.Costs},
                 {"do_splaty", item.Total},
-                {"opl_manip_st", item.InitialFeeRate.ToString("0.00") + "%" },
+                {"opl_manip_st", item.InitialFeeType == 1 ? item.InitialFeeRate.ToString("N2") : item.InitialFeeRate.ToString("0.00") + "%" },
                 {"opl_manip_st1", item.InitialFeeType == 1 ? "zł" : "kwoty pożyczki" },
                 {"opl_manip", item.InitialFee},
                 {"opl_dod", item.Charges},
