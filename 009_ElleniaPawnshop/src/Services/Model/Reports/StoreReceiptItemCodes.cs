@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Extensions;
@@ -85,8 +86,8 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
         }
 
         /// <summary>
-        /// Matching uses a substring test on the parameter text, so an id of 1 also matches a
-        /// stored "12"; every parameter whose id appears anywhere is listed.
+        /// Matching compares whole numeric ids taken from the parameter text, so an id of 1 does
+        /// not match a stored "12"; every parameter whose id appears is listed.
         /// </summary>
         private string GetParameters(Thing item)
         {
@@ -94,7 +95,8 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
             {
                 return null;
             }
-            return Join(", ", _thingParameters.Where(x => item.Parameters.Contains($"{x.Id}")).Select(x => x.Description ?? "").ToArray());
+            var ids = Regex.Split(item.Parameters, @"\D+");
+            return Join(", ", _thingParameters.Where(x => ids.Contains($"{x.Id}")).Select(x => x.Description ?? "").ToArray());
         }
 
         /// <summary>
