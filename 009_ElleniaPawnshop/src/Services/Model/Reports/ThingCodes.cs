@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Ellenia.Core.Service.Model.Reports;
 using Ellenia.Core.Services.Model;
 using Ellenia.Core.Services.Model.Extensions;
@@ -166,7 +167,8 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
             {
                 return null;
             }
-            return Join(", ", _thingParameters.Where(x => item.Parameters.Contains($"{x.Id}")).Select(x => x.Description ?? "").ToArray());
+            var ids = Regex.Split(item.Parameters, @"\D+");
+            return Join(", ", _thingParameters.Where(x => ids.Contains($"{x.Id}")).Select(x => x.Description ?? "").ToArray());
         }
 
         private string GetBarcode(string barcode)
