@@ -104,10 +104,10 @@ namespace Ellenia.Pawnshop.Services.Model
         {
             get
             {
-                // The 50 is never returned: TryParse overwrites it with 0 when Parameters is not a
-                // number.
+                // The 50 is returned when Parameters is not a number.
                 int i = 50;
-                int.TryParse(Parameters, out i);
+                if (!int.TryParse(Parameters, out i))
+                    i = 50;
                 return i;
             }
         }
