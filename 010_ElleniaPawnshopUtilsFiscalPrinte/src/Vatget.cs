@@ -1,6 +1,7 @@
 namespace Ellenia.Pawnshop.Utils.FiscalPrinter
 {
     using System;
+    using System.Globalization;
 
     using DQ = Ellenia.Core.Gui.FiscalPrinter;
 
@@ -21,9 +22,9 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
                 {
                     case "101": return null;
                     case "100": return -1;
-                    // Parsing uses the current culture, so a separator that differs from it throws
-                    // a FormatException.
-                    default: return decimal.Parse(x);
+                    // A comma is read as the decimal point and parsing uses the invariant
+                    // culture, so the result does not depend on the current culture's separator.
+                    default: return decimal.Parse(x.Replace(',', '.'), CultureInfo.InvariantCulture);
                 }
             };
 
