@@ -1,6 +1,7 @@
 namespace Ellenia.Pawnshop.Utils.FiscalPrinter
 {
     using System;
+    using System.Globalization;
 
     using DQ = Ellenia.Core.Gui.FiscalPrinter;
 
@@ -17,9 +18,9 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
             { 
                 if (!x.HasValue)
                     return "101";
-                // "N2" gives two decimals, e.g. 23 becomes "23.00" in an invariant-style culture;
-                // its group and decimal separators follow the current culture.
-                return x.Value < 0 ? "100" : x.Value.ToString("N2");
+                // "N2" gives two decimals, e.g. 23 becomes "23.00";
+                // its group and decimal separators follow the invariant culture.
+                return x.Value < 0 ? "100" : x.Value.ToString("N2", CultureInfo.InvariantCulture);
             };
             return new Parameter[]
             {
