@@ -34,6 +34,9 @@ namespace RalleLio.WPF.Controls {
     /// </summary>
         public const string ContentName = "Content";
 
+        private Brush normalCheckMarkBrush;
+        private bool synchronizingCheckMarkBrush;
+
     #endregion
         #region Dependency properties
 
@@ -73,6 +76,8 @@ namespace RalleLio.WPF.Controls {
 
         private static void CheckMarkBrushPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e) {
             CheckBox senderControl = d as CheckBox;
+            if (senderControl != null && !senderControl.synchronizingCheckMarkBrush)
+                senderControl.normalCheckMarkBrush = (Brush)e.NewValue;
         }
 
     /// <summary>
@@ -396,18 +401,25 @@ namespace RalleLio.WPF.Controls {
 
         /// <summary>
         /// The tests run in order and each later match overwrites the earlier one, so disabled
-        /// beats highlight, which beats pressed or checked. When none matches, CheckMarkBrush keeps
-        /// its last value. Example: a checked box under the mouse shows CheckMarkBrushHighlight.
+        /// beats highlight, which beats pressed or checked. When none matches, CheckMarkBrush returns
+        /// to its normal value. Example: a checked box under the mouse shows CheckMarkBrushHighlight.
         /// </summary>
         protected virtual void SynchronizeCheckMarkBrushs() {
+            Brush brush = this.normalCheckMarkBrush;
             if (this.IsPressed || this.IsChecked == true) {
-                this.CheckMarkBrush = this.CheckMarkBrushPressed;
+                brush = this.CheckMarkBrushPressed;
             }
             if (this.IsMouseOver) {
-                this.CheckMarkBrush = this.CheckMarkBrushHighlight;
+                brush = this.CheckMarkBrushHighlight;
             }
             if (!this.IsEnabled) {
-                this.CheckMarkBrush = this.CheckMarkBrushDisabled;
+                brush = this.CheckMarkBrushDisabled;
+            }
+            this.synchronizingCheckMarkBrush = true;
+            try {
+                this.CheckMarkBrush = brush;
+            } finally {
+                this.synchronizingCheckMarkBrush = false;
             }
         }
 
