@@ -171,9 +171,9 @@ namespace RalleLio.WPF.Controls
             base.OnKeyDown(e);
             if (e.Key == Key.Space)
             {
-                // SelectedItem is a CheckedListBoxItem only when items are their own containers.
-                // For plain data items the cast gives null and Space does nothing.
-                CheckedListBoxItem selectedItem = SelectedItem as CheckedListBoxItem;
+                // The container of SelectedItem is looked up, so plain data items are toggled too.
+                // Items that are their own containers map to themselves.
+                CheckedListBoxItem selectedItem = this.ItemContainerGenerator.ContainerFromItem(SelectedItem) as CheckedListBoxItem;
                 if (selectedItem != null)
                 {
                     // Only false turns into true. Both true and the null (indeterminate) state
