@@ -128,7 +128,7 @@ namespace RalleLio.WPF.Controls
             // The previous click's index is compared before the base handler runs, because that
             // handler is what changes the selection.
             selectionChanged = false;
-            if (checkedListBox != null && selectedIndex != checkedListBox.SelectedIndex)
+            if (checkedListBox != null && (selectedIndex != checkedListBox.SelectedIndex || !IsSelected))
             {
                 selectionChanged = true;
             }
@@ -179,7 +179,7 @@ namespace RalleLio.WPF.Controls
                 IsChecked = true;
                 return;
             }
-            if (IsChecked.Value)
+            if (IsChecked != false)
             {
                 IsChecked = false;
             }
@@ -287,6 +287,7 @@ namespace RalleLio.WPF.Controls
                 checkBox.IsThreeState = IsThreeState;
                 checkBox.Checked += checkBox_Checked;
                 checkBox.Unchecked += checkBox_Unchecked;
+                checkBox.Indeterminate += checkBox_Checked;
             }
         }
 
