@@ -43,6 +43,7 @@ namespace RalleLio.WPF.Controls
         private bool isPressed;
         private Grid layout;
         private DateTime closedDateTime;
+        private Button defaultButton;
 
         #endregion //Private Members
 
@@ -512,10 +513,10 @@ namespace RalleLio.WPF.Controls
             Content = null;
 
             // The built-in "Automatic" button is made only when the caller supplied neither header
-            // content nor a template. Once it is assigned to DefaultHeaderContent, later refreshes
-            // keep it, so changes to DefaultColor, DefaultText or DefaultButtonStyle after the
-            // first refresh do not reach the existing button.
-            if (DefaultHeaderContent == null && DefaultHeaderContentTemplate == null)
+            // content nor a template. While DefaultHeaderContent still holds that button, each
+            // refresh rebuilds it, so changes to DefaultColor, DefaultText or DefaultButtonStyle
+            // reach it.
+            if ((DefaultHeaderContent == null || DefaultHeaderContent == defaultButton) && DefaultHeaderContentTemplate == null)
             {
                 Button btn = new Button();
 
@@ -548,6 +549,7 @@ namespace RalleLio.WPF.Controls
                 tb.Margin = new Thickness(2, 0, 0, 0);
                 sp.Children.Add(tb);
 
+                defaultButton = btn;
                 DefaultHeaderContent = btn;
             }
 
