@@ -82,10 +82,13 @@ namespace RalleLio.WPF.Controls
         public static Color FromHtml(string htmlColor)
         {
             Color val = new Color();
-            // Drops the leading "#" and the two alpha digits, so "#80FF8800" becomes "FF8800"; the
-            // "#" is put back next. Input shorter than three characters throws.
-            htmlColor = htmlColor.Substring(3);
-            htmlColor = htmlColor.Insert(0, "#");
+            // An eight-digit "#AARRGGBB" loses the leading "#" and the two alpha digits, so "#80FF8800"
+            // becomes "FF8800"; the "#" is put back next.
+            if (htmlColor.Length == 9 && htmlColor[0] == '#')
+            {
+                htmlColor = htmlColor.Substring(3);
+                htmlColor = htmlColor.Insert(0, "#");
+            }
 
             if (htmlColor.Length > 0 && htmlColor[0] == '#')
             {
