@@ -5,8 +5,8 @@ namespace RalleLio.WPF.Controls
     using System.Windows.Data;
 
     /// <summary>
-    /// Raises DataContextChanged whenever the element's DataContext is pushed through the binding
-    /// that Bind sets up.
+    /// Raises DataContextChanged whenever the element's DataContext changes after Bind is called,
+    /// including changes inherited from a parent.
     /// </summary>
     public class DataContextChangeEventHelper
     {
@@ -41,13 +41,12 @@ namespace RalleLio.WPF.Controls
         }
 
         /// <summary>
-        /// The binding takes the element's local DataContext slot and feeds values back into
-        /// this.DataContext's setter.
+        /// Listens to the element's DataContextChanged event and feeds new values into
+        /// this.DataContext's setter, leaving the element's DataContext inheritance intact.
         /// </summary>
         public void Bind()
         {
-            Binding dataContextBinding = new Binding("DataContext") { Mode = BindingMode.TwoWay, Source = this };
-            this.FrameworkElement.SetBinding(FrameworkElement.DataContextProperty, dataContextBinding);
+            this.FrameworkElement.DataContextChanged += (sender, e) => this.DataContext = e.NewValue;
         }
     }
 }
