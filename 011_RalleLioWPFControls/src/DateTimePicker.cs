@@ -952,6 +952,18 @@ namespace RalleLio.WPF.Controls
                 calendar.SelectionMode = CalendarSelectionMode.SingleDate;
                 calendar.SizeChanged += new SizeChangedEventHandler(Calendar_SizeChanged);
                 calendar.IsTabStop = true;
+                calendar.FirstDayOfWeek = this.FirstDayOfWeek;
+                calendar.IsTodayHighlighted = this.IsTodayHighlighted;
+                calendar.DisplayDateStart = this.DisplayDateStart;
+                calendar.DisplayDateEnd = this.DisplayDateEnd;
+                if (this.CalendarStyle != null && calendar.Style == null)
+                {
+                    calendar.Style = this.CalendarStyle;
+                }
+                if (this.SelectedDate != calendar.SelectedDate)
+                {
+                    calendar.SelectedDate = this.SelectedDate;
+                }
             }
         }
 
