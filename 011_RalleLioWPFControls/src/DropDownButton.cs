@@ -97,9 +97,8 @@ namespace RalleLio.WPF.Controls
         {
 
             DropDownButton button = d as DropDownButton;
-            // Before OnApplyTemplate runs, layout is null and the change is ignored. The new
-            // position is not reapplied when the template later loads, so the template must dock
-            // the default (Right) side itself.
+            // Before OnApplyTemplate runs, layout is null and the change is ignored here.
+            // OnApplyTemplate reapplies the current position once the template loads.
             if (button != null && button.layout != null)
             {
                 switch (button.ButtonPosition)
@@ -285,7 +284,7 @@ namespace RalleLio.WPF.Controls
         {
             // Walks up the visual tree and falls back to the logical parent, so focus inside the
             // popup, which has no visual parent link, still counts as inside this control.
-            DependencyObject o = System.Windows.Input.FocusManager.GetFocusedElement(this) as DependencyObject;
+            DependencyObject o = System.Windows.Input.Keyboard.FocusedElement as DependencyObject;
             while (o != null)
             {
                 if (object.ReferenceEquals(o, this))
@@ -321,6 +320,7 @@ namespace RalleLio.WPF.Controls
             this.popupBorder = this.GetTemplateChild(PopupBorderName) as Border;
             this.GetTemplateChild("PopupBorderChild");
             this.layout = GetTemplateChild(LayoutName) as Grid;
+            OnButtonPositionPropertyChanged(this, new DependencyPropertyChangedEventArgs(ButtonPositionProperty, this.ButtonPosition, this.ButtonPosition));
             // The control always starts closed after a template is applied, even if IsDropDownOpen
             // was set to true earlier.
             IsDropDownOpen = false;
