@@ -92,6 +92,7 @@ namespace RalleLio.WPF.Controls
                 {
                     BitmapImage b = new BitmapImage();
                     b.BeginInit();
+                    b.CacheOption = BitmapCacheOption.OnLoad;
                     // The stream is closed in the finally block after EndInit has consumed it.
                     b.SetValue(BitmapImage.StreamSourceProperty, stream);
                     b.EndInit();
