@@ -220,7 +220,7 @@ namespace RalleLio.WPF.Controls
                                 else
                                 {
                                     if (this.animatedScrollView == null)
-                                        this.scrollView.ScrollToVerticalOffset(scrollView.ViewportHeight - index + 1);
+                                        this.scrollView.ScrollToVerticalOffset(index - scrollView.ViewportHeight + 1);
                                     else
                                     {
                                         if (itemBounds.Top < 0)
