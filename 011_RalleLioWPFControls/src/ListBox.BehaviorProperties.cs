@@ -36,6 +36,10 @@ namespace RalleLio.WPF.Controls
                 // Assumes listboxItems matches Items in count and order, which holds after
                 // FillCollection.
                 ListBoxItem container = this.listboxItems[index] as ListBoxItem;
+                if (container == null)
+                {
+                    continue;
+                }
                 if (!this.collection.Contains((object)container))
                 {
                     container.Visibility = Visibility.Collapsed;
