@@ -81,13 +81,16 @@ namespace RalleLio.WPF.Controls
                 viewSource.SortDescriptions.Add(sortDescription);
                 this.Items.Clear();
 
-                // Items are matched back by text, so duplicate texts resolve to the first item
-                // with that text.
+                // Items are matched back by text, and each matched item is taken out of the
+                // candidates, so duplicate texts resolve to items in their original order.
                 foreach (string text in viewSource.View)
                 {
                     ListBoxItem listBoxItem = GetItemByText(text, nameItemCollection);
                     if (listBoxItem != null)
+                    {
+                        nameItemCollection.Remove(listBoxItem);
                         this.Items.Add(listBoxItem);
+                    }
                 }
             }
             // The caches hold the old item order, so the filter is rebuilt.
