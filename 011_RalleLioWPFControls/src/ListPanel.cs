@@ -319,10 +319,9 @@ namespace RalleLio.WPF.Controls
                 {
                     listPanel.layoutTimer.Start();
                 }
-                // IsAnimating is set even when animations are disabled. In that case no timer runs
-                // to clear it, so every later arrange keeps blending with progress 0, which leaves
-                // items at their old-mode positions.
-                listPanel.isAnimating = true;
+                // IsAnimating is set only when animations are enabled, because only then does a
+                // timer run to clear it.
+                listPanel.isAnimating = listPanel.EnableLayoutAnimations;
                 listPanel.InvalidateMeasure();
                 listPanel.InvalidateArrange();
                 listPanel.UpdateLayout();
@@ -525,9 +524,8 @@ namespace RalleLio.WPF.Controls
                             }
                         }
                     }
-                    // The height counts only columns that actually broke. If every item fits in a
-                    // single column, maxHeight stays 0.
-                    height = maxHeight;
+                    // The height covers the tallest broken column and the last unfinished column.
+                    height = Math.Max(maxHeight, currentVerticalTotalHeight);
                     break;
                 case LayoutModes.HorizontalWrap:
                     height = 1;
@@ -582,6 +580,7 @@ namespace RalleLio.WPF.Controls
                             // width.
                             currentHorizontalTotalWidth += this.ColumnsWidth;
                             currentRowMaxItemHeight = Math.Max(currentRowMaxItemHeight, child.DesiredSize.Height);
+                            width = Math.Max(width, currentHorizontalTotalWidth);
                             if (currentHorizontalTotalWidth + this.ColumnsWidth >= availableSizeLoc.Width)
                             {
                                 height += currentRowMaxItemHeight;
@@ -591,12 +590,14 @@ namespace RalleLio.WPF.Controls
                             }
                             else if (this.Children.IndexOf(child) == this.Children.Count - 1)
                             {
-                                // A final row that never filled up adds only the last child's
-                                // height, not the tallest item in that row.
-                                height += child.DesiredSize.Height;
+                                // A final row that never filled up adds the tallest item in that row.
+                                height += currentRowMaxItemHeight;
+                                currentRowMaxItemHeight = 0;
                             }
                         }
                     }
+                    // A final row that was not yet counted, such as when the last child is hidden.
+                    height += currentRowMaxItemHeight;
                     if (!Double.IsNaN(availableSizeLoc.Width) && !Double.IsInfinity(availableSizeLoc.Width))
                     {
                         if (width > availableSizeLoc.Width)
