@@ -171,7 +171,7 @@ namespace RalleLio.WPF.Controls
 		/// The dependency property which represents the value of the ColorVerticalSpacingProperty
 		/// </summary>
 		public static readonly DependencyProperty ColorVerticalSpacingProperty = DependencyProperty.Register(
-			"ColorverticalSpacing", typeof(Double), typeof(Palette), new PropertyMetadata((Double)0, OnColorVerticalSpacingPropertyChanged));
+			"ColorVerticalSpacing", typeof(Double), typeof(Palette), new PropertyMetadata((Double)0, OnColorVerticalSpacingPropertyChanged));
 
             private static void OnColorVerticalSpacingPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
