@@ -127,16 +127,16 @@ namespace RalleLio.WPF.Controls
             {
                 popupChild = popup.Child as FrameworkElement;
                 // StaysOpen is false so the popup closes itself when the mouse is pressed outside
-                // it; IsDropDownOpen is not updated by that, which the Deactivated and focus
-                // handlers partly make up for.
+                // it; its Closed event then sets IsDropDownOpen to false as well.
                 popup.StaysOpen = false;
+                popup.Closed += (sender, e) => IsDropDownOpen = false;
                 popup.AllowsTransparency = true;
                 popup.MouseDown += new MouseButtonEventHandler(popup_MouseDown);
             }
             // One handler is shared by the control and the drop-down content, so Escape and
             // EditorKeyPressed work the same wherever the key is pressed. Because the popup has
             // its own visual root, keys pressed inside it would not reach this control otherwise.
-            KeyEventHandler keyEvent = (sender, e) => OnKeyDown(e);
+            KeyEventHandler keyEvent = (sender, e) => { if (!object.ReferenceEquals(sender, this)) OnKeyDown(e); };
             KeyDown += keyEvent;
             // The control's own size change also recalculates the drop-down bounds, because an
             // unset DropDownWidth follows this control's ActualWidth.
@@ -204,10 +204,9 @@ namespace RalleLio.WPF.Controls
                 DependencyObject focus = FocusManager.GetFocusedElement(currentWindow) as DependencyObject;
                 if (focus != null)
                 {
-                    // The walk starts at the focused element's first visual child, not the element
-                    // itself. Each step moves one level up the visual tree and stops at the top or
-                    // at the first non-UIElement.
-                    UIElement parent = VisualTreeHelper.GetChild(focus, 0) as UIElement;
+                    // The walk starts at the focused element itself. Each step moves one level up
+                    // the visual tree and stops at the top or at the first non-UIElement.
+                    UIElement parent = focus as UIElement;
                     while (parent != null)
                     {
                         if (parent != null)
@@ -268,7 +267,7 @@ namespace RalleLio.WPF.Controls
             // The focus scope of this control is searched, and the walk climbs the visual tree.
             // Where a visual parent is missing, as at a popup root, it falls back to the logical
             // Parent so content inside the popup is still found to belong to this control.
-            DependencyObject focus = FocusManager.GetFocusedElement(this) as DependencyObject;
+            DependencyObject focus = FocusManager.GetFocusedElement(FocusManager.GetFocusScope(this)) as DependencyObject;
             while (focus != null)
             {
                 if (object.ReferenceEquals(focus, this))
