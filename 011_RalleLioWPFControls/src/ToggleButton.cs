@@ -186,9 +186,9 @@ namespace RalleLio.WPF.Controls
             }
             else
             {
-                // This name is "UnFocused" while the declared template state is "Unfocused";
+                // This name matches the declared template state "Unfocused";
                 // GoToState matches the name as written here.
-                VisualStateManager.GoToState(this, "UnFocused", useTransitions);
+                VisualStateManager.GoToState(this, "Unfocused", useTransitions);
             }
         }
 
