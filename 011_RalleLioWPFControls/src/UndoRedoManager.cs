@@ -21,8 +21,12 @@ namespace RalleLio.WPF.Controls
         /// <param name="state">The state of the editor to save.</param>
         public void SaveChanges(EditorState state)
         {
-            // A save appends after all states, even after an undo, so redo states are kept and the
-            // counter jumps to the end.
+            // A save drops any redo states after the counter, then appends, and the
+            // counter moves to the end.
+            if (states.Count > counter + 1)
+            {
+                states.RemoveRange(counter + 1, states.Count - counter - 1);
+            }
             states.Add(state);
             counter = states.Count - 1;
         }
