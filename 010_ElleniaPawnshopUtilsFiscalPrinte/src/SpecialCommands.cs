@@ -16,7 +16,7 @@ namespace Ellenia.Pawnshop.Utils.FiscalPrinter
                 new Parameter("na", item.GetName(40)),
                 new Parameter("vt", ptuIdx),
                 new Parameter("pr", (int)(100 * item.Price)),
-                new Parameter("il", item.Quantity.ToString("00.000")),
+                new Parameter("il", item.Quantity.ToString("00.000", System.Globalization.CultureInfo.InvariantCulture)),
                 new Parameter("jm", item.Unit),
                 new Parameter("wa", (int)(100 * item.Total)),
                 new Parameter("op", item.GetDesc(40, 35)),
