@@ -310,9 +310,8 @@ namespace Ellenia.Core.Gui.FiscalPrinter
                         return "101";
                     if (x < 0)
                         return "100";
-                    // "N2" follows the current culture, so the decimal and group separators depend
-                    // on the machine's locale.
-                    return x.Value.ToString("N2");
+                    // "N2" with the invariant culture, so the device always sees a dot.
+                    return x.Value.ToString("N2", CultureInfo.InvariantCulture);
                 });
                 SendCommand(
                     string.Format(
