@@ -184,7 +184,7 @@ namespace Ellenia.Core.Gui.Barcode
         {
             /// <summary>
             /// Appends the check digit. Input that is not 12 or 13 digits throws. For example,
-            /// "400638133393" becomes "4006381333937".
+            /// "400638133393" becomes "4006381333931".
             /// </summary>
             public static String StringToBarcode(string value)
             {
@@ -199,8 +199,8 @@ namespace Ellenia.Core.Gui.Barcode
             }
 
             /// <summary>
-            /// Uses only the first 12 digits. Even positions are weighted 3 and odd ones 1, and the
-            /// result is the amount that brings the sum up to a multiple of 10 (sum 83 gives 7).
+            /// Uses only the first 12 digits. Even positions are weighted 1 and odd ones 3, and the
+            /// result is the amount that brings the sum up to a multiple of 10 (sum 89 gives 1).
             /// </summary>
             static int Checksum(String data)
             {
@@ -225,7 +225,7 @@ namespace Ellenia.Core.Gui.Barcode
                 {
                     int value = data[index] - '0';
 
-                    if ((index & 1) ==  1)
+                    if ((index & 1) ==  0)
                     {
                         even += value;
                     }
