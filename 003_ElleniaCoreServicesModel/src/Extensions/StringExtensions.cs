@@ -168,7 +168,7 @@ namespace Ellenia.Core.Services.Model.Extensions
 			if (checksum == -1)
 				throw new Exception("Invalid data length");
 
-			return string.Format("{0}{1}", value, checksum);
+			return string.Format("{0}{1}", value.Substring(0, 12), checksum);
 		}
 
 		private static int Ean13Checksum(string data)
