@@ -103,7 +103,8 @@ namespace Ellenia.Core.Services.Model.Extensions
 			switch (type)
 			{
 				// Inflection depends on the count: 1, then 2–4, then teens. Larger counts go by
-				// their last digit. Counts of exactly 5 fall to the last-digit switch.
+				// their last digit, or as teens when they end in 10–19. Counts of exactly 5 fall to
+				// the last-digit switch.
 				case 1:
 					if (amount == 1)
 						builder += "tysiąc ";
@@ -112,7 +113,7 @@ namespace Ellenia.Core.Services.Model.Extensions
                     else if(amount > 5 && amount < 20)
 						builder += "tysięcy ";
 					else
-						switch (amount%10)
+						switch (amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10)
 						{
 							case 1:
 								builder += "tysięcy ";
@@ -135,7 +136,7 @@ namespace Ellenia.Core.Services.Model.Extensions
 					else if(amount > 5 && amount < 20)
 						builder += "milionów ";
 					else
-						switch (amount%10)
+						switch (amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10)
 						{
 							case 1:
 								builder += "milionów ";
@@ -158,7 +159,7 @@ namespace Ellenia.Core.Services.Model.Extensions
 					else if (amount > 5 && amount < 20)
 						builder += "miliardów ";
 					else
-						switch (amount%10)
+						switch (amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10)
 						{
 							case 1:
 								builder += "miliardów ";
