@@ -38,6 +38,16 @@ namespace Pawnshop.Tests.Server
         }
 
         [Fact]
+        public void ADatabaseWhoseUpdatesKeepNoVersionIsUpdated()
+        {
+            var dataSource = XElement.Load(Path.Combine(_server.Folder, "settings.config")).Element("data_source").Value;
+            using (var context = new DataContext(dataSource))
+                context.ExecuteCommand("UPDATE Updates SET AppVersion = NULL");
+
+            Assert.NotNull(_server.Get<IMaintenanceService>().CheckDatabase(Version, false));
+        }
+
+        [Fact]
         public void AfterTheDropTheNextStartFindsANewDatabaseToConfigure()
         {
             var companies = _server.Get<ICompanyService>();
