@@ -226,7 +226,7 @@ namespace Pawnshop.Tests.Server
             var name = Unique("Kowalska");
             customers.ImportData(new List<Customer>
             {
-                new Customer { Name = name + " Ewa", Pesel = "90020254321", Address = new Address { City = "Gdańsk" } },
+                new Customer { Name = name + " Ewa", FamilyName = "Nowak", Pesel = "90020254321", Address = new Address { City = "Gdańsk" } },
                 new Customer { Name = name + " Ola", Address = new Address() }
             });
             var ids = customers.GetCustomerIds(name + "%", null, null);
@@ -236,7 +236,7 @@ namespace Pawnshop.Tests.Server
 
             customers.AnonimizeCustomer(ewa);
             var anonymised = customers.GetCustomer(ewa);
-            Assert.Equal(new[] { "***", "***", "***" }, new[] { anonymised.Name, anonymised.Pesel, anonymised.Address.City });
+            Assert.Equal(new[] { "***", "***", "***", "***" }, new[] { anonymised.Name, anonymised.FamilyName, anonymised.Pesel, anonymised.Address.City });
 
             Assert.True(customers.CanDeleteCustomer(ola));
             customers.DeleteCustomer(ola);
