@@ -169,15 +169,15 @@ namespace Ellenia.Pawnshop.Services.Model.Config
         }
 
         /// <summary>
-        /// TryParse sets the result to 0 on failure, so the 50 default is lost whenever Parameters
-        /// is missing or not a number.
+        /// The 50 default is returned whenever Parameters is missing or not a number.
         /// </summary>
         public int MaxLength
         {
             get
             {
                 int value = 50;
-                int.TryParse(Parameters, out value);
+                if (!int.TryParse(Parameters, out value))
+                    value = 50;
                 return value;
             }
         }
