@@ -137,7 +137,7 @@ namespace Ellenia.Pawnshop.Gui.Reports
 				{ "kli_parametr5", des.Parameter5 },
 				{ "kli_skrot", item.Loan.Customer.CustomerCode() },
 				{ "kli_podpis", GetSignature(item.Loan.Customer) },
-				{ "barcode", Global.Settings.BarCodeForContracts ? BarcodeConverter.Code128.StringToBarcode(item.Loan.ContractNo.ToString()) : null },
+				{ "barcode", Global.Settings.BarCodeForContracts && item.Loan.ContractNo != null ? BarcodeConverter.Code128.StringToBarcode(item.Loan.ContractNo.ToString()) : null },
 			};
 
 			// Co-borrower codes are added only when Customer2 is set. Without one, no kli2_ keys

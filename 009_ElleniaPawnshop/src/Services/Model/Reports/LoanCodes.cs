@@ -167,7 +167,7 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
                 {"kli_parametr5", cd.Parameter5 },
                 {"kli_skrot", item.Loan.Customer.CustomerCode() },
                 {"kli_podpis", GetSignature(item.Loan.Customer)},
-                {"barcode", _settings.BarCodeForContracts ? item.Loan.ContractNo.ToString().ToCode128() : null}
+                {"barcode", _settings.BarCodeForContracts ? item.Loan.ContractNo?.ToString().ToCode128() : null}
             }.Concat(customer2 == null ? new Dictionary<string, object>() : new Dictionary<string, object>
             {
                 {"kli2_adres", customer2.Address},
