@@ -81,9 +81,9 @@ namespace Ellenia.Core.Services
         {
             get
             {
-                // Points the same server credentials at master. It only matches when "Initial
-                // Catalog=" is followed by a terminating semicolon.
-                return Regex.Replace(_connectionString, @"Initial Catalog=(.*?;)", "Initial Catalog=master;", RegexOptions.IgnoreCase);
+                // Points the same server credentials at master, also when the catalog is the last
+                // entry without a terminating semicolon.
+                return Regex.Replace(_connectionString, @"Initial Catalog=[^;]*", "Initial Catalog=master", RegexOptions.IgnoreCase);
             }
         }
 

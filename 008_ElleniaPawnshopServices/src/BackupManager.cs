@@ -93,7 +93,7 @@ namespace Ellenia.Pawnshop.Services
 
 		public void DropDatabase()
 		{
-			var connection = Regex.Replace(_connectionString, @"Initial Catalog=(.*?;)", "Initial Catalog=master;", RegexOptions.IgnoreCase);
+			var connection = Regex.Replace(_connectionString, @"Initial Catalog=[^;]*", "Initial Catalog=master", RegexOptions.IgnoreCase);
 
 			using (var context = new DataContext(connection))
 			{

@@ -47,9 +47,9 @@ namespace Ellenia.Pawnshop.Services
 
         private void CreateDatabase()
         {
-            // The non-greedy match needs a semicolon after the catalog name; if the catalog is the
-            // last entry without one, the string is left unchanged.
-            string connectionString = Regex.Replace(_connectionString, @"Initial Catalog=(.*?;)", "Initial Catalog=master;", RegexOptions.IgnoreCase);
+            // The catalog name runs to the next semicolon or the end, so a last entry without one
+            // is swapped too.
+            string connectionString = Regex.Replace(_connectionString, @"Initial Catalog=[^;]*", "Initial Catalog=master", RegexOptions.IgnoreCase);
 
             using(DataContext ctx = new DataContext(connectionString))
             {
@@ -258,7 +258,7 @@ namespace Ellenia.Pawnshop.Services
 
         public void RestoreBackup(string backupFile)
         {
-            string connectionString = Regex.Replace(_connectionString, @"Initial Catalog=(.*?;)", "Initial Catalog=master;", RegexOptions.IgnoreCase);
+            string connectionString = Regex.Replace(_connectionString, @"Initial Catalog=[^;]*", "Initial Catalog=master", RegexOptions.IgnoreCase);
             using (DataContext ctx = new DataContext(connectionString))
             {
                 if (!ctx.DatabaseExists())
@@ -304,7 +304,7 @@ namespace Ellenia.Pawnshop.Services
 
         public void DropDatabase()
         {
-            string connectionString = Regex.Replace(_connectionString, @"Initial Catalog=(.*?;)", "Initial Catalog=master;", RegexOptions.IgnoreCase);
+            string connectionString = Regex.Replace(_connectionString, @"Initial Catalog=[^;]*", "Initial Catalog=master", RegexOptions.IgnoreCase);
             using (DataContext ctx = new DataContext(connectionString))
             {
                 if (!ctx.DatabaseExists())
