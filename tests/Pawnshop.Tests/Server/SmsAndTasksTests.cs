@@ -50,6 +50,22 @@ namespace Pawnshop.Tests.Server
             Assert.EndsWith("(1 umowa)", task.Description);
             Assert.Equal(1, schedules.GetCurrentScheduleCount(point));
         }
+
+        /// <summary>A customer born in 2004 has the month of his PESEL raised by 20.</summary>
+        [Fact]
+        public void StartingActionsRemindOfTheBirthdayOfACustomerBornAfter2000()
+        {
+            var point = SmsAndTasksData.AddPoint(_server);
+            var today = DateTime.Today;
+            _server.Get<ICustomerService>().UpdateCustomer(new Customer { Name = "Nowak Adam", Pesel = string.Format("04{0:00}{1:00}12345", today.Month + 20, today.Day), Address = new Address { City = "Kraków" } });
+            _server.Get<ISettingsService>().UpdateSetting((int)SettingItem.ScheduleCustomerDayOfBirth, ((int)ScheduleDays.Today).ToString(), point, SmsAndTasksData.Admin);
+
+            _server.Get<IMaintenanceService>().StartingActions(point);
+
+            var loader = _server.Get<IScheduleService>().GetDataLoader(typeof(ScheduleView));
+            loader.SetFilter(new List<ICriterion> { Expression.Eq("IdCompany", point) });
+            Assert.StartsWith("Urodziny w dniu: ", Assert.Single(loader.GetDataItems<ScheduleView>(0, 100), x => x.ActionId == 105).Description);
+        }
     }
 
     /// <summary>
