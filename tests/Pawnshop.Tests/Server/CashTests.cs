@@ -67,6 +67,12 @@ namespace Pawnshop.Tests.Server
             Events.UpdateSupplement(NewSupplement(point, 50), NoDocuments);
             Assert.Equal(900, Events.GetLastBalance(point));
             Assert.Equal(Today, Events.GetLastEventDate(point));
+
+            // The totals row counts from the balance record also on a page of its own.
+            var register = Events.GetEventsLoader();
+            register.SetFilter(Expression.Eq("IdCompany", point));
+            var count = register.GetDataCount();
+            Assert.Equal(register.GetDataItems<EventView>(0, count).Last().Supplements, register.GetDataItems<EventView>(count - 1, count).Single().Supplements);
         }
 
         [Fact]
