@@ -932,12 +932,12 @@ namespace Ellenia.Pawnshop.Gui.Model
 					return;
 				}
 
-				var lastEvent = LoanHistory.Events.Last();
-				// A Sale as the last event blocks deletion until its invoice is removed from the
+				var sale = LoanHistory.Events.OfType<Sale>().LastOrDefault();
+				// A Sale among the events blocks deletion until its invoice is removed from the
 				// sales register.
-				if (lastEvent is Sale)
+				if (sale != null)
 				{
-					var invoice = (lastEvent as Sale).Invoice;
+					var invoice = sale.Invoice;
 					MessageBox.ShowMessage($"Uwaga! Z pożyczką związany jest dokument sprzedaży o numerze: \n'{invoice.InvoiceNo}'\n\nJeśli chcesz usunąć pożyczkę musisz wcześniej usunąć ten dokument z rejestru sprzedaży.", false);
 					return;
 				}

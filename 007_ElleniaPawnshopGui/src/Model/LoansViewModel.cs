@@ -418,12 +418,13 @@ namespace Ellenia.Pawnshop.Gui.Model
 				}
 
 				var lastEvent = _contractService.GetLastContractEvent(SelectedItem.Id);
+				var sale = _contractService.GetLoanHistory(SelectedItem.Id).Events.OfType<Sale>().LastOrDefault();
 
-				// A loan whose last event is a sale cannot be deleted until its sales document is
+				// A loan with a sale among its events cannot be deleted until its sales document is
 				// removed from the sales register.
-				if (lastEvent is Sale)
+				if (sale != null)
 				{
-					var invoice = (lastEvent as Sale).Invoice;
+					var invoice = sale.Invoice;
 					MessageBox.ShowMessage(string.Format("Uwaga! Z pożyczką związany jest dokument sprzedaży o numerze: \n'{0}'\n\nJeśli chcesz usunąć pożyczkę musisz wcześniej usunąć ten dokument z rejestru sprzedaży.", invoice.InvoiceNo), false);
 					return;
 				}

@@ -438,11 +438,9 @@ namespace Ellenia.Pawnshop.Gui.Model
                 return;
             }
 
-            Event eve = _contractService.GetLastContractEvent(this.SelectedItem.Id);
-
-            // Deletion stops when the last event is a Sale, because its sales document must be
+            // Deletion stops when a Sale is among the events, because its sales document must be
             // removed from the sales register first.
-            Sale sel = eve as Sale;
+            Sale sel = _contractService.GetPurchaseHistory(this.SelectedItem.Id).Events.OfType<Sale>().LastOrDefault();
             if (sel != null)
             {
                 Invoice invoice = sel.Invoice;
