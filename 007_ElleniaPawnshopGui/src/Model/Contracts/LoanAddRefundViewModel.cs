@@ -75,7 +75,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     if (_eventsService.ExistPaymentNo(new Number(PaymentNo, PaymentNoPrefix), Global.IdCompany))
                     {
                         if (!MessageBox.ShowQuestion("Spłata o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
-                            Validate(() => PaymentNo, x => false, "Spłata o podanym numerze już istnieje");
+                            Validate(() => PaymentNo, x => true, "Spłata o podanym numerze już istnieje");
 
                         PaymentNo = _eventsService.GetNextPaymentNumber(_date, SelectedSchema.NumberType, PaymentNoPrefix, Global.IdCompany).ToShortString();
                     }
@@ -87,7 +87,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     if (_eventsService.ExistRefundNo(new Number(RefundNo, RefundNoPrefix), Global.IdCompany))
                     {
                         if (!MessageBox.ShowQuestion("Zwrot o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
-                            Validate(() => PaymentNo, x => false, "Zwrot o podanym numerze już istnieje");
+                            Validate(() => RefundNo, x => true, "Zwrot o podanym numerze już istnieje");
 
                         RefundNo = _eventsService.GetNextRefundNumber(_date, SelectedSchema.NumberType2, RefundNoPrefix, Global.IdCompany).ToShortString();
                     }

@@ -154,7 +154,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                         {
                             if (!MessageBox.ShowQuestion("Dokument o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
                             {
-                                Validate(() => ContractNo, x => false, "Dokument o podanym numerze już istnieje");
+                                Validate(() => ContractNo, x => true, "Dokument o podanym numerze już istnieje");
                             }
 
                             this.ContractNo = _eventsService.GetNextInternalNumber(this.Date, SelectedSchema.NumberType, this.NumberPrefix, Global.IdCompany).ToShortString();

@@ -131,7 +131,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
 					{
 						if (!MessageBox.ShowQuestion("Dokument o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
 						{
-							Validate(() => ContractNo, x => false, "Dokument o podanym numerze już istnieje");
+							Validate(() => ContractNo, x => true, "Dokument o podanym numerze już istnieje");
 						}
 						// Runs whether or not the user agreed to renumber; on "no", the field is
 						// already marked as duplicate before it is overwritten with the next free

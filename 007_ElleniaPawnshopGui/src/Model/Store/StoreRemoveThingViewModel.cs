@@ -226,7 +226,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                     {
                         if (!MessageBox.ShowQuestion("Dokument o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
                         {
-                            Validate(() => ReceiptNo, x => false, "Dokument o podanym numerze już istnieje");
+                            Validate(() => ReceiptNo, x => true, "Dokument o podanym numerze już istnieje");
                         }
 
                         // The next free number is filled in whether or not the user agreed; on
