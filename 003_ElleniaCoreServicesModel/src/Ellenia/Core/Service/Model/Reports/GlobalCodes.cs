@@ -80,7 +80,7 @@ namespace Ellenia.Core.Service.Model.Reports
 				dict.Add("sie_adres_koresp", mainAddress.AddressWithPostCode2Lines );
 				dict.Add("sie_adr_msc", mainAddress.City);
 				dict.Add("sie_adr_ulica", mainAddress.Street);
-				dict.Add("sie_adr_nr", mainAddress.HouseNo);
+				dict.Add("sie_adr_nr", mainAddress.Number);
 				dict.Add("sie_adr_nr_d", mainAddress.HouseNo);
 				dict.Add("sie_adr_lok", mainAddress.ApartmentNo);
 				dict.Add("sie_adr_kod", mainAddress.PostCode);
@@ -105,7 +105,7 @@ namespace Ellenia.Core.Service.Model.Reports
 				dict.Add("cen_adres_koresp", main.Address.AddressWithPostCode2Lines );
 				dict.Add("cen_adr_msc", main.Address.City);
 				dict.Add("cen_adr_ulica", main.Address.Street);
-				dict.Add("cen_adr_nr", main.Address.HouseNo);
+				dict.Add("cen_adr_nr", main.Address.Number);
 				dict.Add("cen_adr_nr_d", main.Address.HouseNo);
 				dict.Add("cen_adr_lok", main.Address.ApartmentNo);
 				dict.Add("cen_adr_kod", main.Address.PostCode);
