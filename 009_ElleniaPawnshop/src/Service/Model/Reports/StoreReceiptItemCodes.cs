@@ -36,7 +36,7 @@ namespace Ellenia.Pawnshop.Service.Model.Reports
                 { "kwota_zak", thing.AlienationValue },
                 { "wartosc_zak", thing.AlienationValue * item.Quantity },
                 { "cena", thing.Price },
-                { "wartosc", thing.AlienationValue * item.Quantity },
+                { "wartosc", thing.Price * item.Quantity },
                 { "opis_kwota_zak", string.Format("{0} o wartości {1:c}", thing.Description, thing.AlienationValue) },
                 {
                     "kategoria",

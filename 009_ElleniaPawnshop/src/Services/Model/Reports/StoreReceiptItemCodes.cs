@@ -57,7 +57,7 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
                 {"kwota_zak_zl", $"{(int?)thing.AlienationValue}"},
                 {"wartosc_zak", thing.AlienationValue * item.Quantity},
                 {"cena", thing.Price},
-                {"wartosc", thing.AlienationValue * item.Quantity},
+                {"wartosc", thing.Price * item.Quantity},
                 {"opis_kwota_zak", $"{thing.Description} o wartości {thing.AlienationValue:c}"},
                 {"kategoria", _thingCategories.Where(x => x.Id == thing.Category).Select(x => x.Description).FirstOrDefault()},
                 {"ilosc_wyd", Thing.GetQuantityDesc(thing.Unit, item.Quantity)},
