@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using Ellenia.Core.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using Xunit;
@@ -19,6 +21,17 @@ namespace Ellenia.Pawnshop.Services.Model.Tests
             Assert.Equal(10m, codes["um_prowizja_net"]);
             Assert.Equal(2.3m, codes["um_prowizja_vat"]);
             Assert.Equal(12.3m, codes["um_prowizja"]);
+        }
+
+        [Fact]
+        public void AStoreReceiptLineIsWorthItsPriceTimesItsQuantity()
+        {
+            var line = new StoreReceiptItem { Quantity = 2, Thing = new Thing { Price = 150, AlienationValue = 100 } };
+
+            var codes = new StoreReceiptItemCodes(new Settings(), new List<ThingCategory>(), new List<ThingMark>(), new List<ThingParameter>()).GetItemCodes(line);
+
+            Assert.Equal(300m, codes["przed_wartosc"]);
+            Assert.Equal(200m, codes["przed_wartosc_zak"]);
         }
     }
 }
