@@ -731,6 +731,7 @@ namespace RalleLio.WPF.Controls
             popupBorder = this.GetTemplateChild(PopupBorderName) as Border;
             this.GetTemplateChild("PopupBorderChild");
             layout = this.GetTemplateChild(LayoutName) as Grid;
+            OnButtonPositionPropertyChanged(this, new DependencyPropertyChangedEventArgs(ButtonPositionProperty, this.ButtonPosition, this.ButtonPosition));
             // The drop-down starts closed whenever the template is applied, so a template swap
             // cannot leave the popup open.
             this.IsDropDownOpen = false;
@@ -887,7 +888,8 @@ namespace RalleLio.WPF.Controls
         {
             ColorPicker mask = d as ColorPicker;
             // Until the template supplies the Layout grid, a change of ButtonPosition has no
-            // effect on the layout and raises no ButtonPositionChanged.
+            // effect on the layout and raises no ButtonPositionChanged; OnApplyTemplate applies
+            // the current position once the grid is found.
             if (mask != null && mask.layout != null)
             {
                 switch (mask.ButtonPosition)

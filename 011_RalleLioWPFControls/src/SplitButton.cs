@@ -321,6 +321,7 @@ namespace RalleLio.WPF.Controls
             
 
             layout = GetTemplateChild(LayoutName) as Grid;
+            OnSecondaryButtonPositionPropertyChanged(this, new DependencyPropertyChangedEventArgs(SecondaryButtonPositionProperty, SecondaryButtonPosition, SecondaryButtonPosition));
             
             // The drop-down is reset to closed on each template application. The popup and arrow
             // state are only consistent once the new parts are found.
