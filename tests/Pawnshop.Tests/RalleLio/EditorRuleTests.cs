@@ -58,6 +58,18 @@ namespace RalleLio.WPF.Controls.Tests
         }
 
         [Fact]
+        public void SaveAfterUndoDropsTheUndoneStates()
+        {
+            UndoRedoManager manager = new UndoRedoManager();
+            foreach (string text in new[] { "a", "ab", "abc" })
+                manager.SaveChanges(new EditorState { Text = text });
+            Assert.Equal("ab", manager.Undo().Text);
+            manager.SaveChanges(new EditorState { Text = "abd" });
+            Assert.Equal("ab", manager.Undo().Text);
+            Assert.Equal("abd", manager.Redo().Text);
+        }
+
+        [Fact]
         public void YearMonthComparison()
         {
             Assert.Equal(0, DateTimeHelper.CompareYearMonth(new DateTime(2024, 5, 1), new DateTime(2024, 5, 31)));
