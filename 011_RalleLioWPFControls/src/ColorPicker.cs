@@ -1059,7 +1059,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         internal bool HasFocus()
         {
-            DependencyObject o = FocusManager.GetFocusedElement(this) as DependencyObject;
+            DependencyObject o = Keyboard.FocusedElement as DependencyObject;
             while (o != null)
             {
                 if (object.ReferenceEquals(o, this))

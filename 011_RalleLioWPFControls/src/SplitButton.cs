@@ -728,7 +728,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         internal bool HasFocus()
         {
-            DependencyObject focusedElement = FocusManager.GetFocusedElement(this) as DependencyObject;
+            DependencyObject focusedElement = Keyboard.FocusedElement as DependencyObject;
             while (focusedElement != null)
             {
                 if (object.ReferenceEquals(focusedElement, this))
