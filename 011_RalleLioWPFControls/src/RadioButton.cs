@@ -17,6 +17,9 @@ namespace RalleLio.WPF.Controls
     [Description("Represents a button that allows a user to select a single option from a group of options.")]
     public class RadioButton : System.Windows.Controls.RadioButton,IEditorBase
     {
+        private Brush normalRadioMarkBrush;
+        private bool synchronizingRadioMarkBrush;
+
         #region Editor Base
 
         /// <summary>
@@ -84,8 +87,11 @@ namespace RalleLio.WPF.Controls
         private static void RadioMarkBrushPropertyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // This handler must not call SynchronizeRadioMarkBrushs, because that method assigns
-            // RadioMarkBrush and would re-enter this callback.
+            // RadioMarkBrush and would re-enter this callback. A value set from outside is kept as
+            // the normal brush.
             RadioButton c = d as RadioButton;
+            if (c != null && !c.synchronizingRadioMarkBrush)
+                c.normalRadioMarkBrush = (Brush)e.NewValue;
         }
         /// <summary>
         /// Gets or sets the RadioMarkBrush property.
@@ -380,20 +386,30 @@ namespace RalleLio.WPF.Controls
         protected virtual void SynchronizeRadioMarkBrushs()
         {
             // The checks run in order and later ones override earlier ones: disabled beats hover,
-            // and hover beats pressed or checked. When none applies, RadioMarkBrush keeps its last
-            // value.
+            // and hover beats pressed or checked. When none applies, RadioMarkBrush returns to its
+            // normal value.
+            Brush brush = normalRadioMarkBrush;
             if (IsPressed || (IsChecked.HasValue && IsChecked.Value))
             {
-                RadioMarkBrush = RadioMarkBrushPressed;
+                brush = RadioMarkBrushPressed;
             }
             if (IsMouseOver)
             {
                 // A null highlight brush, the default, makes the mark brush null while hovered.
-                RadioMarkBrush = RadioMarkBrushHighlight;
+                brush = RadioMarkBrushHighlight;
             }
             if (!IsEnabled)
             {
-                RadioMarkBrush = RadioMarkBrushDisabled;
+                brush = RadioMarkBrushDisabled;
+            }
+            synchronizingRadioMarkBrush = true;
+            try
+            {
+                RadioMarkBrush = brush;
+            }
+            finally
+            {
+                synchronizingRadioMarkBrush = false;
             }
         }
 
