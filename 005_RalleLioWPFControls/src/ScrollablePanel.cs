@@ -601,19 +601,23 @@ namespace RalleLio.WPF.Controls
         /// decides its value.
         /// </summary>
         void ElementLeftHorizontalScrollBar_IsButtonMouseOverChanged(object sender, EventArgs e) {
-            ElementScrollContentPresenter.IsHovered = ElementLeftHorizontalScrollBar.IsButtonMouseOver;
+            if (ElementScrollContentPresenter != null)
+                ElementScrollContentPresenter.IsHovered = ElementLeftHorizontalScrollBar.IsButtonMouseOver;
         }
 
         void ElementRightHorizontalScrollBar_IsButtonMouseOverChanged(object sender, EventArgs e) {
-            ElementScrollContentPresenter.IsHovered = ElementRightHorizontalScrollBar.IsButtonMouseOver;
+            if (ElementScrollContentPresenter != null)
+                ElementScrollContentPresenter.IsHovered = ElementRightHorizontalScrollBar.IsButtonMouseOver;
         }
 
         void ElementTopVerticalScrollBar_IsButtonMouseOverChanged(object sender, EventArgs e) {
-            ElementScrollContentPresenter.IsHovered = ElementTopVerticalScrollBar.IsButtonMouseOver;
+            if (ElementScrollContentPresenter != null)
+                ElementScrollContentPresenter.IsHovered = ElementTopVerticalScrollBar.IsButtonMouseOver;
         }
 
         void ElementBottomVerticalScrollBar_IsButtonMouseOverChanged(object sender, EventArgs e) {
-            ElementScrollContentPresenter.IsHovered = ElementBottomVerticalScrollBar.IsButtonMouseOver;
+            if (ElementScrollContentPresenter != null)
+                ElementScrollContentPresenter.IsHovered = ElementBottomVerticalScrollBar.IsButtonMouseOver;
         }
 
         /// <summary>
@@ -621,7 +625,8 @@ namespace RalleLio.WPF.Controls
         /// control is in the visual tree.
         /// </summary>
         void CustomScrollViewer_Loaded(object sender, RoutedEventArgs e) {
-            ElementScrollContentPresenter.HookupScrollingComponents(this);
+            if (ElementScrollContentPresenter != null)
+                ElementScrollContentPresenter.HookupScrollingComponents(this);
             InvalidateMeasure();
             UpdateLayout();
             InvalidateScrollInfo();
