@@ -65,6 +65,7 @@ namespace Ellenia.Core.Services
 
         protected virtual NHibernate.ICriteria BuildFilterCriteria(CrtieriaType op, IList<ICriterion> filterCriteria, NHibernate.ICriteria criteria)
         {
+            var subCriteria = new Dictionary<string, NHibernate.ICriteria>();
             if (filterCriteria != null)
             {
                 foreach (var c in filterCriteria)
@@ -74,13 +75,17 @@ namespace Ellenia.Core.Services
                         SimpleExpression s = c as SimpleExpression;
                         int indexOf = s.PropertyName.IndexOf('.');
                         // A dotted property such as "Customer.Name" becomes a joined subcriteria
-                        // on "Customer" that filters on "Name".
+                        // on "Customer" that filters on "Name"; filters on one association share it.
                         if (indexOf > 0)
                         {
+                            string path = s.PropertyName.Substring(0, indexOf);
+                            NHibernate.ICriteria sub;
+                            if (!subCriteria.TryGetValue(path, out sub))
+                                subCriteria[path] = sub = criteria.CreateCriteria(path);
                             // Eq, Like, Ge, Gt, Le and Lt are cloned; other types give null, which
                             // CriteriaBuilder.Create cannot handle.
                             SimpleExpression q = this.SubCriterionClone(s);
-                            criteria.CreateCriteria(s.PropertyName.Substring(0, indexOf)).Add(CriteriaBuilder.Create(q));
+                            sub.Add(CriteriaBuilder.Create(q));
                             continue;
                         }
                     }
