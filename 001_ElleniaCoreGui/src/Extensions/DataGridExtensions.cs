@@ -88,13 +88,15 @@ namespace Ellenia.Core.Gui.Extensions
                    // Проверява дали колоната е BindingColumn
                    if(column is DataGridBoundColumn)
                    {
-                       // A bound column with no binding is skipped entirely, so that row gets one
-                       // field fewer than the header.
+                       // A bound column with no binding leaves the field empty.
                        var bindingBase = ((column as DataGridBoundColumn).Binding);
 
                        //Ако колоната няма Binding пропуска да я обработи
                        if(bindingBase == null)
+                       {
+                           tempLines.Add(res);
                            continue;
+                       }
 
                        // Only a plain Binding is handled; any other binding kind leaves the field
                        // empty.
