@@ -132,15 +132,21 @@ namespace Ellenia.Pawnshop.Gui.View.Base
                         {
                             DataGridComboBoxColumn cmbColumn = col as DataGridComboBoxColumn;
                             string displayMemberPath = string.Empty;
+                            IEnumerable cmbItemsSource = null;
+                            string selectedValuePath = string.Empty;
                             if (access)
                             {
                                 displayMemberPath = cmbColumn.DisplayMemberPath;
+                                cmbItemsSource = cmbColumn.ItemsSource;
+                                selectedValuePath = cmbColumn.SelectedValuePath;
                             }
                             else
                             {
                                 grid.Dispatcher.Invoke(new Action(() =>
                                 {
                                     displayMemberPath = cmbColumn.DisplayMemberPath;
+                                    cmbItemsSource = cmbColumn.ItemsSource;
+                                    selectedValuePath = cmbColumn.SelectedValuePath;
                                 }));
                             }
 
@@ -163,10 +169,10 @@ namespace Ellenia.Pawnshop.Gui.View.Base
                                             // SelectedValuePath.
                                             if (boundedType.IsPrimitive || boundedType.Equals(typeof(string)))
                                             {
-                                                if (cmbColumn.ItemsSource != null)
+                                                if (cmbItemsSource != null)
                                                 {
-                                                    var items = (cmbColumn.ItemsSource as IEnumerable).Cast<object>();
-                                                    var withSelectedValuePropValues = items.Select(oo => new { oo, prop = oo.GetType().GetProperty(cmbColumn.SelectedValuePath) });
+                                                    var items = cmbItemsSource.Cast<object>();
+                                                    var withSelectedValuePropValues = items.Select(oo => new { oo, prop = oo.GetType().GetProperty(selectedValuePath) });
                                                     // object.Equals compares the boxed values including
                                                     // their type, so an int 3 does not match a long 3
                                                     // and the field stays empty.
