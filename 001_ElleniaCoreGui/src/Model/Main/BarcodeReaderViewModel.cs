@@ -136,13 +136,14 @@ namespace Ellenia.Core.Gui.Model.Main
         }
 
         /// <summary>
-        /// The port setting is saved only when the name differs from the stored one.
+        /// The port setting is saved only when the name differs from the stored one and is one of
+        /// the setting's items.
         /// </summary>
         private void UpdateSettings()
         {
             try
             {
-                if (_comPortSetting.ToString() != PortName)
+                if (_comPortSetting.ToString() != PortName && _comPortSetting.Items.Any(x => x.Value == PortName))
                 {
                     var item = _comPortSetting.Items.FirstOrDefault(x => x.Value == PortName);
                     _comPortSetting.IntValue = item.Key;
