@@ -118,6 +118,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Main {
 
         protected override void OnClosed()
         {
+            if (IsConnected)
+            {
+                OnConnect();
+            }
             UpdateSettings();
         }
 
@@ -130,9 +134,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Main {
         private void UpdateSettings() {
             try {
 
-                if (_comPortSetting.ToString() != PortName) {
-                    // Only a port name listed in the setting's Items can be saved; for any other
-                    // name FirstOrDefault gives a default pair and its Key is written.
+                if (_comPortSetting.ToString() != PortName && _comPortSetting.Items.Any(x => x.Value == PortName)) {
+                    // Only a port name listed in the setting's Items can be saved; any other name
+                    // leaves the stored port unchanged.
                     var val = _comPortSetting.Items.FirstOrDefault(x => x.Value == PortName);
                     _comPortSetting.IntValue = val.Key;
                     _configurationService.UpdateSetting(_comPortSetting, Global.PawnshopId, PrincipalHelper.Identity.Name);
