@@ -289,7 +289,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 					        {
 						        foreach (XmlNode node3 in node2.ChildNodes)
 						        {
-							        if (node3.Attributes != null && (node3.Attributes.Count > 0 && node3.Attributes.GetNamedItem("name").Value == "connection.connection_string"))
+							        if (node3.Attributes != null && (node3.Attributes.Count > 0 && node3.Attributes.GetNamedItem("name")?.Value == "connection.connection_string"))
 							        {
 								        ConnectionString = node3.InnerText.Trim();	
                                         break;
