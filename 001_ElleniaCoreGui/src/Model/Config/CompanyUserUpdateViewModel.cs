@@ -359,7 +359,11 @@ namespace Ellenia.Core.Gui.Model.Config
 			{
 				// The command parameter holds the profile name. The tree is replaced rather than
 				// updated, so the view rebinds to the new model.
-				var profile = PermissionProfiles.FirstOrDefault(x => x.Name == PermissionProfileLoad.Parameter.ToString());
+				var profile = PermissionProfiles.FirstOrDefault(x => PermissionProfileLoad.Parameter != null && x.Name == PermissionProfileLoad.Parameter.ToString());
+				if (profile == null)
+				{
+					return;
+				}
 				var permissionString = string.Format(";{0};", profile.Permissions);
 				PermissionTreeModel = new PermissionTreeModel(_allPermissions, permissionString, Item.Internal);
 			}
@@ -375,7 +379,11 @@ namespace Ellenia.Core.Gui.Model.Config
 		{
 			if (MessageBox.ShowQuestion("Czy na pewno chcesz usunąć wybrany profil uprawnień?"))
 			{
-				var profile = PermissionProfiles.FirstOrDefault(x => x.Name == PermissionProfileDelete.Parameter.ToString());
+				var profile = PermissionProfiles.FirstOrDefault(x => PermissionProfileDelete.Parameter != null && x.Name == PermissionProfileDelete.Parameter.ToString());
+				if (profile == null)
+				{
+					return;
+				}
 				_userService.DeletePermissionProfile(profile.Name);
 				LoadProfiles();
 			}
@@ -392,12 +400,13 @@ namespace Ellenia.Core.Gui.Model.Config
 		}
 
 		/// <summary>
-		/// PermissionProfiles does not notify on its own, so PermissionProfileExist is raised here
-		/// after each reload.
+		/// PermissionProfiles does not notify on its own, so it and PermissionProfileExist are
+		/// raised here after each reload.
 		/// </summary>
 		private void LoadProfiles()
 		{
 			PermissionProfiles = _userService.GetPermissionProfiles();
+			OnPropertyChanged(() => PermissionProfiles);
 			OnPropertyChanged(() => PermissionProfileExist);
 		}
 
