@@ -76,8 +76,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     {
                         if (!MessageBox.ShowQuestion("Spłata o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
                             Validate(() => PaymentNo, x => true, "Spłata o podanym numerze już istnieje");
-
-                        PaymentNo = _eventsService.GetNextPaymentNumber(_date, SelectedSchema.NumberType, PaymentNoPrefix, Global.IdCompany).ToShortString();
+                        else
+                            PaymentNo = _eventsService.GetNextPaymentNumber(_date, SelectedSchema.NumberType, PaymentNoPrefix, Global.IdCompany).ToShortString();
                     }
                 }
 
@@ -88,8 +88,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     {
                         if (!MessageBox.ShowQuestion("Zwrot o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
                             Validate(() => RefundNo, x => true, "Zwrot o podanym numerze już istnieje");
-
-                        RefundNo = _eventsService.GetNextRefundNumber(_date, SelectedSchema.NumberType2, RefundNoPrefix, Global.IdCompany).ToShortString();
+                        else
+                            RefundNo = _eventsService.GetNextRefundNumber(_date, SelectedSchema.NumberType2, RefundNoPrefix, Global.IdCompany).ToShortString();
                     }
                 }
 
