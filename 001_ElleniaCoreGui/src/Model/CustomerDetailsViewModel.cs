@@ -16,8 +16,8 @@ namespace Ellenia.Core.Gui.Model
     {
         public CustomerDetailsFilterModel()
         {
-            // Starts at 0, not null, so by default a criterion IdCustomer = 0 is added. After
-            // ClearCriterions the value is null and no customer criterion is added at all.
+            // Starts at 0, not null, so by default a criterion IdCustomer = 0 is added.
+            // ClearCriterions keeps the customer.
             IdCustomer = 0;
         }
 
@@ -34,8 +34,9 @@ namespace Ellenia.Core.Gui.Model
 
         public override void ClearCriterions()
         {
+            var idCustomer = IdCustomer;
             base.ClearCriterions();
-            IdCustomer = null;
+            IdCustomer = idCustomer;
         }
     }
 
