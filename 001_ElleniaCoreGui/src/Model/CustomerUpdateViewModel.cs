@@ -586,7 +586,7 @@ namespace Ellenia.Core.Gui.Model
                 } // if
                 if (!string.IsNullOrEmpty(item.Address.PostCode))
                 {
-                    this.PostCode = item.Address.PostCode;
+                    this.PostCode = item.Address.PostCode.Replace("-", "");
                 } // if
                 if (!string.IsNullOrEmpty(item.Address.Street))
                 {
