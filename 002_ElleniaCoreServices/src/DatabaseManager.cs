@@ -81,9 +81,9 @@ namespace Ellenia.Core.Services
         {
             get
             {
-                // Points the same server credentials at master. It only matches when "Initial
-                // Catalog=" is followed by a terminating semicolon.
-                return Regex.Replace(_connectionString, @"Initial Catalog=(.*?;)", "Initial Catalog=master;", RegexOptions.IgnoreCase);
+                // Points the same server credentials at master, also when the catalog is the last
+                // entry without a terminating semicolon.
+                return Regex.Replace(_connectionString, @"Initial Catalog=[^;]*", "Initial Catalog=master", RegexOptions.IgnoreCase);
             }
         }
 
@@ -150,7 +150,8 @@ namespace Ellenia.Core.Services
                         // swallowed, so all updates are treated as pending.
                         updates = ctx.ExecuteQuery<string>("SELECT IdUpdate FROM Updates").ToArray();
                         dateOfCreation = ctx.ExecuteQuery<DateTime?>("SELECT Min(Date) FROM Updates").FirstOrDefault();
-                        Version.TryParse(ctx.ExecuteQuery<string>("SELECT TOP 1 AppVersion FROM Updates ORDER BY Date DESC").FirstOrDefault(), out lastVersion);
+                        if (!Version.TryParse(ctx.ExecuteQuery<string>("SELECT TOP 1 AppVersion FROM Updates ORDER BY Date DESC").FirstOrDefault(), out lastVersion))
+                            lastVersion = new Version();
                     }
                     catch
                     {

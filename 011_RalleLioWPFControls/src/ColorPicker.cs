@@ -43,6 +43,7 @@ namespace RalleLio.WPF.Controls
         private bool isPressed;
         private Grid layout;
         private DateTime closedDateTime;
+        private Button defaultButton;
 
         #endregion //Private Members
 
@@ -512,10 +513,10 @@ namespace RalleLio.WPF.Controls
             Content = null;
 
             // The built-in "Automatic" button is made only when the caller supplied neither header
-            // content nor a template. Once it is assigned to DefaultHeaderContent, later refreshes
-            // keep it, so changes to DefaultColor, DefaultText or DefaultButtonStyle after the
-            // first refresh do not reach the existing button.
-            if (DefaultHeaderContent == null && DefaultHeaderContentTemplate == null)
+            // content nor a template. While DefaultHeaderContent still holds that button, each
+            // refresh rebuilds it, so changes to DefaultColor, DefaultText or DefaultButtonStyle
+            // reach it.
+            if ((DefaultHeaderContent == null || DefaultHeaderContent == defaultButton) && DefaultHeaderContentTemplate == null)
             {
                 Button btn = new Button();
 
@@ -548,6 +549,7 @@ namespace RalleLio.WPF.Controls
                 tb.Margin = new Thickness(2, 0, 0, 0);
                 sp.Children.Add(tb);
 
+                defaultButton = btn;
                 DefaultHeaderContent = btn;
             }
 
@@ -729,6 +731,7 @@ namespace RalleLio.WPF.Controls
             popupBorder = this.GetTemplateChild(PopupBorderName) as Border;
             this.GetTemplateChild("PopupBorderChild");
             layout = this.GetTemplateChild(LayoutName) as Grid;
+            OnButtonPositionPropertyChanged(this, new DependencyPropertyChangedEventArgs(ButtonPositionProperty, this.ButtonPosition, this.ButtonPosition));
             // The drop-down starts closed whenever the template is applied, so a template swap
             // cannot leave the popup open.
             this.IsDropDownOpen = false;
@@ -885,7 +888,8 @@ namespace RalleLio.WPF.Controls
         {
             ColorPicker mask = d as ColorPicker;
             // Until the template supplies the Layout grid, a change of ButtonPosition has no
-            // effect on the layout and raises no ButtonPositionChanged.
+            // effect on the layout and raises no ButtonPositionChanged; OnApplyTemplate applies
+            // the current position once the grid is found.
             if (mask != null && mask.layout != null)
             {
                 switch (mask.ButtonPosition)
@@ -1055,7 +1059,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         internal bool HasFocus()
         {
-            DependencyObject o = FocusManager.GetFocusedElement(this) as DependencyObject;
+            DependencyObject o = Keyboard.FocusedElement as DependencyObject;
             while (o != null)
             {
                 if (object.ReferenceEquals(o, this))

@@ -321,6 +321,7 @@ namespace RalleLio.WPF.Controls
             
 
             layout = GetTemplateChild(LayoutName) as Grid;
+            OnSecondaryButtonPositionPropertyChanged(this, new DependencyPropertyChangedEventArgs(SecondaryButtonPositionProperty, SecondaryButtonPosition, SecondaryButtonPosition));
             
             // The drop-down is reset to closed on each template application. The popup and arrow
             // state are only consistent once the new parts are found.
@@ -727,7 +728,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         internal bool HasFocus()
         {
-            DependencyObject focusedElement = FocusManager.GetFocusedElement(this) as DependencyObject;
+            DependencyObject focusedElement = Keyboard.FocusedElement as DependencyObject;
             while (focusedElement != null)
             {
                 if (object.ReferenceEquals(focusedElement, this))

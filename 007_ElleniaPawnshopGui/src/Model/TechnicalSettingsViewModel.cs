@@ -92,7 +92,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
                if (newPath != BackupDataPath)
                {
-                   string fileName = "Settings.config";
+                   string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.config");
                    try
                    {
                        var nodeName = "backups_path";
@@ -150,7 +150,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
                if (newPath != ExportDataPath)
                {
-                   string fileName = "Settings.config";
+                   string fileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Settings.config");
                    try
                    {
                        var nodeName = "exports_path";
@@ -289,7 +289,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 					        {
 						        foreach (XmlNode node3 in node2.ChildNodes)
 						        {
-							        if (node3.Attributes != null && (node3.Attributes.Count > 0 && node3.Attributes.GetNamedItem("name").Value == "connection.connection_string"))
+							        if (node3.Attributes != null && (node3.Attributes.Count > 0 && node3.Attributes.GetNamedItem("name")?.Value == "connection.connection_string"))
 							        {
 								        ConnectionString = node3.InnerText.Trim();	
                                         break;

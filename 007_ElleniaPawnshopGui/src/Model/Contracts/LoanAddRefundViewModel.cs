@@ -75,9 +75,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     if (_eventsService.ExistPaymentNo(new Number(PaymentNo, PaymentNoPrefix), Global.IdCompany))
                     {
                         if (!MessageBox.ShowQuestion("Spłata o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
-                            Validate(() => PaymentNo, x => false, "Spłata o podanym numerze już istnieje");
-
-                        PaymentNo = _eventsService.GetNextPaymentNumber(_date, SelectedSchema.NumberType, PaymentNoPrefix, Global.IdCompany).ToShortString();
+                            Validate(() => PaymentNo, x => true, "Spłata o podanym numerze już istnieje");
+                        else
+                            PaymentNo = _eventsService.GetNextPaymentNumber(_date, SelectedSchema.NumberType, PaymentNoPrefix, Global.IdCompany).ToShortString();
                     }
                 }
 
@@ -87,9 +87,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     if (_eventsService.ExistRefundNo(new Number(RefundNo, RefundNoPrefix), Global.IdCompany))
                     {
                         if (!MessageBox.ShowQuestion("Zwrot o podanym numerze już istnieje.\nCzy zmienić numer na kolejny?"))
-                            Validate(() => PaymentNo, x => false, "Zwrot o podanym numerze już istnieje");
-
-                        RefundNo = _eventsService.GetNextRefundNumber(_date, SelectedSchema.NumberType2, RefundNoPrefix, Global.IdCompany).ToShortString();
+                            Validate(() => RefundNo, x => true, "Zwrot o podanym numerze już istnieje");
+                        else
+                            RefundNo = _eventsService.GetNextRefundNumber(_date, SelectedSchema.NumberType2, RefundNoPrefix, Global.IdCompany).ToShortString();
                     }
                 }
 
@@ -297,7 +297,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 
         public bool ShowMaxNonInterestCosts => Global.Settings.MaxNonInterestCostsWarning != SalesWarning.Disabled;
 
-        public bool ShowMaxNonInterestCostsForPayment => ShowMaxNonInterestCosts && SelectedSchema.IsEndingPayment;
+        public bool ShowMaxNonInterestCostsForPayment => ShowMaxNonInterestCosts && (SelectedSchema?.IsEndingPayment ?? false);
         #endregion
 
         public decimal RemainFromSale { get { return LoanState.Sale.Remain(Global.Settings.CalculateSurplusFromSaleNet); } }

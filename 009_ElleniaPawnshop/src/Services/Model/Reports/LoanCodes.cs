@@ -167,7 +167,7 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
                 {"kli_parametr5", cd.Parameter5 },
                 {"kli_skrot", item.Loan.Customer.CustomerCode() },
                 {"kli_podpis", GetSignature(item.Loan.Customer)},
-                {"barcode", _settings.BarCodeForContracts ? item.Loan.ContractNo.ToString().ToCode128() : null}
+                {"barcode", _settings.BarCodeForContracts ? item.Loan.ContractNo?.ToString().ToCode128() : null}
             }.Concat(customer2 == null ? new Dictionary<string, object>() : new Dictionary<string, object>
             {
                 {"kli2_adres", customer2.Address},
@@ -212,11 +212,11 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
         private decimal CalculateOverdueOnDay(LoanHistory item, int days)
         {
             // If the limit or fee is null, the lifted multiplication is null and "?? 0" yields 0.
-            // The minimum then becomes 0, not the amount due.
-            var calc1 = item.State.Total.Due * (1 + 0.01m * item.Loan.Limits.PawnsLatePaymentFee ?? 0);
+            // That projection then equals the amount due.
+            var calc1 = item.State.Total.Due * (1 + (0.01m * item.Loan.Limits.PawnsLatePaymentFee ?? 0));
             // Fee type 0 is applied once, whatever the number of days. Any other type is
             // multiplied by the day count.
-            var calc2 = item.State.Total.Due * (1 + 0.01m * item.Loan.PawnsLatePaymentFee * (item.Loan.PawnsLatePaymentFeeType == 0 ? 1 : days) ?? 0);
+            var calc2 = item.State.Total.Due * (1 + (0.01m * item.Loan.PawnsLatePaymentFee * (item.Loan.PawnsLatePaymentFeeType == 0 ? 1 : days) ?? 0));
             return Math.Min(calc1, calc2);
         }
 
