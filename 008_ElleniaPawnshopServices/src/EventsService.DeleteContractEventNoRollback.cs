@@ -19,9 +19,10 @@ using ICriterion = Ellenia.Core.Services.Model.Criteria.ICriterion;
 
 namespace Ellenia.Pawnshop.Services
 {
-    // The shorter contract-event delete that EventsService.5.cs had: it deletes the event and its
-    // documents and widens to related events, without rolling the contract back. Left out of the
-    // build: EventsService.9.cs defines DeleteContractEvent with the same signature, the one built.
+    // The shorter contract-event delete: it deletes the event and its documents and widens to
+    // related events, without rolling the contract back. Left out of the build:
+    // EventsService.DeleteContractEvent.cs defines DeleteContractEvent with the same signature,
+    // the one built.
     public partial class EventsService
     {
         /// <summary>
