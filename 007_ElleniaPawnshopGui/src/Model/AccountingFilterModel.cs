@@ -76,9 +76,9 @@ namespace Ellenia.Pawnshop.Gui.Model
         }
 
         // The overload BuildCriterions(int reportId, out string) and its helpers are in
-        // AccountingFilterModel.2.cs, left out of the build (RegistryType is defined nowhere in
-        // this program); the pawnshop's reports (ReportNames.AccountingReports) take the period
-        // and points of this filter.
+        // AccountingFilterModel.ReportCriteria.cs, left out of the build (RegistryType is defined
+        // nowhere in this program); the pawnshop's reports (ReportNames.AccountingReports) take the
+        // period and points of this filter.
 
         /// <summary>
         /// Returns the identity's points as they are, null included. An empty list is replaced by a
