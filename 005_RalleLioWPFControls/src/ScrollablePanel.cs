@@ -410,18 +410,15 @@ namespace RalleLio.WPF.Controls
             }
 
             IPanelScrollInfo isi = ScrollInfo;
-            ScrollBarVisibility hcsav = VerticalScrollBarVisibility;
-            // The local names are crossed: hcsav holds the vertical setting and vcsav the
-            // horizontal one, so csav and scrollVertical describe the vertical axis and csah and
-            // scrollHorizontal the horizontal axis despite the letters.
-            ScrollBarVisibility vcsav = HorizontalScrollBarVisibility;
+            ScrollBarVisibility verticalVisibility = VerticalScrollBarVisibility;
+            ScrollBarVisibility horizontalVisibility = HorizontalScrollBarVisibility;
 
-            bool csav = hcsav == ScrollBarVisibility.Auto;
-            bool csah = vcsav == ScrollBarVisibility.Auto;
+            bool autoVertical = verticalVisibility == ScrollBarVisibility.Auto;
+            bool autoHorizontal = horizontalVisibility == ScrollBarVisibility.Auto;
 
             //  computed locals indicate if control must add scroll bars in the layout.
-            Visibility scrollHorizontal = (vcsav == ScrollBarVisibility.Visible) ? Visibility.Visible : Visibility.Collapsed;
-            Visibility scrollVertical = (hcsav == ScrollBarVisibility.Visible) ? Visibility.Visible : Visibility.Collapsed;
+            Visibility scrollHorizontal = (horizontalVisibility == ScrollBarVisibility.Visible) ? Visibility.Visible : Visibility.Collapsed;
+            Visibility scrollVertical = (verticalVisibility == ScrollBarVisibility.Visible) ? Visibility.Visible : Visibility.Collapsed;
 
             try {
                 // While set, InvalidateScrollInfo skips its Auto visibility checks, so a measure
@@ -456,19 +453,19 @@ namespace RalleLio.WPF.Controls
                 isi = ScrollInfo;
 
                 if (isi != null) {
-                    if (csah || csav) {
+                    if (autoHorizontal || autoVertical) {
                         // A bar is forced only when content is strictly larger than the viewport;
                         // equal sizes leave it collapsed.
-                        bool fsah = csah && isi.ExtentWidth > isi.ViewportWidth;
-                        bool fsav = csav && isi.ExtentHeight > isi.ViewportHeight;
+                        bool needHorizontal = autoHorizontal && isi.ExtentWidth > isi.ViewportWidth;
+                        bool needVertical = autoVertical && isi.ExtentHeight > isi.ViewportHeight;
 
-                        if (fsah && (scrollVisibilityX != Visibility.Visible)) {
+                        if (needHorizontal && (scrollVisibilityX != Visibility.Visible)) {
                             scrollVisibilityX = Visibility.Visible;
 
                             ComputedHorizontalScrollBarVisibility = scrollVisibilityX;
                         }
 
-                        if (fsav && (scrollVisibilityY != Visibility.Visible)) {
+                        if (needVertical && (scrollVisibilityY != Visibility.Visible)) {
                             scrollVisibilityY = Visibility.Visible;
 
                             ComputedVerticalScrollBarVisibility = scrollVisibilityY;
@@ -477,32 +474,32 @@ namespace RalleLio.WPF.Controls
                         // Showing a bar changes the space left for content, so the child is
                         // invalidated and measured again; inChildInvalidateMeasure marks that this
                         // re-measure was started from here.
-                        if (fsah || fsav) {
+                        if (needHorizontal || needVertical) {
                             inChildInvalidateMeasure = true;
 
                             child.InvalidateMeasure();
                             child.Measure(constraint);
                         }
 
-                        if (csah) {
+                        if (autoHorizontal) {
                             // Only when both axes are Auto and exactly one bar was just added can
                             // the other axis newly overflow, because the added bar shrinks the
                             // viewport; this second pass catches that case.
-                            if (csav && (fsah != fsav)) {
+                            if (autoVertical && (needHorizontal != needVertical)) {
                                 // These read the extents after the second measure, so a viewport
                                 // reduced by the first bar is reflected here.
-                                bool csah2 = !fsah && isi.ExtentWidth > isi.ViewportWidth;
-                                bool csav2 = !fsav && isi.ExtentHeight > isi.ViewportHeight;
+                                bool alsoNeedHorizontal = !needHorizontal && isi.ExtentWidth > isi.ViewportWidth;
+                                bool alsoNeedVertical = !needVertical && isi.ExtentHeight > isi.ViewportHeight;
 
                                 // At most one extra bar is added in this pass; the horizontal bar
                                 // takes precedence when both would qualify.
-                                if (csah2) {
+                                if (alsoNeedHorizontal) {
                                     if (scrollVisibilityX != Visibility.Visible) {
                                         scrollVisibilityX = Visibility.Visible;
 
                                         ComputedHorizontalScrollBarVisibility = scrollVisibilityX;
                                     }
-                                } else if (csav2) {
+                                } else if (alsoNeedVertical) {
                                     if (scrollVisibilityY != Visibility.Visible) {
                                         scrollVisibilityY = Visibility.Visible;
 
@@ -510,7 +507,7 @@ namespace RalleLio.WPF.Controls
                                     }
                                 }
 
-                                if (csah2 || csav2) {
+                                if (alsoNeedHorizontal || alsoNeedVertical) {
                                     inChildInvalidateMeasure = true;
 
                                     child.InvalidateMeasure();
