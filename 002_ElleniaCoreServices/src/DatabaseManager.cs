@@ -40,19 +40,17 @@ namespace Ellenia.Core.Services
         public DateTime Update(Version appVersion, bool isDemo)
         {
             // sprawdź czy baza danych istnieje - w przeciwnym wypadku utwórz ją
-            bool newCreateDatabase = false;
+            bool databaseExists = false;
             using (var ctx = new DataContext(_connectionString))
             {
-                // The flag holds whether the database already existed, so it is inverted when
-                // passed on as "newly created".
-                newCreateDatabase = ctx.DatabaseExists();
-                if (!newCreateDatabase)
+                databaseExists = ctx.DatabaseExists();
+                if (!databaseExists)
                 {
                     CreateDatabase();
                 }
             }
 
-            return ApplyUpdates(appVersion, !newCreateDatabase, isDemo);
+            return ApplyUpdates(appVersion, !databaseExists, isDemo);
         }
 
         public int DatabaseSize()

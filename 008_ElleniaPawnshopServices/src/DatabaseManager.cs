@@ -31,18 +31,17 @@ namespace Ellenia.Pawnshop.Services
                 InitLocalDBInstance(names.Last());
             }
 
-            bool newCreatedDatabase = false;
+            bool databaseExists = false;
             using (DataContext ctx = new DataContext(_connectionString))
             {
-                // Despite its name, this flag is true when the database already existed.
-                newCreatedDatabase = ctx.DatabaseExists();
-                if (!newCreatedDatabase)
+                databaseExists = ctx.DatabaseExists();
+                if (!databaseExists)
                     CreateDatabase();
             }
 
             // The negation passes true for a freshly created database, so ApplyUpdates skips
             // reading the Updates table and runs every embedded script.
-            return ApplyUpdates(appVersion, !newCreatedDatabase);
+            return ApplyUpdates(appVersion, !databaseExists);
         }
 
         private void CreateDatabase()
