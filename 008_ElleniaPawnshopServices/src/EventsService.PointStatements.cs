@@ -44,7 +44,7 @@ namespace Ellenia.Pawnshop.Services
 
                      ConfigurationService service = new ConfigurationService();
 
-                     StoreService sservice = new StoreService();
+                     StoreService storeService = new StoreService();
 
                      // A missing setting yields -1. As long as no category has that id, the gold
                      // total is then 0 and everything falls into the others bucket.
@@ -80,11 +80,11 @@ namespace Ellenia.Pawnshop.Services
 
                          var loanCurrent = loans.Where(x => x.Status == 1).FirstOrDefault();
                          var loanToday = loans.Where(x => x.Status == 2).FirstOrDefault();
-                         var loadProlonged = loans.Where(x => x.Status == 9).FirstOrDefault();
+                         var loanProlonged = loans.Where(x => x.Status == 9).FirstOrDefault();
 
                          var balance = GetBalance(date, company.Id);
 
-                         var inventory = sservice.GetInventoryView(date, company.Id);
+                         var inventory = storeService.GetInventoryView(date, company.Id);
 
                          var inventoryValue = inventory.Sum(x => x.EstimatedTotalValue);
 
@@ -107,8 +107,8 @@ namespace Ellenia.Pawnshop.Services
                              OverdueCount = (readyToSaleToday == null ? 0 : readyToSaleToday.Count) + (loanToday == null ? 0 : loanToday.Count),
                              OverdueValue = (readyToSaleToday == null ? 0 : readyToSaleToday.Value) + (loanToday == null ? 0 : loanToday.Value),
 
-                             ProlongedCount = (readyToSaleProlonged == null ? 0 : readyToSaleProlonged.Count) + (loadProlonged == null ? 0 : loadProlonged.Count),
-                             ProlongedValue = (readyToSaleProlonged == null ? 0 : readyToSaleProlonged.Value) + (loadProlonged == null ? 0 : loadProlonged.Value),
+                             ProlongedCount = (readyToSaleProlonged == null ? 0 : readyToSaleProlonged.Count) + (loanProlonged == null ? 0 : loanProlonged.Count),
+                             ProlongedValue = (readyToSaleProlonged == null ? 0 : readyToSaleProlonged.Value) + (loanProlonged == null ? 0 : loanProlonged.Value),
 
                              CashState = balance,
                              StoreGoldValue = gInventory,
@@ -151,7 +151,7 @@ namespace Ellenia.Pawnshop.Services
 
                      ConfigurationService service = new ConfigurationService();
 
-                     StoreService sservice = new StoreService();
+                     StoreService storeService = new StoreService();
 
                      int goldCategory = service.GetSetting((int)StoreStateCategory.Gold)?.IntValue ?? -1;
 
@@ -182,7 +182,7 @@ namespace Ellenia.Pawnshop.Services
                                  Expression.Eq("IsCancelation", true),
                              }).ToList());
 
-                         var purchasePaymentsColse = GetPurchasePaymentsSummary(filter.Concat( new Eq[] 
+                         var purchasePaymentsProlonged = GetPurchasePaymentsSummary(filter.Concat( new Eq[] 
                              { 
                                  Expression.Eq("IsCancelation", false), 
                              }).ToList());
@@ -195,12 +195,12 @@ namespace Ellenia.Pawnshop.Services
                                  Expression.Eq("IsProlongate", false),                                    
                              }).ToList());
 
-                         var loanPaymentsCancel = GetPaymentsSummary(filter.Concat( new Eq[] 
+                         var loanPaymentsProlonged = GetPaymentsSummary(filter.Concat( new Eq[] 
                              {  
                                  Expression.Eq("IsProlongate", true),                                    
                              }).ToList());
 
-                         var inventory = sservice.GetStoreHistory(company.Id, from, to);
+                         var inventory = storeService.GetStoreHistory(company.Id, from, to);
 
                         // Grouping on a constant folds all matching rows into one group. When
                         // nothing matches there is no group and FirstOrDefault gives null, so the
@@ -237,10 +237,10 @@ namespace Ellenia.Pawnshop.Services
                              ContractCount = purchases.Count + loans.Count,
                              ContractValue = purchases.Amount + loans.Amount,
 
-                             ProlongedCount = purchasePaymentsColse.Count + loanPaymentsCancel.Count,
-                             ProlongedValue = purchasePaymentsColse.ProlongateAmount + loanPaymentsCancel.ProlongateAmount,
-                             ProlongedReturns = purchasePaymentsColse.Advance + loanPaymentsCancel.Loan,
-                             ProlongedProfit = purchasePaymentsColse.WithdrawalGross + loanPaymentsCancel.TotalCosts,
+                             ProlongedCount = purchasePaymentsProlonged.Count + loanPaymentsProlonged.Count,
+                             ProlongedValue = purchasePaymentsProlonged.ProlongateAmount + loanPaymentsProlonged.ProlongateAmount,
+                             ProlongedReturns = purchasePaymentsProlonged.Advance + loanPaymentsProlonged.Loan,
+                             ProlongedProfit = purchasePaymentsProlonged.WithdrawalGross + loanPaymentsProlonged.TotalCosts,
 
                              CanceledCount = purchasePaymentsCancel.Count + loanPaymentsClose.Count,
                              CanceledValue = purchasePaymentsCancel.Total + loanPaymentsClose.Total ,
