@@ -1499,15 +1499,15 @@ namespace Ellenia.Pawnshop.Services
             using (var session = base.SessionFactory.OpenSession())
             {
                 IList<Company> companies = new ConfigurationService().GetCompanies(null);
-                var zzw = GetStoreEvents<StoreInputsView>(session, filter, order);
-                var wyr = GetStoreEvents<StoreOutputsView>(session, filter, order);
+                var inputs = GetStoreEvents<StoreInputsView>(session, filter, order);
+                var outputs = GetStoreEvents<StoreOutputsView>(session, filter, order);
 
                 string store = GetStore(companies, idCompany, null);
 
                 return new StoreJpk
                        {
                            StoreSymbol = store,
-                           PZ = zzw.Where(x => x.DocType == 3).Select(x => new StoreJpkDocument
+                           PZ = inputs.Where(x => x.DocType == 3).Select(x => new StoreJpkDocument
                                                                                {
                                                                                    ThingId = x.Id,
                                                                                    Description = x.Description,
@@ -1520,7 +1520,7 @@ namespace Ellenia.Pawnshop.Services
                                                                                    SourceDocDate = x.Date,
                                                                                    SourceDocNumber = x.ExternalNo
                                                                                }).ToList(),
-                           WZ = wyr.Where(x => x.DocType == 4).Select(x => new StoreJpkDocument
+                           WZ = outputs.Where(x => x.DocType == 4).Select(x => new StoreJpkDocument
                                                                                {
                                                                                    ThingId = x.Id,
                                                                                    Description = x.Description,
@@ -1531,7 +1531,7 @@ namespace Ellenia.Pawnshop.Services
                                                                                    DocumentNo = x.DocumentNo.ToString(),
                                                                                    Customer = x.Customer
                                                                                }).ToList(),
-                           RW = wyr.Where(x => x.DocType == 2).Select(x => new StoreJpkDocument
+                           RW = outputs.Where(x => x.DocType == 2).Select(x => new StoreJpkDocument
                                                                                {
                                                                                    ThingId = x.Id,
                                                                                    Description = x.Description,
@@ -1543,7 +1543,7 @@ namespace Ellenia.Pawnshop.Services
                                                                                    FromStore = store,
                                                                                    ToStore = GetStore(companies, x.IdDestinationPoint, x.ToPoint)
                                                                                }).ToList(),
-                           MM = wyr.Where(x => x.DocType == 6).Select(x => new StoreJpkDocument
+                           MM = outputs.Where(x => x.DocType == 6).Select(x => new StoreJpkDocument
                                                                                {
                                                                                    ThingId = x.Id,
                                                                                    Description = x.Description,
@@ -1555,7 +1555,7 @@ namespace Ellenia.Pawnshop.Services
                                                                                    FromStore = store,
                                                                                    ToStore = GetStore(companies, x.IdDestinationPoint, x.ToPoint)
                                                                                })
-                                                 .Concat(zzw.Where(x => x.DocType == 5).Select(x => new StoreJpkDocument
+                                                 .Concat(inputs.Where(x => x.DocType == 5).Select(x => new StoreJpkDocument
                                                                                                     {
                                                                                                         ThingId = x.Id,
                                                                                                         Description = x.Description,
