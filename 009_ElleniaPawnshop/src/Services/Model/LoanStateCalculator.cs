@@ -142,8 +142,8 @@ namespace Ellenia.Pawnshop.Services.Model
 							// in the current term. Example: 30-day term, 10 non-overdue days, fee
 							// 90 gives 30.00. A zero-day term books nothing. Otherwise the factor
 							// is 1.0.
-							var kof = initialFeeProportional ? days == 0 ? 0 : ((decimal)period.NonOverdueDays / days) : new decimal(10, 0, 0, false, 1);
-							_state.InitialFee.AddDue(Math.Round(kof * initialFeeToAccount, 2, MidpointRounding.AwayFromZero));
+							var initialFeeShare = initialFeeProportional ? days == 0 ? 0 : ((decimal)period.NonOverdueDays / days) : new decimal(10, 0, 0, false, 1);
+							_state.InitialFee.AddDue(Math.Round(initialFeeShare * initialFeeToAccount, 2, MidpointRounding.AwayFromZero));
 							initialFeeToAccount = 0;
 						}
 
