@@ -136,11 +136,11 @@ namespace Ellenia.Core.Gui.Model
                             view.Dispatcher.Invoke(new Action(() =>
                             {
                                 var message = Resources.APP_SPLASH_ERROR + "\n" + Resources.APP_SPLASH_OPERATION + " " + step.Name + "\n\n" + Resources.APP_SPLASH_REPAIR_QUESTION;
-                                var didail = string.Format("{0}\n{1}", Resources.APP_SPLASH_ERROR_DETAILS, exc);
+                                var details = string.Format("{0}\n{1}", Resources.APP_SPLASH_ERROR_DETAILS, exc);
                                 // The repair question is asked only when onErrorAction was given;
                                 // otherwise the splash simply closes. The action runs on the
                                 // window's dispatcher thread after the close.
-                                if (onErrorAction != null && MessageBox.ShowQuestion(message, didail, view))
+                                if (onErrorAction != null && MessageBox.ShowQuestion(message, details, view))
                                 {
                                     view.Close();
                                     onErrorAction(exc);
