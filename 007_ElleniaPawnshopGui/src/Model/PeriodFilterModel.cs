@@ -60,8 +60,8 @@ namespace Ellenia.Pawnshop.Gui.Model
             if (this.FromDate.HasValue)
             {
                 criterions.Add(Expression.Ge("Date", this.FromDate.Value));
-                // Appends to the description the base class may already have set; repeated calls
-                // keep appending.
+                // Appends to the description the base classes built in this call; FilterModel
+                // clears it at the start of every call, so repeated calls do not pile up.
                 this.CriterionDescription += string.Format("  Od daty: {0}", this.FromDate.Value.ToShortDateString());
             }
 
