@@ -269,8 +269,6 @@ namespace RalleLio.WPF.Controls
                 // This is the value written to the position property before the new animation is
                 // built. It is the current, possibly animated, position.
                 double begin = isVertical ? VerticalScroll : HorizontalScroll;
-                if (storyBoard.Children.Count == 0)
-                    begin = isVertical ? VerticalScroll : HorizontalScroll;
                 // Raised while the old animation is torn down, so scroll commands arriving during
                 // the reset are skipped.
                 ignoreScroll = true;
