@@ -29,7 +29,7 @@ namespace RalleLio.WPF.Controls
                 name: "CheckOnClick",
                 propertyType: typeof(bool),
                 ownerType: typeof(CheckedListBox),
-                typeMetadata: new PropertyMetadata((bool)true));
+                typeMetadata: new PropertyMetadata(true));
 
         /// <summary>
         /// Gets or sets the CheckOnClick property. If that property is set to false the

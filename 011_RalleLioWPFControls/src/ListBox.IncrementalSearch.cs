@@ -21,7 +21,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         public static readonly DependencyProperty ShowOnlyFilteredItemsProperty =
                      DependencyProperty.Register("ShowOnlyFilteredItems", typeof(bool), typeof(ListBox),
-                                                 new PropertyMetadata((bool)false, OnShowOnlyFilteredItemsPropertyChanged));
+                                                 new PropertyMetadata(false, OnShowOnlyFilteredItemsPropertyChanged));
 
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         public static readonly DependencyProperty IsFilteringEnabledProperty =
                      DependencyProperty.Register("IsFilteringEnabled", typeof(bool), typeof(ListBox),
-                                                 new PropertyMetadata((bool)true));
+                                                 new PropertyMetadata(true));
 
         #endregion
 

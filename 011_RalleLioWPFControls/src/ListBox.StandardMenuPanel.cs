@@ -28,7 +28,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         public static readonly DependencyProperty ColumnsCountProperty =
                      DependencyProperty.Register("ColumnsCount", typeof(int), typeof(ListBox),
-                                                 new PropertyMetadata((int)2, OnColumnsCountPropertyChanged));
+                                                 new PropertyMetadata(2, OnColumnsCountPropertyChanged));
 
         /// <summary>
         /// Identifies the SearchMemberPath dependency property.
