@@ -60,7 +60,7 @@ namespace Ellenia.Pawnshop.Services
                 item.Mark = 0;
                 total.Amount += item.Amount;
                 total.Costs += item.Costs;
-                if (item.Status == (int)ContractStatus.Active || item.Status == (int)ContractStatus.Monit)
+                if (item.Status == ContractStatus.Active || item.Status == ContractStatus.Monit)
                 {
                     // One history query per open loan, so cost grows with page size.
                     LoanHistory history = _eventService.GetLoanHistory(item.Id);

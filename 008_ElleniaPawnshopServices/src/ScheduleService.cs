@@ -115,7 +115,7 @@ namespace Ellenia.Pawnshop.Services
                 var crit = session.CreateCriteria<LoanView>();
                 // Only contracts whose status is below Redeemed are counted, so the order of the
                 // ContractStatus values matters here.
-                crit.Add(Expression.Lt("Status", (int)ContractStatus.Redeemed))
+                crit.Add(Expression.Lt("Status", ContractStatus.Redeemed))
                     .Add(Expression.Ge("TermDate", dateF))
                     .Add(Expression.Le("TermDate", date))
                     .Add(Expression.Eq("IdCompany", idCompany));
@@ -155,7 +155,7 @@ namespace Ellenia.Pawnshop.Services
                 var dateF = lastDate.AddDays(1).GetDate(days);
                 var date = DateTime.Today.GetDate(days);
                 var crit = session.CreateCriteria<PurchaseView>();
-                crit.Add(Restrictions.Not(Restrictions.In("Status", new object[] { (int)ContractStatus.Reverse, (int)ContractStatus.Redeemed, (int)ContractStatus.Canceled, (int)ContractStatus.Atrophied })))
+                crit.Add(Restrictions.Not(Restrictions.In("Status", new object[] { ContractStatus.Reverse, ContractStatus.Redeemed, ContractStatus.Canceled, ContractStatus.Atrophied })))
                     .Add(Expression.Ge("RedemptionDate", dateF))
                     .Add(Expression.Le("RedemptionDate", date))
                     .Add(Expression.Eq("IdCompany", idCompany));
@@ -288,7 +288,7 @@ namespace Ellenia.Pawnshop.Services
                 var dateF = lastDate.AddDays(1).GetDate(days);
                 var crit = session.CreateCriteria<LoanView>();
                 crit
-                    .Add(Expression.Eq("Status", (int)ContractStatus.WaitForSale))
+                    .Add(Expression.Eq("Status", ContractStatus.WaitForSale))
                     .Add(Expression.Ge("RefundDate", dateF))
                     .Add(Expression.Le("RefundDate", date))
                     .Add(Expression.Eq("IdCompany", idCompany));

@@ -151,7 +151,7 @@ namespace Ellenia.Pawnshop.Services
                 DateTime dateTo = DateTime.Today.GetDate(settings.SmsLoansDays);
 
                 ICriteria ic = session.CreateCriteria<LoanView>();
-                ic.Add(Restrictions.Lt("Status", (int)LoanStatus.Redeemed));
+                ic.Add(Restrictions.Lt("Status", LoanStatus.Redeemed));
                 ic.Add(Restrictions.Le("TermDate", dateTo));
                 ic.Add(Restrictions.Ge("TermDate", dateFrom));
                 ic.Add(Restrictions.Eq("IdCompany", idCompany));
@@ -213,7 +213,7 @@ namespace Ellenia.Pawnshop.Services
 
                 ICriteria ic = session.CreateCriteria<PurchaseView>();
                 // Contracts already closed out are skipped; any other status is in scope.
-                ic.Add(Restrictions.Not(Restrictions.In("Status", new int[] { (int)PurchaseStatus.Redeemed, (int)PurchaseStatus.Sold, (int)PurchaseStatus.Claimed, (int)PurchaseStatus.Depreciated })));
+                ic.Add(Restrictions.Not(Restrictions.In("Status", new int[] { PurchaseStatus.Redeemed, PurchaseStatus.Sold, PurchaseStatus.Claimed, PurchaseStatus.Depreciated })));
                 ic.Add(Restrictions.Le("RedemptionDate", dateTo));
                 ic.Add(Restrictions.Ge("RedemptionDate", dateFrom));
                 ic.Add(Restrictions.Eq("IdCompany", idCompany));

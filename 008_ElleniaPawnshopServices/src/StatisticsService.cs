@@ -45,7 +45,7 @@ namespace Ellenia.Pawnshop.Services
                         // Non-loan contracts use a fixed map of status codes to labels. Loans use
                         // Contract.Statuses without New. If the query returns a status code that
                         // is not in the chosen map, the lookup below throws KeyNotFoundException.
-                        var statuses = type != ContractType.Loan ? new Dictionary<int, string> { { 1, "<brak>" }, { 8, "Bieżąca" }, { 2, "Zaległa" }, { 7, "Odkupiona" }, { 6, "Rozwiązana" }, { 4, "Przejęta" } } : Contract.Statuses.Where(x => x.Key != (int)ContractStatus.New).ToDictionary(x => x.Key, y => y.Value);
+                        var statuses = type != ContractType.Loan ? new Dictionary<int, string> { { 1, "<brak>" }, { 8, "Bieżąca" }, { 2, "Zaległa" }, { 7, "Odkupiona" }, { 6, "Rozwiązana" }, { 4, "Przejęta" } } : Contract.Statuses.Where(x => x.Key != ContractStatus.New).ToDictionary(x => x.Key, y => y.Value);
 
                         // Every label starts at zero, so statuses with no matching rows still
                         // appear in the result.
@@ -216,7 +216,7 @@ namespace Ellenia.Pawnshop.Services
                         criteria.Add(Restrictions.Lt("Date", date.AddDays(1)));
                         // A contract counts if it is still current, or if its status changed only
                         // after the given day, meaning it was still open at the end of that day.
-                        criteria.Add(Restrictions.Or(Restrictions.Eq("Status", (int)ContractStatus.Current), Restrictions.Ge("StatusDate", date.AddDays(1))));
+                        criteria.Add(Restrictions.Or(Restrictions.Eq("Status", ContractStatus.Current), Restrictions.Ge("StatusDate", date.AddDays(1))));
                         // One row per contract, summing Amount and Paid over its movements. Status
                         // is recomputed as of date: a due date on or after date gives Current, an
                         // earlier one gives Overdue.
@@ -230,8 +230,8 @@ namespace Ellenia.Pawnshop.Services
                             .Add(Projections.Sum<CommitmentView>(x => x.Paid), "Paid")
                             .Add(Projections.Conditional(
                                 Restrictions.Ge("DueDate", date), 
-                                Projections.Constant((int)ContractStatus.Current),
-                                Projections.Constant((int)ContractStatus.Overdue)), "Status")
+                                Projections.Constant(ContractStatus.Current),
+                                Projections.Constant(ContractStatus.Overdue)), "Status")
                         );
                         criteria.SetResultTransformer(Transformers.AliasToBean(typeof(CommitmentView)));
                         var result = criteria.List<CommitmentView>();
@@ -240,7 +240,7 @@ namespace Ellenia.Pawnshop.Services
                         // item's value is rounded to 2 places away from zero before summing, for
                         // example 2.345 becomes 2.35.
                         var list2 = new List<CommitmentView>(new StoreService().GetInventoryView(date, idCompany)
-                            .Where(x => new[] { (int)ItemStatus.New, (int)ItemStatus.Alienated, (int)ItemStatus.Buyout }.Contains(x.Status)).GroupBy(x => x.Status).Select(x => new CommitmentView { Status = x.Key, Amount = x.Sum(y => Math.Round(y.EstimatedTotalValue, 2, MidpointRounding.AwayFromZero)) }));
+                            .Where(x => new[] { ItemStatus.New, ItemStatus.Alienated, ItemStatus.Buyout }.Contains(x.Status)).GroupBy(x => x.Status).Select(x => new CommitmentView { Status = x.Key, Amount = x.Sum(y => Math.Round(y.EstimatedTotalValue, 2, MidpointRounding.AwayFromZero)) }));
 
                         // The cash balance is read for the same date and company.
                         var state = new EventsService().GetBalance(date, idCompany);
@@ -250,11 +250,11 @@ namespace Ellenia.Pawnshop.Services
                         // on the recomputed status.
                         return new Commitment
                             {
-                                LoansCurrent = result.Where(x => x.Status == (int)ContractStatus.Current).Sum(x => x.Amount - x.Paid),
-                                LoansOverdue = result.Where(x => x.Status == (int)ContractStatus.Overdue).Sum(x => x.Amount - x.Paid),
-                                ThingsAlienations = list2.Where(x => x.Status == (int)ItemStatus.Alienated).Sum(x => x.Amount),
-                                ThingsInputs = list2.Where(x => x.Status == (int)ItemStatus.Buyout).Sum(x => x.Amount),
-                                ThingsPurchases = list2.Where(x => x.Status == (int)ItemStatus.New).Sum(x => x.Amount),
+                                LoansCurrent = result.Where(x => x.Status == ContractStatus.Current).Sum(x => x.Amount - x.Paid),
+                                LoansOverdue = result.Where(x => x.Status == ContractStatus.Overdue).Sum(x => x.Amount - x.Paid),
+                                ThingsAlienations = list2.Where(x => x.Status == ItemStatus.Alienated).Sum(x => x.Amount),
+                                ThingsInputs = list2.Where(x => x.Status == ItemStatus.Buyout).Sum(x => x.Amount),
+                                ThingsPurchases = list2.Where(x => x.Status == ItemStatus.New).Sum(x => x.Amount),
 
                                 CashState = state
                             };
