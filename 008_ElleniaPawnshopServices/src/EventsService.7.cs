@@ -63,7 +63,7 @@ namespace Ellenia.Pawnshop.Services
                          // any rows already carrying 9. The status is the only key, so each status
                          // yields at most one summed row.
                          var readyToSale = GetCurrentPurchases(date, company.Id)
-                             .GroupBy(x => (x.Status == (int)ContractState.Purchase && x.Prolonged ? 9 : x.Status),
+                             .GroupBy(x => (x.Status == ContractState.Purchase && x.Prolonged ? 9 : x.Status),
                                 (k, v) => new { Status = k, Count = v.Sum(p => p.Count), Value = v.Sum(p => p.Amount) }).ToList();
 
                          // FirstOrDefault gives null when no contract has that status, which is
@@ -75,7 +75,7 @@ namespace Ellenia.Pawnshop.Services
                          // Same regrouping as for purchases: prolonged contracts in the Loan state
                          // move to key 9 before counts and amounts are summed per status.
                          var loans = GetCurrentLoans(date, company.Id)
-                                .GroupBy(x => (x.Status == (int)ContractState.Loan && x.Prolonged ? 9 : x.Status),
+                                .GroupBy(x => (x.Status == ContractState.Loan && x.Prolonged ? 9 : x.Status),
                                 (k, v) => new { Status = k, Count = v.Sum(p => p.Count), Value = v.Sum(p => p.Amount) }).ToList();
 
                          var loanCurrent = loans.Where(x => x.Status == 1).FirstOrDefault();

@@ -234,19 +234,19 @@ namespace Ellenia.Pawnshop.Services
 
                         // Overdue is counted for any contract type, and independently of the
                         // current count below, so one row can add to both.
-                        if (status == (int)ContractStatus.Overdue)
+                        if (status == ContractStatus.Overdue)
                         {
                             info.OverdueContractCount += count;
                         }
 
-                        if ((type == (int)ContractType.Loan) && (status == (int)LoanStatus.Current))
+                        if ((type == (int)ContractType.Loan) && (status == LoanStatus.Current))
                         {
                             info.CurrentContractCount += count;
                         }
                         else if ((type == (int)ContractType.Purchase))
                         {
                             //tu zmiana polegajaca na dodaniu do typu Skup status: Wykup zwlekajacy
-                            if (status == (int)PurchaseStatus.Current || (status == (int)ContractStatus.Current && subType == (int)PurchaseSubType.Refinance))
+                            if (status == PurchaseStatus.Current || (status == ContractStatus.Current && subType == PurchaseSubType.Refinance))
                             {
                                 info.CurrentContractCount += count;
                             }
@@ -352,7 +352,7 @@ namespace Ellenia.Pawnshop.Services
         private ISmsSender GetSmsSender(int idCompany)
         {
             var configService = new ConfigurationService();
-            var settings = configService.GetSettings(idCompany, (int)KeyDescriptor.SmsGateway, (int)KeyDescriptor.SmsParameter1, (int)KeyDescriptor.SmsParameter2);
+            var settings = configService.GetSettings(idCompany, KeyDescriptor.SmsGateway, KeyDescriptor.SmsParameter1, KeyDescriptor.SmsParameter2);
 
             // Both login parameters must be set before a sender is built; the gateway setting
             // itself is not checked.

@@ -99,23 +99,23 @@ namespace Ellenia.Pawnshop.Services
                         {
                             // A loan with any item already returned or alienated cannot be
                             // reactivated, so it goes back to archived.
-                            bool archive = (contract is Loan && contract.Things.Any(x => x.Status.IsOneOf((int)ThingStatus.Returned, (int)ThingStatus.Alienated)));
+                            bool archive = (contract is Loan && contract.Things.Any(x => x.Status.IsOneOf(ThingStatus.Returned, ThingStatus.Alienated)));
                             // The non-short-circuit | evaluates both sides; a non-Payment event
                             // counts as a last payment, and auto loans are always reset.
                             if (((e as Payment)?.LastPayment ?? true) | ((contract is Loan && ((contract as Loan).Type == LoanType.Auto))) || archive)
                             {
                                 if (archive)
                                 {
-                                    contract.Status = (int)ContractStatus.Archived;
+                                    contract.Status = ContractStatus.Archived;
                                 }
                                 else
                                 {
-                                    contract.Status = (int)ContractStatus.Active;
+                                    contract.Status = ContractStatus.Active;
                                     foreach (Thing t in contract.Things)
                                     {
                                         if (contract is Loan)
                                         {
-                                            t.Status = (int)ThingStatus.Pledged;
+                                            t.Status = ThingStatus.Pledged;
                                         }
                                         else
                                         {
@@ -125,7 +125,7 @@ namespace Ellenia.Pawnshop.Services
                                                 // Item status by purchase type: reliquidation gives
                                                 // stored, resale gives reserved, any other gives
                                                 // sold.
-                                                t.Status = purchase.Type == (int)PurchaseType.Reliquidation ? (int)ThingStatus.Stored : purchase.Type == (int)PurchaseType.Resale ? (int)ThingStatus.Reserved : (int)ThingStatus.Sold;
+                                                t.Status = purchase.Type == PurchaseType.Reliquidation ? ThingStatus.Stored : purchase.Type == PurchaseType.Resale ? ThingStatus.Reserved : ThingStatus.Sold;
                                             }
                                         }
                                     }
@@ -144,7 +144,7 @@ namespace Ellenia.Pawnshop.Services
                                 loan.NextInstallmentDate = en.PrevInstallmentDate;
                                 foreach (Installment installment in loan.Installments)
                                 {
-                                    if (installment.Date >= loan.NextInstallmentDate) installment.Status = (int)InstallmentStatus.Unpaid;
+                                    if (installment.Date >= loan.NextInstallmentDate) installment.Status = InstallmentStatus.Unpaid;
                                 }
                             }
                             session.Update(contract);
@@ -153,13 +153,13 @@ namespace Ellenia.Pawnshop.Services
                         {
                             if (e is Alienation)
                             {
-                                contract.Status = (int)ContractStatus.Active;
+                                contract.Status = ContractStatus.Active;
                                 foreach (Thing t in contract.Things)
                                 {
                                     t.IdAlienation = null;
                                     if (contract is Loan)
                                     {
-                                        t.Status = (int)ThingStatus.Pledged;
+                                        t.Status = ThingStatus.Pledged;
                                         // Restores the alienation value saved before the
                                         // alienation was recorded.
                                         t.AlienationValue = t.PrevAlienationValue;
@@ -169,7 +169,7 @@ namespace Ellenia.Pawnshop.Services
                                         Purchase purchase = contract as Purchase;
                                         if (purchase != null)
                                         {
-                                            t.Status = purchase.Type == (int)PurchaseType.Reliquidation ? (int)ThingStatus.Stored : purchase.Type == (int)PurchaseType.Resale ? (int)ThingStatus.Reserved : (int)ThingStatus.Sold;
+                                            t.Status = purchase.Type == PurchaseType.Reliquidation ? ThingStatus.Stored : purchase.Type == PurchaseType.Resale ? ThingStatus.Reserved : ThingStatus.Sold;
                                         }
                                     }
                                 }
@@ -195,7 +195,7 @@ namespace Ellenia.Pawnshop.Services
                             }
                             else if (e is Refund)
                             {
-                                contract.Status = (int)ContractStatus.Archived;
+                                contract.Status = ContractStatus.Archived;
                                 session.Update(contract);
                             }
                         }
