@@ -183,7 +183,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 // states with their own cases in BuildCriterions, so the builder must not produce
                 // keys -1 to -4 or Add throws ArgumentException. -1 adds no criterion, only
                 // description text.
-                var states = new PurchaseStatusBuilder(Global.Settings.OverdueDays).Statuses.Where(x => x.Key != (int) ContractStatus.New).ToDictionary(x => x.Key, y => y.Value);
+                var states = new PurchaseStatusBuilder(Global.Settings.OverdueDays).Statuses.Where(x => x.Key != ContractStatus.New).ToDictionary(x => x.Key, y => y.Value);
                 states.Add(-1, "-");
                 states.Add(-2, "Niezakończona");
                 states.Add(-3, "Towar na stanie");
@@ -281,7 +281,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                     // but only when a bound is set.
                     if (FromDate.HasValue || ToDate.HasValue)
                     {
-                        criterions.Add(Expression.Eq("Status", (int) ContractStatus.Expired));
+                        criterions.Add(Expression.Eq("Status", ContractStatus.Expired));
                     }
                     break;
             }
@@ -325,34 +325,34 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                         criterions.Add(Expression.Lt("OverdueDays", max));
                     }
 
-                    criterions.Add(Expression.Eq("Status", (int) ContractStatus.Overdue));
+                    criterions.Add(Expression.Eq("Status", ContractStatus.Overdue));
                 }
                 else
                 {
                     switch (ContractState)
                     {
-                        case (int)ContractStatus.Default:
+                        case ContractStatus.Default:
                             // "Default" here means still running: not expired, realized or
                             // extended, with a redemption date today or later.
                             criterions.Add(Expression.Not(Expression.In(
                                 "Status", 
                                 new[] 
                                 { 
-                                    (int)ContractStatus.Expired, 
-                                    (int)ContractStatus.Realized, 
-                                    (int)ContractStatus.Extended}
+                                    ContractStatus.Expired, 
+                                    ContractStatus.Realized, 
+                                    ContractStatus.Extended}
                                 )
                             ));
                             criterions.Add(Expression.Ge("RedemptionDate", DateTime.Today));
                             break;
-                        case (int)ContractStatus.Extended:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Extended));
+                        case ContractStatus.Extended:
+                            criterions.Add(Expression.Eq("Status", ContractStatus.Extended));
                             break;
-                        case (int)ContractStatus.Realized:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Realized));
+                        case ContractStatus.Realized:
+                            criterions.Add(Expression.Eq("Status", ContractStatus.Realized));
                             break;
-                        case (int)ContractStatus.Expired:
-                            criterions.Add(Expression.Eq("Status", (int) ContractStatus.Expired));
+                        case ContractStatus.Expired:
+                            criterions.Add(Expression.Eq("Status", ContractStatus.Expired));
                             break;
                         case -2:
                             // Unclosed: every closing status is excluded, and a redemption date
@@ -361,10 +361,10 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                                 "Status", 
                                 new[] 
 						        { 
-							        (int)ContractStatus.Realized, 
-							        (int)ContractStatus.Extended, 
-							        (int)ContractStatus.Expired, 
-							        (int)ContractStatus.Renewed
+							        ContractStatus.Realized, 
+							        ContractStatus.Extended, 
+							        ContractStatus.Expired, 
+							        ContractStatus.Renewed
 						        }
                                 )
                             ));
@@ -373,7 +373,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                         case -3:
                             // Goods still in stock: unsold and not expired.
                             criterions.Add(Expression.Eq("Sold", false));
-                            criterions.Add(Expression.Not(Expression.Eq("Status", (int) ContractStatus.Expired)));
+                            criterions.Add(Expression.Not(Expression.Eq("Status", ContractStatus.Expired)));
                             break;
                         case -4:
                             criterions.Add(Expression.Gt("Mark", 0));
