@@ -58,7 +58,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
             // The per-day limit is the one-time limit spread over 30 days. For a limit of 20 it is
             // 0.6666…, shown as 0.667. The 0.666 default set by PawnsLatePaymentFeeType stays just
             // under it.
-            Validate(() => PawnsLatePaymentFee, x => Item.SubType == LoanScheme.PAWNS && PawnsLatePaymentFeeType == (int)PawnsLatePaymentFeeCalcType._ByDay && x > (Item.Limits.PawnsLatePaymentFee / 30),
+            Validate(() => PawnsLatePaymentFee, x => Item.SubType == LoanScheme.PAWNS && PawnsLatePaymentFeeType == PawnsLatePaymentFeeCalcType._ByDay && x > (Item.Limits.PawnsLatePaymentFee / 30),
                 string.Format("Maksymalny procent opłat po terminie powinien być mniejszy niż {0:0.000}% za każdy dzień. Ustawienie wyższych wartości spowoduje ograniczenie naliczania opłat przed upływem 30 dni.", Item.Limits.PawnsLatePaymentFee / 30), true);
             
             Validate(() => PawnsAfterSaleFee, x => Item.SubType == LoanScheme.PAWNS && x > Item.Limits.PawnsAfterSaleFee, 
@@ -73,7 +73,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
         {
             // Every subtype except instalments is forced to CreditKind._46.
             if (Item.SubType != LoanScheme.INSTALLMENT)
-                Item.Kind = (int)CreditKind._46;
+                Item.Kind = CreditKind._46;
 
             // Pawn fees are kept only for _Lombard with Regulations 0. Those schemes get their
             // overdue interest zeroed instead.
@@ -259,8 +259,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
                 
                 // Changing the fee type always overwrites the fee with that type's default: 20 for
                 // _OneTime, 0.666 for _ByDay. Any other type, or null, clears it.
-                PawnsLatePaymentFee = value == (int)PawnsLatePaymentFeeCalcType._OneTime ? 20 :
-                    value == (int)PawnsLatePaymentFeeCalcType._ByDay ? (decimal?)0.666m : null;
+                PawnsLatePaymentFee = value == PawnsLatePaymentFeeCalcType._OneTime ? 20 :
+                    value == PawnsLatePaymentFeeCalcType._ByDay ? (decimal?)0.666m : null;
 
                 OnPropertyChanged(() => PawnsLatePaymentFeeType);
             }
@@ -378,7 +378,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Config
                 // gives "dni.".
                 if (SubType == LoanScheme.INSTALLMENT)
                 {
-                    return Item.Kind != (int)CreditKind._46 ? "tyg." : "msc.";
+                    return Item.Kind != CreditKind._46 ? "tyg." : "msc.";
                 }
                 return "dni.";
             }

@@ -367,7 +367,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                         Core.Services.Model.Criteria.Expression.Not(Core.Services.Model.Criteria.Expression.Eq("Id", Loan.Id)),
                         Core.Services.Model.Criteria.Expression.Not(Core.Services.Model.Criteria.Expression.Eq("Type", (int)LoanType.Pawns)),
                         Core.Services.Model.Criteria.Expression.Eq("IdCustomer", Loan.IdCustomer),
-                        Core.Services.Model.Criteria.Expression.In("Status", new[] { (int)ContractStatus.InProgress, (int)ContractStatus.Overdue, (int)ContractStatus.Closed }),
+                        Core.Services.Model.Criteria.Expression.In("Status", new[] { ContractStatus.InProgress, ContractStatus.Overdue, ContractStatus.Closed }),
                         Core.Services.Model.Criteria.Expression.Gt("Date", DateTime.Today.AddDays(-120))
                     });
                 loader.SetSort(new List<Core.Services.Model.Criteria.Order>

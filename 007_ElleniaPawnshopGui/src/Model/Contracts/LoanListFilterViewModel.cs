@@ -77,7 +77,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 // Besides the Sold flag, this also drops loans whose pledge is under execution or
                 // already sold. The statuses are compared as int values.
                 criterions.Add(Expression.Not(
-                    Expression.In("Status", new[] { (int)LoanStatus.ExecutionOfPledge, (int)LoanStatus.SoldPledge })));
+                    Expression.In("Status", new[] { LoanStatus.ExecutionOfPledge, LoanStatus.SoldPledge })));
             }
 
             if (!string.IsNullOrEmpty(ContractSearch))

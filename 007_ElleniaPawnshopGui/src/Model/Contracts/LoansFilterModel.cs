@@ -280,7 +280,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                 }
                 else if (Status == -4)
                 {
-                    criterions.Add(Expression.Gt("Mark", (int)LoanMark.None));
+                    criterions.Add(Expression.Gt("Mark", LoanMark.None));
                 }
                 // The label is looked up in Statuses, so every Status value that reaches this
                 // point must be a key there.
