@@ -52,7 +52,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 		/// </summary>
 		public bool IsOverDue()
 		{
-			if (Status == (int)ContractStatus.Current)
+			if (Status == ContractStatus.Current)
 				if (RedemptionDate.HasValue)
 					return RedemptionDate.Value < DateTime.Today;
 
@@ -65,7 +65,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 		/// </summary>
 		public bool IsOverDue(int days)
 		{
-			if (Status == (int)ContractStatus.Current)
+			if (Status == ContractStatus.Current)
 				if (RedemptionDate.HasValue)
 					return RedemptionDate.Value.AddDays(days) < DateTime.Today;
 
@@ -116,8 +116,8 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 		/// </summary>
 		public StatusInfo GetPurchaseStatusDesc(IDictionary<int, string> overdueDays)
 		{
-			var status = Status == (int)ContractStatus.Current && RedemptionDate.HasValue
-				             ? RedemptionDate < DateTime.Today ? (int)ContractStatus.Overdue : (int)ContractStatus.Redeemable
+			var status = Status == ContractStatus.Current && RedemptionDate.HasValue
+				             ? RedemptionDate < DateTime.Today ? ContractStatus.Overdue : ContractStatus.Redeemable
 				             : Status;
 			var builder = new PurchaseStatusBuilder(overdueDays);
 			return builder.GetPurchaseStatusDesc(status, RedemptionDate ?? DateTime.MaxValue,

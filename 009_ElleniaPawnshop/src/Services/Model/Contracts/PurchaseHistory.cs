@@ -33,14 +33,14 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         {
             // Sale and purchase-for-sale use the purchase amount; other subtypes use the advance
             // still to pay. Throws when PurchaseAmount is null.
-            get { return Purchase.Type.IsOneOf((int)ContractSubType.Sale, (int)ContractSubType.PurchaseForSale) ? State.PurchaseAmount.Value : State.Advance.ToPay; }
+            get { return Purchase.Type.IsOneOf(ContractSubType.Sale, ContractSubType.PurchaseForSale) ? State.PurchaseAmount.Value : State.Advance.ToPay; }
         }
 
         public decimal ChargeToPay
         {
             // Sale and purchase-for-sale use the current profit; other subtypes use the total
             // withdrawal still to pay.
-            get { return Purchase.Type.IsOneOf((int)ContractSubType.Sale, (int)ContractSubType.PurchaseForSale) ? State.CurrentProfit.Value : State.WithdrawalAll.ToPay; }
+            get { return Purchase.Type.IsOneOf(ContractSubType.Sale, ContractSubType.PurchaseForSale) ? State.CurrentProfit.Value : State.WithdrawalAll.ToPay; }
         }
     }
 }

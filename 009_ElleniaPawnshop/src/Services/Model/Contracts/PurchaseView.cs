@@ -85,7 +85,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 		{
 			// Unlike Purchase, an already Overdue status still counts, since the view's status may
 			// be stored as Overdue.
-			if (Status == (int)ContractStatus.Current || Status == (int)ContractStatus.Overdue)
+			if (Status == ContractStatus.Current || Status == ContractStatus.Overdue)
 				if (RedemptionDate.HasValue)
 					return RedemptionDate.Value < DateTime.Today;
 
@@ -94,7 +94,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 
 		public bool IsOverDue(int days)
 		{
-			if (Status == (int)ContractStatus.Current || Status == (int)ContractStatus.Overdue)
+			if (Status == ContractStatus.Current || Status == ContractStatus.Overdue)
 				if (RedemptionDate.HasValue)
 					return RedemptionDate.Value.AddDays(days) < DateTime.Today;
 
@@ -109,7 +109,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 		/// <summary>
 		/// Positive whole days past RedemptionDate, only for Overdue rows; null otherwise.
 		/// </summary>
-		public int? OverdueDaysDesc => (Status == (int)ContractStatus.Overdue) && RedemptionDate.HasValue && RedemptionDate.Value < DateTime.Today 
+		public int? OverdueDaysDesc => (Status == ContractStatus.Overdue) && RedemptionDate.HasValue && RedemptionDate.Value < DateTime.Today 
 			? (int)(DateTime.Today - RedemptionDate.Value).TotalDays 
 			: (int?)null;
 		public string TypeDesc
@@ -134,7 +134,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 		/// <summary>
 		/// Status 7 and Nullity fall back to the Standard state kind regardless of Type.
 		/// </summary>
-		public int StateKind => Status != 7 && Status != (int)ContractStatus.Nullity ? Type : (int)TransactionStateKind.Standard;
+		public int StateKind => Status != 7 && Status != ContractStatus.Nullity ? Type : TransactionStateKind.Standard;
 		public int CustomerStatus { get; set; }
 		public decimal ThingsValue { get; set; }
 	}
