@@ -172,8 +172,7 @@ namespace Ellenia.Core.Services
 
         public IList<T> GetDataItems<T>(int start, int end) where T : class
         {
-            IList<T> list = LoadItems<T>(start, end);
-            return list;
+            return LoadItems<T>(start, end);
         }
         #endregion
 
@@ -185,8 +184,7 @@ namespace Ellenia.Core.Services
             {
                 try
                 {
-                    var result = session.Get<T>(id);
-                    return result;
+                    return session.Get<T>(id);
                 }
                 catch(Exception ex)
                 {

@@ -166,8 +166,7 @@ namespace RalleLio.WPF.Controls
 		#region OnApplyTemplate
 		protected override Size ArrangeOverride(Size finalSize){
 
-			Size returnSize = base.ArrangeOverride(finalSize);
-			return returnSize;
+			return base.ArrangeOverride(finalSize);
 		}
 		#endregion
 

@@ -695,8 +695,7 @@ namespace Ellenia.Core.Gui.FiscalPrinter
         {
             try
             {
-                var data = SendCommand("#v", crc: false, waitForResult: true);
-                return data;
+                return SendCommand("#v", crc: false, waitForResult: true);
             }
             catch (Exception ex)
             {

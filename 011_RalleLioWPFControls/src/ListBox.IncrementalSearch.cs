@@ -115,9 +115,8 @@ namespace RalleLio.WPF.Controls
         {            
             if (box.IsFilteringEnabled)
             {
-                string text = newValue;
                 box.PrepareIncrementalSearch();
-                box.UpdateFilteredItems(text);
+                box.UpdateFilteredItems(newValue);
                 if ((box.collection.Count > 0) && (box.collection[0] != null))
                 {
                     // A detached container is not known to the generator, so its index is looked

@@ -413,8 +413,7 @@ namespace RalleLio.WPF.Controls
         {
             get
             {
-                string vs = StringUtility.GetPercentageSeparator(CultureInfo);
-                return vs;
+                return StringUtility.GetPercentageSeparator(CultureInfo);
             }
         }
 

@@ -152,8 +152,7 @@ namespace Ellenia.Core.Gui.Reports {
 
         public byte[] GetData(string template) {
             this._filePath = GetTemplatePath(template);
-            var data = ReportGenerator.GetWordReport(this._filePath, this._tableCodes, this._plainCodes);
-            return data;
+            return ReportGenerator.GetWordReport(this._filePath, this._tableCodes, this._plainCodes);
 
         }
 
