@@ -444,9 +444,7 @@ namespace Ellenia.Pawnshop.Services
 					// there is none.
 					criteria.SetMaxResults(1);
 
-					var invoice = criteria.UniqueResult<Invoice>();
-
-					return invoice;
+					return criteria.UniqueResult<Invoice>();
 				}
 			}, @"Błąd podczas pobierania danych dokumentu sprzedaży!");
 		}

@@ -61,8 +61,7 @@ namespace Ellenia.Pawnshop.Services
         {
             using (var session = SessionFactory.OpenSession())
             {
-                var result = session.QueryOver<Thing>().WhereRestrictionOn(x => x.Id).IsIn(ids.ToArray()).List();
-                return result;
+                return session.QueryOver<Thing>().WhereRestrictionOn(x => x.Id).IsIn(ids.ToArray()).List();
             }
         }
 
@@ -1145,8 +1144,7 @@ namespace Ellenia.Pawnshop.Services
             {
                 var crit = session.CreateCriteria(typeof(ThingSalesView));
                 crit.Add(Restrictions.Eq("IdThing", idThing));
-                var view = crit.UniqueResult<ThingSalesView>() ?? new ThingSalesView { IdThing = idThing };
-                return view;
+                return crit.UniqueResult<ThingSalesView>() ?? new ThingSalesView { IdThing = idThing };
             }
         }
 
@@ -1592,8 +1590,7 @@ namespace Ellenia.Pawnshop.Services
                 crit.AddOrder(CriteriaBuilder.Create(o));
             }
 
-            var list = crit.List<T>();
-            return list;
+            return crit.List<T>();
         }
 
         public List<int> GetContractIdsForThing(ContractType type, string thing)

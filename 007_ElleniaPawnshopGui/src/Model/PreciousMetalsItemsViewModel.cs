@@ -54,9 +54,7 @@ namespace Ellenia.Pawnshop.Gui.Model {
             loader.SetSort(new List<Order> { Order.Desc("IdEvent") });
 
             // Rows are fetched from the loader on demand, in pages of 100.
-            var result = new VirtualizingCollection<PreciousMetalsItemView>(loader, 100);
-
-            return result;
+            return new VirtualizingCollection<PreciousMetalsItemView>(loader, 100);
         }
 
         /// <summary>

@@ -79,9 +79,7 @@ namespace Ellenia.Pawnshop.Services.Model.Reports
             // For charge kind 0, the fee and the day count are written into a fixed Polish
             // sentence. The fee uses N2 formatting with the current culture.
             const string template = "{0:N2} zł, gdy odstąpienie nastąpi w terminie {1} dni od daty zawarcia umowy";
-            var result = string.Format(template, item.Charges, item.Days);
-
-            return result;
+            return string.Format(template, item.Charges, item.Days);
         }
     }
 }
