@@ -331,7 +331,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			// Sale data is shown only for new-regulation loans in status 4, 10 or 11. That is the
 			// same status set that blocks payments and charges.
-			get { return LoanHistory != null && NewRegulations && (LoanHistory.Loan.Status == 4 || LoanHistory.Loan.Status == 11 || LoanHistory.Loan.Status == 10); }
+			get { return LoanHistory != null && NewRegulations && (LoanHistory.Loan.Status == ContractStatus.Saled || LoanHistory.Loan.Status == ContractStatus.Sold || LoanHistory.Loan.Status == ContractStatus.Settled); }
 		}
 
 		public bool SaleNetValue
@@ -563,7 +563,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 			// A loan with status 5 or nothing left to pay accepts only operation 1, on loans other
 			// than Buy, and only after confirmation. All other operations are refused. This check
 			// runs before the status 4, 10 and 11 check.
-			if (LoanHistory.Loan.Status == 5 || LoanHistory.State.Total.ToPay <= 0)
+			if (LoanHistory.Loan.Status == ContractStatus.Archived || LoanHistory.State.Total.ToPay <= 0)
 			{
 				if (operation == 1 && LoanHistory.Loan.Type != Pawnshop.Services.Model.Contracts.LoanType.Auto)
 				{
@@ -579,7 +579,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				}
 			}
 
-			if (LoanHistory.Loan.Status == 4 || LoanHistory.Loan.Status == 11 || LoanHistory.Loan.Status == 10)
+			if (LoanHistory.Loan.Status == ContractStatus.Saled || LoanHistory.Loan.Status == ContractStatus.Sold || LoanHistory.Loan.Status == ContractStatus.Settled)
 			{
 				MessageBox.ShowMessage("Umowa została przewłaszczona. Operacja spłaty lub przedłużenia terminu spłaty pożyczki jest niedostępna!", false);
 				return;
@@ -600,13 +600,13 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (LoanHistory.Loan.Status == 5 || LoanHistory.State.Total.ToPay <= 0)
+			if (LoanHistory.Loan.Status == ContractStatus.Archived || LoanHistory.State.Total.ToPay <= 0)
 			{
 				MessageBox.ShowMessage("Umowa została spłacona. Operacja dodawania opłat jest niedostępna!", false);
 				return;
 			}
 
-			if (LoanHistory.Loan.Status == 4 || LoanHistory.Loan.Status == 11 || LoanHistory.Loan.Status == 10)
+			if (LoanHistory.Loan.Status == ContractStatus.Saled || LoanHistory.Loan.Status == ContractStatus.Sold || LoanHistory.Loan.Status == ContractStatus.Settled)
 			{
 				MessageBox.ShowMessage("Umowa została przewłaszczona. Operacja dodawania opłat jest niedostępna!", false);
 				return;
@@ -635,13 +635,13 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (LoanHistory.Loan.Status == 4 || LoanHistory.Loan.Status == 11 || LoanHistory.Loan.Status == 10)
+			if (LoanHistory.Loan.Status == ContractStatus.Saled || LoanHistory.Loan.Status == ContractStatus.Sold || LoanHistory.Loan.Status == ContractStatus.Settled)
 			{
 				MessageBox.ShowMessage("Towar umowy został już przejęty. Operacja powtórnego przejęcia towaru jest niedostępna!", false);
 				return;
 			}
 
-			if (LoanHistory.Loan.Status == 5)
+			if (LoanHistory.Loan.Status == ContractStatus.Archived)
 			{
 				MessageBox.ShowMessage("Umowa została spłacona. Operacja przejęcia towaru jest niedostępna!", false);
 				return;
@@ -724,13 +724,13 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (LoanHistory.Loan.Status != 4)
+			if (LoanHistory.Loan.Status != ContractStatus.Saled)
 			{
 				MessageBox.ShowMessage("Towar umowy nie został przejęty. Operacja konfiskaty towaru jest niedostępna!", false);
 				return;
 			}
 
-			if (LoanHistory.Loan.Status == 5)
+			if (LoanHistory.Loan.Status == ContractStatus.Archived)
 			{
 				MessageBox.ShowMessage("Umowa została spłacona. Operacja konfiskaty towaru jest niedostępna!", false);
 				return;
@@ -919,7 +919,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		bool SettletWithoutEvent()
 		{
 			var lastEvent = LoanHistory.Events.Last();
-			return LoanHistory.Loan.Status == 10 && lastEvent is Sale;
+			return LoanHistory.Loan.Status == ContractStatus.Settled && lastEvent is Sale;
 		}
 
 		void OnDeleteContract()
@@ -974,7 +974,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (LoanHistory.Loan.Status == 5)
+			if (LoanHistory.Loan.Status == ContractStatus.Archived)
 			{
 				MessageBox.ShowMessage("Umowa została spłacona. Operacja anulowania umowy pożyczki jest niedostępna!", false);
 				return;
@@ -986,7 +986,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 				return;
 			}
 
-			if (LoanHistory.Loan.Status == 4)
+			if (LoanHistory.Loan.Status == ContractStatus.Saled)
 			{
 				MessageBox.ShowMessage("Umowa została przewłaszczona. Operacja anulowania umowy pożyczki jest niedostępna!", false);
 				return;

@@ -76,7 +76,7 @@ namespace Ellenia.Pawnshop.Gui.Model
                     new ModuleCommand(new DelegateCommand(OnConfiscation, CanConfiscation), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_CONFISCATION, "75", "store_out.png", Key.None, () => this.SelectedItem?.Type != 1),
                     new ModuleCommand(new DelegateCommand(OnContactNote, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_CONTACT_NOTE, "95", "note.png"),
                     new ModuleCommand(new DelegateCommand(OnPrintDetails, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_PRINT_DETAILS, "102", "print.png"),
-                    new ModuleCommand(new DelegateCommand(OnPrintPcc, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_PRINT_PCC, "103", "print.png", Key.None, () => this.SelectedItem?.Amount > 1000 && (this.SelectedItem?.Type != 3 || this.SelectedItem?.Status == 4)) })
+                    new ModuleCommand(new DelegateCommand(OnPrintPcc, IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACT_PRINT_PCC, "103", "print.png", Key.None, () => this.SelectedItem?.Amount > 1000 && (this.SelectedItem?.Type != 3 || this.SelectedItem?.Status == ContractStatus.Saled)) })
                 .AddNewGroup(Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK_TOOLTIP, null, "mark.png", new[] {
                     new ModuleCommand(new DelegateCommand(() => OnMarkContract(1), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, null, "mark.png", Key.Space),
                     new ModuleCommand(new DelegateCommand(() => OnMarkContract(2), IsContract), Ellenia.Pawnshop.Gui.Properties.Resources.CMD_CONTRACTS_MARK, null, "mark3.png", Key.Space) {ModifierKeys = ModifierKeys.Control},
@@ -238,11 +238,11 @@ namespace Ellenia.Pawnshop.Gui.Model
 
             // Each blocking status ends the action with its own message. Only the first match is
             // shown.
-            if (this.SelectedItem.Status == 6)
+            if (this.SelectedItem.Status == ContractStatus.Canceled)
                 error = "Umowa została rozwiązana. Operacja przedłużenia umowy jest niedostępna!";
-            else if (this.SelectedItem.Status == 7)
+            else if (this.SelectedItem.Status == ContractStatus.Redeemed)
                 error = "Umowa została odkupiona. Operacja przedłużenia umowy jest niedostępna!";
-            else if (this.SelectedItem.Status == 4)
+            else if (this.SelectedItem.Status == ContractStatus.Saled)
                 error = "Towar został przejęty. Operacja przedłużenia umowy jest niedostępna!";
 
             if (error != null)
@@ -262,7 +262,7 @@ namespace Ellenia.Pawnshop.Gui.Model
         private bool CanRedemption()
         {
             // Redemption or sale is offered only for types 2 and 4, and only in status 8 or 2.
-            return IsContract() && this.SelectedItem.Type.IsOneOf(2, 4) && (this.SelectedItem.Status == 8 || this.SelectedItem.Status == 2);
+            return IsContract() && this.SelectedItem.Type.IsOneOf(2, 4) && (this.SelectedItem.Status == ContractStatus.Current || this.SelectedItem.Status == ContractStatus.Overdue);
         }
 
         private void OnRedemptionContract()
@@ -278,7 +278,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 
             // The row's status can lag behind the database, so the freshly loaded purchase is
             // checked again before the invoice dialog opens.
-            if (purchase.Status == 7)
+            if (purchase.Status == ContractStatus.Redeemed)
             {
                 MessageBox.ShowMessage("Umowa została już odkupiona. Nie można powtórnie dokonać odkupu towaru.", true);
                 return;
@@ -303,9 +303,9 @@ namespace Ellenia.Pawnshop.Gui.Model
 
             string error = null;
 
-            if (this.SelectedItem.Status == 6)
+            if (this.SelectedItem.Status == ContractStatus.Canceled)
                 error = "Umowa została już rozwiązana. Operacja ponownego rozwiązania umowy jest niedostępna!";
-            else if (this.SelectedItem.Status == 4)
+            else if (this.SelectedItem.Status == ContractStatus.Saled)
                 error = "Towar został przejęty. Operacja rozwiązania umowy jest niedostępna!";
 
             if (error != null)
@@ -344,11 +344,11 @@ namespace Ellenia.Pawnshop.Gui.Model
             }
 
             string error = null;
-            if (this.SelectedItem.Status == 6)
+            if (this.SelectedItem.Status == ContractStatus.Canceled)
                 error = "Umowa została rozwiązana. Operacja przejęcia towaru jest niedostępna!";
-            else if (this.SelectedItem.Status == 7)
+            else if (this.SelectedItem.Status == ContractStatus.Redeemed)
                 error = "Umowa została odkupiona. Operacja przejęcia towaru jest niedostępna!";
-            else if (this.SelectedItem.Status == 4)
+            else if (this.SelectedItem.Status == ContractStatus.Saled)
                 error = "Towar został już przejęty. Operacja powtórnego przejęcia towaru jest niedostępna!";
             else if (this.SelectedItem.Type.IsOneOf(2, 3, 4) && !PrincipalHelper.Principal.IsInRole("88") && !this.SelectedItem.IsOverDue())
                 error = "Umowa nie jest zaległa. Nie masz uprawnień do przejęcia towaru, dla umów bieżących!";
@@ -399,9 +399,9 @@ namespace Ellenia.Pawnshop.Gui.Model
 
             string error = null;
 
-            if (this.SelectedItem.Status == 6)
+            if (this.SelectedItem.Status == ContractStatus.Canceled)
                 error = "Umowa została rozwiązana. Operacja konfiskaty towaru jest niedostępna!";
-            else if (this.SelectedItem.Status == 7)
+            else if (this.SelectedItem.Status == ContractStatus.Redeemed)
                 error = "Umowa została odkupiona. Operacja konfiskaty towaru jest niedostępna!";
             else if (this.SelectedItem.Type != 1 && alienation == null)
                 error = "Umowa nie została przejęta. Operacja konfiskaty towaru jest niedostępna!";
