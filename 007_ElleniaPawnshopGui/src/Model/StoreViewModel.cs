@@ -400,7 +400,7 @@ namespace Ellenia.Pawnshop.Gui.Model
 		{
 			// Only status 5 items are deleted here. Any other status is reported as tied to the
 			// contract, which has to be deleted instead.
-			if (_storeService.GetCurrentThingStatus(SelectedItem.Id) == 5)
+			if (_storeService.GetCurrentThingStatus(SelectedItem.Id) == ThingStatus.New)
 			{
 				// Deletion is refused once any quantity from this position has gone out.
 				if (_eventsService.GetThingOut(SelectedItem.Id) > 0)

@@ -151,18 +151,18 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
         {
             var payment = CreatePaymentEvent();
             var refund = CreateRefundEvent();
-            var state = 11;
+            var state = ContractStatus.Sold;
 
             if (OnlyChangeState)
-                state = 10;
+                state = ContractStatus.Settled;
             else
             {
                 var remainAmount = RemainFromSale - (payment?.TotalGross ?? 0) - (refund?.Amount ?? 0) - (refund?.SurplusFee ?? 0);
                 if (Schemes.Count == 1 && !SelectedSchema.IsSurplusRefundWithPayment && SelectedSchema.IsSurplusRefundWithRefund)
                     remainAmount -= LoanState.Total.ToPay;
 
-                if (Loan.Things.All(x => x.Status == 7) && remainAmount <= 0.01m)
-                    state = 10;
+                if (Loan.Things.All(x => x.Status == ThingStatus.Sold) && remainAmount <= 0.01m)
+                    state = ContractStatus.Settled;
             }
 
             if (Global.Settings.FiscalPrinterOperationType == FiscalPrinterOperationType.SalesAndPayments && Global.Settings.FiscalPrinter)
@@ -504,7 +504,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
                         remainAmount -= LoanState.Total.ToPay;
                 }
 
-                OnlyChangeState = Loan.Things.All(x => x.Status == 7) && remainAmount <= 0.01m;
+                OnlyChangeState = Loan.Things.All(x => x.Status == ThingStatus.Sold) && remainAmount <= 0.01m;
             }
 
             var totalRefundable = Global.Settings.MaxOtherCostsWarning != SalesWarning.Disabled;

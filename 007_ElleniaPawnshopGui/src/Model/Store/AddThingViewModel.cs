@@ -478,7 +478,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
             return new Thing
             {
                 IdStore = IdStore,
-                Status = 5,
+                Status = ThingStatus.New,
                 Type = type,
                 Contract = new Internal { ContractNo = new Number(ContractNo, NumberPrefix) },
                 VatRate = Global.Settings.VatRateFor(type)

@@ -272,7 +272,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Store
                 {
                     // ri.Thing is the same object the grid item holds, so the status change is
                     // also visible through the view model.
-                    ri.Thing.Status = 7;
+                    ri.Thing.Status = ThingStatus.Sold;
                 }
                 ri.Date = Date;
                 ri.Amount = item.SaleValue;
