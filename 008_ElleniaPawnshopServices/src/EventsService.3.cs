@@ -32,10 +32,10 @@ namespace Ellenia.Pawnshop.Services {
 				if (contract == null) {
 					throw new Exception("Brak umowy o podanym numerze");
 				}
-				if (contract.Status == 5) {
+				if (contract.Status == ContractStatus.Archived) {
 					throw new Exception("Umowa została już spłacona");
 				}
-				if (contract.Status == 6) {
+				if (contract.Status == ContractStatus.Canceled) {
 					throw new Exception("Umowa została już anulowana");
 				}
 				try {
@@ -56,7 +56,7 @@ namespace Ellenia.Pawnshop.Services {
 						foreach (var thing in alienation.Things) {
                             // A Loan item gets status 3 and any other contract's item gets status
                             // 1. This value is applied to both new and updated items.
-                            var st = contract is Loan ? 3 : 1;
+                            var st = contract is Loan ? ThingStatus.Alienated : ThingStatus.Stored;
 							if (thing.Id == 0) {
                                 thing.Status = st;
 								thing.IdAlienation = alienation.Id;
@@ -118,11 +118,11 @@ namespace Ellenia.Pawnshop.Services {
 							}
 							// Both Loan and Purchase contracts end with status 4. A contract of
 							// any other type keeps its status and gets no log entry.
-							contract.Status = 4;
+							contract.Status = ContractStatus.Saled;
 							session.Save(new EventsLog(alienation.IdCompany, alienation.UserSymbol, string.Format("Przewłaszczenie towaru umowy: {0}, z dnia: {1:d}\n{2}", contract.ContractNo, contract.Date, alienation.ThingsDescAlienation)));
 						} else if (contract is Purchase) {
                             (contract as Purchase).FinalPayment = alienation.FinalPayment;
-                            contract.Status = 4;
+                            contract.Status = ContractStatus.Saled;
 							session.Save(new EventsLog(alienation.IdCompany, alienation.UserSymbol, string.Format("Przejęcie towaru umowy: {0} z dnia: {1:d}\n{2}", contract.ContractNo, contract.Date, alienation.ThingsDescAlienation)));
 						}
 						contract.StatusDate = alienation.Date;
@@ -185,7 +185,7 @@ namespace Ellenia.Pawnshop.Services {
 				if (contract == null) {
 					throw new Exception("Brak umowy o podanym numerze");
 				}
-				if (contract.Status != 11) {
+				if (contract.Status != ContractStatus.Sold) {
 					throw new Exception("Operacja rozliczenia dostępna jest tylko dla umów nierozliczonych");
 				}
 
@@ -283,7 +283,7 @@ namespace Ellenia.Pawnshop.Services {
 				if (contract == null) {
 					throw new Exception("Brak umowy o podanym numerze");
 				}
-				if (contract.Status == 4) {
+				if (contract.Status == ContractStatus.Saled) {
 					throw new Exception("Umowa została przejęta");
 				}
 				if (payment != null) {
@@ -335,11 +335,11 @@ namespace Ellenia.Pawnshop.Services {
 						if (contract.Status != status) {
 							// When the loan moves to status 5 or 6, all its items get status 4 and
 							// the mark is cleared.
-							if (status == 6 || status == 5) {
+							if (status == ContractStatus.Canceled || status == ContractStatus.Archived) {
 								foreach (var thg in contract.Things) {
-									thg.Status = 4;
+									thg.Status = ThingStatus.Returned;
 								}
-                                contract.Mark = 0;
+                                contract.Mark = LoanMark.None;
 							}
 						}
 
@@ -354,7 +354,7 @@ namespace Ellenia.Pawnshop.Services {
 									contract.NextInstallmentDate = inst.Date;
 									break;
 								} else {
-									inst.Status = 2;
+									inst.Status = InstallmentStatus.Paid;
 								}
 							}
 						}

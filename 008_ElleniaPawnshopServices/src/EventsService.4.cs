@@ -27,9 +27,9 @@ namespace Ellenia.Pawnshop.Services {
                 // caller unwrapped and are not logged, unlike failures inside the try block.
                 if (contract == null) { throw new Exception("Brak umowy o podanym numerze"); }
                 // Contracts in status 6, 7 or 4 accept no further payments or extensions.
-                if (contract.Status == 6) { throw new Exception("Umowa została już rozwiązana"); }
-                if (contract.Status == 7) { throw new Exception("Umowa została już odkupiona"); }
-                if (contract.Status == 4) { throw new Exception("Umowa została już przejęta"); }
+                if (contract.Status == ContractStatus.Canceled) { throw new Exception("Umowa została już rozwiązana"); }
+                if (contract.Status == ContractStatus.Redeemed) { throw new Exception("Umowa została już odkupiona"); }
+                if (contract.Status == ContractStatus.Saled) { throw new Exception("Umowa została już przejęta"); }
                 if (payment != null) {
                     // Payment numbers must be unique per company, not globally. This lookup
                     // returns only the id, so no payment entity is loaded. UniqueResult throws if
@@ -101,7 +101,7 @@ namespace Ellenia.Pawnshop.Services {
                         // Mark. Other statuses leave the items untouched.
                         if (status == 6 || status == 5) {
                             foreach (var thing in contract.Things) {
-                                thing.Status = 4;
+                                thing.Status = ThingStatus.Returned;
                             }
                             contract.Mark = 0;
                         }

@@ -68,7 +68,7 @@ namespace Ellenia.Pawnshop.Services
 
                          // FirstOrDefault gives null when no contract has that status, which is
                          // why every field below falls back to 0.
-                         var readyToSaleCurrent = readyToSale.Where(x => x.Status == 8).FirstOrDefault();
+                         var readyToSaleCurrent = readyToSale.Where(x => x.Status == ContractState.Purchase).FirstOrDefault();
                          var readyToSaleToday = readyToSale.Where(x => x.Status == 2).FirstOrDefault();
                          var readyToSaleProlonged = readyToSale.Where(x => x.Status == 9).FirstOrDefault();
 
@@ -78,7 +78,7 @@ namespace Ellenia.Pawnshop.Services
                                 .GroupBy(x => (x.Status == ContractState.Loan && x.Prolonged ? 9 : x.Status),
                                 (k, v) => new { Status = k, Count = v.Sum(p => p.Count), Value = v.Sum(p => p.Amount) }).ToList();
 
-                         var loanCurrent = loans.Where(x => x.Status == 1).FirstOrDefault();
+                         var loanCurrent = loans.Where(x => x.Status == ContractState.Loan).FirstOrDefault();
                          var loanToday = loans.Where(x => x.Status == 2).FirstOrDefault();
                          var loadProlonged = loans.Where(x => x.Status == 9).FirstOrDefault();
 
