@@ -10,6 +10,7 @@ using Ellenia.Core.Services.Model.Criteria;
 using Ellenia.Core.Services.Model.Customers;
 using Ellenia.Core.Services.Model.Extensions;
 using Ellenia.Pawnshop.Services.Model;
+using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
 using Ellenia.Pawnshop.Services.Model.Events;
 using Ellenia.Pawnshop.Services.Model.Helpers;
@@ -634,7 +635,7 @@ namespace Ellenia.Pawnshop.Services
                     {
                         // Status 7 on a contract means it was already redeemed, so a second
                         // redemption is refused.
-                        var contract = item.Sales.Select(x => x.Thing.Contract).FirstOrDefault(x => x.Status == 7);
+                        var contract = item.Sales.Select(x => x.Thing.Contract).FirstOrDefault(x => x.Status == ContractStatus.Redeemed);
                         if (contract != null)
                         {
                             throw new Exception($"Umowa: {contract.ContractNo} została już odkupiona. Nie można powtórnie dokonać odkupu towaru.");
@@ -676,10 +677,10 @@ namespace Ellenia.Pawnshop.Services
                                 // A loan in status 4 moves to status 11 on the sale date. Its
                                 // refund date is 21 days later when Delivery is 1, otherwise 7
                                 // days later.
-                                if (l != null && c.Status == 4)
+                                if (l != null && c.Status == ContractStatus.Saled)
                                 {
                                     l.StatusDate = item.Date;
-                                    l.Status = 11;
+                                    l.Status = ContractStatus.Sold;
                                     l.RefundDate = item.Date.AddDays(item.Delivery == 1 ? 21 : 7);
                                 }
 
@@ -694,7 +695,7 @@ namespace Ellenia.Pawnshop.Services
                                         // For a sold thing (status 7), an auction listing with no
                                         // end date is cleared, while listings that have already
                                         // ended are kept.
-                                        if (x.FromSale.Status == 7)
+                                        if (x.FromSale.Status == ThingStatus.Sold)
                                         {
                                             if (!string.IsNullOrEmpty(x.FromSale.Auction1?.Auctions))
                                             {
@@ -745,7 +746,7 @@ namespace Ellenia.Pawnshop.Services
 
                                 // A contract counts as sold only when every one of its things has
                                 // status 7.
-                                c.Sold = c.Things.All(x => x.Status == 7);
+                                c.Sold = c.Things.All(x => x.Status == ThingStatus.Sold);
                                 session.Update(c);
                             }
 
@@ -851,12 +852,12 @@ namespace Ellenia.Pawnshop.Services
                                 // A loan stays at 11 while another of its things is still sold.
                                 // Otherwise it returns to 4, dated by the alienation or by the
                                 // latest remaining sale.
-                                loan.Status = loan.Things.Any(x => x.Id != sale.Thing.Id && x.Status == 7) ? 11 : 4;
-                                if (loan.Status == 4)
+                                loan.Status = loan.Things.Any(x => x.Id != sale.Thing.Id && x.Status == ThingStatus.Sold) ? ContractStatus.Sold : ContractStatus.Saled;
+                                if (loan.Status == ContractStatus.Saled)
                                 {
                                     loan.StatusDate = session.Get<Alienation>(sale.Thing.IdAlienation).Date;
                                 }
-                                else if (loan.Status == 11)
+                                else if (loan.Status == ContractStatus.Sold)
                                 {
                                     loan.StatusDate = session.Query<Sale>().Where(x => x.IdContract == loan.IdContract && x.Thing.Id != sale.Thing.Id).Max(x => x.Date);
                                 }
@@ -1074,11 +1075,11 @@ namespace Ellenia.Pawnshop.Services
 
                             // Contract things take the receipt's statuses. A loan in status 4
                             // moves to status 11 on the issue date.
-                            contract.Sold = contract.Things.All(x => x.Status == 7);
-                            if (contract is Loan && contract.Status == 4)
+                            contract.Sold = contract.Things.All(x => x.Status == ThingStatus.Sold);
+                            if (contract is Loan && contract.Status == ContractStatus.Saled)
                             {
                                 ((Loan)contract).StatusDate = receipt.Date;
-                                ((Loan)contract).Status = 11;
+                                ((Loan)contract).Status = ContractStatus.Sold;
                             }
 
                             session.Update(contract);
@@ -1505,7 +1506,7 @@ namespace Ellenia.Pawnshop.Services
                 return new StoreJpk
                        {
                            StoreSymbol = store,
-                           PZ = zzw.Where(x => x.DocType == 3).Select(x => new StoreJpkDocument
+                           PZ = zzw.Where(x => x.DocType == InternalsScheme.IN_EXTERNAL).Select(x => new StoreJpkDocument
                                                                                {
                                                                                    ThingId = x.Id,
                                                                                    Description = x.Description,
@@ -1518,7 +1519,7 @@ namespace Ellenia.Pawnshop.Services
                                                                                    SourceDocDate = x.Date,
                                                                                    SourceDocNumber = x.ExternalNo
                                                                                }).ToList(),
-                           WZ = wyr.Where(x => x.DocType == 4).Select(x => new StoreJpkDocument
+                           WZ = wyr.Where(x => x.DocType == InternalsScheme.OUT_EXTERNAL).Select(x => new StoreJpkDocument
                                                                                {
                                                                                    ThingId = x.Id,
                                                                                    Description = x.Description,
@@ -1529,7 +1530,7 @@ namespace Ellenia.Pawnshop.Services
                                                                                    DocumentNo = x.DocumentNo.ToString(),
                                                                                    Customer = x.Customer
                                                                                }).ToList(),
-                           RW = wyr.Where(x => x.DocType == 2).Select(x => new StoreJpkDocument
+                           RW = wyr.Where(x => x.DocType == InternalsScheme.OUT_INTERNAL).Select(x => new StoreJpkDocument
                                                                                {
                                                                                    ThingId = x.Id,
                                                                                    Description = x.Description,
@@ -1541,7 +1542,7 @@ namespace Ellenia.Pawnshop.Services
                                                                                    FromStore = store,
                                                                                    ToStore = GetStore(companies, x.IdDestinationPoint, x.ToPoint)
                                                                                }).ToList(),
-                           MM = wyr.Where(x => x.DocType == 6).Select(x => new StoreJpkDocument
+                           MM = wyr.Where(x => x.DocType == InternalsScheme.OUT_SHIFT).Select(x => new StoreJpkDocument
                                                                                {
                                                                                    ThingId = x.Id,
                                                                                    Description = x.Description,
@@ -1553,7 +1554,7 @@ namespace Ellenia.Pawnshop.Services
                                                                                    FromStore = store,
                                                                                    ToStore = GetStore(companies, x.IdDestinationPoint, x.ToPoint)
                                                                                })
-                                                 .Concat(zzw.Where(x => x.DocType == 5).Select(x => new StoreJpkDocument
+                                                 .Concat(zzw.Where(x => x.DocType == InternalsScheme.IN_SHIFT).Select(x => new StoreJpkDocument
                                                                                                     {
                                                                                                         ThingId = x.Id,
                                                                                                         Description = x.Description,
