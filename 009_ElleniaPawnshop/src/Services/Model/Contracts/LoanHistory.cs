@@ -29,19 +29,19 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
                 foreach (var installment in Loan.Installments)
                 {
                     // Status 5 marks every installment as paid no matter how much was paid.
-                    if (paidTotal >= installment.TotalInstallment || Loan.Status == 5)
+                    if (paidTotal >= installment.TotalInstallment || Loan.Status == ContractStatus.Archived)
                     {
-                        installment.Status = 2; // opłacona
+                        installment.Status = InstallmentStatus.Paid; // opłacona
                     }
                     else if (installment.Date < state.Date)
                     {
-                        installment.Status = 1; // przeterminowana
+                        installment.Status = InstallmentStatus.Overdue; // przeterminowana
                     }
                     // May go negative, after which no later installment counts as paid.
                     paidTotal -= installment.TotalInstallment;
                     // Stops after the first fully covered installment that falls after the state
                     // date, so later ones keep their stored status.
-                    if (Loan.Status != 5 && paidTotal <= 0 && installment.Date > state.Date)
+                    if (Loan.Status != ContractStatus.Archived && paidTotal <= 0 && installment.Date > state.Date)
                     {
                         break; // jeśli już uregulowane i dalszy termin to kończymy
                     }

@@ -184,7 +184,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
         /// <summary>
         /// Statuses 7 and 4 report the standard kind whatever Type holds.
         /// </summary>
-        public int StateKind { get { return Status == 7 || Status == 4 ? PurchaseType.Standard : Type; } }
+        public int StateKind { get { return Status == ContractStatus.Redeemed || Status == ContractStatus.Saled ? PurchaseType.Standard : Type; } }
 
         #endregion
 

@@ -134,7 +134,7 @@ namespace Ellenia.Pawnshop.Services.Model.Contracts
 		/// <summary>
 		/// Status 7 and Nullity fall back to the Standard state kind regardless of Type.
 		/// </summary>
-		public int StateKind => Status != 7 && Status != ContractStatus.Nullity ? Type : TransactionStateKind.Standard;
+		public int StateKind => Status != ContractStatus.Redeemed && Status != ContractStatus.Nullity ? Type : TransactionStateKind.Standard;
 		public int CustomerStatus { get; set; }
 		public decimal ThingsValue { get; set; }
 	}
