@@ -21,7 +21,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         public static readonly DependencyProperty ShowOnlyFilteredItemsProperty =
                      DependencyProperty.Register("ShowOnlyFilteredItems", typeof(bool), typeof(ListBox),
-                                                 new PropertyMetadata((bool)false, OnShowOnlyFilteredItemsPropertyChanged));
+                                                 new PropertyMetadata(false, OnShowOnlyFilteredItemsPropertyChanged));
 
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace RalleLio.WPF.Controls
         /// </summary>
         public static readonly DependencyProperty IsFilteringEnabledProperty =
                      DependencyProperty.Register("IsFilteringEnabled", typeof(bool), typeof(ListBox),
-                                                 new PropertyMetadata((bool)true));
+                                                 new PropertyMetadata(true));
 
         #endregion
 
@@ -115,9 +115,8 @@ namespace RalleLio.WPF.Controls
         {            
             if (box.IsFilteringEnabled)
             {
-                string text = newValue;
                 box.PrepareIncrementalSearch();
-                box.UpdateFilteredItems(text);
+                box.UpdateFilteredItems(newValue);
                 if ((box.collection.Count > 0) && (box.collection[0] != null))
                 {
                     // A detached container is not known to the generator, so its index is looked
