@@ -1,5 +1,5 @@
 // Part of the SQL Server stand-in: NHibernate's connection provider for the Npgsql driver, taking
-// the connection string in the SQL Server form that settings.config, 004 and DatabaseManager use.
+// the connection string in the SQL Server form that settings.config, Ellenia.Core.Diagnostic and DatabaseManager use.
 using System.Data.Linq;
 using NHibernate.Connection;
 

@@ -1,5 +1,5 @@
 // Stand-in for the FluentCommandLineParser (Fclp) package, which no registry here serves: the
-// members 004 calls, parsing "-x value", "--long value", "/x value" and "--long=value" into the
+// members Ellenia.Core.Diagnostic calls, parsing "-x value", "--long value", "/x value" and "--long=value" into the
 // properties named by the setup expressions.
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 #!/usr/bin/python3
-# Stand-in for the update server (FTP) that 008's UpdateManager reaches at setting updates_url
+# Stand-in for the update server (FTP) that Ellenia.Pawnshop.Services' UpdateManager reaches at setting updates_url
 # with updates_user and updates_password: Debian's python3-pyftpdlib (apt-get install
 # python3-pyftpdlib; /usr/bin/python3 has it) serving FOLDER on 127.0.0.1:PORT, laid out as
 # FtpDownloader reads it:

@@ -7,7 +7,7 @@ using Xunit;
 namespace Pawnshop.Tests
 {
     /// <summary>
-    /// 004 and 006 run as their users run them: under Mono, from a folder of their own, started from
+    /// Ellenia.Core.Diagnostic and Pawnshop.Diagnostic run as their users run them: under Mono, from a folder of their own, started from
     /// another (as the client starts the repair from the folder it was started in).
     /// </summary>
     public class DiagnosticTests : IDisposable

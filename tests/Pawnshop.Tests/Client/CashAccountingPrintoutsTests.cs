@@ -94,10 +94,10 @@ namespace Pawnshop.Tests.Client
         private static string TemplatePath(string name)
         {
             var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "007_ElleniaPawnshopGui", "Templates")))
+            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "Ellenia.Pawnshop.Gui", "Templates")))
                 dir = dir.Parent;
             Assert.NotNull(dir);
-            return Path.Combine(dir.FullName, "007_ElleniaPawnshopGui", "Templates", name + ".docx");
+            return Path.Combine(dir.FullName, "Ellenia.Pawnshop.Gui", "Templates", name + ".docx");
         }
 
         private static string DocumentText(byte[] data)

@@ -15,7 +15,7 @@ namespace Pawnshop.Tests.Server
     /// The update check through a started host, against the update server's stand-in
     /// (stubs/UpdatesFtp/updates_ftp.py, Debian's pyftpdlib) on the fixture's FtpPort, serving a
     /// folder laid out as FtpDownloader reads it. The licence is the one the client passes when
-    /// it has no licence file (001 LicenseManager.CheckLicense): a demo with only a number.
+    /// it has no licence file (Core.Gui LicenseManager.CheckLicense): a demo with only a number.
     /// </summary>
     [Collection("Server")]
     public class UpdatesTests : IDisposable
@@ -108,7 +108,7 @@ namespace Pawnshop.Tests.Server
                 _ftp.Kill();
             _ftp.WaitForExit();
             Directory.Delete(_ftpFolder, true);
-            // The host keeps a fetched update in its updates folder (008 Folders.UpdatesPath), a
+            // The host keeps a fetched update in its updates folder (Ellenia.Pawnshop.Services Folders.UpdatesPath), a
             // folder of the instance under the common application data; the next test starts
             // without it.
             var instance = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Ellenia", Path.GetFileName(_server.Folder));

@@ -21,7 +21,7 @@ namespace Ellenia.Pawnshop.Gui.Model
     /// The accounting reports (module "Raporty"): the reports of ReportNames.AccountingReports that
     /// a service gives data for, narrowed to the chosen report set, each printed over the filter's
     /// period (a state on its last day) and points with its template (the report's title) and its
-    /// 009 codes.
+    /// Ellenia.Pawnshop.Services.Model codes.
     /// </summary>
     public class AccountingViewModel : FilteredViewModel<AccountingFilterModel>
     {
