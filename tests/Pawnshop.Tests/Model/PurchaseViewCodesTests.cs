@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Ellenia.Core.Services.Model;
 using Ellenia.Pawnshop.Services.Model.Config;
 using Ellenia.Pawnshop.Services.Model.Contracts;
+using Ellenia.Pawnshop.Services.Model.Events;
 using Ellenia.Pawnshop.Services.Model.Reports;
 using Xunit;
 
@@ -32,6 +33,16 @@ namespace Ellenia.Pawnshop.Services.Model.Tests
 
             Assert.Equal(300m, codes["przed_wartosc"]);
             Assert.Equal(200m, codes["przed_wartosc_zak"]);
+        }
+
+        [Fact]
+        public void AnExpenseDocumentGivesItsAmountInWordsInTheRightCase()
+        {
+            var codes = new ExpenseCodes().GetItemCodes(new Expense { Amount = 112 });
+            Assert.Equal("sto dwanaście złotych", codes["rozch_kwota_slownie"].ToString().Trim());
+
+            codes = new ExpenseCodes().GetItemCodes(new Expense { Amount = 12000 });
+            Assert.StartsWith("dwanaście tysięcy ", codes["rozch_kwota_slownie"].ToString());
         }
     }
 }
