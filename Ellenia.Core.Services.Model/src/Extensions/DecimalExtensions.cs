@@ -100,6 +100,8 @@ namespace Ellenia.Core.Services.Model.Extensions
 		private static string VerbalizeUnit(int type, int amount)
 		{
 			string builder = "";
+			// The digit the form goes by: counts ending in 10–19 take the teens' form (0), whatever the hundreds.
+			int inflectionDigit = amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10;
 			switch (type)
 			{
 				// Inflection depends on the count: 1, then 2–4, then teens. Larger counts go by
@@ -113,7 +115,7 @@ namespace Ellenia.Core.Services.Model.Extensions
                     else if(amount > 5 && amount < 20)
 						builder += "tysięcy ";
 					else
-						switch (amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10)
+						switch (inflectionDigit)
 						{
 							case 1:
 								builder += "tysięcy ";
@@ -136,7 +138,7 @@ namespace Ellenia.Core.Services.Model.Extensions
 					else if(amount > 5 && amount < 20)
 						builder += "milionów ";
 					else
-						switch (amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10)
+						switch (inflectionDigit)
 						{
 							case 1:
 								builder += "milionów ";
@@ -159,7 +161,7 @@ namespace Ellenia.Core.Services.Model.Extensions
 					else if (amount > 5 && amount < 20)
 						builder += "miliardów ";
 					else
-						switch (amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10)
+						switch (inflectionDigit)
 						{
 							case 1:
 								builder += "miliardów ";
@@ -182,7 +184,7 @@ namespace Ellenia.Core.Services.Model.Extensions
 					else if (amount > 5 && amount < 20)
 						builder += "złotych ";
 					else
-						switch (amount % 100 >= 10 && amount % 100 < 20 ? 0 : amount % 10)
+						switch (inflectionDigit)
 						{
 							case 1:
 								builder += "złotych ";
