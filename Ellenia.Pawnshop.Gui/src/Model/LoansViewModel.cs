@@ -417,8 +417,10 @@ namespace Ellenia.Pawnshop.Gui.Model
 					return;
 				}
 
-				var lastEvent = _contractService.GetLastContractEvent(SelectedItem.Id);
-				var sale = _contractService.GetLoanHistory(SelectedItem.Id).Events.OfType<Sale>().LastOrDefault();
+				// The history holds every event in Id order, so its last one is the contract's last event.
+				var events = _contractService.GetLoanHistory(SelectedItem.Id).Events;
+				var lastEvent = events.Last();
+				var sale = events.OfType<Sale>().LastOrDefault();
 
 				// A loan with a sale among its events cannot be deleted until its sales document is
 				// removed from the sales register.

@@ -570,10 +570,10 @@ namespace Ellenia.Pawnshop.Gui.Model
 					return;
 				}
 
-				var contractEvent = ContractHistory.Events.OfType<Sale>().LastOrDefault();
-				if (contractEvent != null)
+				var sale = ContractHistory.Events.OfType<Sale>().LastOrDefault();
+				if (sale != null)
 				{
-					var invoice = (contractEvent as Sale).Invoice;
+					var invoice = sale.Invoice;
 					MessageBox.ShowMessage($"Uwaga! Z umową związany jest dokument sprzedaży o numerze: " +
 										   $"\n'{invoice.InvoiceNo}'" +
 										   "\n\nJeśli chcesz usunąć umowę musisz wcześniej usunąć ten dokument z rejestru sprzedaży.", false);
