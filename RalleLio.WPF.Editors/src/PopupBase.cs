@@ -127,9 +127,8 @@ namespace RalleLio.WPF.Controls
             {
                 popupChild = popup.Child as FrameworkElement;
                 // StaysOpen is false so the popup closes itself when the mouse is pressed outside
-                // it; its Closed event then sets IsDropDownOpen to false as well.
+                // it; each control's own Closed handler then sets IsDropDownOpen to false.
                 popup.StaysOpen = false;
-                popup.Closed += (sender, e) => IsDropDownOpen = false;
                 popup.AllowsTransparency = true;
                 popup.MouseDown += new MouseButtonEventHandler(popup_MouseDown);
             }
