@@ -611,6 +611,11 @@ namespace Ellenia.Core.Gui.FiscalPrinter
                         break;
                 } while (retry-- > 0);
 
+                // A reply that the caller waits for and that has not come within the polling
+                // window is an error, not an empty result.
+                if (waitForResult && !results.Any())
+                    throw new Exception("Brak odpowiedzi drukarki fiskalnej na polecenie");
+
                 var result = string.Empty;
                 foreach (var x in results)
                 {

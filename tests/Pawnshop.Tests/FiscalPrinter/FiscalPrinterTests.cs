@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Ellenia.Core.Gui.FiscalPrinter;
+using Ellenia.Core.Gui.FiscalPrinter.Helpers;
 using Ellenia.Core.Services.Model;
 using FiscalPrinterDevice;
 using Xunit;
@@ -141,6 +142,29 @@ namespace Pawnshop.Tests.FiscalPrinter
                 Assert.Equal("2", second.ReceiptNo);
                 Assert.True(first.NipPrinted);
             });
+        }
+
+        /// <summary>
+        /// A serial link reads only what the printer has sent so far: nothing, from a printer that
+        /// does not answer.
+        /// </summary>
+        private class SilentSerialLink : IComm
+        {
+            public Ellenia.Core.Gui.FiscalPrinter.Helpers.Type Type => Ellenia.Core.Gui.FiscalPrinter.Helpers.Type.COM;
+            public void Open() { }
+            public void Write(byte[] data) { }
+            public byte[] Read() => new byte[0];
+            public int ReadByte() => -1;
+            public void Dispose() { }
+        }
+
+        [Fact]
+        public void APrinterThatDoesNotAnswerFailsToInitialize()
+        {
+            using (var printer = new NovitusPrinter(new SilentSerialLink(), "0", false, false))
+            {
+                Assert.Throws<Exception>(() => printer.Initialize());
+            }
         }
 
         [Fact]
