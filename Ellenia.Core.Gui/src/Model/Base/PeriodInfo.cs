@@ -44,8 +44,8 @@ namespace Ellenia.Core.Gui.Model.Base
         }
 
         /// <summary>
-        /// The checked day is StartDate plus Periods days, whatever the kind. For example, a Friday
-        /// start with Periods 1 lands on Saturday.
+        /// The checked day is StartDate plus Periods days, weeks or months, as the kind says. For
+        /// example, a Friday start with one day lands on Saturday, with one week on Friday.
         /// </summary>
         public bool IsSunday
         {
@@ -55,7 +55,7 @@ namespace Ellenia.Core.Gui.Model.Base
                     return false;
 
                 var dateTime = StartDate.Value;
-                dateTime = dateTime.AddDays(Periods);
+                dateTime = _kind == PeriodKind.Months ? dateTime.AddMonths(Periods) : dateTime.AddDays(_kind == PeriodKind.Weeks ? 7 * Periods : Periods);
 
                 return dateTime.DayOfWeek == DayOfWeek.Sunday;
             }
@@ -69,14 +69,14 @@ namespace Ellenia.Core.Gui.Model.Base
                     return false;
 
                 var dateTime = StartDate.Value;
-                dateTime = dateTime.AddDays(Periods);
+                dateTime = _kind == PeriodKind.Months ? dateTime.AddMonths(Periods) : dateTime.AddDays(_kind == PeriodKind.Weeks ? 7 * Periods : Periods);
 
                 return dateTime.DayOfWeek == DayOfWeek.Saturday;
             }
         }
 
         /// <summary>
-        /// Polish weekday name of StartDate plus Periods days. Empty when StartDate is not set.
+        /// Polish weekday name of StartDate plus Periods units. Empty when StartDate is not set.
         /// </summary>
         public string PeriodDesc2
         {
@@ -85,7 +85,7 @@ namespace Ellenia.Core.Gui.Model.Base
                 if (StartDate.HasValue)
                 {
                     var dateTime = StartDate.Value;
-                    dateTime = dateTime.AddDays(Periods);
+                    dateTime = _kind == PeriodKind.Months ? dateTime.AddMonths(Periods) : dateTime.AddDays(_kind == PeriodKind.Weeks ? 7 * Periods : Periods);
 
                     switch (dateTime.DayOfWeek)
                     {
