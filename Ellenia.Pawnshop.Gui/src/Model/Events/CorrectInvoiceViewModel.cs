@@ -256,7 +256,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
 
         protected override bool OnValidate(int page)
         {
-            var receipt = InvoiceSchema.DocType == SaleScheme.RECEIPT;
+            var receipt = InvoiceSchema?.DocType == SaleScheme.RECEIPT;
 
             if (page == 0)
             {
@@ -456,14 +456,14 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
         {
             // Page 2 (customer data) is skipped for any original DocType other than Normal, so
             // forward from page 1 goes to page 3.
-            SelectedPage += SelectedPage != 1 || InvoiceSchema.DocType == SaleScheme.INVOICE ? 1 : 2;
+            SelectedPage += SelectedPage != 1 || (InvoiceSchema?.DocType ?? 0) == SaleScheme.INVOICE ? 1 : 2;
             return true;
         }
 
         protected override bool OnBack()
         {
             // Mirrors OnNext: back from page 3 goes to page 1 when page 2 was skipped.
-            SelectedPage -= SelectedPage != 3 || InvoiceSchema.DocType == SaleScheme.INVOICE ? 1 : 2;
+            SelectedPage -= SelectedPage != 3 || (InvoiceSchema?.DocType ?? 0) == SaleScheme.INVOICE ? 1 : 2;
             return true;
         }
 
@@ -518,8 +518,9 @@ namespace Ellenia.Pawnshop.Gui.Model.Events
         {
             // VatMargin 2 carries no VAT; VatMargin 0 taxes only the profit, any other value taxes
             // the whole sale value.
-            if (InvoiceSchema.VatMargin == 2) return 0;
-            var value = InvoiceSchema.VatMargin == 0 ? profit : sale;
+            var vatMargin = InvoiceSchema?.VatMargin ?? 0;
+            if (vatMargin == 2) return 0;
+            var value = vatMargin == 0 ? profit : sale;
             // Extracts VAT from a gross value: 123.00 at rate 23 gives 123.00 - 100.00 = 23.00. A
             // negative rate counts as 0, and ties round away from zero.
             return Math.Round((value - value / (1 + (0.01m * Math.Max(0, vatRate)))), 2, MidpointRounding.AwayFromZero);
