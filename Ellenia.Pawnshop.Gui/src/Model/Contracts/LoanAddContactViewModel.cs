@@ -151,8 +151,8 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 			_date = DateTime.Today;
 			Schemes = _configurationService.GetContactSchemes();
 			// Setting SelectedSchema also overwrites Note with that scheme's default note, so Note
-			// must be set after this line or it is lost. An empty scheme list gives null here, and
-			// SetScheme would then dereference it.
+			// must be set after this line or it is lost. An empty scheme list gives null here, which
+			// SetScheme ignores.
 			SelectedSchema = Schemes.FirstOrDefault();
 			ContactType = 1;
 			Registered = DateTime.Now;
@@ -166,6 +166,7 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 			// the latest event's date.
 			var lastEvent = LoanHistory.Events.Last();
 			Validate(() => Date, x => x < lastEvent.Date, string.Format("Data operacji nie może być wcześniejsza od {0}", lastEvent.Date));
+			Validate(() => SelectedSchema, x => x == null, "Wybierz schemat operacji");
 			// Zero counts as "no contact type chosen"; initialization sets 1.
 			Validate(() => ContactType, x => x == 0, "Wybierz rodzaj kontaktu");
 			Validate(() => Note, string.IsNullOrWhiteSpace, "Treść natatki nie może być pusta");
@@ -207,10 +208,11 @@ namespace Ellenia.Pawnshop.Gui.Model.Contracts
 		}
 
 		/// <summary>
-		/// Any note typed so far is replaced whenever the scheme changes.
+		/// Any note typed so far is replaced whenever a scheme is chosen; clearing it keeps the note.
 		/// </summary>
 		private void SetScheme()
 		{
+			if (SelectedSchema == null) return;
 			Note = SelectedSchema.DefaultNote;
 		}
 	}
