@@ -26,8 +26,8 @@ namespace Ellenia.Core.Gui.Extensions
        public static void ExportToCsv(this DataGrid grid, string exportPath)
        {
            // Nothing is written for an unbound or empty grid, so an existing file at the path
-           // stays unchanged.
-           if(grid.ItemsSource == null || grid.Items.Count.Equals(0)) return;
+           // stays unchanged. The grid is read on its own thread, whichever thread calls.
+           if(grid.Dispatcher.Invoke(() => grid.ItemsSource == null || grid.Items.Count.Equals(0))) return;
 
            var lines = new List<string>();
 

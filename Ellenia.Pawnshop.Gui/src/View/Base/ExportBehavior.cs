@@ -58,8 +58,8 @@ namespace Ellenia.Pawnshop.Gui.View.Base
         public static void ExportToCsv(DataGrid grid, string exportPath)
         {
             // With no source or no rows, nothing is written and any existing file at the path is
-            // left as it was.
-            if (grid.ItemsSource == null || grid.Items.Count.Equals(0))
+            // left as it was. The grid is read on its own thread, whichever thread calls.
+            if (grid.Dispatcher.Invoke(() => grid.ItemsSource == null || grid.Items.Count.Equals(0)))
                 return;
             List<string> lineCol = new List<string>();
             // This method may run off the UI thread, so columns, the view and DisplayMemberPath
