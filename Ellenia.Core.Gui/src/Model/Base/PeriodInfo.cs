@@ -55,7 +55,7 @@ namespace Ellenia.Core.Gui.Model.Base
                     return false;
 
                 var dateTime = StartDate.Value;
-                dateTime = _kind == PeriodKind.Months ? dateTime.AddMonths(Periods) : dateTime.AddDays(_kind == PeriodKind.Weeks ? 7 * Periods : Periods);
+                dateTime = AddPeriods(dateTime);
 
                 return dateTime.DayOfWeek == DayOfWeek.Sunday;
             }
@@ -69,10 +69,18 @@ namespace Ellenia.Core.Gui.Model.Base
                     return false;
 
                 var dateTime = StartDate.Value;
-                dateTime = _kind == PeriodKind.Months ? dateTime.AddMonths(Periods) : dateTime.AddDays(_kind == PeriodKind.Weeks ? 7 * Periods : Periods);
+                dateTime = AddPeriods(dateTime);
 
                 return dateTime.DayOfWeek == DayOfWeek.Saturday;
             }
+        }
+
+        /// <summary>
+        /// Adds Periods days, weeks or months, as the kind says.
+        /// </summary>
+        private DateTime AddPeriods(DateTime dateTime)
+        {
+            return _kind == PeriodKind.Months ? dateTime.AddMonths(Periods) : dateTime.AddDays(_kind == PeriodKind.Weeks ? 7 * Periods : Periods);
         }
 
         /// <summary>
@@ -85,7 +93,7 @@ namespace Ellenia.Core.Gui.Model.Base
                 if (StartDate.HasValue)
                 {
                     var dateTime = StartDate.Value;
-                    dateTime = _kind == PeriodKind.Months ? dateTime.AddMonths(Periods) : dateTime.AddDays(_kind == PeriodKind.Weeks ? 7 * Periods : Periods);
+                    dateTime = AddPeriods(dateTime);
 
                     switch (dateTime.DayOfWeek)
                     {
